@@ -1,0 +1,11 @@
+using UnityEngine;
+using Solrofen;
+
+/// <summary>
+/// Holds only the label for honor gained; nothing here sets its text.
+/// </summary>
+public class csStateClearPopup : MonoBehaviour {
+
+	public UILabel mGetHonorLabel;
+
+}
