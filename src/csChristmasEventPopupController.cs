@@ -1,5 +1,4 @@
 using UnityEngine;
-using Solrofen;
 
 public class csChristmasEventPopupController : MonoBehaviour {
 

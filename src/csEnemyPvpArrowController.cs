@@ -435,7 +435,7 @@ public class csEnemyPvpArrowController : csHeroBase
 			else if (mSkillKey == "Skill_33")
 			{
 				mMainCam.gameObject.GetComponent<Animator>().SetTrigger("shake");
-				csPvpHeroController csPvpHeroController3 = mMainController.mPvpController;
+				csPvPController csPvpHeroController3 = mMainController.mPvpController;
 				// The shield is applied across the whole mEnemyObj list and carries no damage
 				// value.
 				mMainController.mPvpSkillController.ActionShield(mSkillKey, csPvpHeroController3.mEnemyObj, base.gameObject, mWantedState);
@@ -550,7 +550,7 @@ public class csEnemyPvpArrowController : csHeroBase
 			else if (mSkillKey == "Skill_33")
 			{
 				mMainCam.gameObject.GetComponent<Animator>().SetTrigger("shake");
-				csPvpHeroController csPvpHeroController5 = mMainController.mPvpController;
+				csPvPController csPvpHeroController5 = mMainController.mPvpController;
 				mMainController.mPvpSkillController.ActionShield(mSkillKey, csPvpHeroController5.mEnemyObj, base.gameObject, mWantedState);
 			}
 			else if (mSkillKey == "Skill_52")

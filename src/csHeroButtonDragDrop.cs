@@ -1364,7 +1364,7 @@ public class csHeroButtonDragDrop : csEventReceiver
             {
                 // The money label shows the value HeroValueSetting returned; dragon battles hide
                 // it.
-                mHpBar.GetComponent<csHeroProgressBarController>().SetMoneyLabel(mMoney);
+                mHpBar.GetComponent<csHeroProgressBarController>().SetMoneyLabel(mMoney, "0");
             }
             else
             {

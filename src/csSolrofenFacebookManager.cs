@@ -2,10 +2,8 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-using UnityEngine.UI;
 
 using Facebook.Unity;
-using Tapjoy;
 
 public class csSolrofenFacebookManager : MonoBehaviour
 {

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 using Valvivel.JSON;
 using System.Xml;
-using UnityEngine.UI;
 
 //Tapjoy
 using TapjoyUnity;

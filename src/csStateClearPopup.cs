@@ -1,5 +1,4 @@
 using UnityEngine;
-using Solrofen;
 
 /// <summary>
 /// Holds only the label for honor gained; nothing here sets its text.

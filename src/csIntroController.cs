@@ -1,0 +1,199 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine.SceneManagement;
+using Valvivel.JSON;
+
+/// <summary>
+/// Root of SceneIntro, the first scene: language choice, Google Play sign-in, the server data
+/// check, the running events, then the move to the story (new player), the house or the battle.
+/// </summary>
+public class csIntroController : MonoBehaviour
+{
+	public csLanguagePopupController mLanguagePopup;
+	public csDataVersionCheckPopup mDataVersionCheckPopup;
+
+	// Event switches the server may turn on; the end times are shown by the event popups.
+	private static readonly string[] EVENT_KEY = { "EVENT_CHRISTMAS", "EVENT_XMAS2016_BUY", "EVENT_NEWYEAR", "EVENT_HALLOWEEN",
+		"EVENT_LUCKYBOX", "EVENT_VALENTINE", "EVENT_VALENTINE_EndTime", "EVENT_GEMUSE", "EVENT_BIG_THREE", "EVENT_RIDDLEBOX",
+		"EVENT_GOLDTOP", "EVENT_QUARTZ_EndTime", "EVENT_PVPENTER", "EVENT_PVPHONOR" };
+
+	// The bounty (wanted) boss a player meets before the server has named one.
+	private const string FIRST_WANTED_KEY = "Hero_77";
+
+	void Start()
+	{
+		// The language is asked only while none is saved; its OK button calls CustomStart.
+		string _language = csPlayerSecure.GetInstance().GetString("CURRENT_PLAYER_LANGUAGE");
+		if(_language == string.Empty)
+		{
+			mLanguagePopup.gameObject.SetActive(true);
+		}
+		else
+		{
+			mLanguagePopup.gameObject.SetActive(false);
+			CustomStart(_language);
+		}
+	}
+
+	public void CustomStart(string _language)
+	{
+		Debug.Log("Intro Start Language === " + _language);
+
+		GPGSMng.GetInstance().InitializeGPGS();
+
+		StartCoroutine(CheckDataVersion());
+	}
+
+	/// <summary>
+	/// With a cloud id, the save kept on the server is compared with this device's; when the
+	/// versions differ the player chooses which one to keep, and the popup continues the start.
+	/// </summary>
+	IEnumerator CheckDataVersion()
+	{
+		string _userId = csStringUtill.GetUniqueKeyCloud();
+		if(_userId != string.Empty)
+		{
+			WWWForm _form = new WWWForm();
+			_form.AddField("userId", _userId);
+
+			WWW _www = new WWW("http://api.game.example:8888/check/getGameData", _form);
+			yield return _www;
+
+			if(_www.text != string.Empty)
+			{
+				JSONObject _json = new JSONObject(_www.text);
+				string _status = _json.GetField("status").ToString().Replace("\"", string.Empty);
+				if(_status == "1")
+				{
+					string _serverVersion = _json.GetField("SERVER_DATA_VERSION").ToString().Replace("\"", string.Empty);
+					Debug.Log("Server Data Version === " + _serverVersion + " Device === " + csStringUtill.GetCurrentUserDataVersion());
+					if(_serverVersion != csStringUtill.GetCurrentUserDataVersion())
+					{
+						string _date = _json.GetField("UPDATE_AT").ToString().Replace("\"", string.Empty);
+						mDataVersionCheckPopup.ShowPoup(_date);
+						yield break;
+					}
+				}
+			}
+		}
+
+		CheckEventHero();
+	}
+
+	public void CheckEventHero()
+	{
+		StartCoroutine(CheckEventHeroFromServer());
+	}
+
+	/// <summary>
+	/// Asks the server for the running events, the bounty hero of the day and the end of the last
+	/// ranking season; without an answer the saved values stay.
+	/// </summary>
+	IEnumerator CheckEventHeroFromServer()
+	{
+		WWWForm _form = new WWWForm();
+		_form.AddField("userId", csStringUtill.GetUniqueKeyCloud());
+
+		Debug.Log("CheckEventHeroFromServer Start");
+		WWW _www = new WWW("http://api.game.example:8888/event/eventHero", _form);
+		yield return _www;
+
+		if(_www.text != string.Empty)
+		{
+			JSONObject _json = new JSONObject(_www.text);
+			JSONObject _status = _json.GetField("status");
+			JSONObject _result = _json.GetField("result");
+			if(_status != null && _status.ToString().Replace("\"", string.Empty) == "1" && _result != null)
+			{
+				EventSetting(_result.ToDictionary());
+			}
+		}
+
+		if(csPlayerSecure.GetInstance().GetString("WantedKey") == string.Empty)
+		{
+			csPlayerSecure.GetInstance().SetString("WantedKey", FIRST_WANTED_KEY);
+		}
+
+		MoveScene();
+	}
+
+	private void EventSetting(Dictionary<string, string> _info)
+	{
+		for(int i = 0; i < EVENT_KEY.Length; i++)
+		{
+			if(_info.ContainsKey(EVENT_KEY[i]))
+			{
+				csPlayerSecure.GetInstance().SetString(EVENT_KEY[i], _info[EVENT_KEY[i]]);
+			}
+		}
+
+		// A new bounty hero starts at full HP and can be beaten again.
+		if(_info.ContainsKey("WantedKey") && _info["WantedKey"] != string.Empty)
+		{
+			string _wanted = csPlayerSecure.GetInstance().GetString("WantedKey");
+			if(_wanted != _info["WantedKey"])
+			{
+				csPlayerSecure.GetInstance().SetString("WantedKey", _info["WantedKey"]);
+				csPlayerSecure.GetInstance().SetString("WantedClearState", "N");
+				csPlayerSecure.GetInstance().SetString("WantedHp", string.Empty);
+			}
+		}
+
+		// A season that ended since the last one rewarded is paid by the rank reward popup, which
+		// then moves TempRankEndTime to RankEndTime. A player's first season has nothing to pay.
+		if(_info.ContainsKey("RankEndTime") && _info["RankEndTime"] != string.Empty)
+		{
+			string _endTime = csPlayerSecure.GetInstance().GetString("RankEndTime");
+			if(_endTime == string.Empty)
+			{
+				csPlayerSecure.GetInstance().SetString("RankEndTime", _info["RankEndTime"]);
+				csPlayerSecure.GetInstance().SetString("RankEndState", "N");
+			}
+			else if(_endTime != _info["RankEndTime"])
+			{
+				csPlayerSecure.GetInstance().SetString("TempRankEndTime", _info["RankEndTime"]);
+				csPlayerSecure.GetInstance().SetString("RankEndState", "Y");
+			}
+		}
+	}
+
+	/// <summary>
+	/// Until the tutorial is done the player starts with the opening story, which leads to the
+	/// battle and its tutorial. Otherwise the player returns to the house or the battle; a bounty,
+	/// dragon or PvP match left unfinished is not resumed and returns to the house, as its exits do.
+	/// </summary>
+	private void MoveScene()
+	{
+		string _wanted = csPlayerSecure.GetInstance().GetString("WantedState");
+		string _pvp = csPlayerSecure.GetInstance().GetString("PvpState");
+		string _dragon = csPlayerSecure.GetInstance().GetString("DragonState");
+		if(_wanted == "Y" || _pvp == "Y" || _dragon == "Y")
+		{
+			csPlayerSecure.GetInstance().SetString("HouseState", "Y");
+			csPlayerSecure.GetInstance().SetString("WantedState", "N");
+			csPlayerSecure.GetInstance().SetString("PvpState", "N");
+			csPlayerSecure.GetInstance().SetString("DragonState", "N");
+		}
+
+		string _tutorial = csPlayerSecure.GetInstance().GetString("TutorialSate");
+		if(_tutorial != "Y")
+		{
+			csPlayerSecure.GetInstance().SetString("StorySceneNumber", "Number_1");
+			csPlayerSecure.GetInstance().SetString("HouseState", "N");
+			csPlayerSecure.GetInstance().SetString("IntroSceneState", "N");
+			SceneManager.LoadScene("SceneStory");
+		}
+		else if(csPlayerSecure.GetInstance().GetString("HouseState") == "Y")
+		{
+			// The house opens without its door animation and shows the event popups.
+			csPlayerSecure.GetInstance().SetString("IntroSceneState", "Y");
+			SceneManager.LoadScene("SceneHouse");
+		}
+		else
+		{
+			csPlayerSecure.GetInstance().SetString("IntroSceneState", "N");
+			SceneManager.LoadScene("SceneBattle");
+		}
+	}
+}

@@ -1,0 +1,140 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Battle field: stages and maps of csEnemyCreateController, tower runs, hero skills.
+public class BattleTests
+{
+	static csMainGameController Battle()
+	{
+		csPlayerSecure.GetInstance().SetString("TutorialSate", "Y");
+		EngineHost.LoadScene("SceneBattle");
+		EngineHost.Run(1f);
+		return Find<csMainGameController>();
+	}
+
+	static T Find<T>() where T : Component
+	{
+		return EngineHost.AllObjects().Select(go => go.GetComponent<T>()).FirstOrDefault(c => c != null);
+	}
+
+	static string Key(string _key)
+	{
+		return csPlayerSecure.GetInstance().GetString(_key);
+	}
+
+	// Kills every enemy on the field until the stage is cleared.
+	static void ClearStage(csEnemyCreateController _spawner, string _stateKey)
+	{
+		for(int i = 0; i < 50 && Key(_stateKey) != "Y"; i++)
+		{
+			foreach(GameObject _enemy in _spawner.mEnemyContainer.ToList())
+			{
+				_enemy.GetComponent<csEnemyBase>().SubHp(1000000);
+			}
+			EngineHost.Step(0.1f);
+		}
+	}
+
+	[Fact]
+	public void KillingTheLastEnemyOfAStageClearsItAndStartsTheNext()
+	{
+		TestEnv.Fresh();
+		csEnemyCreateController _spawner = Battle().mEnemyCreateController;
+		Assert.Equal(1, _spawner.mMapNumber);
+		Assert.Equal(3, _spawner.mEnemyContainer.Count);
+
+		ClearStage(_spawner, "Map_1_1_State");
+		Assert.Empty(_spawner.mEnemyContainer);
+		EngineHost.Run(2.5f);
+
+		Assert.Equal("Number_2", Key("StageNumber"));
+		Assert.Equal(2, _spawner.mStageNumber);
+		Assert.NotEmpty(_spawner.mEnemyContainer);
+		Assert.True(_spawner.mEnemyContainer[0].GetComponent<csEnemyBase>().mMaxHp > 60);
+	}
+
+	[Fact]
+	public void ClearingTheLastStageOfAMapOpensTheNextMapThroughItsStory()
+	{
+		TestEnv.Fresh();
+		csPlayerSecure.GetInstance().SetString("MapNumber", "Number_1");
+		csPlayerSecure.GetInstance().SetString("StageNumber", "Number_25");
+		csEnemyCreateController _spawner = Battle().mEnemyCreateController;
+
+		ClearStage(_spawner, "Map_1_25_State");
+		EngineHost.Run(2.5f);
+
+		Assert.Equal("Y", Key("MapClearState_1"));
+		Assert.Equal("Count_2", Key("MapOpenCount"));
+		Assert.Equal("Number_2", Key("StorySceneNumber"));
+		Assert.NotNull(Find<csStorySceneController>());
+	}
+
+	[Fact]
+	public void AHealSkillHealsWhatItsSkillRowGives()
+	{
+		TestEnv.Fresh();
+		csMainGameController _main = Battle();
+		GameObject _heroObj = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("char/Character_Base");
+		csHeroBase _hero = _heroObj.GetComponent<csHeroBase>();
+		_hero.mMainController = _main;
+		_hero.mMaxHp = 1000;
+		_hero.mCurrHp = 100;
+
+		// Skill_1 has SkillPer 150: an attack of 120 heals 120 x 2 = 240, and a heal bonus of 0.5 adds 120.
+		_main.mSkillController.ActionSkillHeal("Skill_1", _heroObj, 120, 0.5f, null);
+
+		Assert.Equal(460, _hero.mCurrHp);
+	}
+
+	[Fact]
+	public void ABashHitsItsTargetForTheSkillDamageWithTheTeamBonus()
+	{
+		TestEnv.Fresh();
+		csMainGameController _main = Battle();
+		csEnemyBase _enemy = _main.mEnemyCreateController.mEnemyContainer[0].GetComponent<csEnemyBase>();
+		_enemy.mMaxHp = 5000;
+		_enemy.mCurrHp = 5000;
+		_main.mSkillController.mSkillAdd = 0.1f;
+		int _per = int.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", "Skill_5", "SkillPer"));
+
+		_main.mSkillController.ActionSkillBash("Skill_5", true, _enemy.gameObject, null, 100, false, 0);
+
+		int _damage = (int)Mathf.Ceil(100 * Mathf.Ceil(_per * 0.01f));
+		_damage += (int)Mathf.Ceil(_damage * 0.1f);
+		Assert.Equal(5000 - _damage, _enemy.mCurrHp);
+		Assert.True(_enemy.mIsStun);
+	}
+
+	[Fact]
+	public void ATowerFloorEndsWhenItsCastleFallsAndTheRunEndsInTheClearPopup()
+	{
+		TestEnv.Fresh();
+		csMainGameController _main = Battle();
+		csEnemyCreateController _spawner = _main.mEnemyCreateController;
+		_spawner.mTowerType = "Wave";
+		_spawner.EnterCastleBattle();
+		EngineHost.Step(0.1f);
+		csEnemyBase _castle = _spawner.mEnemyContainer.Select(go => go.GetComponent<csEnemyBase>()).First(e => e.mIsCastle);
+
+		_castle.SubHp(1000000);
+		EngineHost.Run(1.5f);
+
+		Assert.Equal("Wave_2", Key("WaveStage"));
+		Assert.Equal("Count_2", Key("WaveGetGem"));
+		Assert.Equal("Hp_1100", Key("CastleCurrentHp"));
+		Assert.False(_castle.mDieState);
+
+		EngineHost.Run(_spawner.mWaveTime);
+		csTowerPopupController _popup = Find<csTowerPopupController>();
+		Assert.NotNull(_popup);
+		Assert.Equal("Count_0", Key("WaveGetGem"));
+		_popup.ButtonActionClearEnd();
+		EngineHost.Step(0.1f);
+
+		Assert.False(_spawner.IsSpecialStage());
+		Assert.DoesNotContain(_spawner.mEnemyContainer, go => go.GetComponent<csEnemyBase>().mIsCastle);
+	}
+}
