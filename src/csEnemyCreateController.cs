@@ -79,8 +79,9 @@ public class csEnemyCreateController : MonoBehaviour
 	#region Stage
 
 	/// <summary>
-	/// Starts the stored map and stage ("MapNumber"/"StageNumber" = "Number_n"); a stage that the
-	/// Map table lacks falls back to map 1 stage 1.
+	/// Starts the stored map and stage ("MapNumber"/"StageNumber" = "Number_n"). A dungeon map left
+	/// stored by an interrupted run gives way to the last open map; a stage that the Map table lacks
+	/// falls back to map 1 stage 1.
 	/// </summary>
 	public void CreateEnemySetting()
 	{
@@ -89,6 +90,15 @@ public class csEnemyCreateController : MonoBehaviour
 		mIsHeaven = false;
 		mMapNumber = GetNumber("MapNumber");
 		mStageNumber = GetNumber("StageNumber");
+		if(mMapNumber > mLastMap)
+		{
+			mMapNumber = GetCount("MapOpenCount", 1);
+			if(mMapNumber > mLastMap)
+			{
+				mMapNumber = mLastMap;
+			}
+			mStageNumber = FirstStage(mMapNumber);
+		}
 		if(GetMapRow(mMapNumber, mStageNumber) == null)
 		{
 			mMapNumber = 1;
@@ -113,17 +123,24 @@ public class csEnemyCreateController : MonoBehaviour
 			return;
 		}
 		csPlayerSecure.GetInstance().SetString("MapState_" + (mMapNumber - 1).ToString(), "Wait");
+		mMapNumber = _map;
+		mStageNumber = FirstStage(_map);
+		ClearField();
+		SaveMapState();
+		StartStage();
+	}
 
+	/// <summary>
+	/// The first stage of _map not cleared yet, or its last stage.
+	/// </summary>
+	int FirstStage(int _map)
+	{
 		int _stage = 1;
 		while(GetMapRow(_map, _stage + 1) != null && csPlayerSecure.GetInstance().GetString("Map_" + _map + "_" + _stage + "_State") == "Y")
 		{
 			_stage++;
 		}
-		mMapNumber = _map;
-		mStageNumber = _stage;
-		ClearField();
-		SaveMapState();
-		StartStage();
+		return _stage;
 	}
 
 	void SaveMapState()
@@ -151,6 +168,7 @@ public class csEnemyCreateController : MonoBehaviour
 		mCreateCount = 0;
 		mBossKey = "NULL";
 		mBossCreated = false;
+		mBossStage = false;
 		mLevel = 1;
 		if(_row == null)
 		{
@@ -227,12 +245,10 @@ public class csEnemyCreateController : MonoBehaviour
 		if(GetMapRow(mMapNumber, mStageNumber + 1) != null)
 		{
 			mStageNumber++;
-			if(mStageKind == "Davil")
+			if(mStageKind == "Map")
 			{
-				Invoke("StartStage", 2.0f);
-				return;
+				SaveMapState();
 			}
-			SaveMapState();
 			Invoke("StartStage", 2.0f);
 		}
 		else if(mStageKind == "Davil")
@@ -418,6 +434,10 @@ public class csEnemyCreateController : MonoBehaviour
 		mEnemyContainer.Remove(_obj);
 
 		Dictionary<string, string> _row = csPlayerInfoManager.GetInstance().GetXmlData("Enemy", _enemy.mEnemyKey);
+		if(_row == null)
+		{
+			_row = new Dictionary<string, string>();
+		}
 		if(_row.ContainsKey("Honor") && _row["Honor"] != "0")
 		{
 			csCashItemInfoManager.GetInstance().AddItemCount("CurrentHonor", _row["Honor"], false);
@@ -1094,13 +1114,7 @@ public class csEnemyCreateController : MonoBehaviour
 
 	Dictionary<string, string> GetMapRow(int _map, int _stage)
 	{
-		Dictionary<string, Dictionary<string, string>> _table = csPlayerInfoManager.GetInstance().GetXmlData("Map");
-		string _key = "Map_" + _map + "_" + _stage;
-		if(_table != null && _table.ContainsKey(_key))
-		{
-			return _table[_key];
-		}
-		return null;
+		return csPlayerInfoManager.GetInstance().GetXmlData("Map", "Map_" + _map + "_" + _stage);
 	}
 
 	int GetNumber(string _key)

@@ -3,8 +3,9 @@
  * BuyPrice in their BuyPriceType currency (HONOR is honor, ZEM is gems, any other type is read as
  * written, e.g. Gold). A hero the player lacks joins the team when a hero slot is free; an owned
  * hero gains one copy while copies are still needed for its remaining grade steps (the rule of the
- * incentive and package heroes). During the tutorial it reports "HeroBuyPopup" when shown and
- * "HeroBuySuccess" after a buy, and the tutorial points at mTutorial_6_Obj and mTutorial_7_Obj.
+ * incentive and package heroes). During the tutorial it reports "HeroBuyPopup" when shown,
+ * "HeroBuySuccess" after a buy and "TutorialMapTap" when closed, and the tutorial points at
+ * mTutorial_6_Obj and mTutorial_7_Obj.
  */
 using UnityEngine;
 using System.Collections.Generic;
@@ -274,6 +275,12 @@ public class csHeroBuyController : csPopupBase
 
 		mMainController.mPopupState = false;
 		mMainController.mPopupController.ResetState();
+
+		// The tutorial goes on to the map tab.
+		if (csPlayerSecure.GetInstance().GetString("TutorialSate") != "Y" && mMainController.mTutorialListener != null)
+		{
+			mMainController.mTutorialListener.Listener("TutorialMapTap");
+		}
 
 		Destroy(gameObject);
 	}

@@ -1,7 +1,6 @@
 /*
- * Hero event popup, the stop of the event-popup chain that shows the random hero packages. Its
- * button opens the shop on the package tab; closing it moves the chain on to the second event
- * popup.
+ * Hero event popup, the last stop of the event-popup chain, showing the random hero packages. Its
+ * button opens the shop on the package tab; closing it ends the chain.
  */
 using UnityEngine;
 
@@ -13,10 +12,7 @@ public class csHeroEventPopupController : csPopupBase
 
 		mMainController.mPopupController.mEventPopupController = null;
 		mMainController.mPopupController.ShopPopupCreate();
-		if (mMainController.mPopupController.mShopController != null)
-		{
-			mMainController.mPopupController.mShopController.ShowShop("Pakage");
-		}
+		mMainController.mPopupController.mShopController.ShowShop("Pakage");
 
 		Destroy(gameObject);
 	}
@@ -26,7 +22,8 @@ public class csHeroEventPopupController : csPopupBase
 		csBGMManager.PlayEffect("Sound_0_01_button1");
 
 		mMainController.mPopupController.mEventPopupController = null;
-		mMainController.mPopupController.SecondEventPopup();
+		mMainController.mPopupState = false;
+		mMainController.mPopupController.ResetState();
 
 		Destroy(gameObject);
 	}

@@ -646,7 +646,8 @@ namespace GameServer
 			}
 		}
 
-		// Last week's places on the devil (M) and heaven (C) boards; "-1" when the user was on neither.
+		// Last week's places on the devil (M) and heaven (C) boards, each empty when the user was not on it (the game
+		// checks each for entries and closes the season only on "1").
 		public Dictionary<string, object> PastRank(string userId)
 		{
 			if (string.IsNullOrEmpty(userId))
@@ -656,7 +657,7 @@ namespace GameServer
 				DateTime _lastSeason = SeasonOf(DateTime.Now).AddDays(-7);
 				Dictionary<string, object> _devil = PlaceOn("M", _lastSeason, userId);
 				Dictionary<string, object> _heaven = PlaceOn("C", _lastSeason, userId);
-				Dictionary<string, object> _reply = Reply(_devil.Count > 0 || _heaven.Count > 0 ? "1" : "-1");
+				Dictionary<string, object> _reply = Reply("1");
 				_reply["M"] = _devil;
 				_reply["C"] = _heaven;
 				return _reply;

@@ -4,6 +4,7 @@ using System;
 using GooglePlayGames.BasicApi;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
+using GooglePlayGames.BasicApi.SavedGame;
 
 namespace GooglePlayGames.BasicApi
 {
@@ -42,6 +43,7 @@ namespace GooglePlayGames
 
 		readonly PlayGamesClientConfiguration mConfiguration;
 		readonly PlayGamesLocalUser mLocalUser = new PlayGamesLocalUser();
+		readonly SignedOutSavedGameClient mSavedGame = new SignedOutSavedGameClient();
 
 		PlayGamesPlatform(PlayGamesClientConfiguration configuration)
 		{
@@ -73,6 +75,11 @@ namespace GooglePlayGames
 		public ILocalUser localUser
 		{
 			get { return mLocalUser; }
+		}
+
+		public ISavedGameClient SavedGame
+		{
+			get { return mSavedGame; }
 		}
 
 		public string GetToken()
@@ -127,6 +134,61 @@ namespace GooglePlayGames
 		public Texture2D image
 		{
 			get { return null; }
+		}
+	}
+}
+
+namespace GooglePlayGames.BasicApi.SavedGame
+{
+	public enum DataSource { ReadCacheOrNetwork, ReadNetworkOnly }
+
+	public enum ConflictResolutionStrategy { UseLongestPlaytime, UseOriginal, UseUnmerged }
+
+	public enum SavedGameRequestStatus { Success, TimeoutError, InternalError, AuthenticationError, BadInputError }
+
+	public interface ISavedGameMetadata
+	{
+		string Filename { get; }
+	}
+
+	public struct SavedGameMetadataUpdate
+	{
+		public string Description;
+
+		public class Builder
+		{
+			string mDescription;
+
+			public Builder WithUpdatedDescription(string description)
+			{
+				mDescription = description;
+				return this;
+			}
+
+			public SavedGameMetadataUpdate Build()
+			{
+				return new SavedGameMetadataUpdate { Description = mDescription };
+			}
+		}
+	}
+
+	public interface ISavedGameClient
+	{
+		void OpenWithAutomaticConflictResolution(string filename, DataSource source, ConflictResolutionStrategy resolutionStrategy, Action<SavedGameRequestStatus, ISavedGameMetadata> callback);
+		void CommitUpdate(ISavedGameMetadata metadata, SavedGameMetadataUpdate updateForMetadata, byte[] updatedBinaryData, Action<SavedGameRequestStatus, ISavedGameMetadata> callback);
+	}
+
+	// No player is ever signed in here, so every saved-game call answers an authentication error.
+	public class SignedOutSavedGameClient : ISavedGameClient
+	{
+		public void OpenWithAutomaticConflictResolution(string filename, DataSource source, ConflictResolutionStrategy resolutionStrategy, Action<SavedGameRequestStatus, ISavedGameMetadata> callback)
+		{
+			callback(SavedGameRequestStatus.AuthenticationError, null);
+		}
+
+		public void CommitUpdate(ISavedGameMetadata metadata, SavedGameMetadataUpdate updateForMetadata, byte[] updatedBinaryData, Action<SavedGameRequestStatus, ISavedGameMetadata> callback)
+		{
+			callback(SavedGameRequestStatus.AuthenticationError, metadata);
 		}
 	}
 }

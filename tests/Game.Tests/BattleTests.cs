@@ -137,4 +137,53 @@ public class BattleTests
 		Assert.False(_spawner.IsSpecialStage());
 		Assert.DoesNotContain(_spawner.mEnemyContainer, go => go.GetComponent<csEnemyBase>().mIsCastle);
 	}
+
+	[Fact]
+	public void TheDevilDomeRunsItsOwnStagesAndGivesTheMapBackWhenTimeRunsOut()
+	{
+		TestEnv.Fresh();
+		csPlayerSecure.GetInstance().SetString("StageNumber", "Number_3");
+		csMainGameController _main = Battle();
+		csEnemyCreateController _spawner = _main.mEnemyCreateController;
+		_spawner.mDavilTime = 3;
+
+		Assert.False(_spawner.EnterDavilBattle("26", 12));
+		Assert.True(_spawner.EnterDavilBattle("26", 7));
+		Assert.True(_spawner.mIsDavilStage);
+		Assert.Equal("Number_7", Key("MapNumber"));
+		Assert.Equal("Battle", Key("MapState_6"));
+		Assert.False(_spawner.EnterDavilBattle("1", 7));
+
+		EngineHost.Run(3.5f);
+		csGoldMineClearController _over = Find<csGoldMineClearController>();
+		Assert.True(_over.mTimeOverObj.activeSelf);
+		_over.ButtonActionOk();
+
+		Assert.False(_spawner.mIsDavilStage);
+		Assert.Equal("Wait", Key("MapState_6"));
+		Assert.Equal(1, _spawner.mMapNumber);
+		Assert.Equal("Number_3", Key("StageNumber"));
+		Assert.NotEmpty(_spawner.mEnemyContainer);
+	}
+
+	[Fact]
+	public void TheMapTabMovesTheFieldOnlyToAnOpenMap()
+	{
+		TestEnv.Fresh();
+		csPlayerSecure.GetInstance().SetString("MapOpenCount", "Count_2");
+		csPlayerSecure.GetInstance().SetString("Map_2_1_State", "Y");
+		csMainGameController _main = Battle();
+		Dictionary<string, string> _info = new Dictionary<string, string>();
+
+		_info["RESULT"] = "3";
+		_main.mMapButtonController.Listener("ButtonReady", _info, null);
+		Assert.Equal(1, _main.mEnemyCreateController.mMapNumber);
+
+		_info["RESULT"] = "2";
+		_main.mMapButtonController.Listener("ButtonReady", _info, null);
+		Assert.Equal(2, _main.mEnemyCreateController.mMapNumber);
+		Assert.Equal(2, _main.mEnemyCreateController.mStageNumber);
+		Assert.Equal("Wait", Key("MapState_0"));
+		Assert.Equal("Battle", Key("MapState_1"));
+	}
 }

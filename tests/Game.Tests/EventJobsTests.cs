@@ -1,0 +1,313 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Rewards, mail, social, events and the house (jobs J32-J50, J58-J63), played in the house scene.
+public class EventJobsTests
+{
+	static T Find<T>() where T : Component
+	{
+		return EngineHost.AllObjects().Select(go => go.GetComponent<T>()).FirstOrDefault(c => c != null && c.gameObject.activeInHierarchy);
+	}
+
+	static string Key(string _key)
+	{
+		return csPlayerSecure.GetInstance().GetString(_key);
+	}
+
+	static void Set(string _key, string _value)
+	{
+		csPlayerSecure.GetInstance().SetString(_key, _value);
+	}
+
+	static string Count(string _key)
+	{
+		return csCashItemInfoManager.GetInstance().GetItemCount(_key);
+	}
+
+	// A player past the tutorial, signed in earlier (a cloud id) unless told otherwise, entering the house.
+	static csMainGameController House(bool _signedIn = true)
+	{
+		TestEnv.StartServer();
+		Set("CURRENT_PLAYER_LANGUAGE", "en");
+		Set("TutorialSate", "Y");
+		Set("HouseState", "Y");
+		if (_signedIn)
+			csStringUtill.SetUniqueKeyCloud("player-" + System.Guid.NewGuid().ToString("N"));
+		EngineHost.LoadScene("SceneHouse");
+		EngineHost.Run(1f);
+		return Find<csMainGameController>();
+	}
+
+	// The stamp of the day has played (its animation event), then the sheet is closed: the reward chain goes on.
+	static void CloseLoginSheet()
+	{
+		csLoginCheckController _sheet = Find<csLoginCheckController>();
+		_sheet.Listener("CheckEnd");
+		_sheet.ButtonActionClose();
+		EngineHost.Run(0.1f);
+	}
+
+	// The local mails (csSolrofenMailController keeps them in the key store) as "item/desc/count".
+	static List<string> Mails()
+	{
+		var _mails = new List<string>();
+		var _json = new Valvivel.JSON.JSONObject(Key("UserLocalMailReadState"));
+		if (_json.keys != null)
+		{
+			foreach (string _k in _json.keys)
+			{
+				Dictionary<string, string> _m = _json.GetField(_k).ToDictionary();
+				_mails.Add(_m["item"] + "/" + _m["desc"] + "/" + _m["count"]);
+			}
+		}
+		return _mails;
+	}
+
+	[Fact]
+	public void J32_LoginSheetMailsTheFirstDayAndItsCloseShowsTheDailySalary()
+	{
+		TestEnv.Fresh();
+		csMainGameController _main = House();
+
+		Assert.Equal("Count_1", Key("AgoRewardCount"));
+		Assert.Contains("Gold/C/5000", Mails());
+		CloseLoginSheet();
+
+		Assert.Equal("Y", Key("OneDayRewardState"));
+		Assert.True(_main.mOneDayObj.activeSelf);
+	}
+	[Fact]
+	public void J33_NewPlayerSheetMailsTodaysGiftOnce()
+	{
+		TestEnv.Fresh();
+		Set("NewPlayerState", "Y");
+		Set("NewPlayerGetCount", "Count_1");
+		csMainGameController _main = House();
+		CloseLoginSheet();
+
+		Assert.NotNull(Find<csNewPlayerRewardController>());
+		Assert.Equal("Count_2", Key("NewPlayerGetCount"));
+		Assert.Equal("Y", Key("NewPlayerGetState"));
+		Assert.Single(Mails(), m => m == "Hero/Hero_47/1");
+	}
+
+	[Fact]
+	public void J34_DailySalaryPaysAYearOverThreeSixtyFiveAndTheMonthPassGivesGems()
+	{
+		TestEnv.Fresh();
+		csMainGameController _main = House();
+		csCashItemInfoManager.GetInstance().SetItemCount("YearSalary", "3650000");
+		Set("GemMonthState", "Y");
+		Set("GemMonthCount", "Count_14");
+		Set("GemMonthBuyDate", "2026-12-01");
+		_main.ShowOneDayReward();
+		_main.Listener("ButtonActionListener", new Dictionary<string, string> { { "RESULT", "OneDayReward" } });
+		EngineHost.Run(0.1f);
+
+		Assert.Equal("10000", _main.mOnedaySalaryLabel.text);
+		Assert.Equal("10000", Count("CurrentGold"));
+		Assert.Equal("100", Count("CurrentGem"));
+		Assert.Equal("Count_13", Key("GemMonthCount"));
+		Assert.NotNull(Find<csGoodsGetPopup>());
+	}
+
+	[Fact]
+	public void J35_OfflineRewardMailsItsGemsOnce()
+	{
+		TestEnv.Fresh();
+		Set("QuitRewardState", "Y");
+		Set("QuitRewardCount", "Count_15");
+		csMainGameController _main = House();
+		_main.Listener("ButtonActionListener", new Dictionary<string, string> { { "RESULT", "OneDayReward" } });
+		EngineHost.Run(0.1f);
+
+		Assert.Equal("30", Find<csTimeRewardPopup>().mTimeLabel.text.Split(' ').First(w => w.Any(char.IsDigit)).Trim());
+		Assert.Equal("N", Key("QuitRewardState"));
+		Assert.Contains("Gem/1/15", Mails());
+	}
+
+	[Fact]
+	public void J36_MailboxListsTheLocalAndTheServerMail()
+	{
+		TestEnv.Fresh();
+		Set("QuitRewardState", "Y");
+		Set("QuitRewardCount", "Count_5");
+		csMainGameController _main = House();
+		_main.Listener("ButtonActionListener", new Dictionary<string, string> { { "RESULT", "OneDayReward" } });
+		EngineHost.Run(0.1f);
+		_main.ButtonActionMailBox();
+		EngineHost.Run(0.1f);
+
+		List<Dictionary<string, string>> _box = Find<csSolrofenMailController>().mInfoContainer;
+		Assert.Contains(_box, m => m["item"] == "Gem" && m["count"] == "5");
+		Assert.Contains(_box, m => m["item"] == "Gold" && m["count"] == "5000");
+	}
+
+	[Fact]
+	public void J37_NicknameIsCheckedThenTakenOnTheServer()
+	{
+		TestEnv.Fresh();
+		Set("OneDayRewardState", "Y");
+		csMainGameController _main = House();
+		CloseLoginSheet();
+		csNickNameCreateController _nick = Find<csNickNameCreateController>();
+		_nick.mNickNameLabel.text = "Tom";
+		_nick.ButtonActionNickNameIdentify();
+		EngineHost.Run(0.1f);
+		_nick.ButtonActionNickNameCreate();
+		EngineHost.Run(0.1f);
+
+		Assert.Equal("Tom", Key("UserNickName"));
+		Assert.Null(Find<csNickNameCreateController>());
+	}
+
+	[Fact]
+	public void J38_RankRewardClosesTheLastSeason()
+	{
+		TestEnv.Fresh();
+		Set("UserNickName", "Tom");
+		Set("RankEndState", "Y");
+		Set("TempRankEndTime", "2026-12-14 00:00:00");
+		csMainGameController _main = House();
+		_main.Listener("ButtonActionListener", new Dictionary<string, string> { { "RESULT", "OneDayReward" } });
+		EngineHost.Run(0.1f);
+
+		Assert.NotNull(Find<csRankRewardController>());
+		Assert.Equal("N", Key("RankEndState"));
+		Assert.Equal("2026-12-14 00:00:00", Key("RankEndTime"));
+	}
+
+	[Fact]
+	public void J39_LeaderboardWithoutGooglePlayOnlyTriesToSignIn()
+	{
+		TestEnv.Fresh();
+		House(false);
+		Find<csHouseController>().ButtonactionLeaderBoard();
+		Find<csHouseController>().ButtonActionAchievements();
+
+		Assert.False(GPGSMng.GetInstance().bLogin);
+		Assert.Equal(string.Empty, csStringUtill.GetUniqueKeyCloud());
+	}
+
+	[Fact]
+	public void J40_FacebookSignInIsCancelledAndGivesNoToken()
+	{
+		TestEnv.Fresh();
+		csSolrofenFacebookManager.GetInstance().LoginFacebook();
+
+		Assert.Null(Facebook.Unity.AccessToken.CurrentAccessToken);
+	}
+
+	[Fact]
+	public void J41_TwitterPopupFillsTheSalaryGrowth()
+	{
+		TestEnv.Fresh();
+		Set("CURRENT_PLAYER_LANGUAGE", "en");
+		Set("YearPer", "Per_25");
+		Set("UserNickName", "-");
+		GameObject _go = new GameObject("TwitterPopup");
+		csTwitterPopup _popup = _go.AddComponent<csTwitterPopup>();
+		_popup.mNameLabel = _go.AddComponent<UILabel>();
+		_popup.mPerLabel = new GameObject("Per").AddComponent<UILabel>();
+		_popup.mCurrentLabel = new GameObject("Current").AddComponent<UILabel>();
+		_popup.mNextLabel = new GameObject("Next").AddComponent<UILabel>();
+		EngineHost.Step(0.1f);
+
+		Assert.Equal("25%", _popup.mPerLabel.text);
+		Assert.DoesNotContain("[VALUE]", _popup.mNameLabel.text);
+	}
+
+	[Fact]
+	public void J42_KakaoButtonRewardIsPaidOnce()
+	{
+		TestEnv.Fresh();
+		Set("KakaoButtonAction", "Y");
+		csMainGameController _main = House();
+		_main.ButtonActionKakao();
+		EngineHost.LoadScene("SceneHouse");
+		EngineHost.Run(1f);
+
+		Assert.Equal("YY", Key("KakaoButtonAction"));
+		Assert.Equal("50", Count("CurrentGem"));
+	}
+	// The Yes button of the generic confirm popup (ui/SlotExtendPanel) on screen.
+	static void Yes()
+	{
+		Find<csSlotBuyPopup>().mYesButton.ButtonAction();
+		EngineHost.Run(0.1f);
+	}
+
+	[Fact]
+	public void J43_EventPopupsFromTheIntroFollowOneAnother()
+	{
+		TestEnv.Fresh();
+		Set("IntroSceneState", "Y");
+		Set("EVENT_RIDDLEBOX", "Y");
+		Set("EVENT_CHRISTMAS", "Y");
+		House();
+		Find<csRiddleBoxPopup>().ButtonActionClose();
+		EngineHost.Run(0.1f);
+		Find<csCheckEventPopup>().ButtonActionClose();
+		EngineHost.Run(0.1f);
+
+		Assert.Equal("N", Key("IntroSceneState"));
+		Assert.Null(Find<csRiddleBoxPopup>());
+		Assert.Null(Find<csCheckEventPopup>());
+		Assert.NotNull(Find<csHeroEventPopupController>());
+	}
+
+	[Fact]
+	public void J44_ChristmasPackageWantsAFreeSlotBeforeThePurchase()
+	{
+		TestEnv.Fresh();
+		Set("EVENT_XMAS2016_BUY", "Y");
+		Set("OpenHeroItemButtonSlotCount", "Count_0");
+		csMainGameController _main = House();
+		_main.ButtonActionEventPopup();
+		EngineHost.Run(0.1f);
+		Find<csChristmasEventPopupController>().ButtonActionBuy();
+		EngineHost.Run(0.1f);
+
+		Assert.Equal(LO.UILabelString("Text_1_122"), _main.mSysMessageController.mMessageLabel.text);
+		Find<csChristmasEventPopupController>().ButtonActionClose();
+		EngineHost.Run(0.1f);
+		Assert.NotNull(Find<csHeroEventPopupController>());
+	}
+
+	[Fact]
+	public void J45_ValentineItemCostsTenGemsAndCounts()
+	{
+		TestEnv.Fresh();
+		Set("EVENT_VALENTINE", "Y");
+		csMainGameController _main = House();
+		csCashItemInfoManager.GetInstance().SetItemCount("CurrentGem", "15");
+		_main.ButtonActionEventPopup();
+		EngineHost.Run(0.1f);
+		Find<csValentinePopupController>().ButtonActionBuyItem();
+		EngineHost.Run(0.1f);
+		Yes();
+
+		Assert.Equal("Count_1", Key("ValentineCount"));
+		Assert.Equal("5", Count("CurrentGem"));
+		Assert.Equal("1/135", Find<csValentinePopupController>().mCountLabel.text);
+	}
+
+	[Fact]
+	public void J46_GemsSpentDuringTheEventAreCountedOnTheServer()
+	{
+		TestEnv.Fresh();
+		Set("EVENT_GEMUSE", "Y");
+		csMainGameController _main = House();
+		csCashItemInfoManager.GetInstance().SetItemCount("CurrentGem", "1000");
+		csCashItemInfoManager.GetInstance().SubItemCount("CurrentGem", "900");
+		EngineHost.Run(0.1f);
+		_main.ButtonActionEventPopup();
+		EngineHost.Run(0.1f);
+
+		csGemUseEventController _popup = Find<csGemUseEventController>();
+		Assert.Equal("900/6000", _popup.mCountLabel.text);
+		Assert.Equal("Ui_check_On", _popup.mCheck_1.spriteName);
+	}
+}
