@@ -49,6 +49,20 @@ public class EventJobsTests
 		EngineHost.Run(0.1f);
 	}
 
+	// The Yes button of the generic confirm popup (ui/SlotExtendPanel) on screen.
+	static void Yes()
+	{
+		Find<csSlotBuyPopup>().mYesButton.ButtonAction();
+		EngineHost.Run(0.1f);
+	}
+
+	// The first hero of the roster is sent into the house (the hero list's house button).
+	static void FirstHeroIntoTheHouse()
+	{
+		Find<csHeroButtonDragDrop>().ButtonActionInHouse();
+		EngineHost.Run(0.1f);
+	}
+
 	// The local mails (csSolrofenMailController keeps them in the key store) as "item/desc/count".
 	static List<string> Mails()
 	{
@@ -78,6 +92,7 @@ public class EventJobsTests
 		Assert.Equal("Y", Key("OneDayRewardState"));
 		Assert.True(_main.mOneDayObj.activeSelf);
 	}
+
 	[Fact]
 	public void J33_NewPlayerSheetMailsTodaysGiftOnce()
 	{
@@ -123,7 +138,7 @@ public class EventJobsTests
 		_main.Listener("ButtonActionListener", new Dictionary<string, string> { { "RESULT", "OneDayReward" } });
 		EngineHost.Run(0.1f);
 
-		Assert.Equal("30", Find<csTimeRewardPopup>().mTimeLabel.text.Split(' ').First(w => w.Any(char.IsDigit)).Trim());
+		Assert.Equal(LO.UILabelString("Text_1_601").Replace("[VALUE]", "30"), Find<csTimeRewardPopup>().mTimeLabel.text);
 		Assert.Equal("N", Key("QuitRewardState"));
 		Assert.Contains("Gem/1/15", Mails());
 	}
@@ -232,12 +247,6 @@ public class EventJobsTests
 		Assert.Equal("YY", Key("KakaoButtonAction"));
 		Assert.Equal("50", Count("CurrentGem"));
 	}
-	// The Yes button of the generic confirm popup (ui/SlotExtendPanel) on screen.
-	static void Yes()
-	{
-		Find<csSlotBuyPopup>().mYesButton.ButtonAction();
-		EngineHost.Run(0.1f);
-	}
 
 	[Fact]
 	public void J43_EventPopupsFromTheIntroFollowOneAnother()
@@ -309,5 +318,175 @@ public class EventJobsTests
 		csGemUseEventController _popup = Find<csGemUseEventController>();
 		Assert.Equal("900/6000", _popup.mCountLabel.text);
 		Assert.Equal("Ui_check_On", _popup.mCheck_1.spriteName);
+	}
+
+	[Fact]
+	public void J47_LuckyBoxEntryUsesOneOfThreeDailyTries()
+	{
+		TestEnv.Fresh();
+		TestEnv.StartServer();
+		Set("CURRENT_PLAYER_LANGUAGE", "en");
+		Set("TutorialSate", "Y");
+		EngineHost.LoadScene("SceneBattle");
+		EngineHost.Run(1f);
+		Find<csMainGameController>().ButtonActionEventLuckBox();
+		EngineHost.Run(0.1f);
+		csLuckyBoxPopup _popup = Find<csLuckyBoxPopup>();
+		Assert.Equal("3/3", _popup.mCountLabel.text);
+		_popup.Listener("EnterLuckyBox", new Dictionary<string, string> { { "RESULT", "2" } });
+		EngineHost.Run(0.1f);
+
+		Assert.Equal("Level_2", Key("LuckyBoxLevel"));
+		Assert.Equal("Count_2", Key("LuckBoxEnterCount"));
+		Assert.Null(Find<csLuckyBoxPopup>());
+	}
+
+	[Fact]
+	public void J48_RiddleBoxPopupTellsTheFreeOpensLeft()
+	{
+		TestEnv.Fresh();
+		Set("IntroSceneState", "Y");
+		Set("EVENT_RIDDLEBOX", "Y");
+		Set("RiddleBoxNoTimeCount", "Count_2");
+		House();
+
+		Assert.Equal(LO.UILabelString("Text_1_696").Replace("[VALUE]", "2"), Find<csRiddleBoxPopup>().mCountLabel.text);
+	}
+
+	[Fact]
+	public void J49_PackagePurchaseIsRefusedSoNoPackageArrives()
+	{
+		TestEnv.Fresh();
+		Set("EVENT_XMAS2016_BUY", "Y");
+		Set("OpenHeroItemButtonSlotCount", "Count_5");
+		csMainGameController _main = House();
+		_main.ButtonActionEventPopup();
+		EngineHost.Run(0.1f);
+		Find<csChristmasEventPopupController>().ButtonActionBuy();
+		EngineHost.Run(1f);
+
+		Assert.Null(Find<csPackageBoxPopup>());
+		Assert.DoesNotContain(Mails(), m => !m.StartsWith("Gold/C/"));
+	}
+
+	[Fact]
+	public void J50_QuartzMineBuyCostsTenGemsAndAddsACrystal()
+	{
+		TestEnv.Fresh();
+		Set("IntroSceneState", "Y");
+		Set("EVENT_QUARTZ_EndTime", "2026-12-31");
+		csMainGameController _main = House();
+		csCashItemInfoManager.GetInstance().SetItemCount("CurrentGem", "10");
+		csQuartzmineController _mine = Find<csQuartzmineController>();
+		Assert.Equal("0/60", _mine.mCountLabel.text);
+		_mine.ButtonActionQuartzmineBuy();
+		EngineHost.Run(0.1f);
+		Yes();
+
+		Assert.Equal("0", Count("CurrentGem"));
+		Assert.Equal("1/60", _mine.mCountLabel.text);
+	}
+
+	[Fact]
+	public void J58_HeroSentHomeRestsInTheHouseAfterAReload()
+	{
+		TestEnv.Fresh();
+		House();
+		int _roster = csPlayerInfoManager.GetInstance().GetHeroCount();
+		FirstHeroIntoTheHouse();
+		EngineHost.LoadScene("SceneHouse");
+		EngineHost.Run(1f);
+
+		Assert.Equal(_roster - 1, csPlayerInfoManager.GetInstance().GetHeroCount());
+		Assert.Equal("Count_1", Key("HouseHeroCount"));
+		csHouseHeroController _resting = Find<csHouseHeroController>();
+		Assert.Equal(csPlayerInfoManager.GetInstance().GetHouseHeroInfo(0, "Class"), _resting.mClass);
+		Assert.Single(Find<csHouseController>().mHouseHeroList);
+	}
+
+	[Fact]
+	public void J59_RestingHeroWorksAJobAndItsPayIsCollected()
+	{
+		TestEnv.Fresh();
+		House();
+		FirstHeroIntoTheHouse();
+		Assert.Equal("Y", Key("Arbeit_State_1"));
+		Assert.Equal("1", csPlayerInfoManager.GetInstance().GetHouseHeroInfo(0, "ArbeitIndex"));
+		int _jobCount = int.Parse(Count("Arbeit_Count_1"));
+		// the job (Arbeit Item_Type_1: 300 s for 500 gold) was started six minutes ago
+		int _now = csTimerCheckedUtill.GetInstance().GetTime();
+		csPlayerInfoManager.GetInstance().SetHouseHeroInfo(0, "ArbeitServerStartTime", (_now - 360).ToString());
+		EngineHost.LoadScene("SceneHouse");
+		EngineHost.Run(1f);
+		Find<csArbeitGetButton>().ButtonActionGet();
+		EngineHost.Run(0.1f);
+
+		Assert.Equal("500", Count("CurrentGold"));
+		Assert.Equal((_jobCount - 1).ToString(), Count("Arbeit_Count_1"));
+	}
+
+	[Fact]
+	public void J60_VillageBuysRoomForAThirdHeroWithGems()
+	{
+		TestEnv.Fresh();
+		csMainGameController _main = House();
+		csCashItemInfoManager.GetInstance().SetItemCount("CurrentGem", "10");
+		_main.ButtonActionShowArbeit();
+		EngineHost.Run(0.1f);
+		csVillageController _village = Find<csVillageController>();
+		Assert.Equal("Sweep the square", _village.mVillageList[0].mNameLabel.text);
+		Assert.Equal("05:00", _village.mVillageList[0].mTimeLabel.text);
+		_village.ButtonActionHouseCountPlus();
+
+		Assert.Equal("Count_3", Key("HouseMaxHeroCount"));
+		Assert.Equal("0", Count("CurrentGem"));
+		Assert.Equal("20", _village.mCountPriceLabel.text);
+	}
+
+	[Fact]
+	public void J61_StoredHeroIsSentOnAnHourLongDispatch()
+	{
+		TestEnv.Fresh();
+		csMainGameController _main = House();
+		csPlayerInfoManager.GetInstance().AddHousePopupInfoDic(csPlayerInfoManager.GetInstance().GetHeroInfo(0));
+		_main.ButtonActionHousePopup();
+		EngineHost.Run(0.1f);
+		csHeroHousePopupController _storage = Find<csHeroHousePopupController>();
+		_storage.mList[0].ButtonActionDispatch();
+		_storage.ButtonActionDispatch_1();
+
+		Dictionary<string, string> _stored = csPlayerInfoManager.GetInstance().GetHousePopupInfo(0);
+		Assert.Equal("Y", _stored["DispatchState"]);
+		Assert.Equal("3600", _stored["DispatchEndTime"]);
+		Assert.Equal("Count_1", Key("DispatchCount"));
+	}
+
+	[Fact]
+	public void J62_DrinkBuffRunsOutAndResets()
+	{
+		TestEnv.Fresh();
+		Set("DrinkItemState", "Y");
+		Set("CURRETN_DRINK_TIME", "Time_3");
+		csSoulTimerController _drink = csSoulTimerController.GetInstance();
+		EngineHost.Run(1.5f);
+		Assert.Equal(2, _drink.GetTime());
+		EngineHost.Run(2f);
+
+		Assert.Equal("N", Key("DrinkItemState"));
+		Assert.Equal(0, _drink.GetTime());
+		Assert.Equal("Time_7200", Key("CURRETN_DRINK_TIME"));
+	}
+
+	[Fact]
+	public void J63_HousePlaysItsMusicWithSoundOnAndOpensTheOptions()
+	{
+		TestEnv.Fresh();
+		csBGMManager.CompusionStopBGM();
+		csMainGameController _main = House();
+		Assert.Equal("Y", Key("BGM_AudioOption"));
+		Assert.True(AudioController.IsPlaying("BGM_Scott_Holmes_03_Mother_Nature"));
+		_main.ButtonActionShowOptionPopup();
+		EngineHost.Run(0.1f);
+		Assert.NotNull(EngineHost.AllObjects().FirstOrDefault(go => go.name.StartsWith("OptionPanel")));
 	}
 }

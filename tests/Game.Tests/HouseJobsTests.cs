@@ -29,6 +29,13 @@ public class HouseJobsTests
 		Run("call csBottomTapController ButtonActionTapMap", "call csMapButtonController ButtonActionHome", "wait 1");
 	}
 
+	// ... and through the house door back into a battle, past the tutorial.
+	void ToLaterBattle()
+	{
+		ToHouse();
+		Run("call csMainGameController ButtonActionMainMove", "listen csHouseController MoveMent", "wait 1");
+	}
+
 	void Run(params string[] _lines)
 	{
 		foreach (string line in _lines)
@@ -116,6 +123,21 @@ public class HouseJobsTests
 		setting.ButtonActionBoxGet();
 	}
 
+	// A class C chest dropped, kept, timed out (60 s), opened from its info popup and all its rewards taken.
+	void OpenChest()
+	{
+		DropAndTapChest("C");
+		Run("call csBottomTapController ButtonActionTapItem", "wait 0.1");
+		Find<csItemButtonController>().GetComponentsInChildren<csHeroItemButton>()[0].ButtonActionShow();
+		Run("wait 61");
+		Find<csItemButtonController>().GetComponentsInChildren<csHeroItemButton>()[0].ButtonActionShow();
+		Run("call csBoxInfoController ButtonActionGemOpen", "call csChestOpenController ButtonActionBoxOpen",
+			"listen csChestOpenController BoxOpen");
+		for (int i = 0; i < 6; i++)
+			Run("call csChestOpenController ButtonActionNextItem");
+		Run("call csChestOpenController ButtonActionYes", "wait 0.1");
+	}
+
 	// J14: a dropped chest tapped in battle lands in the item list; tapped there it starts its timer.
 	[Fact]
 	public void J14_DroppedChestGoesToTheItemListAndStartsOpening()
@@ -133,16 +155,7 @@ public class HouseJobsTests
 	public void J15_OpenChestAndTakeItsRewards()
 	{
 		ToBattle();
-		DropAndTapChest("C");
-		Run("call csBottomTapController ButtonActionTapItem", "wait 0.1");
-		Find<csItemButtonController>().GetComponentsInChildren<csHeroItemButton>()[0].ButtonActionShow();
-		Run("wait 61");
-		Find<csItemButtonController>().GetComponentsInChildren<csHeroItemButton>()[0].ButtonActionShow();
-		Run("call csBoxInfoController ButtonActionGemOpen", "call csChestOpenController ButtonActionBoxOpen",
-			"listen csChestOpenController BoxOpen");
-		for (int i = 0; i < 6; i++)
-			Run("call csChestOpenController ButtonActionNextItem");
-		Run("call csChestOpenController ButtonActionYes", "wait 0.1");
+		OpenChest();
 		Assert.Equal("0", csGameInfoController.GetInstance().GetItemCount("Box"));
 		Assert.NotEqual("0", Cash("CurrentGold"));
 		Assert.Null(Find<csChestOpenController>());
@@ -163,5 +176,196 @@ public class HouseJobsTests
 		Assert.Equal("2", csGameInfoController.GetInstance().GetItemInfo("Item", 0)["Level"]);
 		Assert.Equal("0", Cash("CurrentDarkGem"));
 		Assert.Equal("Lv.2/10", Find<csItemInfoController>().mLevelLabel.text);
+	}
+
+	// J17: once stage 1-1 is cleared the item develop popup sells the first upgrade's next level at its shown price.
+	[Fact]
+	public void J17_BuyAnItemDevelopLevel()
+	{
+		ToHouse();
+		csPlayerSecure.GetInstance().SetString("Map_1_1_State", "Y");
+		Give("CurrentGold", "1000000");
+		Run("call csMainGameController ButtonActionShowItemDevelop", "wait 0.1");
+		csItemDevlopList row = Find<csItemDevlopList>();
+		int price = int.Parse(row.mItemPrice[0].text);
+		row.ButtonActionBuy_1();
+		Assert.Equal((1000000 - price).ToString(), Cash("CurrentGold"));
+		Assert.Equal("1", Cash("Item_01_Level"));
+	}
+
+	// J18: the auto popup turns the hero speed-up on for 1200 s (no ad is ready, so it is given) and refuses the
+	// auto chest until its upgrade is bought.
+	[Fact]
+	public void J18_AutoPopupSpeedUpOnAutoBoxRefused()
+	{
+		ToLaterBattle();
+		Run("call csMainGameController ButtonActionShowAutoPopup", "wait 0.1", "call csAutoPopupController ButtonAction_2_On");
+		Yes();
+		Assert.Equal("Y", Key("HeroSpeedUpState"));
+		Run("wait 3.5");
+		Assert.Equal("Time_3", Key("HeroSpeedUpIngTime"));
+		Run("call csAutoPopupController ButtonAction_4_On");
+		Assert.NotEqual("Y", Key("GetBoxAutoState"));
+	}
+
+	// J19: no ad is ever ready here, so asking for the honor ad shows none and grants nothing.
+	[Fact]
+	public void J19_HonorAdIsNotShownAndGivesNothing()
+	{
+		ToLaterBattle();
+		Assert.False(csSolrofenInAppManager.GetInstance().GetEnableReadyUnityAD());
+		Run("call csMainGameController ButtonActionHonorPlus", "wait 0.1");
+		Assert.NotNull(Find<csUnityAddGetItemPopup>());
+		Run("listen csMainGameController UnityAddHonorYes", "wait 1");
+		Assert.Equal("0", Cash("CurrentHonor"));
+		Assert.Equal("Honor", Key("UnityAddState"));
+	}
+
+	// J20: a black dove bought for 100 honor flies into the battle.
+	[Fact]
+	public void J20_BuyBlackDoveWithHonor()
+	{
+		ToLaterBattle();
+		Give("CurrentHonor", "150");
+		Run("call csMainGameController ButtonActionDove", "wait 0.1", "call csBlackDoveCreatePopup ButtonActionHonor", "wait 0.1");
+		Assert.Equal("50", Cash("CurrentHonor"));
+		Assert.Equal("Y", Key("BlackDoveCreateState"));
+		Assert.Equal("Black", Find<csDoveController>().mDoveState);
+		Assert.Null(Find<csBlackDoveCreatePopup>());
+	}
+
+	// J21: the quest popup shows three open slots; the fourth is bought for gems.
+	[Fact]
+	public void J21_QuestPopupBuysTheNextQuestSlot()
+	{
+		ToLaterBattle();
+		Give("CurrentGem", "100");
+		Run("call csMainGameController ButtonActionShowQuestPopup", "wait 0.1");
+		csQuestPopupController popup = Find<csQuestPopupController>();
+		int price = int.Parse(popup.mQuestList[3].mPriceLabel.text);
+		popup.mQuestList[3].ButtonActionSlotOpen();
+		Assert.Equal("Y", Key("QuestSlotOpen_3"));
+		Assert.Equal((100 - price).ToString(), Cash("CurrentGem"));
+	}
+
+	// J22: with this week's quests 1-7 drawn (the weekly reset that draws them is not in the code; see the report) the
+	// 20th chest opened completes quest 4 and its gold reward is claimed on the week tab.
+	[Fact]
+	public void J22_WeeklyChestQuestCompletesAndPays()
+	{
+		ToLaterBattle();
+		for (int i = 1; i <= 7; i++)
+		{
+			csPlayerSecure.GetInstance().SetString("WeekQuset_0" + i + "_State", "Y");
+			csPlayerSecure.GetInstance().SetString("WeekQuset_0" + i + "_MaxCount", csGameInfoController.GetInstance().GetItemXmlInfo("WeekQuest", i.ToString(), "MaxCount"));
+		}
+		csPlayerSecure.GetInstance().SetString("WeekQuset_04_Count", "19");
+		OpenChest();
+		Assert.Equal("20", Key("WeekQuset_04_Count"));
+		int gold = int.Parse(Cash("CurrentGold"));
+		Run("call csMainGameController ButtonActionShowQuestPopup", "wait 0.1", "call csQuestPopupController ButtonActionWeekOn");
+		Find<csWeekQuestBaseController>().mQuestList[4].ButtonActionInfo();
+		Run("call csWeekQuestBaseController ButtonActionRewardGet");
+		Assert.Equal("Y", Key("WeekQuset_04_RewardGet"));
+		Assert.Equal(gold + 20000, int.Parse(Cash("CurrentGold")));
+	}
+
+	// J23: the shop opens on its gem tab and switches to chests, packages, incentives and pets, then closes.
+	[Fact]
+	public void J23_ShopTabsSwitchAndClose()
+	{
+		ToHouse();
+		Run("call csMainGameController ButtonActionShowShop", "wait 0.1");
+		Assert.NotNull(Find<csShopItemBaseController>());
+		Run("call csShopController TapChest", "wait 0.1");
+		Assert.NotNull(Find<csShopChestBaseController>());
+		Assert.Null(Find<csShopItemBaseController>());
+		Run("call csShopController TapPakage", "wait 0.1");
+		Assert.NotNull(Find<csEventPopupController>());
+		Run("call csShopController TapIncentive", "wait 0.1");
+		Assert.NotNull(Find<csIncentiveController>());
+		Run("call csShopController TapPet", "wait 0.1");
+		Assert.NotNull(Find<csPetBasePopupController>());
+		Run("call csShopController ButtonActionClose", "wait 0.1");
+		Assert.Null(Find<csShopController>());
+	}
+
+	// J24: buying gems goes to the store, which answers "not paid": no gems, no purchase counted, no bonus slot used.
+	[Fact]
+	public void J24_GemPurchaseStaysUnpaid()
+	{
+		ToHouse();
+		Run("call csMainGameController ButtonActionShowShop", "wait 0.1",
+			"listen csChargeBaseController ButtonActionListener RESULT=INAPP_5500",
+			"listen csChargeBaseController ButtonActionListener RESULT=INAPP_Event_1", "wait 2");
+		Assert.Equal("0", Cash("CurrentGem"));
+		Assert.Equal("0", Cash("InAppCount"));
+		Assert.NotEqual("Y", Key("ShopEvent_Type_1"));
+	}
+
+	// J25: the package tab trades 250 gems for 500 honor and 3 gems for the hero speed-up; the month package (store)
+	// stays unpaid.
+	[Fact]
+	public void J25_PackageTabGemDealsAndUnpaidPackage()
+	{
+		ToHouse();
+		Give("CurrentGem", "253");
+		Run("call csMainGameController ButtonActionShowShop", "wait 0.1", "call csShopController TapPakage", "wait 0.1",
+			"call csEventPopupController ButtonActionSlot_2");
+		Yes();
+		Assert.Equal("500", Cash("CurrentHonor"));
+		Run("call csEventPopupController ButtonActionSlot_1");
+		Yes();
+		Assert.Equal("Y", Key("HeroSpeedUpState"));
+		Assert.Equal("0", Cash("CurrentGem"));
+		Run("call csEventPopupController ButtonActionSlot_3", "wait 2");
+		Assert.NotEqual("Y", Key("EventSlot_3"));
+		Assert.Equal("0", Cash("CurrentGem"));
+	}
+
+	// J26: a shop box held in stock opens at once from the chest tab and pays out.
+	[Fact]
+	public void J26_ShopBoxOpensFromTheChestTab()
+	{
+		ToHouse();
+		Give("ShopFreeBox", "1");
+		Run("call csMainGameController ButtonActionShowShop", "wait 0.1", "call csShopController TapChest", "wait 0.1",
+			"call csShopChestBaseController ButtonActionShopBoxGet", "wait 0.1",
+			"call csChestOpenController ButtonActionBoxOpen", "listen csChestOpenController BoxOpen");
+		Assert.Equal("0", Cash("ShopFreeBox"));
+		for (int i = 0; i < 6; i++)
+			Run("call csChestOpenController ButtonActionNextItem");
+		Run("call csChestOpenController ButtonActionYes", "wait 0.1");
+		Assert.Null(Find<csChestOpenController>());
+		Assert.True(Cash("CurrentGold") != "0" || Cash("CurrentGem") != "0" || Cash("CurrentHonor") != "0"
+			|| csGameInfoController.GetInstance().GetItemCount("Item") != "0");
+	}
+
+	// J27: the revive-time boost costs 20 honor, then 70 for its second level; each level shortens the revive.
+	[Fact]
+	public void J27_BuyReviveTimeBoostTwice()
+	{
+		ToHouse();
+		Give("CurrentHonor", "100");
+		Run("call csMainGameController ButtonActionShowShop", "wait 0.1",
+			"listen csShopItemBaseController ButtonActionListener RESULT=DieTimeAdd",
+			"listen csShopItemBaseController ButtonActionListener RESULT=DieTimeAdd");
+		Assert.Equal("10", Cash("CurrentHonor"));
+		Assert.Equal("2", Cash("DieTimeAddCount"));
+		Assert.Equal(0.15f, float.Parse(Cash("DieTimeAdd")), 3);
+	}
+
+	// J28: a salary of 1,000,000 claims the first incentive (30,000 gold) once; the next tier waits for more salary.
+	[Fact]
+	public void J28_ClaimTheFirstIncentiveOnce()
+	{
+		ToHouse();
+		Give("YearSalary", "1000000");
+		Run("call csMainGameController ButtonActionShowShop", "wait 0.1", "call csShopController TapIncentive", "wait 0.1",
+			"call csIncentiveController ButtonActionGet", "call csIncentiveController ButtonActionGet", "wait 0.1");
+		Assert.Equal("30000", Cash("CurrentGold"));
+		Assert.Equal("Y", Key("GetIncentiveState_0"));
+		Assert.Equal("Count_1", Key("GetIncentiveCount"));
+		Assert.NotNull(Find<csGetIncentivePopup>());
 	}
 }

@@ -1,0 +1,229 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using Player;
+using UnityEngine;
+using Xunit;
+
+// Jobs J01-J07: the start (intro, language, server and cloud copies), the story, the tutorial and the pause.
+public class StartJobsTests
+{
+	StringWriter mOut = new StringWriter();
+
+	static T Find<T>() where T : Component
+	{
+		return EngineHost.AllObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<T>()).FirstOrDefault(c => c != null);
+	}
+
+	static string Key(string _key)
+	{
+		return csPlayerSecure.GetInstance().GetString(_key);
+	}
+
+	static void Set(string _key, string _value)
+	{
+		csPlayerSecure.GetInstance().SetString(_key, _value);
+	}
+
+	// A player who has done the tutorial.
+	static void Returning()
+	{
+		Set("CURRENT_PLAYER_LANGUAGE", "en");
+		Set("TutorialSate", "Y");
+	}
+
+	static void Load(string _scene)
+	{
+		EngineHost.LoadScene(_scene);
+		EngineHost.Run(1f);
+	}
+
+	void Run(params string[] _lines)
+	{
+		foreach (string _line in _lines)
+			PlayerLoop.Execute(_line, mOut);
+		Assert.DoesNotContain("error:", mOut.ToString());
+		Assert.DoesNotContain("Exception", mOut.ToString());
+	}
+
+	[Fact]
+	public void J01_IntroGoesOnToTheHouseWhenTheServerIsDown()
+	{
+		TestEnv.Fresh();
+		var _listener = new TcpListener(IPAddress.Loopback, 0);
+		_listener.Start();
+		string _closed = "http://127.0.0.1:" + ((IPEndPoint)_listener.LocalEndpoint).Port;
+		_listener.Stop();
+		Environment.SetEnvironmentVariable("GAME_SERVER", _closed);
+		try
+		{
+			Set("HouseState", "Y");
+			Returning();
+			Load("SceneIntro");
+		}
+		finally
+		{
+			TestEnv.StartServer();
+		}
+
+		Assert.True(Find<csMainGameController>().mHouseState);
+		Assert.Equal("Hero_77", Key("WantedKey"));
+		Assert.Null(Find<csIntroController>());
+	}
+
+	[Fact]
+	public void J02_LanguageChosenInTheOptionsRestartsTheGameInIt()
+	{
+		TestEnv.Fresh();
+		TestEnv.StartServer();
+		Returning();
+		Load("SceneBattle");
+		csMainGameController _before = Find<csMainGameController>();
+
+		_before.ButtonActionShowOptionPopup();
+		csLanguagePopupController _language = Find<csLanguagePopupController>();
+		_language.ButtonActionFr();
+		_language.ButtonActionOk();
+		EngineHost.Run(1f);
+
+		Assert.Equal("fr", Key("CURRENT_PLAYER_LANGUAGE"));
+		Assert.True(_before == null);
+		Assert.NotNull(Find<csMainGameController>());
+		Assert.Null(Find<csLanguagePopupController>());
+	}
+
+	[Fact]
+	public void J03_ServerCopyChosenAtTheStartReplacesThisDevicesData()
+	{
+		TestEnv.Fresh();
+		TestEnv.StartServer();
+		csStringUtill.SetUniqueKeyCloud("start-load-user");
+		Returning();
+		Set("UserNickName", "keeper");
+		csPlayerInfoManager.GetInstance().SetHeroInfo(0, "Level", "9", false);
+		WWWForm _form = new WWWForm();
+		_form.AddField("userId", "start-load-user");
+		_form.AddField("deviceGameData", csDataReadWriteManager.GetInstance().GetGameData());
+		new WWW("http://api.game.example:8888/check/insertGameData", _form);
+		Set("UserNickName", "device");
+		csPlayerInfoManager.GetInstance().SetHeroInfo(0, "Level", "1", false);
+
+		Load("SceneIntro");
+		csDataVersionCheckPopup _popup = Find<csDataVersionCheckPopup>();
+		Assert.Equal("device (start-load-user)", _popup.mFirstUserIdLabel.text);
+		_popup.ButtonActionDataLoadServer();
+		_popup.ButtonActionDataLoad();
+		EngineHost.Run(1f);
+
+		Assert.Equal("keeper", Key("UserNickName"));
+		Assert.Equal("9", csPlayerInfoManager.GetInstance().GetHeroInfo(0, "Level"));
+		Assert.Equal("1", csStringUtill.GetCurrentUserDataVersion());
+		Assert.Null(Find<csDataVersionCheckPopup>());
+		Assert.NotNull(Find<csMainGameController>());
+	}
+
+	[Fact]
+	public void J04_CloudSaveStaysOnTheDeviceWhileGooglePlayRefusesSignIn()
+	{
+		TestEnv.Fresh();
+		TestEnv.StartServer();
+		Returning();
+		Load("SceneIntro");
+		csCashItemInfoManager.GetInstance().AddItemCount("CurrentGem", "30", false);
+
+		// Spending gems backs the data up to the cloud save: the payload is built, nothing is sent.
+		csCashItemInfoManager.GetInstance().SubItemCount("CurrentGem", "5", false);
+
+		Assert.False(Social.localUser.authenticated);
+		Assert.False(GPGSMng.GetInstance().bLogin);
+		Assert.Equal(string.Empty, csStringUtill.GetUniqueKeyCloud());
+		Assert.Contains("Cash_25", csDataSaveLoadController.GetInstance().GetSaveData());
+	}
+
+	[Fact]
+	public void J05_StoryOfTheNextMapSendsTheBattleThere()
+	{
+		TestEnv.Fresh();
+		TestEnv.StartServer();
+		Set("StorySceneNumber", "Number_2");
+		Set("MapNumber", "Number_1");
+		Returning();
+		Load("SceneStory");
+		csStorySceneController _story = Find<csStorySceneController>();
+		Assert.Equal("Act 2  The Orc Hills", _story.mActNameLabel.text);
+
+		_story.Listener("BlackCover");
+		EngineHost.Run(15f);
+		Assert.Equal("Bigger pay. Now go!", _story.mRightTalkLabel.text);
+		_story.Listener("BlackCover");
+		_story.Listener("MoveMap");
+		EngineHost.Run(1f);
+
+		Assert.Equal("Number_2", Key("MapNumber"));
+		Assert.Equal("Battle", Key("MapState_1"));
+		Assert.Equal(2, Find<csEnemyCreateController>().mMapNumber);
+	}
+
+	// A new player plays the whole tutorial; the town button (csMapButtonController) does not yet send
+	// its "TutorialEnd", so the script sends it.
+	[Fact]
+	public void J06_TutorialPaysTenGemsThenEndsAndStartsTheBattle()
+	{
+		TestEnv.Fresh();
+		TestEnv.StartServer();
+		PlayerLoop.Start(mOut);
+		string _next = "wait 4|call csTutorialController ButtonActionEnter|wait 0.1";
+		string _script = "call csLanguagePopupController ButtonActionEn|call csLanguagePopupController ButtonActionOk|wait 1"
+			+ "|listen csStorySceneController BlackCover|listen csStorySceneController BlackCover|listen csStorySceneController MoveMap|"
+			+ _next + "|" + _next + "|call csTutorialController ButtonActionAdviceSuccess"
+			+ "|listen csTutorialAnimationController HeroAnimationEnd|" + _next
+			+ "|listen csTutorialAnimationController MoveAnimationEnd|" + _next
+			+ "|listen csTutorialAnimationController AttackAnimationEnd|" + _next
+			+ "|listen csTutorialAnimationController SkillAnimationEnd|wait 2|" + _next + "|" + _next;
+		Run(_script.Split('|'));
+		Assert.Equal("10", csCashItemInfoManager.GetInstance().GetItemCount("CurrentGem"));
+
+		_script = "call csChestButtonSetting ButtonActionBoxGet|" + _next
+			+ "|call csBottomTapController ButtonActionTapItem|call csHeroItemButton ButtonActionShow|call csHeroItemButton ButtonActionShow"
+			+ "|call csBoxInfoController ButtonActionGemOpen|listen csBoxInfoController GemOpenYes|call csChestOpenController ButtonActionBoxOpen"
+			+ "|listen csChestOpenController BoxOpen|call csChestOpenController ButtonActionNextItem|call csChestOpenController ButtonActionNextItem"
+			+ "|call csChestOpenController ButtonActionNextItem|call csChestOpenController ButtonActionYes|" + _next
+			+ "|call csBottomTapController ButtonActionTapHero|call csMainGameController ShowHeroBuyPopup|wait 0.1"
+			+ "|listen csHeroBuyController ButtonActionListener RESULT=1|call csHeroBuyController ButtonActionClose"
+			+ "|call csBottomTapController ButtonActionTapMap|listen csTutorialController TutorialEnd|" + _next + "|" + _next;
+		Run(_script.Split('|'));
+
+		Assert.Equal("Y", Key("TutorialSate"));
+		Assert.Equal(2, csPlayerInfoManager.GetInstance().GetHeroCount());
+		Assert.Null(Find<csTutorialController>());
+		Assert.NotEmpty(Find<csEnemyCreateController>().mEnemyContainer);
+	}
+
+	[Fact]
+	public void J07_PauseOfThreeMinutesRestartsFromTheIntro()
+	{
+		TestEnv.Fresh();
+		TestEnv.StartServer();
+		Returning();
+		Load("SceneBattle");
+		csMainGameController _main = Find<csMainGameController>();
+		MethodInfo _pause = typeof(csMainGameController).GetMethod("OnApplicationPause", BindingFlags.Instance | BindingFlags.NonPublic);
+
+		Assert.Equal(string.Empty, Key("IntroSceneState"));
+		_pause.Invoke(_main, new object[] { true });
+		Assert.StartsWith("Time_", Key("QuitServerTime"));
+		// Three minutes in the background.
+		FieldInfo _start = typeof(csMainGameController).GetField("mPauseStartTime", BindingFlags.Instance | BindingFlags.NonPublic);
+		_start.SetValue(_main, (int)_start.GetValue(_main) - 180);
+		_pause.Invoke(_main, new object[] { false });
+		EngineHost.Run(1f);
+
+		// The intro ran again (it marks the battle it opens) and opened a new battle.
+		Assert.Equal("N", Key("IntroSceneState"));
+		Assert.True(_main == null);
+		Assert.NotNull(Find<csMainGameController>());
+	}
+}
