@@ -115,7 +115,89 @@ public class csIntroController : MonoBehaviour
 			csPlayerSecure.GetInstance().SetString("WantedKey", FIRST_WANTED_KEY);
 		}
 
+		DailyReset();
 		MoveScene();
+	}
+
+	/// <summary>
+	/// On the first start of a day the once-a-day rewards and counts are given back (the counts as
+	/// their popups show them: "/6" job refills by ad, "/5" gold and "/3" honor ads, "/10" chest ads,
+	/// 3 lucky box tries) and the day's quest scrolls are one for each open quest slot; on the
+	/// first start of a week the weekly quests are drawn. Every start turns the time away since the
+	/// game was left into the offline reward, one gem for each 2 minutes.
+	/// </summary>
+	private void DailyReset()
+	{
+		csPlayerSecure _secure = csPlayerSecure.GetInstance();
+		if(_secure.GetString("NewPlayerState") == string.Empty && _secure.GetString("NewPlayerGetCount") == string.Empty)
+		{
+			_secure.SetString("NewPlayerState", "Y");
+		}
+
+		csTimerCheckedUtill.GetInstance().GetServerTime();
+		System.DateTime _today = System.DateTime.ParseExact(_secure.GetString("CURRENT_PLAYER_SERVER_TIME"), "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
+		if(_secure.GetString("DailyResetDate") != _today.ToString("yyyy-MM-dd"))
+		{
+			_secure.SetString("DailyResetDate", _today.ToString("yyyy-MM-dd"));
+			_secure.SetString("OneDayRewardState", "N");
+			_secure.SetString("GetMonthGemState", "N");
+			_secure.SetString("NewPlayerGetState", "N");
+			_secure.SetString("LuckBoxEnterCount", "Count_3");
+			_secure.SetString("UnityAddGoldCount", "Count_5");
+			_secure.SetString("UnityAddHonorCount", "Count_3");
+			_secure.SetString("UnityAddBoxOpenCount", "Count_10");
+			csCashItemInfoManager.GetInstance().SetItemCount("AddArbeitCountChargeCount", "6");
+			int _slot = 0;
+			while(_secure.GetString("QuestSlotOpen_" + _slot) == "Y")
+			{
+				_slot++;
+			}
+			csCashItemInfoManager.GetInstance().SetItemCount("QuestCount", _slot.ToString());
+		}
+
+		// The week starts on Monday.
+		string _week = _today.AddDays(-(((int)_today.DayOfWeek + 6) % 7)).ToString("yyyy-MM-dd");
+		if(_secure.GetString("WeekQuestDate") != _week)
+		{
+			_secure.SetString("WeekQuestDate", _week);
+			WeekQuestSetting();
+		}
+
+		string _quit = _secure.GetString("QuitServerTime").Replace("Time_", string.Empty);
+		if(_quit != string.Empty && _quit != "0")
+		{
+			int _count = (csTimerCheckedUtill.GetInstance().GetTime() - int.Parse(_quit)) / 120;
+			if(_count > 0)
+			{
+				_secure.SetString("QuitRewardState", "Y");
+				_secure.SetString("QuitRewardCount", "Count_" + _count);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Draws the week's 7 quests out of the 12 WeekQuest rows (the week tab lists the bonus row and
+	/// 7 quests; the bonus needs the 7 rewards); the last week's progress and rewards are cleared.
+	/// </summary>
+	private void WeekQuestSetting()
+	{
+		List<string> _keys = new List<string>();
+		csPlayerSecure.GetInstance().SetString("WeekQuset_00_RewardGet", "N");
+		for(int i = 1; i < 13; i++)
+		{
+			_keys.Add(i.ToString());
+			csPlayerSecure.GetInstance().SetString("WeekQuset_0" + i + "_State", "N");
+			csPlayerSecure.GetInstance().SetString("WeekQuset_0" + i + "_MaxCount", string.Empty);
+			csPlayerSecure.GetInstance().SetString("WeekQuset_0" + i + "_Count", "0");
+			csPlayerSecure.GetInstance().SetString("WeekQuset_0" + i + "_RewardGet", "N");
+		}
+		for(int i = 0; i < 7; i++)
+		{
+			string _key = _keys[Random.Range(0, _keys.Count)];
+			_keys.Remove(_key);
+			csPlayerSecure.GetInstance().SetString("WeekQuset_0" + _key + "_State", "Y");
+			csPlayerSecure.GetInstance().SetString("WeekQuset_0" + _key + "_MaxCount", csGameInfoController.GetInstance().GetItemXmlInfo("WeekQuest", _key, "MaxCount"));
+		}
 	}
 
 	private void EventSetting(Dictionary<string, string> _info)

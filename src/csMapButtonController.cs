@@ -97,11 +97,17 @@ public class csMapButtonController : csEventReceiver
 	}
 
 	/// <summary>
-	/// Back to the house scene; a tower, dome or lucky box run cannot be left this way.
+	/// Back to the house scene; a tower, dome or lucky box run cannot be left this way. During the
+	/// tutorial the town button is its last step ("TutorialGoTown" points at it): it ends the tutorial.
 	/// </summary>
 	public void ButtonActionHome()
 	{
 		csBGMManager.PlayEffect("Sound_0_01_button1");
+		if(csPlayerSecure.GetInstance().GetString("TutorialSate") != "Y" && mMainController.mTutorialListener != null)
+		{
+			mMainController.mTutorialListener.Listener("TutorialEnd");
+			return;
+		}
 		if(mMainController.mEnemyCreateController.IsSpecialStage())
 		{
 			mMainController.ShowSysMessage(LO.UILabelString("Text_1_259"), 3.0f);

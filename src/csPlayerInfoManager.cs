@@ -241,6 +241,12 @@ public class csPlayerInfoManager
 		SaveList("Quest", false);
 	}
 
+	public void AddQuestInfo(Dictionary<string, string> _info)
+	{
+		GetList("Quest").Add(new Dictionary<string, string>(_info));
+		SaveList("Quest", false);
+	}
+
 	public void RemoveQuestInfo(int _index)
 	{
 		GetList("Quest").RemoveAt(_index);

@@ -299,11 +299,87 @@ public class csPopupController : MonoBehaviour
 		}
 	}
 
-	// The white dove brings the quests; caught, it is not brought back at the next start.
+	// The white dove brings a quest scroll while the day's scrolls last and the next quest slot is
+	// open; caught, it is not brought back at the next start.
 	public void QuestScrollPopupCreate()
 	{
 		csPlayerSecure.GetInstance().SetString("WhiteDoveCreateState", "N");
+		int _quest = csPlayerInfoManager.GetInstance().GetQuestCount();
+		if(int.Parse(csCashItemInfoManager.GetInstance().GetItemCount("QuestCount")) > 0 && csPlayerSecure.GetInstance().GetString("QuestSlotOpen_" + _quest) == "Y")
+		{
+			csPlayerInfoManager.GetInstance().AddQuestInfo(MakeQuestInfo());
+			csCashItemInfoManager.GetInstance().SubItemCount("QuestCount", "1");
+		}
 		QuestPopupCreate();
+	}
+
+	/// <summary>
+	/// A quest on the maps opened so far: kill 30 of one of their monsters for gold, 3 of one of
+	/// their bosses (named by its Quest table row) for honor, or reach floor 10 of the castle tower
+	/// for honor. The rewards grow with the maps opened.
+	/// </summary>
+	private Dictionary<string, string> MakeQuestInfo()
+	{
+		string _open = csPlayerSecure.GetInstance().GetString("MapOpenCount").Replace("Count_", string.Empty);
+		int _openCount = _open == string.Empty ? 1 : int.Parse(_open);
+		List<string> _monster = new List<string>();
+		List<string> _boss = new List<string>();
+		Dictionary<string, Dictionary<string, string>> _map = csPlayerInfoManager.GetInstance().GetXmlData("Map");
+		foreach(string _key in _map.Keys)
+		{
+			if(int.Parse(_key.Split('_')[1]) <= _openCount)
+			{
+				if(_map[_key]["MonsterComing"] != "NULL")
+				{
+					_monster.AddRange(_map[_key]["MonsterComing"].Split('_'));
+				}
+				if(_map[_key]["BossComing"] != "NULL")
+				{
+					_boss.Add(_map[_key]["BossComing"]);
+				}
+			}
+		}
+		List<string> _middle = new List<string>();
+		foreach(KeyValuePair<string, Dictionary<string, string>> _row in csPlayerInfoManager.GetInstance().GetXmlData("Quest"))
+		{
+			if(_boss.Contains(_row.Value["EnemyKey"]))
+			{
+				_middle.Add(_row.Key);
+			}
+		}
+
+		Dictionary<string, string> _info = new Dictionary<string, string>();
+		int _type = Random.Range(0, 3);
+		if(_type == 1 && _middle.Count > 0)
+		{
+			string _key = _middle[Random.Range(0, _middle.Count)];
+			_info.Add("Key", _key);
+			_info.Add("Type", "Middle");
+			_info.Add("Count", "3");
+			_info.Add("EnemyKey", _key);
+			_info.Add("RewardType", "Honor");
+			_info.Add("RewardValue", (50 * _openCount).ToString());
+		}
+		else if(_type == 2 || _monster.Count == 0)
+		{
+			_info.Add("Key", "Wave");
+			_info.Add("Type", "Wave");
+			_info.Add("Count", "10");
+			_info.Add("RewardType", "Honor");
+			_info.Add("RewardValue", (100 * _openCount).ToString());
+		}
+		else
+		{
+			string _key = _monster[Random.Range(0, _monster.Count)];
+			_info.Add("Key", _key);
+			_info.Add("Type", "Monster");
+			_info.Add("Count", "30");
+			_info.Add("EnemyKey", _key);
+			_info.Add("RewardType", "Gold");
+			_info.Add("RewardValue", (5000 * _openCount).ToString());
+		}
+		_info.Add("CurrentCount", "0");
+		return _info;
 	}
 
 	public void ShopPopupCreate()

@@ -368,4 +368,57 @@ public class HouseJobsTests
 		Assert.Equal("Count_1", Key("GetIncentiveCount"));
 		Assert.NotNull(Find<csGetIncentivePopup>());
 	}
+
+	// J29: the dodo pet is bought for 700 gems (7 days), equipped, and follows the heroes into the next battle.
+	[Fact]
+	public void J29_BuyEquipPetAndSeeItInBattle()
+	{
+		ToHouse();
+		Give("CurrentGem", "700");
+		Run("call csMainGameController ButtonActionShowShop", "wait 0.1", "call csShopController TapPet", "wait 0.1",
+			"listen csPetBasePopupController ButtonActionListener RESULT=0", "listen csPetBasePopupController PetBuy");
+		Yes();
+		Assert.Equal("Y", Key("Pet_0_BuyState"));
+		Assert.Equal("0", Cash("CurrentGem"));
+		Run("listen csPetBasePopupController ButtonActionListener RESULT=0", "call csShopController ButtonActionClose",
+			"call csMainGameController ButtonActionMainMove", "listen csHouseController MoveMent", "wait 2");
+		Assert.Equal("Y", Key("Pet_0_EquipState"));
+		Assert.Equal("1", Find<csPetMoveController>().mPetIndex);
+	}
+
+	// J30: free charge needs a signed-in player (sign-in is refused here, so it stays covered); with an id from an
+	// earlier sign-in it shows level 1 at 0/60 points from the server, and the offerwalls credit nothing.
+	[Fact]
+	public void J30_FreeChargeCoveredThenShowsServerPoints()
+	{
+		ToHouse();
+		Run("call csMainGameController ButtonActionShowShop", "wait 0.1", "call csShopController ButtonActionFreeCharge", "wait 0.1");
+		Assert.True(Find<csFreeChargePopup>().mCoverObj.activeSelf);
+		Run("call csShopController ButtonActionClose", "call csShopController ButtonActionClose", "wait 0.1");
+		csStringUtill.SetUniqueKeyCloud("cloud-j30");
+		Run("call csMainGameController ButtonActionShowShop", "wait 0.1", "call csShopController ButtonActionFreeCharge", "wait 1",
+			"call csFreeChargePopup ButtonActionGetItem", "call csFreeChargePopup ButtonActionTnk",
+			"call csFreeChargePopup ButtonActionPopcon", "call csFreeChargePopup ButtonActionTapjoy",
+			"call csFreeChargePopup ButtonActionNas", "wait 1");
+		csFreeChargePopup popup = Find<csFreeChargePopup>();
+		Assert.False(popup.mCoverObj.activeSelf);
+		Assert.Equal("0/60", popup.mPointLabel.text);
+		Assert.Equal("0", Cash("CurrentGem"));
+	}
+
+	// J31: the purchase-reward bar of a signed-in player reads 0/40 from the server; as purchases stay unpaid no
+	// point is added and no reward can be taken.
+	[Fact]
+	public void J31_InappChargeRewardStaysEmpty()
+	{
+		ToHouse();
+		csStringUtill.SetUniqueKeyCloud("cloud-j31");
+		Run("call csMainGameController ButtonActionShowShop", "wait 0.1",
+			"listen csChargeBaseController ButtonActionListener RESULT=INAPP_20000", "wait 1",
+			"call csInappChargeRewardPopup ButtonActionGetReward", "call csInappChargeRewardPopup CustomStart", "wait 1");
+		csInappChargeRewardPopup popup = Find<csInappChargeRewardPopup>();
+		Assert.False(popup.mCoverObj.activeSelf);
+		Assert.Equal("0/40", popup.mChargeLabel.text);
+		Assert.Equal("0", Cash("CurrentGem"));
+	}
 }
