@@ -115,6 +115,32 @@ public class csPlayerInfoManager
 	}
 
 	/// <summary>
+	/// Gives the hero _key (a mailed hero): one more copy of a hero the player has (battle, house or
+	/// stored), else a new battle hero in the next open hero slot; false when no slot is open.
+	/// </summary>
+	public bool AddHero(string _key)
+	{
+		for (int i = 0; i < 3; i++)
+		{
+			int _index = FindKey(LIST_NAME[i], _key);
+			if (_index != -1)
+			{
+				Dictionary<string, string> _info = GetList(LIST_NAME[i])[_index];
+				_info["HeroCount"] = (int.Parse(_info["HeroCount"]) + 1).ToString();
+				SaveList(LIST_NAME[i], false);
+				return true;
+			}
+		}
+		if (csPlayerSecure.GetInstance().GetString("OpenHeroButtonSlot_" + GetHeroCount()) != "Y")
+		{
+			return false;
+		}
+		GetList("Hero").Add(MakeHeroInfo(_key));
+		SaveList("Hero", false);
+		return true;
+	}
+
+	/// <summary>
 	/// Index of the battle hero with this key, -1 when the player has none.
 	/// </summary>
 	public int HaveHeroState(string _key)

@@ -129,14 +129,7 @@ public class csPopupController : MonoBehaviour
 
 	public void CreateMailBox()
 	{
-		csSolrofenMailController _mail = CreatePopup("ui/MailBoxPanel").GetComponent<csSolrofenMailController>();
-		_mail.LoadMailData(delegate(List<Dictionary<string, string>> _list)
-		{
-			if(_mail != null)
-			{
-				_mail.mInfoContainer = _list;
-			}
-		});
+		CreatePopup("ui/MailBoxPanel").GetComponent<csMailBoxController>().ShowMailBox();
 	}
 
 	/// <summary>

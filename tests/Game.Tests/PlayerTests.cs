@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Player;
 using UnityEngine;
@@ -5,8 +6,8 @@ using Xunit;
 
 public class PlayerTests
 {
-	// The Player's own loop fed the commands of the example script: a new player from the intro through the story
-	// and the first battle to the house, and from the house back into a battle.
+	// The Player's own loop fed the example script: a new player from the intro through the story and the
+	// first battle with its tutorial to the house, and from the house back into a battle.
 	[Fact]
 	public void PlaysFromTheIntroThroughTheHouseIntoABattle()
 	{
@@ -14,43 +15,20 @@ public class PlayerTests
 		TestEnv.StartServer();
 		StringWriter output = new StringWriter();
 		PlayerLoop.Start(output);
-		string[] script = {
-			"show",
-			"call csLanguagePopupController ButtonActionEn",
-			"call csLanguagePopupController ButtonActionOk",
-			"wait 1",
-			"show",
-			"listen csStorySceneController ComicBook_1",
-			"listen csStorySceneController ComicBook_2",
-			"listen csStorySceneController ComicBook_3",
-			"listen csStorySceneController ComicBook_4",
-			"listen csStorySceneController ComicBook_5",
-			"listen csStorySceneController ComicBook_6",
-			"listen csStorySceneController ComicBook_7",
-			"listen csStorySceneController ComicBook_8",
-			"listen csStorySceneController BlackCover",
-			"wait 25",
-			"show",
-			"listen csStorySceneController BlackCover",
-			"listen csStorySceneController MoveMap",
-			"wait 1",
-			"show",
-			"call csBottomTapController ButtonActionTapMap",
-			"call csMapButtonController ButtonActionHome",
-			"wait 1",
-			"show",
-			"call csMainGameController ButtonActionMainMove",
-			"listen csHouseController MoveMent",
-			"wait 1",
-			"show",
-		};
+		// the README's example script, as the Player reads it
+		string[] script = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "example.txt"));
 		foreach (string line in script)
-			Assert.True(PlayerLoop.Execute(line, output));
-		Assert.False(PlayerLoop.Execute("quit", output));
+		{
+			if (line == "quit")
+				Assert.False(PlayerLoop.Execute(line, output));
+			else
+				Assert.True(PlayerLoop.Execute(line, output));
+		}
 
 		string text = output.ToString();
 		Assert.DoesNotContain("error:", text);
-		// the story typed its dialogue, then the house showed its own labels
+		// the story typed its dialogue, the tutorial ended, then the house showed its own labels
+		Assert.Equal("Y", csPlayerSecure.GetInstance().GetString("TutorialSate"));
 		Assert.Contains("TalkLabel: ", text);
 		Assert.Contains("HouseController/", text);
 		Assert.Contains(EngineHost.AllObjects(), go => go.activeInHierarchy && go.GetComponent<csEnemyCreateController>() != null);

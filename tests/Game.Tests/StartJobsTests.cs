@@ -167,8 +167,7 @@ public class StartJobsTests
 		Assert.Equal(2, Find<csEnemyCreateController>().mMapNumber);
 	}
 
-	// A new player plays the whole tutorial; the town button (csMapButtonController) does not yet send
-	// its "TutorialEnd", so the script sends it.
+	// A new player plays the whole tutorial; its last step is the map tab's town button.
 	[Fact]
 	public void J06_TutorialPaysTenGemsThenEndsAndStartsTheBattle()
 	{
@@ -193,7 +192,7 @@ public class StartJobsTests
 			+ "|call csChestOpenController ButtonActionNextItem|call csChestOpenController ButtonActionYes|" + _next
 			+ "|call csBottomTapController ButtonActionTapHero|call csMainGameController ShowHeroBuyPopup|wait 0.1"
 			+ "|listen csHeroBuyController ButtonActionListener RESULT=1|call csHeroBuyController ButtonActionClose"
-			+ "|call csBottomTapController ButtonActionTapMap|listen csTutorialController TutorialEnd|" + _next + "|" + _next;
+			+ "|call csBottomTapController ButtonActionTapMap|call csMapButtonController ButtonActionHome|" + _next + "|" + _next;
 		Run(_script.Split('|'));
 
 		Assert.Equal("Y", Key("TutorialSate"));
