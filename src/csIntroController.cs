@@ -147,6 +147,8 @@ public class csIntroController : MonoBehaviour
 			_secure.SetString("UnityAddHonorCount", "Count_3");
 			_secure.SetString("UnityAddBoxOpenCount", "Count_10");
 			csCashItemInfoManager.GetInstance().SetItemCount("AddArbeitCountChargeCount", "6");
+			// A new player's open quest slots are set when the player data is first read.
+			csPlayerInfoManager.GetInstance();
 			int _slot = 0;
 			while(_secure.GetString("QuestSlotOpen_" + _slot) == "Y")
 			{

@@ -35,6 +35,9 @@ namespace Player
 		const float FrameTime = 1f / 30f;
 		const int StartFrames = 5;
 
+		// The purchase and its delivery: only a paid order from the billing plug-in reaches them, never a command.
+		static readonly string[] PurchaseSide = { "csSolrofenInAppManager", "csInAppItemController", "csInAppItemManager" };
+
 		public const string Usage = "usage: wait S | call Type Method [args] | listen Type tag [key=value ...] | show | quit";
 
 		/// <summary>Loads the first scene and runs a few frames, as the player does when the app opens.</summary>
@@ -227,6 +230,11 @@ namespace Player
 			if (type == null)
 			{
 				output.WriteLine("error: no script type " + typeName);
+				return null;
+			}
+			if (Array.IndexOf(PurchaseSide, type.Name) >= 0)
+			{
+				output.WriteLine("error: " + typeName + " answers only the billing plug-in, not a finger");
 				return null;
 			}
 			foreach (GameObject go in EngineHost.AllObjects())

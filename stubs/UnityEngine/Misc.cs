@@ -331,9 +331,3 @@ namespace UnityEngine.Advertisements
 		}
 	}
 }
-
-namespace UnityEngine.UI
-{
-	// The game imports this namespace without using anything from it.
-	public abstract class Graphic : MonoBehaviour { }
-}
