@@ -242,7 +242,8 @@ public class csEnemyCreateController : MonoBehaviour
 			}
 		}
 
-		if(GetMapRow(mMapNumber, mStageNumber + 1) != null)
+		// A dome's rows hold its two maps of 25 stages (the second entered at 26, open once 25 is cleared).
+		if(GetMapRow(mMapNumber, mStageNumber + 1) != null && !(mStageKind == "Davil" && mStageNumber % 25 == 0))
 		{
 			mStageNumber++;
 			if(mStageKind == "Map")

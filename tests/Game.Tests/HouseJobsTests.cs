@@ -21,12 +21,33 @@ public class HouseJobsTests
 			"listen csStorySceneController MoveMap", "wait 1");
 	}
 
-	// ... and from the battle home to the house, the tutorial taken as done (its guide blocks every other button).
+	// ... the tutorial played through (its chest, the hero shop, the town button that ends it), then home to the house.
+	static readonly string[] Tutorial = {
+		"wait 4", "call csTutorialController ButtonActionEnter", "wait 0.1", "wait 4", "call csTutorialController ButtonActionEnter",
+		"wait 0.1", "call csTutorialController ButtonActionAdviceSuccess", "listen csTutorialAnimationController HeroAnimationEnd",
+		"wait 4", "call csTutorialController ButtonActionEnter", "wait 0.1", "listen csTutorialAnimationController MoveAnimationEnd",
+		"wait 4", "call csTutorialController ButtonActionEnter", "wait 0.1", "listen csTutorialAnimationController AttackAnimationEnd",
+		"wait 4", "call csTutorialController ButtonActionEnter", "wait 0.1", "listen csTutorialAnimationController SkillAnimationEnd",
+		"wait 2", "wait 4", "call csTutorialController ButtonActionEnter", "wait 0.1", "wait 4", "call csTutorialController ButtonActionEnter",
+		"wait 0.1", "call csChestButtonSetting ButtonActionBoxGet", "wait 4", "call csTutorialController ButtonActionEnter",
+		"wait 0.1", "call csBottomTapController ButtonActionTapItem", "call csHeroItemButton ButtonActionShow",
+		"call csHeroItemButton ButtonActionShow", "call csBoxInfoController ButtonActionGemOpen", "listen csBoxInfoController GemOpenYes",
+		"call csChestOpenController ButtonActionBoxOpen", "listen csChestOpenController BoxOpen", "call csChestOpenController ButtonActionNextItem",
+		"call csChestOpenController ButtonActionNextItem", "call csChestOpenController ButtonActionNextItem", "call csChestOpenController ButtonActionYes",
+		"wait 4", "call csTutorialController ButtonActionEnter", "wait 0.1", "call csBottomTapController ButtonActionTapHero",
+		"call csMainGameController ShowHeroBuyPopup", "wait 0.1", "listen csHeroBuyController ButtonActionListener RESULT=1",
+		"call csHeroBuyController ButtonActionClose", "call csBottomTapController ButtonActionTapMap", "call csMapButtonController ButtonActionHome",
+		"wait 4", "call csTutorialController ButtonActionEnter", "wait 0.1", "wait 4", "call csTutorialController ButtonActionEnter",
+		"wait 0.1"
+	};
+
 	void ToHouse()
 	{
 		ToBattle();
-		csPlayerSecure.GetInstance().SetString("TutorialSate", "Y");
-		Run("call csBottomTapController ButtonActionTapMap", "call csMapButtonController ButtonActionHome", "wait 1");
+		Run(Tutorial);
+		Assert.Equal("Y", Key("TutorialSate"));
+		Run("call csMapButtonController ButtonActionHome", "wait 1");
+		Assert.NotNull(Find<csHouseController>());
 	}
 
 	// ... and through the house door back into a battle, past the tutorial.
@@ -70,45 +91,48 @@ public class HouseJobsTests
 		return csCashItemInfoManager.GetInstance().GetItemCount(_key);
 	}
 
-	static void Give(string _key, string _count)
+	static int Count(string _key)
 	{
-		csCashItemInfoManager.GetInstance().AddItemCount(_key, _count);
+		return int.Parse(Cash(_key));
 	}
 
 	// J12: in battle level a hero up for gold and buy a fifth hero slot; at home move the hero into the house.
 	[Fact]
 	public void J12_LevelUpOpenSlotAndMoveHeroIntoHouse()
 	{
-		ToBattle();
-		Give("CurrentGold", "1000");
+		ToLaterBattle();
+		int gold = Count("CurrentGold");
 		List<csHeroButtonDragDrop> buttons = Find<csHeroButtonController>().mListButton;
+		int price = int.Parse(buttons[0].mInfoLevelUpLabel.text);
 		buttons[0].ButtonActionHeroLevelUp();
 		Assert.Equal("2", csPlayerInfoManager.GetInstance().GetHeroInfo(0, "Level"));
+		Assert.Equal(gold - price, Count("CurrentGold"));
 		buttons[4].ButtonActionSlotOpen();
 		Yes();
 		Assert.Equal("Count_5", Key("OpenHeroButtonSlotCount"));
+		Assert.Equal(gold - price - 500, Count("CurrentGold"));
 		Run("call csBottomTapController ButtonActionTapMap", "call csMapButtonController ButtonActionHome", "wait 1");
 		buttons = Find<csHeroButtonController>().mListButton;
 		buttons[0].ButtonActionInHouse();
 		Run("wait 1");
 		Assert.Equal("Count_1", Key("HouseHeroCount"));
-		Assert.Empty(csPlayerInfoManager.GetInstance().GetHeroInfo());
+		Assert.Equal(1, csPlayerInfoManager.GetInstance().GetHouseHeroCount());
+		Assert.Single(csPlayerInfoManager.GetInstance().GetHeroInfo());
 	}
 
-	// J13: buy the first hero of the hero shop for its price, then open its info book.
+	// J13: buy the third hero of the hero shop for its price (the tutorial bought the second), then open its info book.
 	[Fact]
 	public void J13_BuyHeroAndShowItsInfo()
 	{
 		ToHouse();
-		Give("CurrentGold", "100000");
-		Give("CurrentHonor", "100000");
-		Find<csHeroButtonController>().mListButton[1].ButtonActionHeroBuy();
+		int gold = Count("CurrentGold"), honor = Count("CurrentHonor");
+		Find<csHeroButtonController>().mListButton[2].ButtonActionHeroBuy();
 		Run("wait 0.1");
-		Last<csHeroBuyController>().mListButton[1].ButtonAction();
-		Assert.Equal(2, csPlayerInfoManager.GetInstance().GetHeroInfo().Count);
-		Assert.True(int.Parse(Cash("CurrentGold")) < 100000 || int.Parse(Cash("CurrentHonor")) < 100000);
-		Find<csHeroButtonController>().mListButton[1].ButtonActionShowInfo();
-		string name = csPlayerInfoManager.GetInstance().GetXmlData("Hero", csPlayerInfoManager.GetInstance().GetHeroInfo(1, "Key"))["Name_en"];
+		Last<csHeroBuyController>().mListButton[2].ButtonAction();
+		Assert.Equal(3, csPlayerInfoManager.GetInstance().GetHeroInfo().Count);
+		Assert.True(Count("CurrentGold") < gold || Count("CurrentHonor") < honor);
+		Find<csHeroButtonController>().mListButton[2].ButtonActionShowInfo();
+		string name = csPlayerInfoManager.GetInstance().GetXmlData("Hero", csPlayerInfoManager.GetInstance().GetHeroInfo(2, "Key"))["Name_en"];
 		Assert.Equal(name, Last<csHeroInfoBookController>().mNameLabel.text);
 	}
 
@@ -142,7 +166,7 @@ public class HouseJobsTests
 	[Fact]
 	public void J14_DroppedChestGoesToTheItemListAndStartsOpening()
 	{
-		ToBattle();
+		ToLaterBattle();
 		DropAndTapChest("C");
 		Assert.Equal("1", csGameInfoController.GetInstance().GetItemCount("Box"));
 		Run("call csBottomTapController ButtonActionTapItem", "wait 0.1");
@@ -154,20 +178,21 @@ public class HouseJobsTests
 	[Fact]
 	public void J15_OpenChestAndTakeItsRewards()
 	{
-		ToBattle();
+		ToLaterBattle();
+		int gold = Count("CurrentGold");
 		OpenChest();
 		Assert.Equal("0", csGameInfoController.GetInstance().GetItemCount("Box"));
-		Assert.NotEqual("0", Cash("CurrentGold"));
+		Assert.True(Count("CurrentGold") > gold);
 		Assert.Null(Find<csChestOpenController>());
 	}
 
-	// J16: an owned item's info popup enhances it for dark gems (level 1 always succeeds).
+	// J16: an owned item's info popup enhances it for 10 dark gems (level 1 always succeeds).
 	[Fact]
 	public void J16_EnhanceAnItemFromItsInfoPopup()
 	{
 		ToHouse();
 		csGameInfoController.GetInstance().AddItemInfo("Item", new Dictionary<string, string> { { "Key", "Item_Type_01" }, { "Level", "1" } });
-		Give("CurrentDarkGem", "10");
+		csCashItemInfoManager.GetInstance().AddItemCount("CurrentDarkGem", "10");
 		Run("call csBottomTapController ButtonActionTapItem", "wait 0.1");
 		Find<csItemButtonController>().GetComponentsInChildren<csHeroItemButton>()[0].ButtonActionShow();
 		Assert.Equal("Bronze Sword", Find<csItemInfoController>().mNameLabel.text);
@@ -184,12 +209,12 @@ public class HouseJobsTests
 	{
 		ToHouse();
 		csPlayerSecure.GetInstance().SetString("Map_1_1_State", "Y");
-		Give("CurrentGold", "1000000");
+		int gold = Count("CurrentGold");
 		Run("call csMainGameController ButtonActionShowItemDevelop", "wait 0.1");
 		csItemDevlopList row = Find<csItemDevlopList>();
 		int price = int.Parse(row.mItemPrice[0].text);
 		row.ButtonActionBuy_1();
-		Assert.Equal((1000000 - price).ToString(), Cash("CurrentGold"));
+		Assert.Equal(gold - price, Count("CurrentGold"));
 		Assert.Equal("1", Cash("Item_01_Level"));
 	}
 
@@ -213,11 +238,12 @@ public class HouseJobsTests
 	public void J19_HonorAdIsNotShownAndGivesNothing()
 	{
 		ToLaterBattle();
+		int honor = Count("CurrentHonor");
 		Assert.False(csSolrofenInAppManager.GetInstance().GetEnableReadyUnityAD());
 		Run("call csMainGameController ButtonActionHonorPlus", "wait 0.1");
 		Assert.NotNull(Find<csUnityAddGetItemPopup>());
 		Run("listen csMainGameController UnityAddHonorYes", "wait 1");
-		Assert.Equal("0", Cash("CurrentHonor"));
+		Assert.Equal(honor, Count("CurrentHonor"));
 		Assert.Equal("Honor", Key("UnityAddState"));
 	}
 
@@ -226,9 +252,9 @@ public class HouseJobsTests
 	public void J20_BuyBlackDoveWithHonor()
 	{
 		ToLaterBattle();
-		Give("CurrentHonor", "150");
+		int honor = Count("CurrentHonor");
 		Run("call csMainGameController ButtonActionDove", "wait 0.1", "call csBlackDoveCreatePopup ButtonActionHonor", "wait 0.1");
-		Assert.Equal("50", Cash("CurrentHonor"));
+		Assert.Equal(honor - 100, Count("CurrentHonor"));
 		Assert.Equal("Y", Key("BlackDoveCreateState"));
 		Assert.Equal("Black", Find<csDoveController>().mDoveState);
 		Assert.Null(Find<csBlackDoveCreatePopup>());
@@ -239,13 +265,13 @@ public class HouseJobsTests
 	public void J21_QuestPopupBuysTheNextQuestSlot()
 	{
 		ToLaterBattle();
-		Give("CurrentGem", "100");
+		int gem = Count("CurrentGem");
 		Run("call csMainGameController ButtonActionShowQuestPopup", "wait 0.1");
 		csQuestPopupController popup = Find<csQuestPopupController>();
 		int price = int.Parse(popup.mQuestList[3].mPriceLabel.text);
 		popup.mQuestList[3].ButtonActionSlotOpen();
 		Assert.Equal("Y", Key("QuestSlotOpen_3"));
-		Assert.Equal((100 - price).ToString(), Cash("CurrentGem"));
+		Assert.Equal(gem - price, Count("CurrentGem"));
 	}
 
 	// J22: with this week's quests 1-7 drawn (the weekly reset that draws them is not in the code; see the report) the
@@ -295,10 +321,11 @@ public class HouseJobsTests
 	public void J24_GemPurchaseStaysUnpaid()
 	{
 		ToHouse();
+		int gem = Count("CurrentGem");
 		Run("call csMainGameController ButtonActionShowShop", "wait 0.1",
 			"listen csChargeBaseController ButtonActionListener RESULT=INAPP_5500",
 			"listen csChargeBaseController ButtonActionListener RESULT=INAPP_Event_1", "wait 2");
-		Assert.Equal("0", Cash("CurrentGem"));
+		Assert.Equal(gem, Count("CurrentGem"));
 		Assert.Equal("0", Cash("InAppCount"));
 		Assert.NotEqual("Y", Key("ShopEvent_Type_1"));
 	}
@@ -309,18 +336,18 @@ public class HouseJobsTests
 	public void J25_PackageTabGemDealsAndUnpaidPackage()
 	{
 		ToHouse();
-		Give("CurrentGem", "253");
+		int gem = Count("CurrentGem"), honor = Count("CurrentHonor");
 		Run("call csMainGameController ButtonActionShowShop", "wait 0.1", "call csShopController TapPakage", "wait 0.1",
 			"call csEventPopupController ButtonActionSlot_2");
 		Yes();
-		Assert.Equal("500", Cash("CurrentHonor"));
+		Assert.Equal(honor + 500, Count("CurrentHonor"));
 		Run("call csEventPopupController ButtonActionSlot_1");
 		Yes();
 		Assert.Equal("Y", Key("HeroSpeedUpState"));
-		Assert.Equal("0", Cash("CurrentGem"));
+		Assert.Equal(gem - 253, Count("CurrentGem"));
 		Run("call csEventPopupController ButtonActionSlot_3", "wait 2");
 		Assert.NotEqual("Y", Key("EventSlot_3"));
-		Assert.Equal("0", Cash("CurrentGem"));
+		Assert.Equal(gem - 253, Count("CurrentGem"));
 	}
 
 	// J26: a shop box held in stock opens at once from the chest tab and pays out.
@@ -328,7 +355,8 @@ public class HouseJobsTests
 	public void J26_ShopBoxOpensFromTheChestTab()
 	{
 		ToHouse();
-		Give("ShopFreeBox", "1");
+		csCashItemInfoManager.GetInstance().AddItemCount("ShopFreeBox", "1");
+		int gold = Count("CurrentGold");
 		Run("call csMainGameController ButtonActionShowShop", "wait 0.1", "call csShopController TapChest", "wait 0.1",
 			"call csShopChestBaseController ButtonActionShopBoxGet", "wait 0.1",
 			"call csChestOpenController ButtonActionBoxOpen", "listen csChestOpenController BoxOpen");
@@ -337,8 +365,7 @@ public class HouseJobsTests
 			Run("call csChestOpenController ButtonActionNextItem");
 		Run("call csChestOpenController ButtonActionYes", "wait 0.1");
 		Assert.Null(Find<csChestOpenController>());
-		Assert.True(Cash("CurrentGold") != "0" || Cash("CurrentGem") != "0" || Cash("CurrentHonor") != "0"
-			|| csGameInfoController.GetInstance().GetItemCount("Item") != "0");
+		Assert.True(Count("CurrentGold") > gold);
 	}
 
 	// J27: the revive-time boost costs 20 honor, then 70 for its second level; each level shortens the revive.
@@ -346,11 +373,11 @@ public class HouseJobsTests
 	public void J27_BuyReviveTimeBoostTwice()
 	{
 		ToHouse();
-		Give("CurrentHonor", "100");
+		int honor = Count("CurrentHonor");
 		Run("call csMainGameController ButtonActionShowShop", "wait 0.1",
 			"listen csShopItemBaseController ButtonActionListener RESULT=DieTimeAdd",
 			"listen csShopItemBaseController ButtonActionListener RESULT=DieTimeAdd");
-		Assert.Equal("10", Cash("CurrentHonor"));
+		Assert.Equal(honor - 90, Count("CurrentHonor"));
 		Assert.Equal("2", Cash("DieTimeAddCount"));
 		Assert.Equal(0.15f, float.Parse(Cash("DieTimeAdd")), 3);
 	}
@@ -360,10 +387,11 @@ public class HouseJobsTests
 	public void J28_ClaimTheFirstIncentiveOnce()
 	{
 		ToHouse();
-		Give("YearSalary", "1000000");
+		csCashItemInfoManager.GetInstance().AddItemCount("YearSalary", (1000000 - Count("YearSalary")).ToString());
+		int gold = Count("CurrentGold");
 		Run("call csMainGameController ButtonActionShowShop", "wait 0.1", "call csShopController TapIncentive", "wait 0.1",
 			"call csIncentiveController ButtonActionGet", "call csIncentiveController ButtonActionGet", "wait 0.1");
-		Assert.Equal("30000", Cash("CurrentGold"));
+		Assert.Equal(gold + 30000, Count("CurrentGold"));
 		Assert.Equal("Y", Key("GetIncentiveState_0"));
 		Assert.Equal("Count_1", Key("GetIncentiveCount"));
 		Assert.NotNull(Find<csGetIncentivePopup>());
@@ -374,12 +402,12 @@ public class HouseJobsTests
 	public void J29_BuyEquipPetAndSeeItInBattle()
 	{
 		ToHouse();
-		Give("CurrentGem", "700");
+		int gem = Count("CurrentGem");
 		Run("call csMainGameController ButtonActionShowShop", "wait 0.1", "call csShopController TapPet", "wait 0.1",
 			"listen csPetBasePopupController ButtonActionListener RESULT=0", "listen csPetBasePopupController PetBuy");
 		Yes();
 		Assert.Equal("Y", Key("Pet_0_BuyState"));
-		Assert.Equal("0", Cash("CurrentGem"));
+		Assert.Equal(gem - 700, Count("CurrentGem"));
 		Run("listen csPetBasePopupController ButtonActionListener RESULT=0", "call csShopController ButtonActionClose",
 			"call csMainGameController ButtonActionMainMove", "listen csHouseController MoveMent", "wait 2");
 		Assert.Equal("Y", Key("Pet_0_EquipState"));
@@ -392,6 +420,7 @@ public class HouseJobsTests
 	public void J30_FreeChargeCoveredThenShowsServerPoints()
 	{
 		ToHouse();
+		int gem = Count("CurrentGem");
 		Run("call csMainGameController ButtonActionShowShop", "wait 0.1", "call csShopController ButtonActionFreeCharge", "wait 0.1");
 		Assert.True(Find<csFreeChargePopup>().mCoverObj.activeSelf);
 		Run("call csShopController ButtonActionClose", "call csShopController ButtonActionClose", "wait 0.1");
@@ -403,7 +432,7 @@ public class HouseJobsTests
 		csFreeChargePopup popup = Find<csFreeChargePopup>();
 		Assert.False(popup.mCoverObj.activeSelf);
 		Assert.Equal("0/60", popup.mPointLabel.text);
-		Assert.Equal("0", Cash("CurrentGem"));
+		Assert.Equal(gem, Count("CurrentGem"));
 	}
 
 	// J31: the purchase-reward bar of a signed-in player reads 0/40 from the server; as purchases stay unpaid no
@@ -412,6 +441,7 @@ public class HouseJobsTests
 	public void J31_InappChargeRewardStaysEmpty()
 	{
 		ToHouse();
+		int gem = Count("CurrentGem");
 		csStringUtill.SetUniqueKeyCloud("cloud-j31");
 		Run("call csMainGameController ButtonActionShowShop", "wait 0.1",
 			"listen csChargeBaseController ButtonActionListener RESULT=INAPP_20000", "wait 1",
@@ -419,6 +449,6 @@ public class HouseJobsTests
 		csInappChargeRewardPopup popup = Find<csInappChargeRewardPopup>();
 		Assert.False(popup.mCoverObj.activeSelf);
 		Assert.Equal("0/40", popup.mChargeLabel.text);
-		Assert.Equal("0", Cash("CurrentGem"));
+		Assert.Equal(gem, Count("CurrentGem"));
 	}
 }
