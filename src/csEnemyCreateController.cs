@@ -1019,6 +1019,7 @@ public class csEnemyCreateController : MonoBehaviour
 	{
 		CancelInvoke("DavilTimer");
 		HeroStop();
+		StartCoroutine(DavilRankSign(mStageNumber));
 		GameObject _popup = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/DavilDomClearPanel", string.Empty);
 		_popup.transform.parent = mMainController.mAnchor_Center;
 		_popup.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
@@ -1037,6 +1038,10 @@ public class csEnemyCreateController : MonoBehaviour
 		CancelInvoke("DavilTimer");
 		HeroStop();
 		ClearField();
+		if(mStageKind == "Davil")
+		{
+			StartCoroutine(DavilRankSign(mStageNumber - 1));
+		}
 		GameObject _popup = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/GoldMineClearPanel", string.Empty);
 		_popup.transform.parent = mMainController.mAnchor_Center;
 		_popup.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
@@ -1045,6 +1050,25 @@ public class csEnemyCreateController : MonoBehaviour
 		_over.mEnemyCreateController = this;
 		_over.mTimeOverObj.SetActive(true);
 		_over.mFailObj.SetActive(false);
+	}
+
+	/// <summary>
+	/// Posts the last stage cleared in the dome to its ranking ("M" devil dome, "C" heaven, as the
+	/// entry popup's rank button shows them); nothing without a cloud user id or a cleared stage.
+	/// </summary>
+	System.Collections.IEnumerator DavilRankSign(int _floor)
+	{
+		string _uid = csStringUtill.GetUniqueKeyCloud();
+		if(_uid != string.Empty && _floor > 0)
+		{
+			WWWForm _form = new WWWForm();
+			_form.AddField("userId", _uid);
+			_form.AddField("rankGb", mMapNumber == 7 ? "M" : "C");
+			_form.AddField("rankFloor", _floor.ToString());
+			_form.AddField("rankTime", mDavilBossTime.ToString());
+			WWW _www = new WWW("http://api.game.example:8888/rank/userResult", _form);
+			yield return _www;
+		}
 	}
 
 	/// <summary>

@@ -4,8 +4,8 @@ using UnityEngine;
 /// <summary>
 /// A hero's sprite animation. The Animator plays the states ("Drop", "Idle", "Move", the attack
 /// trigger mAttackType, "Die") and its events come back here: MoveAnimation/AttackAnimation step
-/// the frames of the sheet images/PackingImage/mPackerString, AttackTiming and AttackEnd reach the
-/// hero.
+/// the frames of the sheet images/PackingImage/mPackerString, AttackTiming, AttackEnd and
+/// StartUpdate reach the hero.
 /// </summary>
 public class csHeroAnimation : MonoBehaviour
 {
@@ -96,6 +96,18 @@ public class csHeroAnimation : MonoBehaviour
 	}
 
 	// Animation events.
+
+	/// <summary>
+	/// The end of the "Drop" animation: the hero starts to fight. The PvP fighters have no start
+	/// timer of their own and wait for it; for the others it comes after their timer and does nothing.
+	/// </summary>
+	public void StartUpdate()
+	{
+		if(mHeroBase != null)
+		{
+			mHeroBase.StartUpdate();
+		}
+	}
 
 	public void MoveAnimation()
 	{

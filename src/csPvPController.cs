@@ -2838,7 +2838,7 @@ public class csPvPController : csEventReceiver
 			}
 			else if (mEndGameState.Equals("D")) 
 			{
-				t_state = 2;
+				t_state = 3;
 			}
 			else if (mEndGameState.Equals("W")) 
 			{

@@ -1,0 +1,452 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using UnityEngine;
+using Xunit;
+
+// Jobs J08-J11, J18, J19 and J51-J57 (battle, its boosts and ads, event bosses and the dungeon modes) played as a
+// player would: buttons pressed and animation events sent as the Player's call/listen commands do.
+public class BattleJobsTests
+{
+	static csMainGameController Battle()
+	{
+		Set("TutorialSate", "Y");
+		EngineHost.LoadScene("SceneBattle");
+		EngineHost.Run(1f);
+		return Find<csMainGameController>();
+	}
+
+	static T Find<T>() where T : Component
+	{
+		return EngineHost.AllObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<T>()).FirstOrDefault(c => c != null);
+	}
+
+	static T Last<T>() where T : Component
+	{
+		return EngineHost.AllObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<T>()).LastOrDefault(c => c != null);
+	}
+
+	static string Key(string _key)
+	{
+		return csPlayerSecure.GetInstance().GetString(_key);
+	}
+
+	static void Set(string _key, string _value)
+	{
+		csPlayerSecure.GetInstance().SetString(_key, _value);
+	}
+
+	static string Cash(string _key)
+	{
+		return csCashItemInfoManager.GetInstance().GetItemCount(_key);
+	}
+
+	// A tap on the first hero of the bottom list: the hero goes into the fight (the newest fighter).
+	static csHeroBase Place()
+	{
+		Find<csHeroButtonDragDrop>().ButtonActionBattle();
+		EngineHost.Run(1.5f);
+		return Last<csHeroBase>();
+	}
+
+	// One swing of the hero: the attack animation's two events.
+	static void Swing(csHeroBase _hero)
+	{
+		csHeroAnimation _anim = _hero.mAnimation;
+		_anim.AttackTiming();
+		_anim.AttackEnd();
+		EngineHost.Run(1.2f);
+	}
+
+	// J08: a stage with a (middle) boss sends its monsters first, then the boss; its fall clears the stage and drops the stage chest.
+	[Fact]
+	public void J08_TheBossComesAfterTheMonstersAndItsFallClearsTheStage()
+	{
+		TestEnv.Fresh();
+		Set("StageNumber", "Number_10");
+		csEnemyCreateController _spawner = Battle().mEnemyCreateController;
+		Assert.True(_spawner.mBossStage);
+		Assert.DoesNotContain(_spawner.mEnemyContainer, go => go.GetComponent<csEnemyBase>().mIsMiddleBoss);
+
+		for(int i = 0; i < 30 && !_spawner.mEnemyContainer.Any(go => go.GetComponent<csEnemyBase>().mIsMiddleBoss); i++)
+		{
+			_spawner.mEnemyContainer.ToList().ForEach(go => go.GetComponent<csEnemyBase>().SubHp(1000000));
+			EngineHost.Step(0.1f);
+		}
+		GameObject _boss = Assert.Single(_spawner.mEnemyContainer);
+		Assert.Equal("Boss1", _boss.GetComponent<csEnemyBase>().mEnemyKey);
+		_boss.GetComponent<csEnemyBase>().SubHp(1000000);
+		EngineHost.Run(2.5f);
+
+		Assert.Equal("Y", Key("Map_1_10_State"));
+		Assert.Equal(11, _spawner.mStageNumber);
+		Assert.NotNull(Find<csChestButtonSetting>());
+	}
+
+	// J09: a tap on a hero of the list puts it on the field; it counts as fighting.
+	[Fact]
+	public void J09_ATappedHeroJoinsTheFight()
+	{
+		TestEnv.Fresh();
+		csMainGameController _main = Battle();
+
+		csHeroBase _hero = Place();
+
+		Assert.NotNull(_hero);
+		Assert.Equal("Count_1", Key("BattleHeroCount"));
+		Assert.Contains(_hero.gameObject, _main.mEnemyCreateController.mHeroObj);
+		Assert.Equal("Battle", csPlayerInfoManager.GetInstance().GetHeroInfo(0)["BattleState"]);
+		Assert.True(_hero.mIsPlay);
+	}
+
+	// J10: the hero's swings kill monsters (its critical hits shake the main camera) and fill its gold meter; the
+	// meter's button pays the salary.
+	[Fact]
+	public void J10_KillsFillTheGoldMeterAndItsButtonPaysTheSalary()
+	{
+		TestEnv.Fresh();
+		Battle();
+		csHeroBase _hero = Place();
+		_hero.mCri = 100;
+		_hero.mMaxMoney = 10;
+
+		for(int i = 0; i < 40 && _hero.mMoneyButtonObj == null; i++)
+		{
+			Swing(_hero);
+		}
+		Assert.NotNull(_hero.mMoneyButtonObj);
+		Assert.Equal("0", Cash("CurrentGold"));
+
+		_hero.mMoneyButtonObj.GetComponent<csDefaultButtonListener>().ButtonAction();
+
+		Assert.Equal(_hero.mMaxMoney.ToString(), Cash("CurrentGold"));
+		Assert.Equal(0, _hero.mMoney);
+	}
+
+	// J11: now and then an attack offers the hero's skill button; pressing it makes the next swing the skill
+	// (Squire Tom's Sword Wave: a flying aura that hurts the monsters it passes).
+	[Fact]
+	public void J11_TheSkillButtonTurnsTheNextSwingIntoTheSkill()
+	{
+		TestEnv.Fresh();
+		Battle();
+		csHeroBase _hero = Place();
+		for(int i = 0; i < 100 && _hero.mSkillButtonObj == null; i++)
+		{
+			Swing(_hero);
+		}
+		GameObject _button = _hero.mSkillButtonObj;
+		Assert.NotNull(_button);
+
+		_button.GetComponent<csDefaultButtonListener>().ButtonAction();
+		EngineHost.Step(0.1f);
+		Assert.True(_button == null);
+		Assert.True(_hero.mIsSkill);
+		_hero.mAnimation.AttackTiming();
+
+		csHeroSwordAuraController _aura = Find<csHeroSwordAuraController>();
+		Assert.NotNull(_aura);
+		Assert.Equal("Skill_8", _hero.mSkillKey);
+		Assert.True(_aura.mAtt > _hero.mAttack);
+	}
+
+	// J18: with the auto-gold item bought, the auto popup's gold switch collects full gold meters by itself.
+	[Fact]
+	public void J18_AutoGoldCollectsAFullMeterWithoutATap()
+	{
+		TestEnv.Fresh();
+		csMainGameController _main = Battle();
+		csHeroBase _hero = Place();
+		_hero.mMaxMoney = 10;
+		for(int i = 0; i < 40 && !_hero.mMoneyState; i++)
+		{
+			Swing(_hero);
+		}
+		csCashItemInfoManager.GetInstance().AddItemCount("Item_06_Level", "1");
+		_main.ButtonActionShowAutoPopup();
+		csAutoPopupController _auto = Find<csAutoPopupController>();
+
+		_auto.ButtonAction_3_On();
+		Assert.Equal("Y", Key("GetGoldAutoState"));
+		Assert.Equal("0", Cash("CurrentGold"));
+		EngineHost.Run(101f);
+
+		Assert.Equal("10", Cash("CurrentGold"));
+		Assert.False(_hero.mMoneyState);
+	}
+
+	// J19: no rewarded video is ever ready here: the auto-skill offer hides its Yes, and an ad asked for anyway
+	// fails without a reward.
+	[Fact]
+	public void J19_NoAdIsShownSoNoAdRewardIsGiven()
+	{
+		TestEnv.Fresh();
+		csMainGameController _main = Battle();
+
+		_main.ButtonActionSkillOn();
+		csSlotBuyPopup _offer = Last<csSlotBuyPopup>();
+		Assert.False(_offer.mYesButton.gameObject.activeSelf);
+		_offer.mNoButton.ButtonAction();
+		_main.Listener("UnityAddGoldYes");
+		EngineHost.Run(1f);
+
+		Assert.NotEqual("Y", Key("SkillAutoState"));
+		Assert.Equal("0", Cash("CurrentGold"));
+	}
+
+	// J51: during the Christmas event the side button calls the event boss into the field; its fall pays honor
+	// and drops its chest.
+	[Fact]
+	public void J51_TheEventBossComesOnCallAndDropsItsChest()
+	{
+		TestEnv.Fresh();
+		Set("EVENT_CHRISTMAS", "Y");
+		csMainGameController _main = Battle();
+
+		_main.EventBoss();
+		csEnemyBase _boss = _main.mEnemyCreateController.mEnemyContainer.Select(go => go.GetComponent<csEnemyBase>()).Single(e => e.mChristmasBoss);
+		Assert.False(_main.mRightChristmasButton.activeSelf);
+		_boss.SubHp(1000000);
+		EngineHost.Run(2f);
+
+		Assert.DoesNotContain(_boss.gameObject, _main.mEnemyCreateController.mEnemyContainer);
+		Assert.Equal("100", Cash("CurrentHonor"));
+		Assert.NotNull(Find<csChestButtonSetting>());
+	}
+
+	// J52: the Christmas tree button opens the tree tower; entering spends one of its three daily entries and
+	// starts the defence of the tree; with no entry left the popup refuses.
+	[Fact]
+	public void J52_TheTreeTowerSpendsAnEntryAndDefendsTheTree()
+	{
+		TestEnv.Fresh();
+		Set("EVENT_CHRISTMAS", "Y");
+		csMainGameController _main = Battle();
+
+		_main.EventTreeMap();
+		csTowerPopupController _tower = Find<csTowerPopupController>();
+		Assert.True(_tower.mTreeState);
+		Assert.Equal("(3/3)", _tower.mEnterCountLabel.text.Substring(_tower.mEnterCountLabel.text.IndexOf('(')));
+		_tower.ButtonActionEnter();
+		EngineHost.Step(0.1f);
+
+		Assert.Equal("Count_2", Key("TreeEnterCount"));
+		Assert.Equal("Tree", _main.mEnemyCreateController.mTowerType);
+		Assert.True(_main.mEnemyCreateController.IsSpecialStage());
+		Assert.Contains(_main.mEnemyCreateController.mEnemyContainer, go => go.GetComponent<csEnemyBase>().mIsCastle);
+
+		Set("TreeEnterCount", "Count_0");
+		_main.EventTreeMap();
+		Find<csTowerPopupController>().ButtonActionEnter();
+		Assert.Equal("Count_0", Key("TreeEnterCount"));
+		Assert.NotNull(Find<csTowerPopupController>());
+	}
+
+	// J53: the map tab's devil dome entry starts the dome and its 90-minute wait (a second entry is refused);
+	// clearing its first map (stages 1-25) shows the clear popup, whose OK brings the normal map back and the
+	// second map of the dome is open; the cleared floor goes to the dome's ranking.
+	[Fact]
+	public void J53_TheDevilDomeIsEnteredOnceAndItsClearOpensTheSecondMap()
+	{
+		TestEnv.Fresh();
+		string _server = TestEnv.StartServer();
+		csStringUtill.SetUniqueKeyCloud("dome-user");
+		csMainGameController _main = Battle();
+		csEnemyCreateController _spawner = _main.mEnemyCreateController;
+		Dictionary<string, string> _info = new Dictionary<string, string>();
+		_info["RESULT"] = "7";
+
+		_main.mMapButtonController.Listener("ButtonReady", _info, null);
+		Find<csDavilEnterPopup>().ButtonActionEnter();
+		EngineHost.Step(0.1f);
+		Assert.True(_spawner.mIsDavilStage);
+		Assert.Equal("Time_0", Key("DavilIngTime_7"));
+		_main.mMapButtonController.Listener("ButtonReady", _info, null);
+		Find<csDavilEnterPopup>().ButtonActionEnter();
+		Assert.Equal(1, _spawner.mStageNumber);
+
+		for(int i = 0; i < 2000 && Find<csDavilDomClearPopup>() == null; i++)
+		{
+			_spawner.mEnemyContainer.ToList().ForEach(go => go.GetComponent<csEnemyBase>().SubHp(100000000));
+			EngineHost.Step(0.1f);
+		}
+		Assert.Equal(25, _spawner.mStageNumber);
+		Find<csDavilDomClearPopup>().ButtonActionOk();
+
+		Assert.False(_spawner.mIsDavilStage);
+		Assert.Equal(1, _spawner.mMapNumber);
+		Assert.Equal("Y", Key("Map_7_25_State"));
+		using(HttpClient _client = new HttpClient())
+		{
+			string _rank = _client.GetStringAsync(_server + "/rank/rankList?userId=dome-user&rankGb=M").Result;
+			Assert.Contains("\"RANK_FLOOR\":\"25\"", _rank);
+		}
+	}
+
+	// J54: once map 6 is reached the dungeon hub opens; a ticket bought for 30 gems adds one to the tickets left.
+	[Fact]
+	public void J54_TheDungeonHubSellsATicketForThirtyGems()
+	{
+		TestEnv.Fresh();
+		Set("Map_6_1_State", "Y");
+		Set("DungeonTicketCount", "Count_1");
+		Set("WantedKey", "Hero_77");
+		csCashItemInfoManager.GetInstance().AddItemCount("CurrentGem", "40");
+		csMainGameController _main = Battle();
+
+		_main.ButtonActionDungeonPopup();
+		csDungeonPopupController _hub = Find<csDungeonPopupController>();
+		Assert.Equal("1/3", _hub.mCountLabel.text);
+		_hub.ButtonActionChargeTicket();
+		Last<csSlotBuyPopup>().mYesButton.ButtonAction();
+
+		Assert.Equal("Count_2", Key("DungeonTicketCount"));
+		Assert.Equal("10", Cash("CurrentGem"));
+		Assert.Equal("2/3", _hub.mCountLabel.text);
+	}
+
+	// J55: the hub's bounty entry spends a ticket and opens SceneWanted; the heroes fight the bounty boss and its
+	// fall pays 100,000 gold, 2,000 honor and 3 rainbow stones; OK goes home.
+	[Fact]
+	public void J55_TheBountyBossFallsForItsRewardAndTheHouseFollows()
+	{
+		TestEnv.Fresh();
+		Set("Map_6_1_State", "Y");
+		Set("WantedKey", "Hero_77");
+		Battle().ButtonActionDungeonPopup();
+		Find<csDungeonPopupController>().ButtonActionWantedEnter();
+		Find<csWantedEnterController>().ButtonActionWantedEnter();
+		EngineHost.Run(1f);
+		Assert.Equal("Count_2", Key("DungeonTicketCount"));
+		csWantedController _wanted = Find<csWantedController>();
+		_wanted.Listener("MoveMent");
+		_wanted.Listener("GameStart");
+		EngineHost.Step(0.1f);
+
+		csHeroBase _hero = Place();
+		csHeroBase _boss = _wanted.mWantedObj.GetComponent<csHeroBase>();
+		Swing(_hero);
+		Assert.True(_boss.mCurrHp < _boss.mMaxHp);
+		_boss.mCurrHp = 1;
+		Swing(_hero);
+
+		csWantedClearController _clear = Find<csWantedClearController>();
+		Assert.NotNull(_clear);
+		Assert.Equal("Y", Key("WantedClearState"));
+		Assert.Equal("100000", Cash("CurrentGold"));
+		Assert.Equal("2000", Cash("CurrentHonor"));
+		Assert.Equal("3", Cash("CurrentRainBow"));
+		_clear.ButtonActionOk();
+		EngineHost.Step(0.1f);
+		Assert.NotNull(Find<csHouseController>());
+	}
+
+	// J56: from the house the dragon move opens SceneDragon; the heroes fight the dragon, its fall pays gold and honor from its Dragon row, OK goes home.
+	[Fact]
+	public void J56_TheDragonFallsForItsRewardAndTheHouseFollows()
+	{
+		TestEnv.Fresh();
+		Set("TutorialSate", "Y");
+		Set("HouseState", "Y");
+		EngineHost.LoadScene("SceneHouse");
+		EngineHost.Run(1f);
+		// What the hub's dragon panel (its class is not in src) stores before the move.
+		Set("DragonDungeonType", "R");
+		Set("DragonDungeonLevel", "Level_1");
+		Set("HouseState", "N");
+		Set("DragonState", "Y");
+		Find<csMainGameController>().ButtonActionDragonMove();
+		Find<csHouseController>().Listener("MoveMent");
+		EngineHost.Run(1f);
+		csDragonMapController _map = Find<csDragonMapController>();
+		_map.Listener("MoveMent");
+		_map.Listener("GameStart");
+
+		csHeroBase _hero = Place();
+		for(int i = 0; i < 10 && _map.mDragonBase.mCurrHp == 100000; i++)
+		{
+			Swing(_hero);
+		}
+		Assert.True(_map.mDragonBase.mCurrHp < 100000);
+		_map.mDragonBase.mCurrHp = 1;
+		for(int i = 0; i < 10 && Find<csDragonClearPopup>() == null; i++)
+		{
+			Swing(_hero);
+		}
+
+		csDragonClearPopup _clear = Find<csDragonClearPopup>();
+		Assert.NotNull(_clear);
+		Assert.InRange(int.Parse(Cash("CurrentGold")), 20000, 39999);
+		Assert.InRange(int.Parse(Cash("CurrentHonor")), 100, 199);
+		_clear.ButtonActionOk();
+		EngineHost.Step(0.1f);
+		Assert.NotNull(Find<csHouseController>());
+		Assert.Null(Find<csDragonMapController>());
+	}
+
+	// J57: another player's line-up is on the server; the hub's PvP entry matches the player's line-up against
+	// it in ScenePvp. The rival's last hero falls: the server settles the win, the result pays 500 honor, OK goes
+	// home.
+	[Fact]
+	public void J57_APvpWinIsSettledByTheServerAndPaysHonor()
+	{
+		TestEnv.Fresh();
+		// A server of its own: the shared one may hold other tests' line-ups.
+		var _listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		_listener.Start();
+		string _server = "http://127.0.0.1:" + ((System.Net.IPEndPoint)_listener.LocalEndpoint).Port;
+		_listener.Stop();
+		using var _app = GameServer.Program.Start(_server);
+		System.Environment.SetEnvironmentVariable("GAME_SERVER", _server);
+		var _rival = new Dictionary<string, string> { { "userId", "rival-id" }, { "userNick", "rival" },
+			{ "heroInfo", "{\"0\":{\"HeroObjName\":\"char/Character_Base\",\"Key\":\"Hero_01\",\"Level\":\"1\",\"Class\":\"C\",\"HeroUpGradeCount\":\"0\","
+				+ "\"StatusCount\":\"0\",\"StatusHp\":\"0\",\"StatusGold\":\"0\",\"StatusAtk\":\"0\",\"StatusCri\":\"0\",\"AttackTriger\":\"0\"}}" },
+			{ "itemInfo", "{}" }, { "etcInfo", "{\"Item_03_Level\":\"0\",\"Item_05_Level\":\"0\",\"Item_12_Level\":\"0\",\"Item_2_02_Level\":\"0\",\"Pet_2_EquipState\":\"N\",\"Emblem\":\"1\"}" } };
+		using(HttpClient _client = new HttpClient())
+		{
+			_client.PostAsync(_server + "/pvp/setPvpInfo", new FormUrlEncodedContent(_rival)).Result.EnsureSuccessStatusCode();
+		}
+		csStringUtill.SetUniqueKeyCloud("battle-user");
+		Set("Map_6_1_State", "Y");
+		Set("WantedKey", "Hero_77");
+		Set("UserNickName", "me");
+		Battle().ButtonActionDungeonPopup();
+		Find<csDungeonPopupController>().ButtonActionPvpEnter();
+		csPvpEnterController _enter = Find<csPvpEnterController>();
+		Assert.True(_enter.SetHeroInfo(csPlayerInfoManager.GetInstance().GetHeroInfo(0)));
+		_enter.ServerSaveData(false);
+		_enter.ButtonActionPvpStart();
+		EngineHost.Step(0.03f);
+		// The entry stores the PvP HP and attack factors as 0 (see BUGS.md); neutral factors until it is mended.
+		Set("PvpHpAdd", "Value_1");
+		Set("PvpAtkAdd", "Value_1");
+		EngineHost.Run(1f);
+
+		csPvPController _pvp = Find<csPvPController>();
+		_pvp.Listener("MoveMent");
+		_pvp.Listener("GameStart");
+		EngineHost.Run(4f);
+		csHeroBase _hero = Find<csHeroPvpController>();
+		csHeroBase _enemy = Find<csEnemyPvpController>();
+		// The end of their "Drop" animations sets them fighting.
+		_hero.mAnimation.StartUpdate();
+		_enemy.mAnimation.StartUpdate();
+		EngineHost.Run(3f);
+		_enemy.mCurrHp = 1;
+		for(int i = 0; i < 10 && Find<csPvpResultController>() == null; i++)
+		{
+			Swing(_hero);
+		}
+
+		csPvpResultController _result = Find<csPvpResultController>();
+		Assert.NotNull(_result);
+		Assert.True(_result.mWinObj.activeSelf);
+		Assert.False(_result.mLoseObj.activeSelf);
+		Assert.Equal("500", Cash("CurrentHonor"));
+		_result.ButtonActionOk();
+		EngineHost.Step(0.1f);
+		Assert.Equal("N", Key("PvpState"));
+		Assert.NotNull(Find<csHouseController>());
+		TestEnv.StartServer();
+	}
+}
