@@ -1856,6 +1856,8 @@ public class csMainGameController : csEventReceiver {
     /// several calls share one running count.
     /// </summary>
     public void GetGoldInvoke(int _get) {
+        // Every gold a hero earns counts toward the yearly salary (daily salary, incentives, dove prices).
+        csCashItemInfoManager.GetInstance().AddItemCount("YearSalary", _get.ToString());
         mGetGold += _get;
         if(!IsInvoking("GetGoldOne")) {
             Invoke("GetGoldOne", 0.02f);
