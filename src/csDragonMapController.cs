@@ -579,6 +579,7 @@ public class csDragonMapController : csEventReceiver
 		
 		int _huntingCount = int.Parse( _bossCount );
 		_huntingCount++;
+		csPlayerSecure.GetInstance().SetString("DragonHuntingCount", "Count_" + _huntingCount.ToString());
 		StartCoroutine(RankSign(_huntingCount.ToString()));
 	}
 	

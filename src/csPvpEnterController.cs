@@ -296,8 +296,9 @@ public class csPvpEnterController : MonoBehaviour
 		csPlayerSecure.GetInstance().SetString("PvpPoint", "Point_" + _match["myPoint"]);
 		csPlayerSecure.GetInstance().SetString("HeroRankSprite", RankSprite(_match["myGrade"]));
 		csPlayerSecure.GetInstance().SetString("EnemyRankSprite", RankSprite(_match["enemyGrade"]));
-		csPlayerSecure.GetInstance().SetString("PvpHpAdd", "Value_0");
-		csPlayerSecure.GetInstance().SetString("PvpAtkAdd", "Value_0");
+		// PvP fighters get 10 times their HP and a tenth of their attack (csPvPController.mHpAddValue, mAtkAddValue).
+		csPlayerSecure.GetInstance().SetString("PvpHpAdd", "Value_10");
+		csPlayerSecure.GetInstance().SetString("PvpAtkAdd", "Value_0.1");
 
 		List<Dictionary<string, string>> _heroEtc = new List<Dictionary<string, string>>();
 		_heroEtc.Add(EtcInfo());

@@ -116,10 +116,12 @@ public class BattleJobsTests
 		}
 		Assert.NotNull(_hero.mMoneyButtonObj);
 		Assert.Equal("0", Cash("CurrentGold"));
+		int _salary = int.Parse(Cash("YearSalary"));
 
 		_hero.mMoneyButtonObj.GetComponent<csDefaultButtonListener>().ButtonAction();
 
 		Assert.Equal(_hero.mMaxMoney.ToString(), Cash("CurrentGold"));
+		Assert.Equal(_hero.mMaxMoney, int.Parse(Cash("YearSalary")) - _salary);
 		Assert.Equal(0, _hero.mMoney);
 	}
 
@@ -341,33 +343,39 @@ public class BattleJobsTests
 		Assert.NotNull(Find<csHouseController>());
 	}
 
-	// J56: from the house the dragon move opens SceneDragon; the heroes fight the dragon, its fall pays gold and honor from its Dragon row, OK goes home.
+	// J56: in the house the hub's dragon panel spends a ticket on the day's dragon at the chosen level and the move
+	// opens SceneDragon; the heroes fight the dragon, its fall pays gold and honor from its Dragon row and counts
+	// the hunt, OK goes home.
 	[Fact]
 	public void J56_TheDragonFallsForItsRewardAndTheHouseFollows()
 	{
 		TestEnv.Fresh();
 		Set("TutorialSate", "Y");
 		Set("HouseState", "Y");
+		Set("Map_6_1_State", "Y");
+		Set("WantedKey", "Hero_77");
 		EngineHost.LoadScene("SceneHouse");
 		EngineHost.Run(1f);
-		// What the hub's dragon panel (its class is not in src) stores before the move.
-		Set("DragonDungeonType", "R");
-		Set("DragonDungeonLevel", "Level_1");
-		Set("HouseState", "N");
-		Set("DragonState", "Y");
-		Find<csMainGameController>().ButtonActionDragonMove();
+		Find<csMainGameController>().ButtonActionDungeonPopup();
+		Find<csDungeonPopupController>().ButtonActionDragonEnter();
+		csDragonEnterController _enter = Find<csDragonEnterController>();
+		_enter.ButtonActionLevelUp();
+		Assert.Equal("Lv.2", _enter.mLevelLabel.text);
+		_enter.ButtonActionDragonEnter();
+		Assert.Equal("Count_2", Key("DungeonTicketCount"));
 		Find<csHouseController>().Listener("MoveMent");
 		EngineHost.Run(1f);
 		csDragonMapController _map = Find<csDragonMapController>();
 		_map.Listener("MoveMent");
 		_map.Listener("GameStart");
+		int _maxHp = _map.mDragonBase.mMaxHp;
 
 		csHeroBase _hero = Place();
-		for(int i = 0; i < 10 && _map.mDragonBase.mCurrHp == 100000; i++)
+		for(int i = 0; i < 10 && _map.mDragonBase.mCurrHp == _maxHp; i++)
 		{
 			Swing(_hero);
 		}
-		Assert.True(_map.mDragonBase.mCurrHp < 100000);
+		Assert.True(_map.mDragonBase.mCurrHp < _maxHp);
 		_map.mDragonBase.mCurrHp = 1;
 		for(int i = 0; i < 10 && Find<csDragonClearPopup>() == null; i++)
 		{
@@ -376,12 +384,35 @@ public class BattleJobsTests
 
 		csDragonClearPopup _clear = Find<csDragonClearPopup>();
 		Assert.NotNull(_clear);
-		Assert.InRange(int.Parse(Cash("CurrentGold")), 20000, 39999);
-		Assert.InRange(int.Parse(Cash("CurrentHonor")), 100, 199);
+		Assert.InRange(int.Parse(Cash("CurrentGold")), 40000, 79999);
+		Assert.InRange(int.Parse(Cash("CurrentHonor")), 200, 399);
+		Assert.Equal("Count_1", Key("DragonHuntingCount"));
 		_clear.ButtonActionOk();
 		EngineHost.Step(0.1f);
 		Assert.NotNull(Find<csHouseController>());
 		Assert.Null(Find<csDragonMapController>());
+	}
+
+	// J56: without a dungeon ticket the dragon panel refuses and the house stays.
+	[Fact]
+	public void J56_TheDragonPanelRefusesWithoutATicket()
+	{
+		TestEnv.Fresh();
+		Set("TutorialSate", "Y");
+		Set("HouseState", "Y");
+		Set("Map_6_1_State", "Y");
+		Set("WantedKey", "Hero_77");
+		Set("DungeonTicketCount", "Count_0");
+		EngineHost.LoadScene("SceneHouse");
+		EngineHost.Run(1f);
+		Find<csMainGameController>().ButtonActionDungeonPopup();
+		Find<csDungeonPopupController>().ButtonActionDragonEnter();
+		Find<csDragonEnterController>().ButtonActionDragonEnter();
+		EngineHost.Run(1f);
+
+		Assert.Equal("Count_0", Key("DungeonTicketCount"));
+		Assert.NotEqual("Y", Key("DragonState"));
+		Assert.NotNull(Find<csDungeonPopupController>());
 	}
 
 	// J57: another player's line-up is on the server; the hub's PvP entry matches the player's line-up against
@@ -416,10 +447,6 @@ public class BattleJobsTests
 		Assert.True(_enter.SetHeroInfo(csPlayerInfoManager.GetInstance().GetHeroInfo(0)));
 		_enter.ServerSaveData(false);
 		_enter.ButtonActionPvpStart();
-		EngineHost.Step(0.03f);
-		// The entry stores the PvP HP and attack factors as 0 (see BUGS.md); neutral factors until it is mended.
-		Set("PvpHpAdd", "Value_1");
-		Set("PvpAtkAdd", "Value_1");
 		EngineHost.Run(1f);
 
 		csPvPController _pvp = Find<csPvPController>();
@@ -428,6 +455,7 @@ public class BattleJobsTests
 		EngineHost.Run(4f);
 		csHeroBase _hero = Find<csHeroPvpController>();
 		csHeroBase _enemy = Find<csEnemyPvpController>();
+		Assert.True(_hero.mCurrHp > 0 && _enemy.mCurrHp > 0);
 		// The end of their "Drop" animations sets them fighting.
 		_hero.mAnimation.StartUpdate();
 		_enemy.mAnimation.StartUpdate();
