@@ -7,29 +7,13 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public class csAddBoxList : csEventReceiver
+public class csAddBoxList : csBoxSlotButton
 {
-	public csMainGameController mMainController;
 	public csItemButtonController mItemController;
 
 	public Dictionary<string, string> mInfo;
-	public int mIndex;
-	public int mListIndex;
 
-	public GameObject mBoxObj;
-	public UISprite mBoxTopSprite;
-	public UISprite mBoxBottomSprite;
-	public UILabel mTimeLabel;
-
-	public GameObject mEmptyObj;
-	public GameObject mOpenSlotObj;
-	public UILabel mPriceLabel;
-
-	// "Box", "Empty" or "Open".
-	private string mType = string.Empty;
-	private int mIngTime;
-
-	public void RefreshInfo(string _type)
+	public override void RefreshInfo(string _type)
 	{
 		CancelInvoke("RefreshBoxTime");
 		mType = _type;
@@ -79,70 +63,14 @@ public class csAddBoxList : csEventReceiver
 		return 100 * OpenCount();
 	}
 
-	//-----------------------------------------------------------------------
-	// 상자 시간
-	//-----------------------------------------------------------------------
-
-	private void BoxTimeSetting()
+	protected override Dictionary<string, string> BoxInfo()
 	{
-		int _endTime = int.Parse(mInfo["EndTime"]);
-		mIngTime = 0;
-
-		if (mInfo["OpenState"] == "Ing")
-		{
-			int _startTime = int.Parse(mInfo["StartServerTime"]);
-			int _serverTime = csTimerCheckedUtill.GetInstance().GetTime();
-			mIngTime = int.Parse(mInfo["OpenIngTime"]);
-
-			if (_startTime > 0 && _serverTime > 0)
-			{
-				mIngTime = _serverTime - _startTime;
-				if (mIngTime < 0)
-					mIngTime *= -1;
-			}
-			else if (_serverTime > 0)
-			{
-				mInfo["StartServerTime"] = (_serverTime - mIngTime).ToString();
-			}
-
-			if (mIngTime < _endTime)
-				Invoke("RefreshBoxTime", 1f);
-		}
-
-		BoxTimeLabel();
+		return mInfo;
 	}
 
-	private void RefreshBoxTime()
+	protected override string BoxList()
 	{
-		mIngTime++;
-		mInfo["OpenIngTime"] = mIngTime.ToString();
-
-		if (BoxOpenEnd())
-			csGameInfoController.GetInstance().SetItemInfo("AddBox", mIndex, mInfo, false);
-		else
-			Invoke("RefreshBoxTime", 1f);
-
-		BoxTimeLabel();
-	}
-
-	private bool BoxOpenEnd()
-	{
-		int _endTime = int.Parse(mInfo["EndTime"]);
-		if (_endTime == 0)
-			return true;
-		return mInfo["OpenState"] == "Ing" && mIngTime >= _endTime;
-	}
-
-	private void BoxTimeLabel()
-	{
-		int _remain = int.Parse(mInfo["EndTime"]) - mIngTime;
-		if (_remain < 0)
-			_remain = 0;
-
-		int _hour = _remain / 3600;
-		int _minute = (_remain % 3600) / 60;
-		int _sec = _remain % 60;
-		mTimeLabel.text = _hour.ToString("00") + ":" + _minute.ToString("00") + ":" + _sec.ToString("00");
+		return "AddBox";
 	}
 
 	//-----------------------------------------------------------------------
@@ -162,13 +90,7 @@ public class csAddBoxList : csEventReceiver
 
 		if (mInfo["OpenState"] != "Ing" && !BoxOpenEnd())
 		{
-			int _serverTime = csTimerCheckedUtill.GetInstance().GetTime();
-			mInfo["OpenState"] = "Ing";
-			mInfo["StartServerTime"] = _serverTime > 0 ? _serverTime.ToString() : "0";
-			mInfo["OpenIngTime"] = "0";
-			csGameInfoController.GetInstance().SetItemInfo("AddBox", mIndex, mInfo, true);
-
-			RefreshInfo("Box");
+			BoxOpenStart();
 			return;
 		}
 
@@ -189,41 +111,6 @@ public class csAddBoxList : csEventReceiver
 		}
 	}
 
-	public void ButtonActionUnityAdd()
-	{
-		if (mType != "Box" || BoxOpenEnd())
-			return;
-
-		string _countSave = csPlayerSecure.GetInstance().GetString("UnityAddBoxOpenCount");
-		_countSave = _countSave.Replace("Count_", string.Empty);
-		if (_countSave == string.Empty)
-			_countSave = "10";
-
-		if (int.Parse(_countSave) > 0)
-		{
-			csPlayerSecure.GetInstance().SetString("UnityAddBoxOpenListIndex", "Index_" + mListIndex.ToString());
-			csPlayerSecure.GetInstance().SetString("UnityAddBoxType", "AddBox");
-			csSolrofenInAppManager.GetInstance().ShowUnityAD();
-			csPlayerSecure.GetInstance().SetString("UnityAddState", "BoxOpen");
-		}
-	}
-
-	public void UnityAddEnd()
-	{
-		if (mType != "Box")
-			return;
-
-		CancelInvoke("RefreshBoxTime");
-		int _endTime = int.Parse(mInfo["EndTime"]);
-		int _serverTime = csTimerCheckedUtill.GetInstance().GetTime();
-		mInfo["OpenState"] = "Ing";
-		mInfo["OpenIngTime"] = _endTime.ToString();
-		mInfo["StartServerTime"] = _serverTime > 0 ? (_serverTime - _endTime).ToString() : "0";
-		csGameInfoController.GetInstance().SetItemInfo("AddBox", mIndex, mInfo, true);
-
-		RefreshInfo("Box");
-	}
-
 	/// <summary>
 	/// Only the first locked slot can be bought; the answer of the confirm popup comes back as
 	/// "AddBoxSlotOpenYes".
@@ -237,18 +124,7 @@ public class csAddBoxList : csEventReceiver
 
 		if (int.Parse(csCashItemInfoManager.GetInstance().GetItemCount("CurrentGem")) >= SlotPrice())
 		{
-			GameObject _popup = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/SlotExtendPanel");
-			_popup.transform.parent = mMainController.mAnchor_Center;
-			_popup.transform.position = Vector3.zero;
-			_popup.transform.localScale = new Vector3(1, 1, 1);
-			_popup.GetComponent<csSlotBuyPopup>().SettingListener(this, string.Empty, "AddBoxSlotOpenYes", "AddBoxSlotOpenNo");
-
-			if (mMainController.mPopupController.mPopupBase_1 == null)
-				mMainController.mPopupController.mPopupBase_1 = _popup.GetComponent<csSlotBuyPopup>();
-			else if (mMainController.mPopupController.mPopupBase_2 == null)
-				mMainController.mPopupController.mPopupBase_2 = _popup.GetComponent<csSlotBuyPopup>();
-			else if (mMainController.mPopupController.mPopupBase_3 == null)
-				mMainController.mPopupController.mPopupBase_3 = _popup.GetComponent<csSlotBuyPopup>();
+			SlotBuyPopup().SettingListener(this, string.Empty, "AddBoxSlotOpenYes", "AddBoxSlotOpenNo");
 		}
 		else
 		{

@@ -386,6 +386,38 @@ public class csEnemyCreateController : MonoBehaviour
 		_bar.SetActive(false);
 	}
 
+	// A target that stands on the field (castle, ore, lucky box) at _x.
+	csEnemyBase CreateStandingEnemy(string _prefab, float _x)
+	{
+		GameObject _obj = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString(_prefab, string.Empty);
+		_obj.transform.localScale = new Vector3(0.26f, 0.26f, 1.0f);
+		_obj.transform.position = new Vector3(_x, 0.02f, 0.0f);
+		return _obj.GetComponent<csEnemyBase>();
+	}
+
+	// The stats of a standing target: it only takes hits.
+	Dictionary<string, string> StandingStats(string _maxHp)
+	{
+		Dictionary<string, string> _stats = new Dictionary<string, string>();
+		_stats.Add("Att", "0");
+		_stats.Add("MaxHp", _maxHp);
+		_stats.Add("Money", "0");
+		_stats.Add("AttSpeed", "1");
+		_stats.Add("MoveSpeed", "0");
+		_stats.Add("Range", "0");
+		return _stats;
+	}
+
+	// A popup of the center anchor.
+	GameObject CenterPopup(string _prefab)
+	{
+		GameObject _popup = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString(_prefab, string.Empty);
+		_popup.transform.parent = mMainController.mAnchor_Center;
+		_popup.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+		_popup.transform.localPosition = Vector3.zero;
+		return _popup;
+	}
+
 	int LevelValue(int _value, float _add)
 	{
 		return _value + (int)Mathf.Ceil(_value * _add);
@@ -400,10 +432,8 @@ public class csEnemyCreateController : MonoBehaviour
 		if(mOreObj == null && mStageKind == "Map")
 		{
 			Dictionary<string, string> _row = csPlayerInfoManager.GetInstance().GetXmlData("Enemy", "Ore");
-			mOreObj = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("char/Ore_Base", string.Empty);
-			mOreObj.transform.localScale = new Vector3(0.26f, 0.26f, 1.0f);
-			mOreObj.transform.position = new Vector3(-1.3f, 0.02f, 0.0f);
-			csEnemyBase _ore = mOreObj.GetComponent<csEnemyBase>();
+			csEnemyBase _ore = CreateStandingEnemy("char/Ore_Base", -1.3f);
+			mOreObj = _ore.gameObject;
 			_ore.mIsOre = true;
 			int _level = mLevel;
 			mLevel = 1;
@@ -825,21 +855,12 @@ public class csEnemyCreateController : MonoBehaviour
 			}
 		}
 
-		mCastleObj = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("char/Castle_Base", string.Empty);
-		mCastleObj.transform.localScale = new Vector3(0.26f, 0.26f, 1.0f);
-		mCastleObj.transform.position = new Vector3(-1.2f, 0.02f, 0.0f);
-		csEnemyBase _castle = mCastleObj.GetComponent<csEnemyBase>();
+		csEnemyBase _castle = CreateStandingEnemy("char/Castle_Base", -1.2f);
+		mCastleObj = _castle.gameObject;
 		_castle.mIsCastle = true;
 		_castle.mIsChristmasTree = mTowerType != "Wave";
 		_castle.mIsGoldTop = mTowerType == "Gold";
-		Dictionary<string, string> _stats = new Dictionary<string, string>();
-		_stats.Add("Att", "0");
-		_stats.Add("MaxHp", _row["Hp"]);
-		_stats.Add("Money", "0");
-		_stats.Add("AttSpeed", "1");
-		_stats.Add("MoveSpeed", "0");
-		_stats.Add("Range", "0");
-		SettingEnemy(_castle, mTowerType, _stats);
+		SettingEnemy(_castle, mTowerType, StandingStats(_row["Hp"]));
 		string _hp = csPlayerSecure.GetInstance().GetString(TowerKey("CurrentHp")).Replace("Hp_", string.Empty);
 		if(_hp != string.Empty)
 		{
@@ -917,10 +938,7 @@ public class csEnemyCreateController : MonoBehaviour
 		HeroStop();
 		ClearField();
 
-		GameObject _popup = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/TowerPanel", string.Empty);
-		_popup.transform.parent = mMainController.mAnchor_Center;
-		_popup.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
-		_popup.transform.localPosition = Vector3.zero;
+		GameObject _popup = CenterPopup("ui/TowerPanel");
 		csTowerPopupController _tower = _popup.GetComponent<csTowerPopupController>();
 		_tower.mMainController = mMainController;
 		_tower.mTreeState = mTowerType == "Tree";
@@ -1020,10 +1038,7 @@ public class csEnemyCreateController : MonoBehaviour
 		CancelInvoke("DavilTimer");
 		HeroStop();
 		StartCoroutine(DavilRankSign(mStageNumber));
-		GameObject _popup = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/DavilDomClearPanel", string.Empty);
-		_popup.transform.parent = mMainController.mAnchor_Center;
-		_popup.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
-		_popup.transform.localPosition = Vector3.zero;
+		GameObject _popup = CenterPopup("ui/DavilDomClearPanel");
 		csDavilDomClearPopup _clear = _popup.GetComponent<csDavilDomClearPopup>();
 		_clear.mEnemyCreateController = this;
 		_clear.ShowPopup(mMapNumber);
@@ -1042,10 +1057,7 @@ public class csEnemyCreateController : MonoBehaviour
 		{
 			StartCoroutine(DavilRankSign(mStageNumber - 1));
 		}
-		GameObject _popup = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/GoldMineClearPanel", string.Empty);
-		_popup.transform.parent = mMainController.mAnchor_Center;
-		_popup.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
-		_popup.transform.localPosition = Vector3.zero;
+		GameObject _popup = CenterPopup("ui/GoldMineClearPanel");
 		csGoldMineClearController _over = _popup.GetComponent<csGoldMineClearController>();
 		_over.mEnemyCreateController = this;
 		_over.mTimeOverObj.SetActive(true);
@@ -1103,21 +1115,11 @@ public class csEnemyCreateController : MonoBehaviour
 		mLuckyStage = _stage;
 		Dictionary<string, string> _row = csGameInfoController.GetInstance().GetItemXmlInfo("LuckBox", "luckybox_" + _stage);
 
-		GameObject _box = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("char/LuckyBox_Base", string.Empty);
-		_box.transform.localScale = new Vector3(0.26f, 0.26f, 1.0f);
-		_box.transform.position = new Vector3(0.8f, 0.02f, 0.0f);
-		csEnemyBase _enemy = _box.GetComponent<csEnemyBase>();
+		csEnemyBase _enemy = CreateStandingEnemy("char/LuckyBox_Base", 0.8f);
 		_enemy.mIsGold = true;
-		Dictionary<string, string> _stats = new Dictionary<string, string>();
-		_stats.Add("Att", "0");
-		_stats.Add("MaxHp", _row["MaxHp"]);
-		_stats.Add("Money", "0");
-		_stats.Add("AttSpeed", "1");
-		_stats.Add("MoveSpeed", "0");
-		_stats.Add("Range", "0");
 		mLevel = 1;
-		SettingEnemy(_enemy, "LuckyBox", _stats);
-		mEnemyContainer.Add(_box);
+		SettingEnemy(_enemy, "LuckyBox", StandingStats(_row["MaxHp"]));
+		mEnemyContainer.Add(_enemy.gameObject);
 
 		mDavilBossTime = 0;
 		Invoke("DavilTimer", 1.0f);

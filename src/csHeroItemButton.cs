@@ -1,26 +1,15 @@
 /*
  * One slot of the item bar (csItemButtonController): a stored chest, an item, an empty open slot,
- * or the button that buys one more slot. A chest waits "Ready" until it is tapped, then opens over
- * its class time ("Ing"); the elapsed time is rebuilt from the server clock (StartServerTime) and
- * counted on by one-second Invoke ticks, like the dispatch timers of the hero storage. Tapping a
- * started chest shows its info popup, where it can be opened with gems or, once the time is up,
- * for free. A rewarded ad can finish the time at once.
+ * or the button that buys one more slot. The chest's opening time is kept by csBoxSlotButton.
+ * Tapping a started chest shows its info popup, where it can be opened with gems or, once the time
+ * is up, for free.
  */
 using UnityEngine;
 using System.Collections.Generic;
 
-public class csHeroItemButton : csEventReceiver
+public class csHeroItemButton : csBoxSlotButton
 {
-	public csMainGameController mMainController;
-
 	public Dictionary<string, string> mItemInfo;
-	public int mIndex;
-	public int mListIndex;
-
-	public GameObject mBoxObj;
-	public UISprite mBoxTopSprite;
-	public UISprite mBoxBottomSprite;
-	public UILabel mTimeLabel;
 
 	public GameObject mItemObj;
 	public UISprite mItemBgSprite;
@@ -28,17 +17,9 @@ public class csHeroItemButton : csEventReceiver
 	public UILabel mItemClassLabel;
 	public UILabel mItemLevelLabel;
 
-	public GameObject mEmptyObj;
-	public GameObject mOpenSlotObj;
-	public UILabel mPriceLabel;
-
-	// "Box", "Item", "Empty" or "Open".
-	private string mType = string.Empty;
-	// Seconds the chest has been opening.
-	private int mIngTime;
 	private csBoxInfoController mBoxInfoController;
 
-	public void RefreshInfo(string _type)
+	public override void RefreshInfo(string _type)
 	{
 		CancelInvoke("RefreshBoxTime");
 		mType = _type;
@@ -100,95 +81,25 @@ public class csHeroItemButton : csEventReceiver
 		return 500 + 2500 * (_count - 4);
 	}
 
-	//-----------------------------------------------------------------------
-	// 상자 시간
-	//-----------------------------------------------------------------------
-
-	/// <summary>
-	/// A started chest takes its elapsed time from the server clock when both times are known,
-	/// otherwise from the saved OpenIngTime, and then stores the start back so the next launch can
-	/// use the clock again.
-	/// </summary>
-	private void BoxTimeSetting()
+	protected override Dictionary<string, string> BoxInfo()
 	{
-		int _endTime = int.Parse(mItemInfo["EndTime"]);
-		mIngTime = 0;
-
-		if (mItemInfo["OpenState"] == "Ing")
-		{
-			int _startTime = int.Parse(mItemInfo["StartServerTime"]);
-			int _serverTime = csTimerCheckedUtill.GetInstance().GetTime();
-			mIngTime = int.Parse(mItemInfo["OpenIngTime"]);
-
-			if (_startTime > 0 && _serverTime > 0)
-			{
-				mIngTime = _serverTime - _startTime;
-				if (mIngTime < 0)
-					mIngTime *= -1;
-			}
-			else if (_serverTime > 0)
-			{
-				mItemInfo["StartServerTime"] = (_serverTime - mIngTime).ToString();
-			}
-
-			if (mIngTime < _endTime)
-				Invoke("RefreshBoxTime", 1f);
-		}
-
-		BoxTimeLabel();
+		return mItemInfo;
 	}
 
-	private void RefreshBoxTime()
+	protected override string BoxList()
 	{
-		mIngTime++;
-		mItemInfo["OpenIngTime"] = mIngTime.ToString();
-
-		if (BoxOpenEnd())
-		{
-			csGameInfoController.GetInstance().SetItemInfo("Box", mIndex, mItemInfo, false);
-		}
-		else
-		{
-			Invoke("RefreshBoxTime", 1f);
-		}
-
-		BoxTimeLabel();
+		return "Box";
 	}
 
-	/// <summary>
-	/// True when the chest may be opened for free: no open time at all, or its time has run out.
-	/// </summary>
-	private bool BoxOpenEnd()
+	// The box info popup opened from this slot follows the time as well.
+	protected override void BoxTimeLabel()
 	{
-		int _endTime = int.Parse(mItemInfo["EndTime"]);
-		if (_endTime == 0)
-			return true;
-		return mItemInfo["OpenState"] == "Ing" && mIngTime >= _endTime;
-	}
-
-	private void BoxTimeLabel()
-	{
-		int _remain = int.Parse(mItemInfo["EndTime"]) - mIngTime;
-		if (_remain < 0)
-			_remain = 0;
-
-		mTimeLabel.text = TimeString(_remain);
+		base.BoxTimeLabel();
 
 		if (mBoxInfoController != null)
 		{
 			mBoxInfoController.TimeSetting(mTimeLabel.text, BoxOpenEnd());
 		}
-	}
-
-	/// <summary>
-	/// 3725 seconds give "01:02:05".
-	/// </summary>
-	private string TimeString(int _second)
-	{
-		int _hour = _second / 3600;
-		int _minute = (_second % 3600) / 60;
-		int _sec = _second % 60;
-		return _hour.ToString("00") + ":" + _minute.ToString("00") + ":" + _sec.ToString("00");
 	}
 
 	//-----------------------------------------------------------------------
@@ -207,13 +118,7 @@ public class csHeroItemButton : csEventReceiver
 		{
 			if (mItemInfo["OpenState"] != "Ing" && !BoxOpenEnd())
 			{
-				int _serverTime = csTimerCheckedUtill.GetInstance().GetTime();
-				mItemInfo["OpenState"] = "Ing";
-				mItemInfo["StartServerTime"] = _serverTime > 0 ? _serverTime.ToString() : "0";
-				mItemInfo["OpenIngTime"] = "0";
-				csGameInfoController.GetInstance().SetItemInfo("Box", mIndex, mItemInfo, true);
-
-				RefreshInfo("Box");
+				BoxOpenStart();
 			}
 			else
 			{
@@ -247,48 +152,6 @@ public class csHeroItemButton : csEventReceiver
 	}
 
 	/// <summary>
-	/// Offers a rewarded ad that finishes a started chest's time; ten ads a day (the count that
-	/// the ad reward in csMainGameController lowers).
-	/// </summary>
-	public void ButtonActionUnityAdd()
-	{
-		if (mType != "Box" || BoxOpenEnd())
-			return;
-
-		string _countSave = csPlayerSecure.GetInstance().GetString("UnityAddBoxOpenCount");
-		_countSave = _countSave.Replace("Count_", string.Empty);
-		if (_countSave == string.Empty)
-			_countSave = "10";
-
-		if (int.Parse(_countSave) > 0)
-		{
-			csPlayerSecure.GetInstance().SetString("UnityAddBoxOpenListIndex", "Index_" + mListIndex.ToString());
-			csPlayerSecure.GetInstance().SetString("UnityAddBoxType", "Box");
-			csSolrofenInAppManager.GetInstance().ShowUnityAD();
-			csPlayerSecure.GetInstance().SetString("UnityAddState", "BoxOpen");
-		}
-	}
-
-	/// <summary>
-	/// The ad has finished: the chest counts as fully opened and can be opened for free.
-	/// </summary>
-	public void UnityAddEnd()
-	{
-		if (mType != "Box")
-			return;
-
-		CancelInvoke("RefreshBoxTime");
-		int _endTime = int.Parse(mItemInfo["EndTime"]);
-		int _serverTime = csTimerCheckedUtill.GetInstance().GetTime();
-		mItemInfo["OpenState"] = "Ing";
-		mItemInfo["OpenIngTime"] = _endTime.ToString();
-		mItemInfo["StartServerTime"] = _serverTime > 0 ? (_serverTime - _endTime).ToString() : "0";
-		csGameInfoController.GetInstance().SetItemInfo("Box", mIndex, mItemInfo, true);
-
-		RefreshInfo("Box");
-	}
-
-	/// <summary>
 	/// Buys one more item slot through the confirm popup (answer "ButtonActionYes"), up to 15.
 	/// </summary>
 	public void ButtonActionSlotOpen()
@@ -306,19 +169,8 @@ public class csHeroItemButton : csEventReceiver
 		int _myGold = int.Parse(csCashItemInfoManager.GetInstance().GetItemCount("CurrentGold"));
 		if (_myGold >= SlotPrice())
 		{
-			GameObject _popup = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/SlotExtendPanel");
-			_popup.transform.parent = mMainController.mAnchor_Center;
-			_popup.transform.position = Vector3.zero;
-			_popup.transform.localScale = new Vector3(1, 1, 1);
-			_popup.GetComponent<csSlotBuyPopup>().SettingListener(this);
+			SlotBuyPopup().SettingListener(this);
 			mMainController.mPopupState = true;
-
-			if (mMainController.mPopupController.mPopupBase_1 == null)
-				mMainController.mPopupController.mPopupBase_1 = _popup.GetComponent<csSlotBuyPopup>();
-			else if (mMainController.mPopupController.mPopupBase_2 == null)
-				mMainController.mPopupController.mPopupBase_2 = _popup.GetComponent<csSlotBuyPopup>();
-			else if (mMainController.mPopupController.mPopupBase_3 == null)
-				mMainController.mPopupController.mPopupBase_3 = _popup.GetComponent<csSlotBuyPopup>();
 		}
 		else
 		{

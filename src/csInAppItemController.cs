@@ -19,13 +19,11 @@ public class csInAppItemController : csEventReceiver
 		}
 		else if (_productKey == "salarywarrior_package_starting")
 		{
-			SendPackageMail("Starting", "C");
-			csPlayerSecure.GetInstance().SetString("EventSlot_4", "Y");
+			SendPackageMail("Starting", "C", "EventSlot_4");
 		}
 		else if (_productKey == "salarywarrior_package_legend")
 		{
-			SendPackageMail("Legend", "C");
-			csPlayerSecure.GetInstance().SetString("EventSlot_5", "Y");
+			SendPackageMail("Legend", "C", "EventSlot_5");
 		}
 		else if (_productKey == "salarywarrior_package_rank_s")
 		{
@@ -38,28 +36,23 @@ public class csInAppItemController : csEventReceiver
 		}
 		else if (_productKey == "salarywarrior_package_honor")
 		{
-			SendPackageMail("Honor_Package", "C");
-			csPlayerSecure.GetInstance().SetString("EventSlot_10", "Y");
+			SendPackageMail("Honor_Package", "C", "EventSlot_10");
 		}
 		else if (_productKey == "salarywarrior_package_devilbox")
 		{
-			SendPackageMail("Devil_Package", "C");
-			csPlayerSecure.GetInstance().SetString("EventSlot_11", "Y");
+			SendPackageMail("Devil_Package", "C", "EventSlot_11");
 		}
 		else if (_productKey == "salarywarrior_package_rank_ss3")
 		{
-			SendPackageMail(_productKey, "Hero_" + csPlayerSecure.GetInstance().GetString("RandomHero_3_GetKey_0"));
-			csPlayerSecure.GetInstance().SetString("EventSlot_13", "Y");
+			SendPackageMail(_productKey, "Hero_" + csPlayerSecure.GetInstance().GetString("RandomHero_3_GetKey_0"), "EventSlot_13");
 		}
 		else if (_productKey == "salarywarrior_package_rank_ss6")
 		{
-			SendPackageMail(_productKey, "C");
-			csPlayerSecure.GetInstance().SetString("EventSlot_14", "Y");
+			SendPackageMail(_productKey, "C", "EventSlot_14");
 		}
 		else if (_productKey == "salarywarrior_package_draon_item")
 		{
-			SendPackageMail("ItemBox", "D_R");
-			csPlayerSecure.GetInstance().SetString("DragonBoxPackage_State", "Y");
+			SendPackageMail("ItemBox", "D_R", "DragonBoxPackage_State");
 		}
 		else if (_productKey == "salarywarrior_package_xmas2016")
 		{
@@ -89,9 +82,14 @@ public class csInAppItemController : csEventReceiver
 		RefreshShop();
 	}
 
-	private void SendPackageMail(string _item, string _desc)
+	// _boughtKey marks a one-time package as bought.
+	private void SendPackageMail(string _item, string _desc, string _boughtKey = null)
 	{
 		csSolrofenMailController.AddLocalMail(LO.UILabelString("Text_1_659"), LO.UILabelString("Text_1_660"), _item, _desc, "1");
+		if (_boughtKey != null)
+		{
+			csPlayerSecure.GetInstance().SetString(_boughtKey, "Y");
+		}
 	}
 
 	private void PetBuy(string _petIndex)

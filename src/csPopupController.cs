@@ -341,36 +341,36 @@ public class csPopupController : MonoBehaviour
 			}
 		}
 
-		Dictionary<string, string> _info = new Dictionary<string, string>();
 		int _type = Random.Range(0, 3);
 		if(_type == 1 && _middle.Count > 0)
 		{
 			string _key = _middle[Random.Range(0, _middle.Count)];
-			_info.Add("Key", _key);
-			_info.Add("Type", "Middle");
-			_info.Add("Count", "3");
-			_info.Add("EnemyKey", _key);
-			_info.Add("RewardType", "Honor");
-			_info.Add("RewardValue", (50 * _openCount).ToString());
+			return QuestInfo(_key, "Middle", "3", _key, "Honor", 50 * _openCount);
 		}
 		else if(_type == 2 || _monster.Count == 0)
 		{
-			_info.Add("Key", "Wave");
-			_info.Add("Type", "Wave");
-			_info.Add("Count", "10");
-			_info.Add("RewardType", "Honor");
-			_info.Add("RewardValue", (100 * _openCount).ToString());
+			return QuestInfo("Wave", "Wave", "10", string.Empty, "Honor", 100 * _openCount);
 		}
 		else
 		{
 			string _key = _monster[Random.Range(0, _monster.Count)];
-			_info.Add("Key", _key);
-			_info.Add("Type", "Monster");
-			_info.Add("Count", "30");
-			_info.Add("EnemyKey", _key);
-			_info.Add("RewardType", "Gold");
-			_info.Add("RewardValue", (5000 * _openCount).ToString());
+			return QuestInfo(_key, "Monster", "30", _key, "Gold", 5000 * _openCount);
 		}
+	}
+
+	// A quest row; the wave quest has no EnemyKey.
+	private Dictionary<string, string> QuestInfo(string _key, string _type, string _count, string _enemyKey, string _rewardType, int _rewardValue)
+	{
+		Dictionary<string, string> _info = new Dictionary<string, string>();
+		_info.Add("Key", _key);
+		_info.Add("Type", _type);
+		_info.Add("Count", _count);
+		if(_enemyKey != string.Empty)
+		{
+			_info.Add("EnemyKey", _enemyKey);
+		}
+		_info.Add("RewardType", _rewardType);
+		_info.Add("RewardValue", _rewardValue.ToString());
 		_info.Add("CurrentCount", "0");
 		return _info;
 	}

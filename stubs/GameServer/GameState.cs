@@ -259,12 +259,21 @@ namespace GameServer
 			return _reply;
 		}
 
-		public Dictionary<string, object> AccumulateInfo(string userId, string eventType)
+		// The reply for a missing user or an unknown event, else null.
+		Dictionary<string, object> EventError(string userId, string eventType)
 		{
 			if (string.IsNullOrEmpty(userId))
 				return Reply("-1", "No user.");
 			if (eventType == null || !LevelPoints.ContainsKey(eventType))
 				return Reply("-1", "Unknown event.");
+			return null;
+		}
+
+		public Dictionary<string, object> AccumulateInfo(string userId, string eventType)
+		{
+			Dictionary<string, object> _error = EventError(userId, eventType);
+			if (_error != null)
+				return _error;
 			lock (mLock)
 			{
 				return AccumulateReply(eventType, GetAccumulate(userId, eventType));
@@ -274,10 +283,9 @@ namespace GameServer
 		public Dictionary<string, object> AccumulateSetData(string userId, string eventType, string data)
 		{
 			int _points;
-			if (string.IsNullOrEmpty(userId))
-				return Reply("-1", "No user.");
-			if (eventType == null || !LevelPoints.ContainsKey(eventType))
-				return Reply("-1", "Unknown event.");
+			Dictionary<string, object> _error = EventError(userId, eventType);
+			if (_error != null)
+				return _error;
 			if (!TryNumber(data, out _points) || _points <= 0)
 				return Reply("-1", "Bad points.");
 			lock (mLock)
@@ -292,10 +300,9 @@ namespace GameServer
 		public Dictionary<string, object> AccumulateGetReward(string userId, string eventType, string th)
 		{
 			int _level;
-			if (string.IsNullOrEmpty(userId))
-				return Reply("-1", "No user.");
-			if (eventType == null || !LevelPoints.ContainsKey(eventType))
-				return Reply("-1", "Unknown event.");
+			Dictionary<string, object> _error = EventError(userId, eventType);
+			if (_error != null)
+				return _error;
 			if (!TryNumber(th, out _level))
 				return Reply("-1", "No such reward.");
 			lock (mLock)

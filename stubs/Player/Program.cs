@@ -104,12 +104,7 @@ namespace Player
 
 		static void Call(List<string> words, TextWriter output)
 		{
-			if (words.Count < 3)
-			{
-				output.WriteLine(Usage);
-				return;
-			}
-			Component target = FindTarget(words[1], output);
+			Component target = CommandTarget(words, output);
 			if (target == null) return;
 			string name = words[2];
 			List<string> args = words.GetRange(3, words.Count - 3);
@@ -136,12 +131,7 @@ namespace Player
 
 		static void Listen(List<string> words, TextWriter output)
 		{
-			if (words.Count < 3)
-			{
-				output.WriteLine(Usage);
-				return;
-			}
-			Component target = FindTarget(words[1], output);
+			Component target = CommandTarget(words, output);
 			if (target == null) return;
 			Dictionary<string, string> info = null;
 			for (int i = 3; i < words.Count; i++)
@@ -221,6 +211,17 @@ namespace Player
 				if (first.Length > 0) text += " (" + first + ")";
 			}
 			return text;
+		}
+
+		// The component a call or listen command names; null (usage or error printed) when the command is short or it is missing.
+		static Component CommandTarget(List<string> words, TextWriter output)
+		{
+			if (words.Count < 3)
+			{
+				output.WriteLine(Usage);
+				return null;
+			}
+			return FindTarget(words[1], output);
 		}
 
 		// The first active object carrying a script of the named type.

@@ -2,28 +2,11 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestEnv;
 
 // Battle field: stages and maps of csEnemyCreateController, tower runs, hero skills.
 public class BattleTests
 {
-	static csMainGameController Battle()
-	{
-		csPlayerSecure.GetInstance().SetString("TutorialSate", "Y");
-		EngineHost.LoadScene("SceneBattle");
-		EngineHost.Run(1f);
-		return Find<csMainGameController>();
-	}
-
-	static T Find<T>() where T : Component
-	{
-		return EngineHost.AllObjects().Select(go => go.GetComponent<T>()).FirstOrDefault(c => c != null);
-	}
-
-	static string Key(string _key)
-	{
-		return csPlayerSecure.GetInstance().GetString(_key);
-	}
-
 	// Kills every enemy on the field until the stage is cleared.
 	static void ClearStage(csEnemyCreateController _spawner, string _stateKey)
 	{
@@ -69,7 +52,7 @@ public class BattleTests
 		Assert.Equal("Y", Key("MapClearState_1"));
 		Assert.Equal("Count_2", Key("MapOpenCount"));
 		Assert.Equal("Number_2", Key("StorySceneNumber"));
-		Assert.NotNull(Find<csStorySceneController>());
+		Assert.NotNull(FindAny<csStorySceneController>());
 	}
 
 	[Fact]
@@ -128,7 +111,7 @@ public class BattleTests
 		Assert.False(_castle.mDieState);
 
 		EngineHost.Run(_spawner.mWaveTime);
-		csTowerPopupController _popup = Find<csTowerPopupController>();
+		csTowerPopupController _popup = FindAny<csTowerPopupController>();
 		Assert.NotNull(_popup);
 		Assert.Equal("Count_0", Key("WaveGetGem"));
 		_popup.ButtonActionClearEnd();
@@ -155,7 +138,7 @@ public class BattleTests
 		Assert.False(_spawner.EnterDavilBattle("1", 7));
 
 		EngineHost.Run(3.5f);
-		csGoldMineClearController _over = Find<csGoldMineClearController>();
+		csGoldMineClearController _over = FindAny<csGoldMineClearController>();
 		Assert.True(_over.mTimeOverObj.activeSelf);
 		_over.ButtonActionOk();
 

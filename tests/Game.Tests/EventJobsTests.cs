@@ -2,44 +2,11 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestEnv;
 
 // Rewards, mail, social, events and the house (jobs J32-J50, J58-J63), played in the house scene.
 public class EventJobsTests
 {
-	static T Find<T>() where T : Component
-	{
-		return EngineHost.AllObjects().Select(go => go.GetComponent<T>()).FirstOrDefault(c => c != null && c.gameObject.activeInHierarchy);
-	}
-
-	static string Key(string _key)
-	{
-		return csPlayerSecure.GetInstance().GetString(_key);
-	}
-
-	static void Set(string _key, string _value)
-	{
-		csPlayerSecure.GetInstance().SetString(_key, _value);
-	}
-
-	static string Count(string _key)
-	{
-		return csCashItemInfoManager.GetInstance().GetItemCount(_key);
-	}
-
-	// A player past the tutorial, signed in earlier (a cloud id) unless told otherwise, entering the house.
-	static csMainGameController House(bool _signedIn = true)
-	{
-		TestEnv.StartServer();
-		Set("CURRENT_PLAYER_LANGUAGE", "en");
-		Set("TutorialSate", "Y");
-		Set("HouseState", "Y");
-		if (_signedIn)
-			csStringUtill.SetUniqueKeyCloud("player-" + System.Guid.NewGuid().ToString("N"));
-		EngineHost.LoadScene("SceneHouse");
-		EngineHost.Run(1f);
-		return Find<csMainGameController>();
-	}
-
 	// The stamp of the day has played (its animation event), then the sheet is closed: the reward chain goes on.
 	static void CloseLoginSheet()
 	{
@@ -241,8 +208,7 @@ public class EventJobsTests
 		Set("KakaoButtonAction", "Y");
 		csMainGameController _main = House();
 		_main.ButtonActionKakao();
-		EngineHost.LoadScene("SceneHouse");
-		EngineHost.Run(1f);
+		Load("SceneHouse");
 
 		Assert.Equal("YY", Key("KakaoButtonAction"));
 		Assert.Equal("50", Count("CurrentGem"));
@@ -325,10 +291,8 @@ public class EventJobsTests
 	{
 		TestEnv.Fresh();
 		TestEnv.StartServer();
-		Set("CURRENT_PLAYER_LANGUAGE", "en");
-		Set("TutorialSate", "Y");
-		EngineHost.LoadScene("SceneBattle");
-		EngineHost.Run(1f);
+		Returning();
+		Load("SceneBattle");
 		Find<csMainGameController>().ButtonActionEventLuckBox();
 		EngineHost.Run(0.1f);
 		csLuckyBoxPopup _popup = Find<csLuckyBoxPopup>();
@@ -394,8 +358,7 @@ public class EventJobsTests
 		House();
 		int _roster = csPlayerInfoManager.GetInstance().GetHeroCount();
 		FirstHeroIntoTheHouse();
-		EngineHost.LoadScene("SceneHouse");
-		EngineHost.Run(1f);
+		Load("SceneHouse");
 
 		Assert.Equal(_roster - 1, csPlayerInfoManager.GetInstance().GetHeroCount());
 		Assert.Equal("Count_1", Key("HouseHeroCount"));
@@ -416,8 +379,7 @@ public class EventJobsTests
 		// the job (Arbeit Item_Type_1: 300 s for 500 gold) was started six minutes ago
 		int _now = csTimerCheckedUtill.GetInstance().GetTime();
 		csPlayerInfoManager.GetInstance().SetHouseHeroInfo(0, "ArbeitServerStartTime", (_now - 360).ToString());
-		EngineHost.LoadScene("SceneHouse");
-		EngineHost.Run(1f);
+		Load("SceneHouse");
 		Find<csArbeitGetButton>().ButtonActionGet();
 		EngineHost.Run(0.1f);
 

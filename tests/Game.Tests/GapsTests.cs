@@ -3,43 +3,16 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestEnv;
 
 // The confirm popup's close, the daily and weekly resets at the start, the white dove's quest and the mailbox's take.
 public class GapsTests
 {
-	static T Find<T>() where T : Component
-	{
-		return EngineHost.AllObjects().Select(go => go.GetComponent<T>()).FirstOrDefault(c => c != null && c.gameObject.activeInHierarchy);
-	}
-
-	static string Key(string _key)
-	{
-		return csPlayerSecure.GetInstance().GetString(_key);
-	}
-
-	static void Set(string _key, string _value)
-	{
-		csPlayerSecure.GetInstance().SetString(_key, _value);
-	}
-
 	// The game starts from the intro (language chosen earlier) and moves on to its next scene.
 	static void Start()
 	{
-		TestEnv.StartServer();
 		Set("CURRENT_PLAYER_LANGUAGE", "en");
-		EngineHost.LoadScene("SceneIntro");
-		EngineHost.Run(1f);
-	}
-
-	static csMainGameController House()
-	{
-		TestEnv.StartServer();
-		Set("CURRENT_PLAYER_LANGUAGE", "en");
-		Set("TutorialSate", "Y");
-		Set("HouseState", "Y");
-		EngineHost.LoadScene("SceneHouse");
-		EngineHost.Run(1f);
-		return Find<csMainGameController>();
+		Intro();
 	}
 
 	[Fact]
@@ -101,7 +74,7 @@ public class GapsTests
 	{
 		TestEnv.Fresh();
 		csCashItemInfoManager.GetInstance().SetItemCount("QuestCount", "1");
-		csMainGameController _main = House();
+		csMainGameController _main = House(false);
 
 		_main.mPopupController.QuestScrollPopupCreate();
 		Assert.Equal(1, csPlayerInfoManager.GetInstance().GetQuestCount());
@@ -120,7 +93,7 @@ public class GapsTests
 	public void MailboxPaysTheMailTakenAndMarksIt()
 	{
 		TestEnv.Fresh();
-		csMainGameController _main = House();
+		csMainGameController _main = House(false);
 		csSolrofenMailController.AddLocalMail("Gift", "Gift", "Gold", "C", "5000");
 		csSolrofenMailController.AddLocalMail("Gift", "Gift", "Hero", "Hero_47", "1");
 		int _gold = int.Parse(csCashItemInfoManager.GetInstance().GetItemCount("CurrentGold"));

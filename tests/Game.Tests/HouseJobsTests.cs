@@ -1,50 +1,29 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using Player;
 using UnityEngine;
 using Xunit;
+using static TestEnv;
 
 // Jobs J12-J31 (hero management, chests and items, quests, shop) played as a player would, from the house.
 public class HouseJobsTests
 {
-	StringWriter mOut = new StringWriter();
-
 	// A new player from the intro through the opening story into the first battle.
 	void ToBattle()
 	{
 		TestEnv.Fresh();
 		TestEnv.StartServer();
-		PlayerLoop.Start(mOut);
+		StartPlayer();
 		Run("call csLanguagePopupController ButtonActionEn", "call csLanguagePopupController ButtonActionOk", "wait 1",
 			"listen csStorySceneController BlackCover", "wait 25", "listen csStorySceneController BlackCover",
 			"listen csStorySceneController MoveMap", "wait 1");
 	}
 
 	// ... the tutorial played through (its chest, the hero shop, the town button that ends it), then home to the house.
-	static readonly string[] Tutorial = {
-		"wait 4", "call csTutorialController ButtonActionEnter", "wait 0.1", "wait 4", "call csTutorialController ButtonActionEnter",
-		"wait 0.1", "call csTutorialController ButtonActionAdviceSuccess", "listen csTutorialAnimationController HeroAnimationEnd",
-		"wait 4", "call csTutorialController ButtonActionEnter", "wait 0.1", "listen csTutorialAnimationController MoveAnimationEnd",
-		"wait 4", "call csTutorialController ButtonActionEnter", "wait 0.1", "listen csTutorialAnimationController AttackAnimationEnd",
-		"wait 4", "call csTutorialController ButtonActionEnter", "wait 0.1", "listen csTutorialAnimationController SkillAnimationEnd",
-		"wait 2", "wait 4", "call csTutorialController ButtonActionEnter", "wait 0.1", "wait 4", "call csTutorialController ButtonActionEnter",
-		"wait 0.1", "call csChestButtonSetting ButtonActionBoxGet", "wait 4", "call csTutorialController ButtonActionEnter",
-		"wait 0.1", "call csBottomTapController ButtonActionTapItem", "call csHeroItemButton ButtonActionShow",
-		"call csHeroItemButton ButtonActionShow", "call csBoxInfoController ButtonActionGemOpen", "listen csBoxInfoController GemOpenYes",
-		"call csChestOpenController ButtonActionBoxOpen", "listen csChestOpenController BoxOpen", "call csChestOpenController ButtonActionNextItem",
-		"call csChestOpenController ButtonActionNextItem", "call csChestOpenController ButtonActionNextItem", "call csChestOpenController ButtonActionYes",
-		"wait 4", "call csTutorialController ButtonActionEnter", "wait 0.1", "call csBottomTapController ButtonActionTapHero",
-		"call csMainGameController ShowHeroBuyPopup", "wait 0.1", "listen csHeroBuyController ButtonActionListener RESULT=1",
-		"call csHeroBuyController ButtonActionClose", "call csBottomTapController ButtonActionTapMap", "call csMapButtonController ButtonActionHome",
-		"wait 4", "call csTutorialController ButtonActionEnter", "wait 0.1", "wait 4", "call csTutorialController ButtonActionEnter",
-		"wait 0.1"
-	};
-
 	void ToHouse()
 	{
 		ToBattle();
-		Run(Tutorial);
+		Run(TutorialFight);
+		Run(TutorialShop);
 		Assert.Equal("Y", Key("TutorialSate"));
 		Run("call csMapButtonController ButtonActionHome", "wait 1");
 		Assert.NotNull(Find<csHouseController>());
@@ -57,43 +36,15 @@ public class HouseJobsTests
 		Run("call csMainGameController ButtonActionMainMove", "listen csHouseController MoveMent", "wait 1");
 	}
 
-	void Run(params string[] _lines)
-	{
-		foreach (string line in _lines)
-			PlayerLoop.Execute(line, mOut);
-		string bad = mOut.ToString().Split('\n').FirstOrDefault(l => l.StartsWith("error:") || l.Contains("Exception"));
-		Assert.True(bad == null, bad);
-	}
-
-	static T Find<T>() where T : Component
-	{
-		return EngineHost.AllObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<T>()).FirstOrDefault(c => c != null);
-	}
-
-	static T Last<T>() where T : Component
-	{
-		return EngineHost.AllObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<T>()).LastOrDefault(c => c != null);
-	}
-
 	// The Yes button of the newest confirm popup.
 	static void Yes()
 	{
 		Last<csSlotBuyPopup>().mYesButton.ButtonAction();
 	}
 
-	static string Key(string _key)
-	{
-		return csPlayerSecure.GetInstance().GetString(_key);
-	}
-
-	static string Cash(string _key)
-	{
-		return csCashItemInfoManager.GetInstance().GetItemCount(_key);
-	}
-
 	static int Count(string _key)
 	{
-		return int.Parse(Cash(_key));
+		return int.Parse(TestEnv.Count(_key));
 	}
 
 	// J12: in battle level a hero up for gold and buy a fifth hero slot; at home move the hero into the house.
@@ -199,7 +150,7 @@ public class HouseJobsTests
 		Run("call csItemInfoController ButtonActionEnhance", "listen csEnhanceController EnhantEnd", "listen csEnhanceController TapToNext",
 			"call csEnhanceController ButtonActionClose", "wait 0.1");
 		Assert.Equal("2", csGameInfoController.GetInstance().GetItemInfo("Item", 0)["Level"]);
-		Assert.Equal("0", Cash("CurrentDarkGem"));
+		Assert.Equal("0", TestEnv.Count("CurrentDarkGem"));
 		Assert.Equal("Lv.2/10", Find<csItemInfoController>().mLevelLabel.text);
 	}
 
@@ -215,7 +166,7 @@ public class HouseJobsTests
 		int price = int.Parse(row.mItemPrice[0].text);
 		row.ButtonActionBuy_1();
 		Assert.Equal(gold - price, Count("CurrentGold"));
-		Assert.Equal("1", Cash("Item_01_Level"));
+		Assert.Equal("1", TestEnv.Count("Item_01_Level"));
 	}
 
 	// J18: the auto popup turns the hero speed-up on for 1200 s (no ad is ready, so it is given) and refuses the
@@ -288,12 +239,12 @@ public class HouseJobsTests
 		csPlayerSecure.GetInstance().SetString("WeekQuset_04_Count", "19");
 		OpenChest();
 		Assert.Equal("20", Key("WeekQuset_04_Count"));
-		int gold = int.Parse(Cash("CurrentGold"));
+		int gold = int.Parse(TestEnv.Count("CurrentGold"));
 		Run("call csMainGameController ButtonActionShowQuestPopup", "wait 0.1", "call csQuestPopupController ButtonActionWeekOn");
 		Find<csWeekQuestBaseController>().mQuestList[4].ButtonActionInfo();
 		Run("call csWeekQuestBaseController ButtonActionRewardGet");
 		Assert.Equal("Y", Key("WeekQuset_04_RewardGet"));
-		Assert.Equal(gold + 20000, int.Parse(Cash("CurrentGold")));
+		Assert.Equal(gold + 20000, int.Parse(TestEnv.Count("CurrentGold")));
 	}
 
 	// J23: the shop opens on its gem tab and switches to chests, packages, incentives and pets, then closes.
@@ -326,7 +277,7 @@ public class HouseJobsTests
 			"listen csChargeBaseController ButtonActionListener RESULT=INAPP_5500",
 			"listen csChargeBaseController ButtonActionListener RESULT=INAPP_Event_1", "wait 2");
 		Assert.Equal(gem, Count("CurrentGem"));
-		Assert.Equal("0", Cash("InAppCount"));
+		Assert.Equal("0", TestEnv.Count("InAppCount"));
 		Assert.NotEqual("Y", Key("ShopEvent_Type_1"));
 	}
 
@@ -360,7 +311,7 @@ public class HouseJobsTests
 		Run("call csMainGameController ButtonActionShowShop", "wait 0.1", "call csShopController TapChest", "wait 0.1",
 			"call csShopChestBaseController ButtonActionShopBoxGet", "wait 0.1",
 			"call csChestOpenController ButtonActionBoxOpen", "listen csChestOpenController BoxOpen");
-		Assert.Equal("0", Cash("ShopFreeBox"));
+		Assert.Equal("0", TestEnv.Count("ShopFreeBox"));
 		for (int i = 0; i < 6; i++)
 			Run("call csChestOpenController ButtonActionNextItem");
 		Run("call csChestOpenController ButtonActionYes", "wait 0.1");
@@ -378,8 +329,8 @@ public class HouseJobsTests
 			"listen csShopItemBaseController ButtonActionListener RESULT=DieTimeAdd",
 			"listen csShopItemBaseController ButtonActionListener RESULT=DieTimeAdd");
 		Assert.Equal(honor - 90, Count("CurrentHonor"));
-		Assert.Equal("2", Cash("DieTimeAddCount"));
-		Assert.Equal(0.15f, float.Parse(Cash("DieTimeAdd")), 3);
+		Assert.Equal("2", TestEnv.Count("DieTimeAddCount"));
+		Assert.Equal(0.15f, float.Parse(TestEnv.Count("DieTimeAdd")), 3);
 	}
 
 	// J28: a salary of 1,000,000 claims the first incentive (30,000 gold) once; the next tier waits for more salary.

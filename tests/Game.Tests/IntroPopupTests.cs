@@ -3,25 +3,11 @@ using System.Linq;
 using System.Net.Http;
 using UnityEngine;
 using Xunit;
+using static TestEnv;
 
 // The start of the game (csIntroController), the popups of csPopupController and the PvP entry.
 public class IntroPopupTests
 {
-	static T Find<T>() where T : Component
-	{
-		return EngineHost.AllObjects().Select(go => go.GetComponent<T>()).FirstOrDefault(c => c != null && c.gameObject.activeInHierarchy);
-	}
-
-	static string Key(string _key)
-	{
-		return csPlayerSecure.GetInstance().GetString(_key);
-	}
-
-	static void Set(string _key, string _value)
-	{
-		csPlayerSecure.GetInstance().SetString(_key, _value);
-	}
-
 	static void Post(string _path, params string[] _fields)
 	{
 		var _form = new Dictionary<string, string>();
@@ -29,22 +15,6 @@ public class IntroPopupTests
 			_form[_fields[i]] = _fields[i + 1];
 		using var _client = new HttpClient();
 		_client.PostAsync(TestEnv.StartServer() + _path, new FormUrlEncodedContent(_form)).Result.EnsureSuccessStatusCode();
-	}
-
-	static void Intro()
-	{
-		TestEnv.StartServer();
-		EngineHost.LoadScene("SceneIntro");
-		EngineHost.Run(1f);
-	}
-
-	static csMainGameController Battle()
-	{
-		TestEnv.StartServer();
-		Set("TutorialSate", "Y");
-		EngineHost.LoadScene("SceneBattle");
-		EngineHost.Run(1f);
-		return Find<csMainGameController>();
 	}
 
 	[Fact]
@@ -70,8 +40,7 @@ public class IntroPopupTests
 	public void PlayerLeftInTheBountyStageComesBackToTheHouseAndSeesTheEvents()
 	{
 		TestEnv.Fresh();
-		Set("CURRENT_PLAYER_LANGUAGE", "en");
-		Set("TutorialSate", "Y");
+		Returning();
 		Set("HouseState", "N");
 		Set("WantedState", "Y");
 		Intro();
@@ -91,8 +60,7 @@ public class IntroPopupTests
 	public void ReturningPlayerOutOfTheHouseGoesToTheBattle()
 	{
 		TestEnv.Fresh();
-		Set("CURRENT_PLAYER_LANGUAGE", "en");
-		Set("TutorialSate", "Y");
+		Returning();
 		Set("HouseState", "N");
 		Intro();
 
@@ -106,8 +74,7 @@ public class IntroPopupTests
 	public void ServerCopyOfAnotherVersionWaitsForThePlayersChoice()
 	{
 		TestEnv.Fresh();
-		Set("CURRENT_PLAYER_LANGUAGE", "en");
-		Set("TutorialSate", "Y");
+		Returning();
 		Set("UserNickName", "tester");
 		csStringUtill.SetUniqueKeyCloud("intro-version-user");
 		Post("/check/insertGameData", "userId", "intro-version-user", "deviceVersion", "0", "deviceGameData", "<SuperRoot></SuperRoot>");
@@ -128,8 +95,7 @@ public class IntroPopupTests
 	public void NewBountyHeroCanBeBeatenAgainAndAFinishedSeasonIsDue()
 	{
 		TestEnv.Fresh();
-		Set("CURRENT_PLAYER_LANGUAGE", "en");
-		Set("TutorialSate", "Y");
+		Returning();
 		Set("HouseState", "N");
 		Set("WantedKey", "Hero_1");
 		Set("WantedClearState", "Y");
@@ -148,6 +114,7 @@ public class IntroPopupTests
 	public void ShopOpensUnderTheCenterAnchorAndIsForgottenWhenClosed()
 	{
 		TestEnv.Fresh();
+		TestEnv.StartServer();
 		csMainGameController _main = Battle();
 
 		_main.ButtonActionShowShop();
@@ -167,6 +134,7 @@ public class IntroPopupTests
 	public void ClosedStackedPopupLetsTheOthersMoveDown()
 	{
 		TestEnv.Fresh();
+		TestEnv.StartServer();
 		csMainGameController _main = Battle();
 		csPopupController _popups = _main.mPopupController;
 		_main.ButtonActionShowArbeit();
@@ -186,6 +154,7 @@ public class IntroPopupTests
 	public void EventChainGoesFromTheRiddleBoxThroughTheNoticeToTheHeroEvent()
 	{
 		TestEnv.Fresh();
+		TestEnv.StartServer();
 		csMainGameController _main = Battle();
 		Set("EVENT_RIDDLEBOX", "Y");
 		Set("EVENT_LUCKYBOX", "Y");
@@ -208,6 +177,7 @@ public class IntroPopupTests
 	public void PvpLineUpKeepsOneHeroAndTheMatchMovesToThePvpScene()
 	{
 		TestEnv.Fresh();
+		TestEnv.StartServer();
 		csMainGameController _main = Battle();
 		csStringUtill.SetUniqueKeyCloud("pvp-user");
 		Post("/pvp/setPvpInfo", "userId", "pvp-rival", "userNick", "rival",

@@ -2,25 +2,16 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestEnv;
 
 // Popups and shop parts: revive/heal, item break and enhance, hero shop and storage, in-app delivery, Tapjoy points.
 public class PopupPartsTests
 {
+	// A battle of a new player (the tutorial not marked done).
 	static csMainGameController Battle()
 	{
-		EngineHost.LoadScene("SceneBattle");
-		EngineHost.Run(1f);
-		return Find<csMainGameController>();
-	}
-
-	static T Find<T>() where T : Component
-	{
-		return EngineHost.AllObjects().Select(go => go.GetComponent<T>()).First(c => c != null);
-	}
-
-	static string Count(string _key)
-	{
-		return csCashItemInfoManager.GetInstance().GetItemCount(_key);
+		Load("SceneBattle");
+		return FindAny<csMainGameController>();
 	}
 
 	[Fact]
@@ -34,7 +25,7 @@ public class PopupPartsTests
 		_main.mHeroButtonController.RefreshList(false);
 
 		_main.mHeroButtonController.mListButton[0].ButtonActionHeal();
-		Find<csRespawnPopup>().ButtonActionYes();
+		FindAny<csRespawnPopup>().ButtonActionYes();
 
 		Assert.Equal("500", Count("CurrentGold"));
 		Assert.Equal("Ready", csPlayerInfoManager.GetInstance().GetHeroInfo(0, "BattleState"));
@@ -51,7 +42,7 @@ public class PopupPartsTests
 		_main.mHeroButtonController.RefreshList(false);
 
 		_main.mHeroButtonController.mListButton[0].ButtonActionRespawn();
-		Find<csRespawnPopup>().ButtonActionYes();
+		FindAny<csRespawnPopup>().ButtonActionYes();
 		EngineHost.Step(0.1f);
 
 		Assert.Equal("0", Count("CurrentGem"));
@@ -68,7 +59,7 @@ public class PopupPartsTests
 		_main.mHeroButtonController.RefreshList(false);
 
 		_main.mHeroButtonController.mListButton[0].ButtonActionRespawn();
-		Find<csRespawnPopup>().ButtonActionUnityAdd();
+		FindAny<csRespawnPopup>().ButtonActionUnityAdd();
 		_main.UnityAddEnd();
 
 		Assert.Equal("Index_0", csPlayerSecure.GetInstance().GetString("UnityAddRespawnIndex"));
@@ -85,7 +76,7 @@ public class PopupPartsTests
 		_chest.mMainController = _main;
 
 		_chest.ButtonActionBreak();
-		csItemBreakController _break = Find<csItemBreakController>();
+		csItemBreakController _break = FindAny<csItemBreakController>();
 		_break.Listener("ButtonActionListener", new Dictionary<string, string> { { "RESULT", "0" } });
 		_break.Listener("ItemBreakYes");
 
@@ -108,8 +99,8 @@ public class PopupPartsTests
 		// Level 1 always succeeds, for 10 dark gems.
 		_info.ShowItemInfo(0, false, false);
 		_info.ButtonActionEnhance();
-		Find<csEnhanceController>().Listener("TapToNext");
-		Find<csEnhanceController>().ButtonActionClose();
+		FindAny<csEnhanceController>().Listener("TapToNext");
+		FindAny<csEnhanceController>().ButtonActionClose();
 		_info.ShowItemInfo(1, false, false);
 		_info.ButtonActionEnhance();
 
@@ -137,7 +128,7 @@ public class PopupPartsTests
 		TestEnv.Fresh();
 		Battle();
 
-		Find<csInAppItemController>().Listener("salarywarrior_package_legend");
+		FindAny<csInAppItemController>().Listener("salarywarrior_package_legend");
 
 		Assert.Equal("Y", csPlayerSecure.GetInstance().GetString("EventSlot_5"));
 		Assert.Contains("\"Legend\"", csPlayerSecure.GetInstance().GetString("UserLocalMailReadState"));
@@ -171,7 +162,7 @@ public class PopupPartsTests
 		csCashItemInfoManager.GetInstance().SetItemCount("CurrentGold", "6000");
 		_main.ShowHeroBuyPopup();
 		EngineHost.Step(0.1f);
-		csHeroBuyController _shop = Find<csHeroBuyController>();
+		csHeroBuyController _shop = FindAny<csHeroBuyController>();
 
 		// The list is in key order: Hero_01 is row 0, Hero_02 (Gold 5000) row 1.
 		_shop.Listener("ButtonActionListener", new Dictionary<string, string> { { "RESULT", "1" } });
@@ -193,7 +184,7 @@ public class PopupPartsTests
 		csCashItemInfoManager.GetInstance().SetItemCount("CurrentHonor", "0");
 		_main.ButtonActionHousePopup();
 		EngineHost.Step(0.1f);
-		csHeroHousePopupController _house = Find<csHeroHousePopupController>();
+		csHeroHousePopupController _house = FindAny<csHeroHousePopupController>();
 
 		_house.mList[0].ButtonActionDispatch();
 		_house.ButtonActionDispatch_4();
@@ -251,7 +242,7 @@ public class PopupPartsTests
 		_slot.UnityAddEnd();
 		_slot.ButtonActionShow();
 
-		Assert.Equal("0", Find<csBoxInfoController>().mPriceGemLabel.text);
+		Assert.Equal("0", FindAny<csBoxInfoController>().mPriceGemLabel.text);
 	}
 
 	[Fact]
@@ -278,7 +269,7 @@ public class PopupPartsTests
 		csMainGameController _main = Battle();
 
 		_main.mHeroButtonController.mListButton[0].ButtonActionShowInfo();
-		csHeroInfoBookController _book = Find<csHeroInfoBookController>();
+		csHeroInfoBookController _book = FindAny<csHeroInfoBookController>();
 		Assert.Equal("13", _book.mAttLabel.text);
 
 		// Hero_01: Att 13, MaxLevel 10, so 13 + ceil(13 * 0.9).

@@ -1,54 +1,14 @@
 using System;
-using System.IO;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
-using Player;
 using UnityEngine;
 using Xunit;
+using static TestEnv;
 
 // Jobs J01-J07: the start (intro, language, server and cloud copies), the story, the tutorial and the pause.
 public class StartJobsTests
 {
-	StringWriter mOut = new StringWriter();
-
-	static T Find<T>() where T : Component
-	{
-		return EngineHost.AllObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<T>()).FirstOrDefault(c => c != null);
-	}
-
-	static string Key(string _key)
-	{
-		return csPlayerSecure.GetInstance().GetString(_key);
-	}
-
-	static void Set(string _key, string _value)
-	{
-		csPlayerSecure.GetInstance().SetString(_key, _value);
-	}
-
-	// A player who has done the tutorial.
-	static void Returning()
-	{
-		Set("CURRENT_PLAYER_LANGUAGE", "en");
-		Set("TutorialSate", "Y");
-	}
-
-	static void Load(string _scene)
-	{
-		EngineHost.LoadScene(_scene);
-		EngineHost.Run(1f);
-	}
-
-	void Run(params string[] _lines)
-	{
-		foreach (string _line in _lines)
-			PlayerLoop.Execute(_line, mOut);
-		Assert.DoesNotContain("error:", mOut.ToString());
-		Assert.DoesNotContain("Exception", mOut.ToString());
-	}
-
 	[Fact]
 	public void J01_IntroGoesOnToTheHouseWhenTheServerIsDown()
 	{
@@ -173,27 +133,13 @@ public class StartJobsTests
 	{
 		TestEnv.Fresh();
 		TestEnv.StartServer();
-		PlayerLoop.Start(mOut);
-		string _next = "wait 4|call csTutorialController ButtonActionEnter|wait 0.1";
-		string _script = "call csLanguagePopupController ButtonActionEn|call csLanguagePopupController ButtonActionOk|wait 1"
-			+ "|listen csStorySceneController BlackCover|listen csStorySceneController BlackCover|listen csStorySceneController MoveMap|"
-			+ _next + "|" + _next + "|call csTutorialController ButtonActionAdviceSuccess"
-			+ "|listen csTutorialAnimationController HeroAnimationEnd|" + _next
-			+ "|listen csTutorialAnimationController MoveAnimationEnd|" + _next
-			+ "|listen csTutorialAnimationController AttackAnimationEnd|" + _next
-			+ "|listen csTutorialAnimationController SkillAnimationEnd|wait 2|" + _next + "|" + _next;
-		Run(_script.Split('|'));
+		StartPlayer();
+		Run("call csLanguagePopupController ButtonActionEn", "call csLanguagePopupController ButtonActionOk", "wait 1",
+			"listen csStorySceneController BlackCover", "listen csStorySceneController BlackCover", "listen csStorySceneController MoveMap");
+		Run(TutorialFight);
 		Assert.Equal("10", csCashItemInfoManager.GetInstance().GetItemCount("CurrentGem"));
 
-		_script = "call csChestButtonSetting ButtonActionBoxGet|" + _next
-			+ "|call csBottomTapController ButtonActionTapItem|call csHeroItemButton ButtonActionShow|call csHeroItemButton ButtonActionShow"
-			+ "|call csBoxInfoController ButtonActionGemOpen|listen csBoxInfoController GemOpenYes|call csChestOpenController ButtonActionBoxOpen"
-			+ "|listen csChestOpenController BoxOpen|call csChestOpenController ButtonActionNextItem|call csChestOpenController ButtonActionNextItem"
-			+ "|call csChestOpenController ButtonActionNextItem|call csChestOpenController ButtonActionYes|" + _next
-			+ "|call csBottomTapController ButtonActionTapHero|call csMainGameController ShowHeroBuyPopup|wait 0.1"
-			+ "|listen csHeroBuyController ButtonActionListener RESULT=1|call csHeroBuyController ButtonActionClose"
-			+ "|call csBottomTapController ButtonActionTapMap|call csMapButtonController ButtonActionHome|" + _next + "|" + _next;
-		Run(_script.Split('|'));
+		Run(TutorialShop);
 
 		Assert.Equal("Y", Key("TutorialSate"));
 		Assert.Equal(2, csPlayerInfoManager.GetInstance().GetHeroCount());

@@ -1,9 +1,11 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using Player;
 using UnityEngine;
 using Xunit;
 
@@ -13,6 +15,7 @@ using Xunit;
 public static class TestEnv
 {
 	static string mServerUrl;
+	static StringWriter mPlayerOut;
 
 	public static void Fresh()
 	{
@@ -50,4 +53,118 @@ public static class TestEnv
 		Environment.SetEnvironmentVariable("GAME_SERVER", mServerUrl);
 		return mServerUrl;
 	}
+
+	// The first component of that type on an active object.
+	public static T Find<T>() where T : Component
+	{
+		return EngineHost.AllObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<T>()).FirstOrDefault(c => c != null);
+	}
+
+	// The newest one on an active object.
+	public static T Last<T>() where T : Component
+	{
+		return EngineHost.AllObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<T>()).LastOrDefault(c => c != null);
+	}
+
+	// The first one, active or not.
+	public static T FindAny<T>() where T : Component
+	{
+		return EngineHost.AllObjects().Select(go => go.GetComponent<T>()).FirstOrDefault(c => c != null);
+	}
+
+	public static string Key(string _key)
+	{
+		return csPlayerSecure.GetInstance().GetString(_key);
+	}
+
+	public static void Set(string _key, string _value)
+	{
+		csPlayerSecure.GetInstance().SetString(_key, _value);
+	}
+
+	public static string Count(string _key)
+	{
+		return csCashItemInfoManager.GetInstance().GetItemCount(_key);
+	}
+
+	public static void Load(string _scene)
+	{
+		EngineHost.LoadScene(_scene);
+		EngineHost.Run(1f);
+	}
+
+	// A player who has done the tutorial.
+	public static void Returning()
+	{
+		Set("CURRENT_PLAYER_LANGUAGE", "en");
+		Set("TutorialSate", "Y");
+	}
+
+	// The intro scene, with the server stand-in up.
+	public static void Intro()
+	{
+		StartServer();
+		Load("SceneIntro");
+	}
+
+	// A battle past the tutorial.
+	public static csMainGameController Battle()
+	{
+		Set("TutorialSate", "Y");
+		Load("SceneBattle");
+		return Find<csMainGameController>();
+	}
+
+	// A returning player, signed in earlier (a cloud id) unless told otherwise, entering the house.
+	public static csMainGameController House(bool _signedIn = true)
+	{
+		StartServer();
+		Returning();
+		Set("HouseState", "Y");
+		if (_signedIn)
+			csStringUtill.SetUniqueKeyCloud("player-" + Guid.NewGuid().ToString("N"));
+		Load("SceneHouse");
+		return Find<csMainGameController>();
+	}
+
+	// The Player's loop (stubs/Player) started on a new output.
+	public static void StartPlayer()
+	{
+		mPlayerOut = new StringWriter();
+		PlayerLoop.Start(mPlayerOut);
+	}
+
+	// Player commands fed to that loop; none may print an error or an exception.
+	public static void Run(params string[] _lines)
+	{
+		foreach (string _line in _lines)
+			PlayerLoop.Execute(_line, mPlayerOut);
+		string _bad = mPlayerOut.ToString().Split('\n').FirstOrDefault(l => l.Contains("error:") || l.Contains("Exception"));
+		Assert.True(_bad == null, _bad);
+	}
+
+	// A new player's first battle tutorial as Player commands: the fight (it pays ten gems), then the chest, the hero
+	// shop and the town button that ends it.
+	public static readonly string[] TutorialFight = {
+		"wait 4", "call csTutorialController ButtonActionEnter", "wait 0.1", "wait 4", "call csTutorialController ButtonActionEnter",
+		"wait 0.1", "call csTutorialController ButtonActionAdviceSuccess", "listen csTutorialAnimationController HeroAnimationEnd",
+		"wait 4", "call csTutorialController ButtonActionEnter", "wait 0.1", "listen csTutorialAnimationController MoveAnimationEnd",
+		"wait 4", "call csTutorialController ButtonActionEnter", "wait 0.1", "listen csTutorialAnimationController AttackAnimationEnd",
+		"wait 4", "call csTutorialController ButtonActionEnter", "wait 0.1", "listen csTutorialAnimationController SkillAnimationEnd",
+		"wait 2", "wait 4", "call csTutorialController ButtonActionEnter", "wait 0.1", "wait 4", "call csTutorialController ButtonActionEnter",
+		"wait 0.1"
+	};
+
+	public static readonly string[] TutorialShop = {
+		"call csChestButtonSetting ButtonActionBoxGet", "wait 4", "call csTutorialController ButtonActionEnter",
+		"wait 0.1", "call csBottomTapController ButtonActionTapItem", "call csHeroItemButton ButtonActionShow",
+		"call csHeroItemButton ButtonActionShow", "call csBoxInfoController ButtonActionGemOpen", "listen csBoxInfoController GemOpenYes",
+		"call csChestOpenController ButtonActionBoxOpen", "listen csChestOpenController BoxOpen", "call csChestOpenController ButtonActionNextItem",
+		"call csChestOpenController ButtonActionNextItem", "call csChestOpenController ButtonActionNextItem", "call csChestOpenController ButtonActionYes",
+		"wait 4", "call csTutorialController ButtonActionEnter", "wait 0.1", "call csBottomTapController ButtonActionTapHero",
+		"call csMainGameController ShowHeroBuyPopup", "wait 0.1", "listen csHeroBuyController ButtonActionListener RESULT=1",
+		"call csHeroBuyController ButtonActionClose", "call csBottomTapController ButtonActionTapMap", "call csMapButtonController ButtonActionHome",
+		"wait 4", "call csTutorialController ButtonActionEnter", "wait 0.1", "wait 4", "call csTutorialController ButtonActionEnter",
+		"wait 0.1"
+	};
 }
