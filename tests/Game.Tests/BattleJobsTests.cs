@@ -3,44 +3,12 @@ using System.Linq;
 using System.Net.Http;
 using UnityEngine;
 using Xunit;
+using static TestEnv;
 
 // Jobs J08-J11, J18, J19 and J51-J57 (battle, its boosts and ads, event bosses and the dungeon modes) played as a
 // player would: buttons pressed and animation events sent as the Player's call/listen commands do.
 public class BattleJobsTests
 {
-	static csMainGameController Battle()
-	{
-		Set("TutorialSate", "Y");
-		EngineHost.LoadScene("SceneBattle");
-		EngineHost.Run(1f);
-		return Find<csMainGameController>();
-	}
-
-	static T Find<T>() where T : Component
-	{
-		return EngineHost.AllObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<T>()).FirstOrDefault(c => c != null);
-	}
-
-	static T Last<T>() where T : Component
-	{
-		return EngineHost.AllObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<T>()).LastOrDefault(c => c != null);
-	}
-
-	static string Key(string _key)
-	{
-		return csPlayerSecure.GetInstance().GetString(_key);
-	}
-
-	static void Set(string _key, string _value)
-	{
-		csPlayerSecure.GetInstance().SetString(_key, _value);
-	}
-
-	static string Cash(string _key)
-	{
-		return csCashItemInfoManager.GetInstance().GetItemCount(_key);
-	}
-
 	// A tap on the first hero of the bottom list: the hero goes into the fight (the newest fighter).
 	static csHeroBase Place()
 	{
@@ -115,13 +83,13 @@ public class BattleJobsTests
 			Swing(_hero);
 		}
 		Assert.NotNull(_hero.mMoneyButtonObj);
-		Assert.Equal("0", Cash("CurrentGold"));
-		int _salary = int.Parse(Cash("YearSalary"));
+		Assert.Equal("0", Count("CurrentGold"));
+		int _salary = int.Parse(Count("YearSalary"));
 
 		_hero.mMoneyButtonObj.GetComponent<csDefaultButtonListener>().ButtonAction();
 
-		Assert.Equal(_hero.mMaxMoney.ToString(), Cash("CurrentGold"));
-		Assert.Equal(_hero.mMaxMoney, int.Parse(Cash("YearSalary")) - _salary);
+		Assert.Equal(_hero.mMaxMoney.ToString(), Count("CurrentGold"));
+		Assert.Equal(_hero.mMaxMoney, int.Parse(Count("YearSalary")) - _salary);
 		Assert.Equal(0, _hero.mMoney);
 	}
 
@@ -170,10 +138,10 @@ public class BattleJobsTests
 
 		_auto.ButtonAction_3_On();
 		Assert.Equal("Y", Key("GetGoldAutoState"));
-		Assert.Equal("0", Cash("CurrentGold"));
+		Assert.Equal("0", Count("CurrentGold"));
 		EngineHost.Run(101f);
 
-		Assert.Equal("10", Cash("CurrentGold"));
+		Assert.Equal("10", Count("CurrentGold"));
 		Assert.False(_hero.mMoneyState);
 	}
 
@@ -193,7 +161,7 @@ public class BattleJobsTests
 		EngineHost.Run(1f);
 
 		Assert.NotEqual("Y", Key("SkillAutoState"));
-		Assert.Equal("0", Cash("CurrentGold"));
+		Assert.Equal("0", Count("CurrentGold"));
 	}
 
 	// J51: during the Christmas event the side button calls the event boss into the field; its fall pays honor
@@ -212,7 +180,7 @@ public class BattleJobsTests
 		EngineHost.Run(2f);
 
 		Assert.DoesNotContain(_boss.gameObject, _main.mEnemyCreateController.mEnemyContainer);
-		Assert.Equal("100", Cash("CurrentHonor"));
+		Assert.Equal("100", Count("CurrentHonor"));
 		Assert.NotNull(Find<csChestButtonSetting>());
 	}
 
@@ -303,7 +271,7 @@ public class BattleJobsTests
 		Last<csSlotBuyPopup>().mYesButton.ButtonAction();
 
 		Assert.Equal("Count_2", Key("DungeonTicketCount"));
-		Assert.Equal("10", Cash("CurrentGem"));
+		Assert.Equal("10", Count("CurrentGem"));
 		Assert.Equal("2/3", _hub.mCountLabel.text);
 	}
 
@@ -335,9 +303,9 @@ public class BattleJobsTests
 		csWantedClearController _clear = Find<csWantedClearController>();
 		Assert.NotNull(_clear);
 		Assert.Equal("Y", Key("WantedClearState"));
-		Assert.Equal("100000", Cash("CurrentGold"));
-		Assert.Equal("2000", Cash("CurrentHonor"));
-		Assert.Equal("3", Cash("CurrentRainBow"));
+		Assert.Equal("100000", Count("CurrentGold"));
+		Assert.Equal("2000", Count("CurrentHonor"));
+		Assert.Equal("3", Count("CurrentRainBow"));
 		_clear.ButtonActionOk();
 		EngineHost.Step(0.1f);
 		Assert.NotNull(Find<csHouseController>());
@@ -384,8 +352,8 @@ public class BattleJobsTests
 
 		csDragonClearPopup _clear = Find<csDragonClearPopup>();
 		Assert.NotNull(_clear);
-		Assert.InRange(int.Parse(Cash("CurrentGold")), 40000, 79999);
-		Assert.InRange(int.Parse(Cash("CurrentHonor")), 200, 399);
+		Assert.InRange(int.Parse(Count("CurrentGold")), 40000, 79999);
+		Assert.InRange(int.Parse(Count("CurrentHonor")), 200, 399);
 		Assert.Equal("Count_1", Key("DragonHuntingCount"));
 		_clear.ButtonActionOk();
 		EngineHost.Step(0.1f);
@@ -470,7 +438,7 @@ public class BattleJobsTests
 		Assert.NotNull(_result);
 		Assert.True(_result.mWinObj.activeSelf);
 		Assert.False(_result.mLoseObj.activeSelf);
-		Assert.Equal("500", Cash("CurrentHonor"));
+		Assert.Equal("500", Count("CurrentHonor"));
 		_result.ButtonActionOk();
 		EngineHost.Step(0.1f);
 		Assert.Equal("N", Key("PvpState"));
