@@ -22,6 +22,8 @@ public static class TestEnv
 		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		EngineHost.Reset();
+		// Chest rolls, drops and draws repeat from test to test.
+		UnityEngine.Random.InitState(1);
 		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
