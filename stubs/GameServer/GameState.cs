@@ -35,13 +35,13 @@ namespace GameServer
 				} },
 		};
 
-		// PvP: a newcomer's points, points won or lost per result, and the points each grade starts at
+		// PvP: a newcomer's points, points won or lost per result (a draw gains a little, as the result panel shows it), and the points each grade starts at
 		// (grade 1 = Bronze .. 8 = Dia; below the first threshold is still grade 1).
 		const int PvpStartPoint = 1000;
-		static readonly Dictionary<string, int> PvpPointChange = new Dictionary<string, int> { { "W", 30 }, { "D", -10 }, { "L", -20 } };
+		static readonly Dictionary<string, int> PvpPointChange = new Dictionary<string, int> { { "W", 30 }, { "D", 10 }, { "L", -20 } };
 		static readonly int[] PvpGradePoints = { 1000, 1100, 1300, 1600, 2000, 2500, 3100, 3800 };
 
-		// Event switches and end times handed to the intro: all off unless set here.
+		// Event switches and end times handed to the intro: all off unless the operator's setting names them.
 		static readonly string[] EventKeys = { "EVENT_CHRISTMAS", "EVENT_XMAS2016_BUY", "EVENT_NEWYEAR", "EVENT_HALLOWEEN",
 			"EVENT_LUCKYBOX", "EVENT_VALENTINE", "EVENT_GEMUSE", "EVENT_BIG_THREE", "EVENT_RIDDLEBOX", "EVENT_GOLDTOP",
 			"EVENT_PVPENTER", "EVENT_PVPHONOR" };
@@ -122,6 +122,24 @@ namespace GameServer
 		int mLastRankSeq;
 		int mLastPvpSeq;
 		int mLastPvpKey;
+		// The operator's event switches ("Y") and end times (as the popups show them), by key.
+		readonly Dictionary<string, string> mEvents = new Dictionary<string, string>();
+
+		// events: "KEY=VALUE,KEY=VALUE" with the keys above, e.g. "EVENT_LUCKYBOX=Y,EVENT_QUARTZ_EndTime=2027-01-31";
+		// null or empty: every event off.
+		public GameState(string events = null)
+		{
+			if (string.IsNullOrEmpty(events))
+				return;
+			foreach (string _pair in events.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
+			{
+				int _eq = _pair.IndexOf('=');
+				string _key = _eq > 0 ? _pair.Substring(0, _eq).Trim() : _pair;
+				if (_eq <= 0 || (Array.IndexOf(EventKeys, _key) < 0 && Array.IndexOf(EventEndTimeKeys, _key) < 0))
+					throw new ArgumentException("events: expected KEY=VALUE with a known EVENT_ key, got \"" + _pair + "\"");
+				mEvents[_key] = _pair.Substring(_eq + 1).Trim();
+			}
+		}
 
 		static Dictionary<string, object> Reply(string status, string message = null)
 		{
@@ -523,9 +541,9 @@ namespace GameServer
 			DateTime _now = DateTime.Now;
 			Dictionary<string, object> _result = new Dictionary<string, object>();
 			foreach (string _key in EventKeys)
-				_result[_key] = "N";
+				_result[_key] = mEvents.ContainsKey(_key) ? mEvents[_key] : "N";
 			foreach (string _key in EventEndTimeKeys)
-				_result[_key] = string.Empty;
+				_result[_key] = mEvents.ContainsKey(_key) ? mEvents[_key] : string.Empty;
 			int _day = (int)(_now.Date - new DateTime(1970, 1, 1)).TotalDays;
 			_result["WantedKey"] = WantedKeys[_day % WantedKeys.Length];
 			_result["RankEndTime"] = Stamp(SeasonOf(_now));

@@ -16,7 +16,7 @@ namespace GameServer
 	{
 		const string DefaultUrl = "http://127.0.0.1:8888";
 
-		// Listens on http://127.0.0.1:8888 unless --urls says otherwise.
+		// Listens on http://127.0.0.1:8888 unless --urls says otherwise; --events KEY=VALUE,... turns events on (GameState).
 		public static void Main(string[] args)
 		{
 			WebApplication _app = Build(args);
@@ -26,9 +26,9 @@ namespace GameServer
 		}
 
 		// Starts a fresh in-process copy (its own empty state) on url; stop it with StopAsync/DisposeAsync.
-		public static WebApplication Start(string url)
+		public static WebApplication Start(string url, string events = null)
 		{
-			WebApplication _app = Build(new[] { "--urls", url });
+			WebApplication _app = Build(events == null ? new[] { "--urls", url } : new[] { "--urls", url, "--events", events });
 			_app.Start();
 			return _app;
 		}
@@ -40,7 +40,7 @@ namespace GameServer
 				_builder.WebHost.UseUrls(DefaultUrl);
 			_builder.Logging.SetMinimumLevel(LogLevel.Warning);
 			WebApplication _app = _builder.Build();
-			GameState _state = new GameState();
+			GameState _state = new GameState(_builder.Configuration["events"]);
 
 			Map(_app, "/check/getGameData", f => _state.GetGameData(f("userId")));
 			Map(_app, "/check/insertGameData", f => _state.InsertGameData(f("userId"), f("deviceGameData")));

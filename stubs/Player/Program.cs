@@ -38,7 +38,8 @@ namespace Player
 		// The purchase and its delivery: only a paid order from the billing plug-in reaches them, never a command.
 		static readonly string[] PurchaseSide = { "csSolrofenInAppManager", "csInAppItemController", "csInAppItemManager" };
 
-		public const string Usage = "usage: wait S | call Type Method [args] | listen Type tag [key=value ...] | show | quit";
+		public const string Usage = "usage: wait S | call Type[#n|#path] Method [args] | listen Type[#n|#path] tag [key=value ...]"
+			+ " | drag Type[#n|#path] x y | touch x y | touch Type[#n|#path] | pause | resume | show | quit";
 
 		/// <summary>Loads the first scene and runs a few frames, as the player does when the app opens.</summary>
 		public static void Start(TextWriter output)
@@ -70,6 +71,18 @@ namespace Player
 						return true;
 					case "listen":
 						Listen(words, output);
+						return true;
+					case "drag":
+						Drag(words, output);
+						return true;
+					case "touch":
+						Touch(words, output);
+						return true;
+					case "pause":
+					case "resume":
+						EngineHost.Pause(command == "pause");
+						EngineHost.Step(FrameTime);
+						output.WriteLine("ok");
 						return true;
 					case "show":
 						Show(output);
@@ -163,6 +176,65 @@ namespace Player
 			output.WriteLine("ok");
 		}
 
+		// A finger pressing the object, moving to screen point (x, y) and lifting, as NGUI tells it: OnPress(true),
+		// OnDrag(delta) with the pointer there, OnPress(false), a frame after each.
+		static void Drag(List<string> words, TextWriter output)
+		{
+			Vector3 to;
+			if (words.Count != 4 || !TryPoint(words[2], words[3], out to))
+			{
+				output.WriteLine(Usage);
+				return;
+			}
+			Component target = FindTarget(words[1], output);
+			if (target == null) return;
+			GameObject go = target.gameObject;
+			Vector3 from = Input.mousePosition;
+			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			EngineHost.Step(FrameTime);
+			EngineHost.Pointer(to);
+			go.SendMessage("OnDrag", new Vector2(to.x - from.x, to.y - from.y), SendMessageOptions.DontRequireReceiver);
+			EngineHost.Step(FrameTime);
+			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			EngineHost.Step(FrameTime);
+			output.WriteLine("ok");
+		}
+
+		// One finger down at screen point (x, y), or where the named object shows on the main camera, for a frame, then
+		// up there for a frame, as the phone reports it to Input.
+		static void Touch(List<string> words, TextWriter output)
+		{
+			Vector3 at = Vector3.zero;
+			if (words.Count == 2)
+			{
+				Component target = FindTarget(words[1], output);
+				if (target == null) return;
+				Camera camera = Camera.main ?? UnityEngine.Object.FindObjectOfType<Camera>();
+				at = camera == null ? at : camera.WorldToScreenPoint(target.transform.position);
+			}
+			else if (words.Count != 3 || !TryPoint(words[1], words[2], out at))
+			{
+				output.WriteLine(Usage);
+				return;
+			}
+			EngineHost.Pointer(at);
+			EngineHost.Touches(new UnityEngine.Touch { position = at, phase = TouchPhase.Began });
+			EngineHost.Step(FrameTime);
+			EngineHost.Touches(new UnityEngine.Touch { position = at, phase = TouchPhase.Ended });
+			EngineHost.Step(FrameTime);
+			EngineHost.Touches();
+			output.WriteLine("ok");
+		}
+
+		static bool TryPoint(string x, string y, out Vector3 point)
+		{
+			float px, py;
+			bool ok = float.TryParse(x, NumberStyles.Float, CultureInfo.InvariantCulture, out px)
+				& float.TryParse(y, NumberStyles.Float, CultureInfo.InvariantCulture, out py);
+			point = new Vector3(px, py, 0f);
+			return ok;
+		}
+
 		static bool Fits(ParameterInfo[] ps)
 		{
 			if (ps.Length < 1 || ps.Length > 3 || ps[0].ParameterType != typeof(string)) return false;
@@ -224,9 +296,13 @@ namespace Player
 			return FindTarget(words[1], output);
 		}
 
-		// The first active object carrying a script of the named type.
-		static Component FindTarget(string typeName, TextWriter output)
+		// The active object carrying a script of the named type: "Type" the first, "Type#n" the n-th (1 = first, in
+		// the order show lists objects), "Type#path" the one at that path as show prints it.
+		static Component FindTarget(string spec, TextWriter output)
 		{
+			int hash = spec.IndexOf('#');
+			string typeName = hash < 0 ? spec : spec.Substring(0, hash);
+			string which = hash < 0 ? "1" : spec.Substring(hash + 1);
 			Type type = FindType(typeName);
 			if (type == null)
 			{
@@ -238,13 +314,18 @@ namespace Player
 				output.WriteLine("error: " + typeName + " answers only the billing plug-in, not a finger");
 				return null;
 			}
+			int n;
+			bool byIndex = int.TryParse(which, NumberStyles.None, CultureInfo.InvariantCulture, out n);
+			int seen = 0;
 			foreach (GameObject go in EngineHost.AllObjects())
 			{
 				if (!go.activeInHierarchy) continue;
 				Component c = go.GetComponent(type);
-				if (c != null) return c;
+				if (c == null) continue;
+				seen++;
+				if (byIndex ? seen == n : EngineHost.PathOf(go) == which) return c;
 			}
-			output.WriteLine("error: no active object carries " + typeName);
+			output.WriteLine("error: no active object carries " + typeName + (hash < 0 ? "" : " at #" + which + " (" + seen + " carry it)"));
 			return null;
 		}
 

@@ -1,6 +1,9 @@
-// Stand-in for the Google Play Games plug-in: there is no Play Games service on this machine, so
-// sign-in always answers "not signed in" and the sign-in-only calls do nothing.
+// Stand-in for the Google Play Games plug-in: there is no Play Games service on this machine. Sign-in signs in
+// a local player whose id is the environment variable GAME_PLAYER (default "local-player"; "none" keeps the
+// player signed out) and whose name is GAME_PLAYER_NAME (default: the id). A signed-in player's saved games are
+// files under <persistentDataPath>/savedgames/<id>/; the leaderboard and achievement screens show nothing.
 using System;
+using System.IO;
 using GooglePlayGames.BasicApi;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -43,11 +46,12 @@ namespace GooglePlayGames
 
 		readonly PlayGamesClientConfiguration mConfiguration;
 		readonly PlayGamesLocalUser mLocalUser = new PlayGamesLocalUser();
-		readonly SignedOutSavedGameClient mSavedGame = new SignedOutSavedGameClient();
+		readonly LocalSavedGameClient mSavedGame;
 
 		PlayGamesPlatform(PlayGamesClientConfiguration configuration)
 		{
 			mConfiguration = configuration;
+			mSavedGame = new LocalSavedGameClient(mLocalUser);
 		}
 
 		public static void InitializeInstance(PlayGamesClientConfiguration configuration)
@@ -94,6 +98,7 @@ namespace GooglePlayGames
 
 		public void SignOut()
 		{
+			mLocalUser.SignOut();
 		}
 
 		public void ShowAchievementsUI()
@@ -107,28 +112,46 @@ namespace GooglePlayGames
 		}
 	}
 
-	// The signed-out player: every sign-in attempt fails.
+	// The local player of this machine: signed in by Authenticate unless GAME_PLAYER is "none".
 	public class PlayGamesLocalUser : ILocalUser
 	{
+		public const string SignedOutValue = "none";
+
+		bool mAuthenticated;
+
+		static string Setting(string name, string fallback)
+		{
+			string value = Environment.GetEnvironmentVariable(name);
+			return string.IsNullOrEmpty(value) ? fallback : value;
+		}
+
+		static string PlayerId { get { return Setting("GAME_PLAYER", "local-player"); } }
+
 		public void Authenticate(Action<bool> callback)
 		{
+			mAuthenticated = PlayerId != SignedOutValue;
 			if (callback != null)
-				callback(false);
+				callback(mAuthenticated);
+		}
+
+		internal void SignOut()
+		{
+			mAuthenticated = false;
 		}
 
 		public bool authenticated
 		{
-			get { return false; }
+			get { return mAuthenticated; }
 		}
 
 		public string id
 		{
-			get { return string.Empty; }
+			get { return mAuthenticated ? PlayerId : string.Empty; }
 		}
 
 		public string userName
 		{
-			get { return string.Empty; }
+			get { return mAuthenticated ? Setting("GAME_PLAYER_NAME", PlayerId) : string.Empty; }
 		}
 
 		public Texture2D image
@@ -178,17 +201,54 @@ namespace GooglePlayGames.BasicApi.SavedGame
 		void CommitUpdate(ISavedGameMetadata metadata, SavedGameMetadataUpdate updateForMetadata, byte[] updatedBinaryData, Action<SavedGameRequestStatus, ISavedGameMetadata> callback);
 	}
 
-	// No player is ever signed in here, so every saved-game call answers an authentication error.
-	public class SignedOutSavedGameClient : ISavedGameClient
+	// A saved game is a file named after it in the signed-in player's folder; signed out, every call answers an
+	// authentication error.
+	public class LocalSavedGameClient : ISavedGameClient
 	{
+		class Metadata : ISavedGameMetadata
+		{
+			public string Filename { get; set; }
+		}
+
+		readonly PlayGamesLocalUser mUser;
+
+		public LocalSavedGameClient(PlayGamesLocalUser user)
+		{
+			mUser = user;
+		}
+
+		string PathOf(string filename)
+		{
+			return Path.Combine(Application.persistentDataPath, "savedgames", mUser.id, filename);
+		}
+
 		public void OpenWithAutomaticConflictResolution(string filename, DataSource source, ConflictResolutionStrategy resolutionStrategy, Action<SavedGameRequestStatus, ISavedGameMetadata> callback)
 		{
-			callback(SavedGameRequestStatus.AuthenticationError, null);
+			if (!mUser.authenticated)
+				callback(SavedGameRequestStatus.AuthenticationError, null);
+			else if (string.IsNullOrEmpty(filename) || filename.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0)
+				callback(SavedGameRequestStatus.BadInputError, null);
+			else
+				callback(SavedGameRequestStatus.Success, new Metadata { Filename = filename });
 		}
 
 		public void CommitUpdate(ISavedGameMetadata metadata, SavedGameMetadataUpdate updateForMetadata, byte[] updatedBinaryData, Action<SavedGameRequestStatus, ISavedGameMetadata> callback)
 		{
-			callback(SavedGameRequestStatus.AuthenticationError, metadata);
+			Metadata game = metadata as Metadata;
+			if (!mUser.authenticated)
+			{
+				callback(SavedGameRequestStatus.AuthenticationError, metadata);
+				return;
+			}
+			if (game == null || updatedBinaryData == null)
+			{
+				callback(SavedGameRequestStatus.BadInputError, metadata);
+				return;
+			}
+			string path = PathOf(game.Filename);
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			File.WriteAllBytes(path, updatedBinaryData);
+			callback(SavedGameRequestStatus.Success, game);
 		}
 	}
 }

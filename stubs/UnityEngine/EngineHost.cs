@@ -48,6 +48,20 @@ namespace UnityEngine
 		}
 
 		public static void Reset() { Engine.Reset(); }
+
+		// The finger, as the phone reports it: where the pointer is (Input.mousePosition) and the touches Input
+		// reports from now on (none clears them).
+		public static void Pointer(Vector3 position) { Input.sMousePosition = position; }
+		public static void Touches(params Touch[] touches) { Input.sTouches = touches; }
+
+		// The app going to the background (true) and back (false): OnApplicationPause to the scripts of active objects.
+		public static void Pause(bool paused)
+		{
+			foreach (GameObject go in AllObjects())
+			{
+				if (go.activeInHierarchy) Engine.SendMessage(go, "OnApplicationPause", paused);
+			}
+		}
 	}
 
 	internal static class Engine
@@ -77,7 +91,7 @@ namespace UnityEngine
 			internal float mDue;
 		}
 
-		const float TriggerDistance = 0.5f;
+		internal const float TriggerDistance = 0.5f;
 
 		internal static List<GameObject> sObjects = new List<GameObject>();
 		internal static List<MonoBehaviour> sBehaviours = new List<MonoBehaviour>();
@@ -609,6 +623,8 @@ namespace UnityEngine
 			Scenes.Reset();
 			PlayerPrefs.Reload();
 			Social.Active = null;
+			Input.sTouches = new Touch[0];
+			Input.sMousePosition = Vector3.zero;
 		}
 	}
 }

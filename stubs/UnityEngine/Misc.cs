@@ -1,5 +1,5 @@
 // Stands in for the Unity engine: Time, Debug, Application, attributes, and the components and assets that only hold
-// values here (animator, camera, renderers, sprites, materials, colliders, input, screen, social, ads).
+// values here (animator, camera, renderers, sprites, materials, colliders, screen, social, ads), 2D ray queries and input.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -210,20 +210,39 @@ namespace UnityEngine
 
 	public class Texture2D : Texture { }
 
-	// ---- physics queries: there are no shapes here, so nothing is hit ----
+	// ---- physics queries: a ray along z hits the colliders of active objects within Engine.TriggerDistance of its origin ----
 
 	public struct RaycastHit2D
 	{
-		public Collider2D collider { get { return null; } }
+		internal Collider2D mCollider;
+		public Collider2D collider { get { return mCollider; } }
 	}
 
 	public static class Physics2D
 	{
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) { return new RaycastHit2D(); }
-		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction) { return new RaycastHit2D[0]; }
+		// The nearest collider at the origin (an empty hit where there is none).
+		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction)
+		{
+			RaycastHit2D[] hits = RaycastAll(origin, direction);
+			return hits.Length == 0 ? new RaycastHit2D() : hits[0];
+		}
+
+		// Every collider at the origin, nearest first.
+		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction)
+		{
+			List<RaycastHit2D> hits = new List<RaycastHit2D>();
+			foreach (Collider2D c in Engine.sColliders)
+			{
+				if (!c.mDestroyed && c.mEnabled && c.mGameObject.activeInHierarchy
+					&& Vector2.Distance(c.transform.position, origin) <= Engine.TriggerDistance)
+					hits.Add(new RaycastHit2D { mCollider = c });
+			}
+			hits.Sort((a, b) => Vector2.Distance(a.mCollider.transform.position, origin).CompareTo(Vector2.Distance(b.mCollider.transform.position, origin)));
+			return hits.ToArray();
+		}
 	}
 
-	// ---- input and device: no fingers, a fixed screen ----
+	// ---- input and device: the Player's finger (EngineHost.Pointer and Touches), a fixed screen ----
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
@@ -235,10 +254,18 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		public static int touchCount { get { return 0; } }
-		public static Touch[] touches { get { return new Touch[0]; } }
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
-		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
+		internal static Touch[] sTouches = new Touch[0];
+		internal static Vector3 sMousePosition;
+
+		public static int touchCount { get { return sTouches.Length; } }
+		public static Touch[] touches { get { return (Touch[])sTouches.Clone(); } }
+		public static Vector3 mousePosition { get { return sMousePosition; } }
+
+		public static Touch GetTouch(int index)
+		{
+			if (index < 0 || index >= sTouches.Length) throw new ArgumentException("Index out of bounds.");
+			return sTouches[index];
+		}
 	}
 
 	public static class Screen

@@ -67,6 +67,26 @@ public class BattleJobsTests
 		Assert.True(_hero.mIsPlay);
 	}
 
+	// J09: a hero dragged from the list onto the field lands where the finger is lifted (the Player's drag); one
+	// released below the field's line stays in the list.
+	[Fact]
+	public void J09_ADraggedHeroLandsWhereReleased()
+	{
+		TestEnv.Fresh();
+		csMainGameController _main = Battle();
+		var _out = new System.IO.StringWriter();
+		Player.PlayerLoop.Execute("drag csHeroButtonDragDrop#1 640 100", _out);
+		EngineHost.Run(1f);
+		Assert.Null(Find<csHeroBase>());
+
+		Player.PlayerLoop.Execute("drag csHeroButtonDragDrop#1 960 500", _out);
+
+		Assert.DoesNotContain("error", _out.ToString());
+		csHeroBase _hero = Last<csHeroBase>();
+		Assert.Equal(Find<csHeroButtonDragDrop>().mUiCam.ScreenToWorldPoint(new Vector3(960f, 500f, 0f)).x, _hero.transform.position.x, 1);
+		Assert.Equal("Count_1", Key("BattleHeroCount"));
+	}
+
 	// J10: the hero's swings kill monsters (its critical hits shake the main camera) and fill its gold meter; the
 	// meter's button pays the salary.
 	[Fact]

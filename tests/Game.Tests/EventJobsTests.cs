@@ -214,14 +214,19 @@ public class EventJobsTests
 		Assert.Equal("50", Count("CurrentGem"));
 	}
 
+	// J43: the operator's event switches reach the game at the intro; in the house their popups follow one another.
 	[Fact]
 	public void J43_EventPopupsFromTheIntroFollowOneAnother()
 	{
 		TestEnv.Fresh();
-		Set("IntroSceneState", "Y");
-		Set("EVENT_RIDDLEBOX", "Y");
-		Set("EVENT_CHRISTMAS", "Y");
-		House();
+		Returning();
+		Set("HouseState", "Y");
+		using (TestEnv.StartServer("EVENT_RIDDLEBOX=Y,EVENT_CHRISTMAS=Y"))
+			Load("SceneIntro");
+		TestEnv.StartServer();
+		Assert.Equal("Y", Key("EVENT_RIDDLEBOX"));
+		Assert.Equal("N", Key("EVENT_LUCKYBOX"));
+
 		Find<csRiddleBoxPopup>().ButtonActionClose();
 		EngineHost.Run(0.1f);
 		Find<csCheckEventPopup>().ButtonActionClose();

@@ -7,11 +7,13 @@ using static TestEnv;
 // Jobs J12-J31 (hero management, chests and items, quests, shop) played as a player would, from the house.
 public class HouseJobsTests
 {
-	// A new player from the intro through the opening story into the first battle.
-	void ToBattle()
+	// A new player (signed in to Google Play unless told otherwise) from the intro through the opening story into the first battle.
+	void ToBattle(bool _signedIn = true)
 	{
 		TestEnv.Fresh();
 		TestEnv.StartServer();
+		if (!_signedIn)
+			SignIn("none");
 		StartPlayer();
 		Run("call csLanguagePopupController ButtonActionEn", "call csLanguagePopupController ButtonActionOk", "wait 1",
 			"listen csStorySceneController BlackCover", "wait 25", "listen csStorySceneController BlackCover",
@@ -19,9 +21,9 @@ public class HouseJobsTests
 	}
 
 	// ... the tutorial played through (its chest, the hero shop, the town button that ends it), then home to the house.
-	void ToHouse()
+	void ToHouse(bool _signedIn = true)
 	{
-		ToBattle();
+		ToBattle(_signedIn);
 		Run(TutorialFight);
 		Run(TutorialShop);
 		Assert.Equal("Y", Key("TutorialSate"));
@@ -365,17 +367,19 @@ public class HouseJobsTests
 		Assert.Equal("1", Find<csPetMoveController>().mPetIndex);
 	}
 
-	// J30: free charge needs a signed-in player (sign-in is refused here, so it stays covered); with an id from an
-	// earlier sign-in it shows level 1 at 0/60 points from the server, and the offerwalls credit nothing.
+	// J30: free charge needs a signed-in player (signed out, it stays covered); once the player signs in (the house's
+	// leaderboard button) it shows level 1 at 0/60 points from the server, and the offerwalls credit nothing.
 	[Fact]
 	public void J30_FreeChargeCoveredThenShowsServerPoints()
 	{
-		ToHouse();
+		ToHouse(false);
 		int gem = Count("CurrentGem");
 		Run("call csMainGameController ButtonActionShowShop", "wait 0.1", "call csShopController ButtonActionFreeCharge", "wait 0.1");
 		Assert.True(Find<csFreeChargePopup>().mCoverObj.activeSelf);
 		Run("call csShopController ButtonActionClose", "call csShopController ButtonActionClose", "wait 0.1");
-		csStringUtill.SetUniqueKeyCloud("cloud-j30");
+		SignIn("cloud-j30");
+		Run("call csHouseController ButtonactionLeaderBoard");
+		Assert.Equal("cloud-j30", csStringUtill.GetUniqueKeyCloud());
 		Run("call csMainGameController ButtonActionShowShop", "wait 0.1", "call csShopController ButtonActionFreeCharge", "wait 1",
 			"call csFreeChargePopup ButtonActionGetItem", "call csFreeChargePopup ButtonActionTnk",
 			"call csFreeChargePopup ButtonActionPopcon", "call csFreeChargePopup ButtonActionTapjoy",
@@ -393,7 +397,6 @@ public class HouseJobsTests
 	{
 		ToHouse();
 		int gem = Count("CurrentGem");
-		csStringUtill.SetUniqueKeyCloud("cloud-j31");
 		Run("call csMainGameController ButtonActionShowShop", "wait 0.1",
 			"listen csChargeBaseController ButtonActionListener RESULT=INAPP_20000", "wait 1",
 			"call csInappChargeRewardPopup ButtonActionGetReward", "call csInappChargeRewardPopup CustomStart", "wait 1");

@@ -76,7 +76,7 @@ public class IntroPopupTests
 		TestEnv.Fresh();
 		Returning();
 		Set("UserNickName", "tester");
-		csStringUtill.SetUniqueKeyCloud("intro-version-user");
+		SignIn("intro-version-user");
 		Post("/check/insertGameData", "userId", "intro-version-user", "deviceVersion", "0", "deviceGameData", "<SuperRoot></SuperRoot>");
 		Intro();
 

@@ -60,7 +60,7 @@ public class StartJobsTests
 	{
 		TestEnv.Fresh();
 		TestEnv.StartServer();
-		csStringUtill.SetUniqueKeyCloud("start-load-user");
+		SignIn("start-load-user");
 		Returning();
 		Set("UserNickName", "keeper");
 		csPlayerInfoManager.GetInstance().SetHeroInfo(0, "Level", "9", false);
@@ -85,22 +85,33 @@ public class StartJobsTests
 		Assert.NotNull(Find<csMainGameController>());
 	}
 
+	// Signed in at the intro, the player keeps the Google Play id as the cloud id, and spending gems backs the data
+	// up to the player's saved game; signed out, there is no cloud id and nothing is saved.
 	[Fact]
-	public void J04_CloudSaveStaysOnTheDeviceWhileGooglePlayRefusesSignIn()
+	public void J04_SignInKeepsTheCloudIdAndSpendingSavesToTheCloud()
 	{
 		TestEnv.Fresh();
 		TestEnv.StartServer();
+		SignIn("cloud-save-user");
 		Returning();
 		Load("SceneIntro");
 		csCashItemInfoManager.GetInstance().AddItemCount("CurrentGem", "30", false);
-
-		// Spending gems backs the data up to the cloud save: the payload is built, nothing is sent.
 		csCashItemInfoManager.GetInstance().SubItemCount("CurrentGem", "5", false);
 
-		Assert.False(Social.localUser.authenticated);
-		Assert.False(GPGSMng.GetInstance().bLogin);
+		Assert.Equal("cloud-save-user", csStringUtill.GetUniqueKeyCloud());
+		string _saved = System.IO.Path.Combine(Application.persistentDataPath, "savedgames", "cloud-save-user", "SaveData");
+		Assert.Contains("Cash_25", System.IO.File.ReadAllText(_saved));
+
+		TestEnv.Fresh();
+		TestEnv.StartServer();
+		SignIn("none");
+		Returning();
+		Load("SceneIntro");
+		csCashItemInfoManager.GetInstance().AddItemCount("CurrentGem", "30", false);
+		csCashItemInfoManager.GetInstance().SubItemCount("CurrentGem", "5", false);
+
 		Assert.Equal(string.Empty, csStringUtill.GetUniqueKeyCloud());
-		Assert.Contains("Cash_25", csDataSaveLoadController.GetInstance().GetSaveData());
+		Assert.False(System.IO.Directory.Exists(System.IO.Path.Combine(Application.persistentDataPath, "savedgames")));
 	}
 
 	[Fact]

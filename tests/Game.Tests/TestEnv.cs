@@ -5,13 +5,15 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using Microsoft.AspNetCore.Builder;
 using Player;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Shared fixture: each test starts on a fresh engine, an empty save folder and no game singletons.
+// Shared fixture: each test starts on a fresh engine, an empty save folder, no game singletons and a new Google Play
+// player (signed in as the Player's default is, under an id of its own).
 public static class TestEnv
 {
 	static string mServerUrl;
@@ -27,6 +29,7 @@ public static class TestEnv
 		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+		SignIn("player-" + Guid.NewGuid().ToString("N"));
 		PlayerPrefs.DeleteAll();
 		foreach (Type type in typeof(csPlayerSecure).Assembly.GetTypes())
 		{
@@ -40,20 +43,32 @@ public static class TestEnv
 		}
 	}
 
+	// The Google Play player the sign-in stand-in signs in from now on ("none": signed out).
+	public static void SignIn(string _id)
+	{
+		Environment.SetEnvironmentVariable("GAME_PLAYER", _id);
+	}
+
 	// Starts the game server stand-in in this process once, and points the game's calls at it.
 	public static string StartServer()
 	{
 		if (mServerUrl == null)
-		{
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			mServerUrl = "http://127.0.0.1:" + port;
-			GameServer.Program.Start(mServerUrl);
-		}
+			mServerUrl = StartServer(null).Urls.First();
 		Environment.SetEnvironmentVariable("GAME_SERVER", mServerUrl);
 		return mServerUrl;
+	}
+
+	// Starts a new server stand-in with the operator's event setting (GameState) on a free port, and points the
+	// game's calls at it; TestEnv.StartServer() points them back.
+	public static WebApplication StartServer(string _events)
+	{
+		var listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
+		string url = "http://127.0.0.1:" + port;
+		Environment.SetEnvironmentVariable("GAME_SERVER", url);
+		return GameServer.Program.Start(url, _events);
 	}
 
 	// The first component of that type on an active object.
@@ -124,7 +139,9 @@ public static class TestEnv
 		Returning();
 		Set("HouseState", "Y");
 		if (_signedIn)
-			csStringUtill.SetUniqueKeyCloud("player-" + Guid.NewGuid().ToString("N"));
+			csStringUtill.SetUniqueKeyCloud(Environment.GetEnvironmentVariable("GAME_PLAYER"));
+		else
+			SignIn("none");
 		Load("SceneHouse");
 		return Find<csMainGameController>();
 	}
