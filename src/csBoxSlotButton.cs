@@ -92,12 +92,13 @@ public abstract class csBoxSlotButton : csEventReceiver
 
 	/// <summary>
 	/// True when the chest may be opened for free: no open time at all, or its time has run out.
+	/// Riddle chests (J_E, J_D) have no time but are paid for (csBoxInfoController.RiddleBoxNoTime).
 	/// </summary>
 	protected bool BoxOpenEnd()
 	{
 		int _endTime = int.Parse(BoxInfo()["EndTime"]);
 		if (_endTime == 0)
-			return true;
+			return BoxInfo()["Class"] != "J_E" && BoxInfo()["Class"] != "J_D";
 		return BoxInfo()["OpenState"] == "Ing" && mIngTime >= _endTime;
 	}
 
