@@ -559,8 +559,10 @@ public class csChestOpenController : csEventReceiver
             controller.mMainController = mMainController;
 
             // The break panel is given the current number of items held, read from the item count
-            // string.
+            // string: the place of the rolled item, which joins them so it can be broken.
             var itemCount = int.Parse(csGameInfoController.GetInstance().GetItemCount("Item"));
+            if (mGetItemInfo.Count > 0)
+                csGameInfoController.GetInstance().AddItemInfo("Item", mGetItemInfo);
 
             controller.ShowItemBreak(itemCount);
             // Passes this popup's state flag on to the break panel.

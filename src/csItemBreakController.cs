@@ -22,10 +22,14 @@ public class csItemBreakController : csPopupBase
 	private int mItemCount;
 	private int mSelectIndex = -1;
 
+	/// <summary>
+	/// _itemCount is the number of items held before a chest's reward joined them; the reward, if
+	/// any, comes selected.
+	/// </summary>
 	public void ShowItemBreak(int _itemCount)
 	{
 		mItemCount = _itemCount;
-		mSelectIndex = -1;
+		mSelectIndex = _itemCount < int.Parse(csGameInfoController.GetInstance().GetItemCount("Item")) ? _itemCount : -1;
 		mMainController.mPopupState = true;
 
 		RefreshList();

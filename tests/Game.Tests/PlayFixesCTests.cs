@@ -23,4 +23,25 @@ public class PlayFixesCTests
 		Assert.Equal("70", Count("CurrentGem"));
 		Assert.NotNull(Find<csChestOpenController>());
 	}
+
+	// J16: Break on a chest's rolled item breaks that item for dark gems.
+	[Fact]
+	public void J16_BreakingAChestRewardBreaksItForDarkGems()
+	{
+		Fresh();
+		csMainGameController _main = Battle();
+		csChestOpenController _chest = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/ChestOpenPanel").GetComponent<csChestOpenController>();
+		_chest.mMainController = _main;
+		_chest.ShowChestOpen("Box_0_6", -3, "Box");
+		_chest.ButtonActionBoxOpen();
+		_chest.Listener("BoxOpen");
+
+		_chest.ButtonActionBreak();
+		Find<csItemBreakController>().ButtonActionBreak();
+		Last<csSlotBuyPopup>().mYesButton.ButtonAction();
+
+		Assert.Equal("0", csGameInfoController.GetInstance().GetItemCount("Item"));
+		// The seeded roll gives a class SS item: 20 dark gems a level.
+		Assert.Equal("20", Count("CurrentDarkGem"));
+	}
 }
