@@ -44,4 +44,21 @@ public class PlayFixesCTests
 		// The seeded roll gives a class SS item: 20 dark gems a level.
 		Assert.Equal("20", Count("CurrentDarkGem"));
 	}
+
+	// J20: the black dove, tapped, brings the black market; a ware is paid for and its chest opens.
+	[Fact]
+	public void J20_BlackDoveMarketSellsAChestForGems()
+	{
+		Fresh();
+		StartPlayer();
+		csMainGameController _main = Battle();
+		csCashItemInfoManager.GetInstance().SetItemCount("CurrentGem", "100");
+		_main.BlackDoveCreate();
+
+		Run("touch csDoveController", "wait 0.1", "listen csBlackMarketController ButtonActionListener RESULT=3");
+
+		Assert.Equal("50", Count("CurrentGem"));
+		Assert.Equal("50", Find<csBlackMarketController>().mGemLabel.text);
+		Assert.NotNull(Find<csChestOpenController>());
+	}
 }
