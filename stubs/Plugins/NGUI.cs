@@ -45,6 +45,66 @@ public class UIButton : MonoBehaviour
 	}
 }
 
+// A text field: its value shows in its label, and a change of it calls the change handlers (set in the Inspector).
+public class UIInput : MonoBehaviour
+{
+	public static UIInput current;
+
+	public UILabel label;
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+	string mValue = "";
+
+	public string value
+	{
+		get { return mValue; }
+		set
+		{
+			string _value = value ?? "";
+			if (mValue == _value)
+				return;
+			mValue = _value;
+			if (label != null)
+				label.text = _value;
+			current = this;
+			EventDelegate.Execute(onChange);
+			current = null;
+		}
+	}
+}
+
+// A call of a script's method with no parameters, as set in the Inspector (target and method name).
+public class EventDelegate
+{
+	public MonoBehaviour target;
+	public string methodName;
+
+	public EventDelegate(MonoBehaviour target, string methodName)
+	{
+		this.target = target;
+		this.methodName = methodName;
+	}
+
+	public bool Execute()
+	{
+		if (target == null)
+			return false;
+		System.Reflection.MethodInfo _method = target.GetType().GetMethod(methodName, System.Reflection.BindingFlags.Instance
+			| System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+		if (_method == null)
+			return false;
+		_method.Invoke(target, null);
+		return true;
+	}
+
+	public static void Execute(List<EventDelegate> list)
+	{
+		if (list == null)
+			return;
+		foreach (EventDelegate _del in list.ToArray())
+			_del.Execute();
+	}
+}
+
 public class UIProgressBar : MonoBehaviour
 {
 	float mValue = 1f;
