@@ -126,7 +126,9 @@ public class csLanguagePopupController : MonoBehaviour {
 	
 	public void ButtonActionClose()
 	{
-		Destroy(gameObject);
+		// In the option panel the list closes the panel with it.
+		csPopupBase _panel = GetComponentInParent<csPopupBase>();
+		Destroy(_panel != null ? _panel.gameObject : gameObject);
 	}
 	
 	public void ButtonActionOk()
