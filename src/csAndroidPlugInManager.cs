@@ -36,8 +36,16 @@ public class csAndroidPlugInManager
 		return false;
 	}
 
+	/// <summary>
+	/// Opens the address in another app. Visiting the channel earns its one-time reward: "Y" is paid
+	/// (and marked "YY") by csMainGameController.Start at the next scene.
+	/// </summary>
 	public void MoveOtherProcess(string _url)
 	{
+		if (csPlayerSecure.GetInstance().GetString("KakaoButtonAction") != "YY")
+		{
+			csPlayerSecure.GetInstance().SetString("KakaoButtonAction", "Y");
+		}
 		Application.OpenURL(_url);
 	}
 }
