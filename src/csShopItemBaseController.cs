@@ -333,7 +333,10 @@ public class csShopItemBaseController : csEventReceiver {
 								tGetGoldAutoNumber			-= 5;
 								csCashItemInfoManager.GetInstance().SetItemCount("GetGoldAutoCount", (tCountGi+1).ToString());
 								csCashItemInfoManager.GetInstance().SetItemCount("GetGoldAuto", tGetGoldAutoNumber.ToString());
-								mShopController.mMainController.mEnemyCreateController.GetAutoGoldSetting();
+								if(mShopController.mMainController.mEnemyCreateController != null)
+								{
+									mShopController.mMainController.mEnemyCreateController.GetAutoGoldSetting();
+								}
 								mShopController.RefreshCharge(false);
 							}
 							else
@@ -346,7 +349,10 @@ public class csShopItemBaseController : csEventReceiver {
 							csCashItemInfoManager.GetInstance().SubItemCount("CurrentGem", tNeedHonorG.ToString(), false);
 							csCashItemInfoManager.GetInstance().AddItemCount("GetGoldAutoCount", (tCountGi+1).ToString(), false);
 							csCashItemInfoManager.GetInstance().AddItemCount("GetGoldAuto", "100", false);
-							mShopController.mMainController.mEnemyCreateController.GetAutoGoldSetting();
+							if(mShopController.mMainController.mEnemyCreateController != null)
+							{
+								mShopController.mMainController.mEnemyCreateController.GetAutoGoldSetting();
+							}
 							mShopController.RefreshCharge(false);
 						}
 					}
