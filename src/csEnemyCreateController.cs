@@ -291,6 +291,11 @@ public class csEnemyCreateController : MonoBehaviour
 		csChestButtonSetting _setting = _chest.GetComponent<csChestButtonSetting>();
 		_setting.mMainController = mMainController;
 		_setting.SettingImage(_class, mMapNumber, mMapNumber + "-" + mStageNumber);
+		// The auto chest bought in the shop takes it as a tap on the chest would.
+		if(csPlayerSecure.GetInstance().GetString("GetBoxAutoState") == "Y")
+		{
+			_setting.ButtonActionBoxGet();
+		}
 	}
 
 	#endregion
@@ -438,6 +443,8 @@ public class csEnemyCreateController : MonoBehaviour
 			int _level = mLevel;
 			mLevel = 1;
 			SettingEnemy(_ore, "Ore", _row);
+			// The shop's gold mine bonus: GoldMinegoldPlusValue (0.1 a level) more gold for the broken ore.
+			_ore.mMoney += Mathf.RoundToInt(_ore.mMoney * float.Parse(csCashItemInfoManager.GetInstance().GetItemCount("GoldMinegoldPlusValue")));
 			mLevel = _level;
 		}
 	}
@@ -742,6 +749,8 @@ public class csEnemyCreateController : MonoBehaviour
 			{
 				_heal += (int)(_heal * mHeroRefreshHpAdd);
 			}
+			// The shop's HP recovery boost: RefreshHp (0.5 a level) more.
+			_heal += (int)(_heal * float.Parse(csCashItemInfoManager.GetInstance().GetItemCount("RefreshHp")));
 			mHeroObj[_min].GetComponent<csHeroBase>().NaturalHeal(_heal, false, false);
 		}
 		Invoke("BattleHeroHpRefresh", mHeroRefreshHpTime);
