@@ -139,9 +139,15 @@ public class UIFollowTarget : MonoBehaviour
 	}
 
 	// Puts this UI object over the target: world point -> viewport of the game camera -> UI camera.
+	// Once the target is destroyed the widget destroys itself (the game never removes its bars).
 	public virtual void Update()
 	{
-		if (target == null || uiCamera == null || gameCamera == null)
+		if (target == null)
+		{
+			Destroy(gameObject);
+			return;
+		}
+		if (uiCamera == null || gameCamera == null)
 			return;
 		if (mTrans == null)
 			mTrans = transform;
