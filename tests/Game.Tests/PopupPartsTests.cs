@@ -257,6 +257,8 @@ public class PopupPartsTests
 
 		List<csItemDevlopList> _rows = EngineHost.AllObjects().Select(go => go.GetComponent<csItemDevlopList>()).Where(c => c != null).ToList();
 		Assert.Equal(11, _rows.Count(r => r.mXmlKey == "GameItem"));
+		FindAny<csItemDevelopController>().ButtonActionUpgrade_2();
+		EngineHost.Step(0.1f);
 		_rows.First(r => r.mXmlKey == "GameItem_2").ButtonActionBuy_1();
 
 		Assert.Equal("1", Count("Item_2_01_Level"));
