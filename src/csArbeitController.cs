@@ -140,7 +140,9 @@ public class csArbeitController : MonoBehaviour
                     for (int j = 0; j < _heroHouse.Count; j++)
                     {
                         csHouseHeroController _heroC = _heroHouse[j].GetComponent<csHouseHeroController>();
-                        if (_heroC.mArbeitIndex == i.ToString())
+                        // A hero that has not started yet holds its job only in its saved record.
+                        Dictionary<string, string> _heroDic = csPlayerInfoManager.GetInstance().GetHouseHeroInfo(_heroC.mHouseIndex);
+                        if (_heroC.mArbeitIndex == i.ToString() || (_heroDic["ArbeitState"] == "Y" && _heroDic["ArbeitIndex"] == i.ToString()))
                         {
                             _stateCheck = true;
                         }

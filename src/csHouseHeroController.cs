@@ -72,14 +72,14 @@ public class csHouseHeroController : MonoBehaviour {
 			string houseArbeitIndex = csPlayerInfoManager.GetInstance().GetHouseHeroInfo(mHouseIndex, "ArbeitIndex");
 
 
-			// A job index may be held by only one house hero. If any hero in the list already
+			// A job index may be held by only one house hero. If another hero in the list already
 			// shows this index, this hero's saved state is cleared instead of resuming.
 			List<GameObject> houseList = mHouseContoller.mHouseHeroList;
 			bool sameArbeit = false;
 			for(int i = 0; i < houseList.Count; ++i)
 			{
 				csHouseHeroController controller = houseList[i].GetComponent<csHouseHeroController>();
-				if(controller.mArbeitIndex == houseArbeitIndex.ToString())
+				if(controller != this && controller.mArbeitIndex == houseArbeitIndex.ToString())
 				{
 					sameArbeit = true;
 				}
