@@ -446,6 +446,7 @@ public class csDragonMapController : csEventReceiver
 	public void DragonDie()
 	{
 		HeroStop();
+		csWeekQuestController.GetInstance().SetQuestCount("11", 1);
 		
 		// Called before the boss is marked stopped, so the ranking post starts on the same frame.
 		DungeonRankSet();

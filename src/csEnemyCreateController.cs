@@ -475,6 +475,10 @@ public class csEnemyCreateController : MonoBehaviour
 			mMainController.RefreshCharge();
 		}
 		QuestCount(_enemy);
+		if(_enemy.mIsBoss || _enemy.mIsMiddleBoss)
+		{
+			csWeekQuestController.GetInstance().SetQuestCount("1", 1);
+		}
 
 		if(_obj == mEventBossObj)
 		{
@@ -891,6 +895,7 @@ public class csEnemyCreateController : MonoBehaviour
 	/// </summary>
 	void CastleDestroyed(csEnemyBase _castle)
 	{
+		csWeekQuestController.GetInstance().SetQuestCount("7", 1);
 		Dictionary<string, string> _row = TowerRow();
 		AddCount("WaveGetGem", int.Parse(_row["Gem"]));
 		AddCount("WaveGetHonor", int.Parse(_row["Honor"]));

@@ -1027,6 +1027,7 @@ public class csHeroBase : csCharacterBase
                                 // The button is consumed only on a successful cast; a refused cast
                                 // shows Text_1_156 and leaves the button for a later try.
                                 Destroy(mSkillButtonObj);
+                                csWeekQuestController.GetInstance().SetQuestCount("8", 1);
                             }
                             else
                             {
@@ -1120,6 +1121,7 @@ public class csHeroBase : csCharacterBase
                                     mAnimation.PlayAttack();
 
                                     Destroy(mSkillButtonObj);
+                                    csWeekQuestController.GetInstance().SetQuestCount("8", 1);
 
                                     if (mSkillKey == "Skill_14" || mSkillKey == "Skill_15" || mSkillKey == "Skill_10")
                                     {
@@ -1224,6 +1226,7 @@ public class csHeroBase : csCharacterBase
                                 mAnimation.PlayAttack();
 
                                 Destroy(mSkillButtonObj);
+                                csWeekQuestController.GetInstance().SetQuestCount("8", 1);
 
                                 if (mSkillKey == "Skill_14" || mSkillKey == "Skill_15" || mSkillKey == "Skill_10")
                                 {
@@ -1341,6 +1344,7 @@ public class csHeroBase : csCharacterBase
                     mMoveState = false;
 
                     Destroy(mSkillButtonObj);
+                    csWeekQuestController.GetInstance().SetQuestCount("8", 1);
                 }
             }
         }

@@ -781,6 +781,7 @@ public class csHeroButtonDragDrop : csEventReceiver
                     nCurrentLevel += 1;
                     
                     csPlayerInfoManager.GetInstance().SetHeroInfo(mIndex, "Level", nCurrentLevel.ToString(), false);
+                    csWeekQuestController.GetInstance().SetQuestCount("5", 1);
                     mMainController.RefreshCharge();
 
                     // A hero on the field gets its stats rebuilt with _levelup true, which skips

@@ -2742,6 +2742,7 @@ public class csPvPController : csEventReceiver
 		csBGMManager.CompusionStopBGM();
 
 		mEndGameState = "W";
+		csWeekQuestController.GetInstance().SetQuestCount("12", 1);
 
 		csBGMManager.PlayEffect("Victory");
 

@@ -215,6 +215,7 @@ public class csWantedController : csEventReceiver
         panel_obj.GetComponent<csWantedClearController>().ShowClserPopup();
 
         csPlayerSecure.GetInstance().SetString("WantedClearState", "Y");
+        csWeekQuestController.GetInstance().SetQuestCount("9", 1);
 
 
         // 도전 과제

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using static TestEnv;
@@ -9,6 +10,27 @@ public class PlayFixesETests
 	static csHouseHeroController HouseHero(int _index)
 	{
 		return Find<csHouseController>().mHouseHeroList[_index].GetComponent<csHouseHeroController>();
+	}
+
+	// A tap on the first rested hero of the bottom list: the hero goes into the fight.
+	static csHeroBase Place()
+	{
+		EngineHost.AllObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<csHeroButtonDragDrop>())
+			.First(b => b != null && b.mHeroInfo.ContainsKey("BattleState") && b.mHeroInfo["BattleState"] == "Ready").ButtonActionBattle();
+		EngineHost.Run(1.5f);
+		return Last<csHeroBase>();
+	}
+
+	// The hero's swings (its attack animation's two events) until that is so.
+	static void SwingUntil(csHeroBase _hero, System.Func<bool> _until)
+	{
+		for(int i = 0; i < 100 && !_until(); i++)
+		{
+			_hero.mAnimation.AttackTiming();
+			_hero.mAnimation.AttackEnd();
+			EngineHost.Run(1.2f);
+		}
+		Assert.True(_until());
 	}
 
 	// J59: two heroes go to rest and take jobs 1 and 2; the first finishes the last job of its kind and idles, the
@@ -35,5 +57,104 @@ public class PlayFixesETests
 		Assert.Equal(string.Empty, HouseHero(0).mArbeitIndex);
 		Assert.Equal("2", HouseHero(1).mArbeitIndex);
 		Assert.StartsWith("03:", HouseHero(1).mArbeitTimeLabel.text);
+	}
+
+	// J22: with all twelve kinds drawn this week, a battle counts the hero levelled up (5), the skill cast (8), the
+	// boss felled (1) and the tower floor cleared (7); the bounty boss (9), the dragon (11) and the PvP rival (12)
+	// count as they fall.
+	[Fact]
+	public void J22_TheOtherWeeklyQuestKindsCount()
+	{
+		TestEnv.Fresh();
+		for(int i = 1; i <= 12; i++)
+		{
+			Set("WeekQuset_0" + i + "_State", "Y");
+			Set("WeekQuset_0" + i + "_MaxCount", csGameInfoController.GetInstance().GetItemXmlInfo("WeekQuest", i.ToString(), "MaxCount"));
+		}
+		// a server of its own, with one rival line-up of one hero
+		using var _server = TestEnv.StartServer(null);
+		using(var _client = new System.Net.Http.HttpClient())
+		{
+			var _rival = new Dictionary<string, string> { { "userId", "rival-id" }, { "userNick", "rival" }, { "itemInfo", "{}" },
+				{ "heroInfo", "{\"0\":{\"HeroObjName\":\"char/Character_Base\",\"Key\":\"Hero_01\",\"Level\":\"1\",\"Class\":\"C\",\"HeroUpGradeCount\":\"0\","
+					+ "\"StatusCount\":\"0\",\"StatusHp\":\"0\",\"StatusGold\":\"0\",\"StatusAtk\":\"0\",\"StatusCri\":\"0\",\"AttackTriger\":\"0\"}}" },
+				{ "etcInfo", "{\"Item_03_Level\":\"0\",\"Item_05_Level\":\"0\",\"Item_12_Level\":\"0\",\"Item_2_02_Level\":\"0\",\"Pet_2_EquipState\":\"N\",\"Emblem\":\"1\"}" } };
+			_client.PostAsync(_server.Urls.First() + "/pvp/setPvpInfo", new System.Net.Http.FormUrlEncodedContent(_rival)).Result.EnsureSuccessStatusCode();
+		}
+		csStringUtill.SetUniqueKeyCloud("week-user");
+		Set("Map_6_1_State", "Y");
+		Set("WantedKey", "Hero_77");
+		Set("StageNumber", "Number_10");
+		csCashItemInfoManager.GetInstance().SetItemCount("CurrentGold", "10000");
+		csMainGameController _main = Battle();
+		// two more heroes, as mailed heroes arrive, for the bounty and the dragon while the first rests
+		csPlayerInfoManager.GetInstance().AddHero("Hero_02");
+		csPlayerInfoManager.GetInstance().AddHero("Hero_03");
+		Find<csHeroButtonDragDrop>().ButtonActionHeroLevelUp();
+		csHeroBase _hero = Place();
+		SwingUntil(_hero, () => _hero.mSkillButtonObj != null);
+		_hero.mSkillButtonObj.GetComponent<csDefaultButtonListener>().ButtonAction();
+		csEnemyCreateController _spawner = _main.mEnemyCreateController;
+		for(int i = 0; i < 30 && Key("Map_1_10_State") != "Y"; i++)
+		{
+			_spawner.mEnemyContainer.ToList().ForEach(go => go.GetComponent<csEnemyBase>().SubHp(1000000));
+			EngineHost.Step(0.1f);
+		}
+		FindAny<csMapButtonController>().Listener("ButtonReady", new Dictionary<string, string> { { "RESULT", "10" } });
+		Find<csTowerPopupController>().ButtonActionEnter();
+		EngineHost.Step(0.1f);
+		_spawner.mEnemyContainer.Find(go => go.GetComponent<csEnemyBase>().mIsCastle).GetComponent<csEnemyBase>().SubHp(100000000);
+		EngineHost.Step(0.1f);
+
+		_main.ButtonActionDungeonPopup();
+		Find<csDungeonPopupController>().ButtonActionWantedEnter();
+		Find<csWantedEnterController>().ButtonActionWantedEnter();
+		EngineHost.Run(1f);
+		csWantedController _wanted = Find<csWantedController>();
+		_wanted.Listener("MoveMent");
+		_wanted.Listener("GameStart");
+		EngineHost.Step(0.1f);
+		_hero = Place();
+		_wanted.mWantedObj.GetComponent<csHeroBase>().mCurrHp = 1;
+		SwingUntil(_hero, () => Find<csWantedClearController>() != null);
+		Find<csWantedClearController>().ButtonActionOk();
+		EngineHost.Run(1f);
+
+		Find<csMainGameController>().ButtonActionDungeonPopup();
+		Find<csDungeonPopupController>().ButtonActionDragonEnter();
+		Find<csDragonEnterController>().ButtonActionDragonEnter();
+		Find<csHouseController>().Listener("MoveMent");
+		EngineHost.Run(1f);
+		csDragonMapController _map = Find<csDragonMapController>();
+		_map.Listener("MoveMent");
+		_map.Listener("GameStart");
+		_hero = Place();
+		_map.mDragonBase.mCurrHp = 1;
+		SwingUntil(_hero, () => Find<csDragonClearPopup>() != null);
+		Find<csDragonClearPopup>().ButtonActionOk();
+		EngineHost.Step(0.1f);
+
+		Find<csMainGameController>().ButtonActionDungeonPopup();
+		Find<csDungeonPopupController>().ButtonActionPvpEnter();
+		csPvpEnterController _enter = Find<csPvpEnterController>();
+		_enter.SetHeroInfo(csPlayerInfoManager.GetInstance().GetHeroInfo(0));
+		_enter.ServerSaveData(false);
+		_enter.ButtonActionPvpStart();
+		EngineHost.Run(1f);
+		csPvPController _pvp = Find<csPvPController>();
+		_pvp.Listener("MoveMent");
+		_pvp.Listener("GameStart");
+		EngineHost.Run(4f);
+		_hero = Find<csHeroPvpController>();
+		csHeroBase _enemy = Find<csEnemyPvpController>();
+		// the end of their "Drop" animations sets them fighting
+		_hero.mAnimation.StartUpdate();
+		_enemy.mAnimation.StartUpdate();
+		EngineHost.Run(3f);
+		_enemy.mCurrHp = 1;
+		SwingUntil(_hero, () => Find<csPvpResultController>() != null);
+		TestEnv.StartServer();
+
+		Assert.All(new[] { "1", "5", "7", "8", "9", "11", "12" }, k => Assert.Equal("1", Key("WeekQuset_0" + k + "_Count")));
 	}
 }
