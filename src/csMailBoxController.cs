@@ -4,7 +4,8 @@ using System.Collections.Generic;
 /// <summary>
 /// The mailbox (ui/MailBoxPanel): a row for each mail not taken yet, whose button takes it
 /// ("MailGet", RESULT = row). Currencies are added, heroes, chests and items go where the game
-/// puts them and a package gives what the game keeps for it; then the mail is marked as taken.
+/// puts them and a package gives what the game keeps for it and shows its popup; then the mail is
+/// marked as taken.
 /// A mail that does not fit (no free slot) or whose contents are not known here stays.
 /// </summary>
 public class csMailBoxController : csPopupBase
@@ -62,17 +63,79 @@ public class csMailBoxController : csPopupBase
 		{
 			csCashItemInfoManager.GetInstance().AddItemCount("Current" + _item, _count.ToString());
 		}
+		else if(_item == "RandomHero" || _item == "ValentineHero" || _item.StartsWith("Class_"))
+		{
+			// A hero of the class the name or Data/Package gives, drawn from the shop's pools
+			// (csEventPopupController.RefreshList) unless the shop drew it before the purchase.
+			string _class = _item.StartsWith("Class_") ? _item.Split('_')[1] : PackageInfo(_item, "Class");
+			string _hero = _desc.StartsWith("Hero_") ? _desc : "Hero_" + (_class == "S" ? Random.Range(48, 59) : Random.Range(59, 85));
+			if(!GiveHeroes(new List<string>() { _hero }, 1))
+			{
+				return false;
+			}
+			ShowGetPopup("ui/HeroRollingPanel").GetComponent<csHeroRollingController>().ShowRandomHeroRolling(_hero, _class);
+		}
+		else if(_item == "salarywarrior_package_rank_ss3" || _item == "salarywarrior_package_rank_ss6")
+		{
+			// The heroes the shop drew before the purchase, each with the copies it set aside
+			// (RandomHeroAddHero "Hero_3"); ss3 has one hero and the drawn item.
+			bool _three = _item == "salarywarrior_package_rank_ss3";
+			List<string> _heroes = new List<string>();
+			for(int i = 0; i < (_three ? 1 : 4); i++)
+			{
+				_heroes.Add("Hero_" + csPlayerSecure.GetInstance().GetString((_three ? "RandomHero_3_GetKey_" : "RandomHeroGetKey_") + i));
+			}
+			if(_three && ItemRoom() < 1)
+			{
+				mMainController.ShowSysMessage(LO.UILabelString("Text_1_122"), 3.0f);
+				return false;
+			}
+			if(!GiveHeroes(_heroes, 1 + int.Parse(csPlayerSecure.GetInstance().GetString("RandomHeroAddHero").Replace("Hero_", string.Empty))))
+			{
+				return false;
+			}
+			if(_three)
+			{
+				Dictionary<string, string> _info = new Dictionary<string, string>();
+				_info.Add("Key", csPlayerSecure.GetInstance().GetString("RandomHeroGet_Item"));
+				_info.Add("Level", "1");
+				csGameInfoController.GetInstance().AddItemInfo("Item", _info);
+			}
+			ShowGetPopup("ui/RandomHero_6_Panel").GetComponent<csRandomHero_6_Controller>().mRandom3State = _three;
+		}
+		else if(_item == "Starting" || _item == "Legend" || _item == "Honor_Package" || _item == "Devil_Package" || _item == "BigThree")
+		{
+			// Honor, gems and chests of one class, as Data/Package gives them.
+			int _boxCount = int.Parse(PackageInfo(_item, "BoxCount"));
+			if(BoxRoom() < _boxCount)
+			{
+				mMainController.ShowSysMessage(LO.UILabelString("Text_1_122"), 3.0f);
+				return false;
+			}
+			csCashItemInfoManager.GetInstance().AddItemCount("CurrentHonor", PackageInfo(_item, "Honor"));
+			csCashItemInfoManager.GetInstance().AddItemCount("CurrentGem", PackageInfo(_item, "Gem"));
+			for(int i = 0; i < _boxCount; i++)
+			{
+				mMainController.BoxGet(null, PackageInfo(_item, "Box"), 0, "Mail");
+			}
+			ShowGetPopup("ui/PackageBoxPanel").GetComponent<csPackageBoxPopup>().ShowPopup(PackageInfo(_item, "Honor"), PackageInfo(_item, "Gem"), PackageInfo(_item, "Box"), LO.UILabelString("Text_1_84").Replace("[VALUE]", _boxCount.ToString()));
+		}
 		else if(_desc.StartsWith("Hero_"))
 		{
-			// Hero, and the hero packages whose hero was drawn before the purchase.
+			// Hero: the hero the mail names.
 			if(!csPlayerInfoManager.GetInstance().AddHero(_desc))
 			{
 				mMainController.ShowSysMessage(LO.UILabelString("Text_1_133"), 3.0f);
 				return false;
 			}
 		}
-		else if(_item == "ItemBox" || _item == "Item")
+		else if(_item == "ItemBox" || _item == "Item" || _item == "RandomItem")
 		{
+			if(_item == "RandomItem")
+			{
+				_desc = RandomItemKey(PackageInfo(_item, "Class"));
+				_item = "Item";
+			}
 			if((_item == "Item" ? ItemRoom() : BoxRoom()) < _count)
 			{
 				mMainController.ShowSysMessage(LO.UILabelString("Text_1_122"), 3.0f);
@@ -119,6 +182,63 @@ public class csMailBoxController : csPopupBase
 			return false;
 		}
 		return true;
+	}
+
+	// What a package mail holds where src gives no amounts: the Package table.
+	private string PackageInfo(string _item, string _field)
+	{
+		return csGameInfoController.GetInstance().GetItemXmlInfo("Package", _item, _field);
+	}
+
+	// An item of that class from the Item table.
+	private string RandomItemKey(string _class)
+	{
+		List<string> _keys = new List<string>();
+		foreach(KeyValuePair<string, Dictionary<string, string>> _row in csXMLParserManager.GetInstance().GetXmlTable("Item"))
+		{
+			if(_row.Value["Class"] == _class)
+			{
+				_keys.Add(_row.Key);
+			}
+		}
+		return _keys[Random.Range(0, _keys.Count)];
+	}
+
+	// Gives each hero _copies times when every new one finds a free hero slot, else gives none.
+	private bool GiveHeroes(List<string> _heroes, int _copies)
+	{
+		csPlayerInfoManager _player = csPlayerInfoManager.GetInstance();
+		List<string> _new = new List<string>();
+		foreach(string _hero in _heroes)
+		{
+			if(_player.HaveHeroState(_hero) == -1 && _player.HouseHaveHeroState(_hero) == -1 && _player.HousePopupHaveHeroState(_hero) == -1 && !_new.Contains(_hero))
+			{
+				if(csPlayerSecure.GetInstance().GetString("OpenHeroButtonSlot_" + (_player.GetHeroCount() + _new.Count)) != "Y")
+				{
+					mMainController.ShowSysMessage(LO.UILabelString("Text_1_133"), 3.0f);
+					return false;
+				}
+				_new.Add(_hero);
+			}
+		}
+		foreach(string _hero in _heroes)
+		{
+			for(int i = 0; i < _copies; i++)
+			{
+				_player.AddHero(_hero);
+			}
+		}
+		return true;
+	}
+
+	// The popup that shows what a package gave, over the mailbox.
+	private GameObject ShowGetPopup(string _prefab)
+	{
+		GameObject _popup = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString(_prefab, string.Empty);
+		_popup.transform.parent = mMainController.mAnchor_Center;
+		_popup.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+		_popup.transform.localPosition = Vector3.zero;
+		return _popup;
 	}
 
 	// Free places for items: the item slots, shared with the chests.
