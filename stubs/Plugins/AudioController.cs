@@ -28,11 +28,4 @@ public static class AudioController
 	{
 		mCategoryVolume[name] = volume;
 	}
-
-	// 1 for a category never set.
-	public static float GetCategoryVolume(string name)
-	{
-		float volume;
-		return mCategoryVolume.TryGetValue(name, out volume) ? volume : 1f;
-	}
 }

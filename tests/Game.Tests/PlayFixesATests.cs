@@ -77,8 +77,11 @@ public class PlayFixesATests
 
 		Load("SceneHouse");
 		Assert.Equal("N", Key("BGM_AudioOption"));
-		Assert.Equal(0f, AudioController.GetCategoryVolume("BGM"));
-		Assert.Equal(0f, AudioController.GetCategoryVolume("Sound"));
+		// the volumes the scene set, as the audio stand-in holds them
+		var _volumes = (System.Collections.Generic.Dictionary<string, float>)typeof(AudioController)
+			.GetField("mCategoryVolume", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+		Assert.Equal(0f, _volumes["BGM"]);
+		Assert.Equal(0f, _volumes["Sound"]);
 	}
 
 	// J42: visiting the channel pays its 50 gems once, at the next scene.
