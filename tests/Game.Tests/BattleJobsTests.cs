@@ -429,25 +429,8 @@ public class BattleJobsTests
 		Set("Map_6_1_State", "Y");
 		Set("WantedKey", "Hero_77");
 		Set("UserNickName", "me");
-		Battle().ButtonActionDungeonPopup();
-		Find<csDungeonPopupController>().ButtonActionPvpEnter();
-		csPvpEnterController _enter = Find<csPvpEnterController>();
-		Assert.True(_enter.SetHeroInfo(csPlayerInfoManager.GetInstance().GetHeroInfo(0)));
-		_enter.ServerSaveData(false);
-		_enter.ButtonActionPvpStart();
-		EngineHost.Run(1f);
-
-		csPvPController _pvp = Find<csPvPController>();
-		_pvp.Listener("MoveMent");
-		_pvp.Listener("GameStart");
-		EngineHost.Run(4f);
+		csHeroBase _enemy = StartPvpMatch(Battle());
 		csHeroBase _hero = Find<csHeroPvpController>();
-		csHeroBase _enemy = Find<csEnemyPvpController>();
-		Assert.True(_hero.mCurrHp > 0 && _enemy.mCurrHp > 0);
-		// The end of their "Drop" animations sets them fighting.
-		_hero.mAnimation.StartUpdate();
-		_enemy.mAnimation.StartUpdate();
-		EngineHost.Run(3f);
 		_enemy.mCurrHp = 1;
 		for(int i = 0; i < 10 && Find<csPvpResultController>() == null; i++)
 		{

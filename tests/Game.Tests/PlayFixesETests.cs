@@ -134,23 +134,8 @@ public class PlayFixesETests
 		Find<csDragonClearPopup>().ButtonActionOk();
 		EngineHost.Step(0.1f);
 
-		Find<csMainGameController>().ButtonActionDungeonPopup();
-		Find<csDungeonPopupController>().ButtonActionPvpEnter();
-		csPvpEnterController _enter = Find<csPvpEnterController>();
-		_enter.SetHeroInfo(csPlayerInfoManager.GetInstance().GetHeroInfo(0));
-		_enter.ServerSaveData(false);
-		_enter.ButtonActionPvpStart();
-		EngineHost.Run(1f);
-		csPvPController _pvp = Find<csPvPController>();
-		_pvp.Listener("MoveMent");
-		_pvp.Listener("GameStart");
-		EngineHost.Run(4f);
+		csHeroBase _enemy = StartPvpMatch(Find<csMainGameController>());
 		_hero = Find<csHeroPvpController>();
-		csHeroBase _enemy = Find<csEnemyPvpController>();
-		// the end of their "Drop" animations sets them fighting
-		_hero.mAnimation.StartUpdate();
-		_enemy.mAnimation.StartUpdate();
-		EngineHost.Run(3f);
 		_enemy.mCurrHp = 1;
 		SwingUntil(_hero, () => Find<csPvpResultController>() != null);
 		TestEnv.StartServer();

@@ -132,6 +132,31 @@ public static class TestEnv
 		return Find<csMainGameController>();
 	}
 
+	// From the dungeon popup into a PvP match with the first hero: the line-up saved, the match started, and both
+	// fighters dropped in and set fighting (the end of their "Drop" animations). Returns the enemy fighter.
+	public static csHeroBase StartPvpMatch(csMainGameController _main)
+	{
+		_main.ButtonActionDungeonPopup();
+		Find<csDungeonPopupController>().ButtonActionPvpEnter();
+		csPvpEnterController _enter = Find<csPvpEnterController>();
+		Assert.True(_enter.SetHeroInfo(csPlayerInfoManager.GetInstance().GetHeroInfo(0)));
+		_enter.ServerSaveData(false);
+		_enter.ButtonActionPvpStart();
+		EngineHost.Run(1f);
+
+		csPvPController _pvp = Find<csPvPController>();
+		_pvp.Listener("MoveMent");
+		_pvp.Listener("GameStart");
+		EngineHost.Run(4f);
+		csHeroBase _hero = Find<csHeroPvpController>();
+		csHeroBase _enemy = Find<csEnemyPvpController>();
+		Assert.True(_hero.mCurrHp > 0 && _enemy.mCurrHp > 0);
+		_hero.mAnimation.StartUpdate();
+		_enemy.mAnimation.StartUpdate();
+		EngineHost.Run(3f);
+		return _enemy;
+	}
+
 	// A returning player, signed in earlier (a cloud id) unless told otherwise, entering the house.
 	public static csMainGameController House(bool _signedIn = true)
 	{
