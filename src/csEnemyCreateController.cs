@@ -352,6 +352,8 @@ public class csEnemyCreateController : MonoBehaviour
 		{
 			_enemy.mAttackSpeed += 1.0f;
 		}
+		// Its move and attack frames, as a placed hero gets its own.
+		_enemy.mAnimation.SpriteSetting();
 		mEnemyContainer.Add(_obj);
 		return _obj;
 	}

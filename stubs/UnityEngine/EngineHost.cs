@@ -1,4 +1,4 @@
-// Stands in for the Unity engine: the player loop (frames, messages, invokes, coroutines, 2D triggers, deferred
+// Stands in for the Unity engine: the player loop (frames, messages, animators, invokes, coroutines, 2D triggers, deferred
 // destroys, scene loads) and EngineHost, the hooks the headless player and the tests drive it with.
 using System;
 using System.Collections;
@@ -96,6 +96,7 @@ namespace UnityEngine
 		internal static List<GameObject> sObjects = new List<GameObject>();
 		internal static List<MonoBehaviour> sBehaviours = new List<MonoBehaviour>();
 		internal static List<Collider2D> sColliders = new List<Collider2D>();
+		internal static List<Animator> sAnimators = new List<Animator>();
 		internal static List<Invocation> sInvokes = new List<Invocation>();
 		static List<Routine> sRoutines = new List<Routine>();
 		static List<PendingDestroy> sDestroys = new List<PendingDestroy>();
@@ -124,6 +125,7 @@ namespace UnityEngine
 			{
 				if (c is MonoBehaviour) sBehaviours.Add((MonoBehaviour)c);
 				if (c is Collider2D) sColliders.Add((Collider2D)c);
+				if (c is Animator) sAnimators.Add((Animator)c);
 			}
 			return c;
 		}
@@ -478,6 +480,7 @@ namespace UnityEngine
 					if (co != null) mb.StartCoroutine(co);
 				}
 				Phase(sBehaviours.ToArray(), 0);
+				foreach (Animator a in sAnimators.ToArray()) a.Tick(Time.sDeltaTime);
 				Phase(sBehaviours.ToArray(), 1);
 				Phase(sBehaviours.ToArray(), 2);
 				RunInvokes();
@@ -522,6 +525,7 @@ namespace UnityEngine
 			sObjects.RemoveAll(x => x.mDestroyed);
 			sBehaviours.RemoveAll(x => x.mDestroyed);
 			sColliders.RemoveAll(x => x.mDestroyed);
+			sAnimators.RemoveAll(x => x.mDestroyed);
 			sInvokes.RemoveAll(x => x.mDead || x.mOwner.mDestroyed);
 		}
 
@@ -608,6 +612,7 @@ namespace UnityEngine
 			sObjects.Clear();
 			sBehaviours.Clear();
 			sColliders.Clear();
+			sAnimators.Clear();
 			sInvokes.Clear();
 			sRoutines.Clear();
 			sDestroys.Clear();

@@ -1,5 +1,5 @@
 // Stands in for the Unity engine: Time, Debug, Application, attributes, and the components and assets that only hold
-// values here (animator, camera, renderers, sprites, materials, colliders, screen, social, ads), 2D ray queries and input.
+// values here (camera, renderers, sprites, materials, colliders, screen, social, ads), 2D ray queries and input.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -78,45 +78,6 @@ namespace UnityEngine
 	}
 
 	// ---- components that hold values ----
-
-	public struct AnimatorStateInfo
-	{
-		internal int mHash;
-		public int nameHash { get { return mHash; } }
-		public int fullPathHash { get { return mHash; } }
-	}
-
-	public class Animator : Behaviour
-	{
-		readonly Dictionary<string, object> mParams = new Dictionary<string, object>();
-		string mState = "";
-
-		public float speed { get; set; } = 1f;
-
-		public static int StringToHash(string name)
-		{
-			unchecked
-			{
-				int h = (int)2166136261;
-				foreach (char ch in name) h = (h ^ ch) * 16777619;
-				return h;
-			}
-		}
-
-		public void SetTrigger(string name) { mParams[name] = true; }
-		public void SetBool(string name, bool value) { mParams[name] = value; }
-		public void SetInteger(string name, int value) { mParams[name] = value; }
-		public void SetFloat(string name, float value) { mParams[name] = value; }
-		public void Play(string stateName) { mState = stateName; }
-
-		// The state set by Play, as "Base Layer.<state>"; nothing else moves it here.
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-		{
-			AnimatorStateInfo info = new AnimatorStateInfo();
-			info.mHash = mState.Length == 0 ? 0 : StringToHash(mState.Contains(".") ? mState : "Base Layer." + mState);
-			return info;
-		}
-	}
 
 	public class Camera : Behaviour
 	{
