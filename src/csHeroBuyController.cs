@@ -1,7 +1,7 @@
 /*
  * Hero shop popup. It sells the C, B and A class heroes of the hero table, in key order, for their
  * BuyPrice in their BuyPriceType currency (HONOR is honor, ZEM is gems, any other type is read as
- * written, e.g. Gold). A hero the player lacks joins the team when a hero slot is free; an owned
+ * written, e.g. Gold). A hero the player lacks joins the team when a hero slot is free, else storage; an owned
  * hero gains one copy while copies are still needed for its remaining grade steps (the rule of the
  * incentive and package heroes). During the tutorial it reports "HeroBuyPopup" when shown,
  * "HeroBuySuccess" after a buy and "TutorialMapTap" when closed, and the tutorial points at
@@ -174,6 +174,8 @@ public class csHeroBuyController : csPopupBase
 			int _heroCount = csPlayerInfoManager.GetInstance().GetHeroCount();
 			if (csPlayerSecure.GetInstance().GetString("OpenHeroButtonSlot_" + _heroCount.ToString()) != "Y")
 			{
+				if (csPlayerInfoManager.GetInstance().AddHousePopupHero(_key))
+					return true;
 				mMainController.ShowSysMessage(LO.UILabelString("Text_1_133"), 3f);
 				return false;
 			}

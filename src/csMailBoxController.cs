@@ -204,16 +204,18 @@ public class csMailBoxController : csPopupBase
 		return _keys[Random.Range(0, _keys.Count)];
 	}
 
-	// Gives each hero _copies times when every new one finds a free hero slot, else gives none.
+	// Gives each hero _copies times when every new one finds a free hero slot or, past them, a free
+	// storage place (_stored counts those), else gives none.
 	private bool GiveHeroes(List<string> _heroes, int _copies)
 	{
 		csPlayerInfoManager _player = csPlayerInfoManager.GetInstance();
 		List<string> _new = new List<string>();
+		int _stored = 0;
 		foreach(string _hero in _heroes)
 		{
 			if(_player.HaveHeroState(_hero) == -1 && _player.HouseHaveHeroState(_hero) == -1 && _player.HousePopupHaveHeroState(_hero) == -1 && !_new.Contains(_hero))
 			{
-				if(csPlayerSecure.GetInstance().GetString("OpenHeroButtonSlot_" + (_player.GetHeroCount() + _new.Count)) != "Y")
+				if(csPlayerSecure.GetInstance().GetString("OpenHeroButtonSlot_" + (_player.GetHeroCount() + _new.Count - _stored)) != "Y" && ++_stored > _player.HousePopupRoom())
 				{
 					mMainController.ShowSysMessage(LO.UILabelString("Text_1_133"), 3.0f);
 					return false;

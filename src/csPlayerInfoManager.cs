@@ -116,7 +116,8 @@ public class csPlayerInfoManager
 
 	/// <summary>
 	/// Gives the hero _key (a mailed hero): one more copy of a hero the player has (battle, house or
-	/// stored), else a new battle hero in the next open hero slot; false when no slot is open.
+	/// stored), else a new battle hero in the next open hero slot, else a stored hero in a free
+	/// storage place; false when neither is free.
 	/// </summary>
 	public bool AddHero(string _key)
 	{
@@ -133,7 +134,7 @@ public class csPlayerInfoManager
 		}
 		if (csPlayerSecure.GetInstance().GetString("OpenHeroButtonSlot_" + GetHeroCount()) != "Y")
 		{
-			return false;
+			return AddHousePopupHero(_key);
 		}
 		GetList("Hero").Add(MakeHeroInfo(_key));
 		SaveList("Hero", false);
@@ -226,6 +227,39 @@ public class csPlayerInfoManager
 	{
 		GetList("HousePopup").Add(new Dictionary<string, string>(_info));
 		SaveList("HousePopup", false);
+	}
+
+	/// <summary>
+	/// Free storage places: the open ones ("HousePopupCount", 3 at the start) less the stored heroes.
+	/// </summary>
+	public int HousePopupRoom()
+	{
+		string _open = csPlayerSecure.GetInstance().GetString("HousePopupCount").Replace("Count_", string.Empty);
+		return (_open == string.Empty ? 3 : int.Parse(_open)) - GetHousePopupCount();
+	}
+
+	/// <summary>
+	/// Puts a new hero _key into a free storage place with the fields the storage list reads (as a
+	/// house record is built); false when storage is full.
+	/// </summary>
+	public bool AddHousePopupHero(string _key)
+	{
+		if (HousePopupRoom() < 1)
+		{
+			return false;
+		}
+		Dictionary<string, string> _xml = GetXmlData("Hero", _key);
+		Dictionary<string, string> _info = new Dictionary<string, string>();
+		_info.Add("Key", _key);
+		_info.Add("Level", "1");
+		_info.Add("HeroCount", "0");
+		_info.Add("HeroUpGradeCount", "0");
+		_info.Add("Class", _xml["Class"]);
+		_info.Add("ImageIndex", _xml["ImageIndex"]);
+		_info.Add("DieTimeAddCount", "0");
+		_info.Add("HeroLockState", "UnLock");
+		AddHousePopupInfoDic(_info);
+		return true;
 	}
 
 	public void SellHousePopup(int _index)

@@ -410,12 +410,29 @@ public class EventJobsTests
 		Assert.Equal("20", _village.mCountPriceLabel.text);
 	}
 
+	// A player whose one open hero slot is taken.
+	static void FullTeam()
+	{
+		Set("OpenHeroButtonSlotCount", "Count_1");
+		Set("OpenHeroButtonSlot_1", "N");
+	}
+
+	// Row _row of the hero shop bought (its button).
+	static void BuyHero(csMainGameController _main, int _row)
+	{
+		_main.ShowHeroBuyPopup();
+		EngineHost.Run(0.1f);
+		Last<csHeroBuyController>().mListButton[_row].ButtonAction();
+	}
+
 	[Fact]
-	public void J61_StoredHeroIsSentOnAnHourLongDispatch()
+	public void J61_HeroBoughtWithAFullTeamIsStoredAndSentOnAnHourLongDispatch()
 	{
 		TestEnv.Fresh();
+		FullTeam();
 		csMainGameController _main = House();
-		csPlayerInfoManager.GetInstance().AddHousePopupInfoDic(csPlayerInfoManager.GetInstance().GetHeroInfo(0));
+		csCashItemInfoManager.GetInstance().SetItemCount("CurrentGold", "5000");
+		BuyHero(_main, 1);
 		_main.ButtonActionHousePopup();
 		EngineHost.Run(0.1f);
 		csHeroHousePopupController _storage = Find<csHeroHousePopupController>();
@@ -423,9 +440,42 @@ public class EventJobsTests
 		_storage.ButtonActionDispatch_1();
 
 		Dictionary<string, string> _stored = csPlayerInfoManager.GetInstance().GetHousePopupInfo(0);
+		Assert.Equal("Hero_02", _stored["Key"]);
 		Assert.Equal("Y", _stored["DispatchState"]);
 		Assert.Equal("3600", _stored["DispatchEndTime"]);
 		Assert.Equal("Count_1", Key("DispatchCount"));
+	}
+
+	// Past a full team the shop and hero mails store a new hero while a place is free (a mail of four heroes only when
+	// all four fit); with storage full the hero is refused, the mail kept and nothing paid.
+	[Fact]
+	public void HeroesPastAFullTeamAreStoredWhileStorageHasRoom()
+	{
+		TestEnv.Fresh();
+		FullTeam();
+		csMainGameController _main = House(false);
+		csCashItemInfoManager.GetInstance().SetItemCount("CurrentGold", "10000");
+		Set("RandomHeroAddHero", "Hero_0");
+		for (int i = 0; i < 4; i++)
+			Set("RandomHeroGetKey_" + i, (60 + i).ToString());
+		csSolrofenMailController.AddLocalMail("Gift", "Gift", "Hero", "Hero_47", "1");
+		csSolrofenMailController.AddLocalMail("Shop", "Shop", "salarywarrior_package_rank_ss6", "C", "1");
+		csSolrofenMailController.AddLocalMail("Gift", "Gift", "RandomHero", "Hero_70", "1");
+		_main.ButtonActionMailBox();
+		csMailBoxController _box = Find<csMailBoxController>();
+
+		// Newest first: the random hero, the four (two places left), the named hero; then two bought.
+		_box.mMailLabel[0].GetComponent<csDefaultButtonListener>().ButtonAction();
+		_box.mMailLabel[0].GetComponent<csDefaultButtonListener>().ButtonAction();
+		_box.mMailLabel[1].GetComponent<csDefaultButtonListener>().ButtonAction();
+		BuyHero(_main, 1);
+		BuyHero(_main, 2);
+
+		Assert.Equal(new[] { "Hero_70", "Hero_47", "Hero_02" }, Enumerable.Range(0, 3).Select(i => csPlayerInfoManager.GetInstance().GetHousePopupInfo(i, "Key")));
+		Assert.Equal(3, csPlayerInfoManager.GetInstance().GetHousePopupCount());
+		Assert.Equal(1, csPlayerInfoManager.GetInstance().GetHeroCount());
+		Assert.Equal("5000", Count("CurrentGold"));
+		Assert.Equal("salarywarrior_package_rank_ss6", _box.mMailController.mInfoContainer.Single(m => m["STATE"] != "GETITEM")["item"]);
 	}
 
 	[Fact]
