@@ -62,6 +62,14 @@ public class csHeroHousePopupController : csPopupBase
 				mList[i].gameObject.SetActive(false);
 			}
 		}
+
+		// A bought place and a hero moved to the team show in the top bar and the team list.
+		mMainController.RefreshCharge();
+		if (mMainController.mHeroButtonController != null)
+		{
+			mMainController.mHeroButtonController.RefreshList(false);
+			mMainController.TapCountRefresh("Hero");
+		}
 	}
 
 	/// <summary>

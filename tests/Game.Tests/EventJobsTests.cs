@@ -478,6 +478,38 @@ public class EventJobsTests
 		Assert.Equal("salarywarrior_package_rank_ss6", _box.mMailController.mInfoContainer.Single(m => m["STATE"] != "GETITEM")["item"]);
 	}
 
+	// A row shows only what its state holds; the top bar follows a bought place and the team list a hero moved back.
+	[Fact]
+	public void StoragePanelRowsShowTheirStateAndTheTopBarAndTeamFollow()
+	{
+		TestEnv.Fresh();
+		csMainGameController _main = House();
+		csPlayerInfoManager.GetInstance().AddHousePopupHero("Hero_02");
+		csPlayerInfoManager.GetInstance().AddHousePopupHero("Hero_03");
+		csCashItemInfoManager.GetInstance().SetItemCount("CurrentGem", "100");
+		_main.ButtonActionHousePopup();
+		EngineHost.Run(0.1f);
+		csHeroHousePopupController _storage = Find<csHeroHousePopupController>();
+
+		_storage.mList[3].ButtonActionSlotOpen();
+		Yes();
+		Assert.False(_storage.mList[3].mPriceLabel.gameObject.activeInHierarchy);
+		Assert.Equal("80", _main.mGemLabel.text);
+
+		// Dispatched, then recalled to the team: the emptied place shows no hero, the one moved up no time.
+		_storage.mList[0].ButtonActionDispatch();
+		_storage.ButtonActionDispatch_1();
+		_storage.mList[0].ButtonActionMoveToSlot();
+		Yes();
+		Assert.Equal("Hero_02", _main.mHeroButtonController.mListButton[1].mKey);
+		Assert.False(_storage.mList[1].mLevelLabel.gameObject.activeInHierarchy);
+		Assert.False(_storage.mList[0].mDispatchTimeLabel.gameObject.activeInHierarchy);
+
+		_storage.DispatchResultPopup("C_1");
+		_storage.ButtonActionResultClose();
+		Assert.False(_storage.mResultLabel.gameObject.activeInHierarchy);
+	}
+
 	[Fact]
 	public void J62_DrinkBuffRunsOutAndResets()
 	{
