@@ -6,7 +6,7 @@ using Xunit;
 using static TestEnv;
 
 // Jobs J08-J11, J18, J19 and J51-J57 (battle, its boosts and ads, event bosses and the dungeon modes) played as a
-// player would: buttons pressed and animation events sent as the Player's call/listen commands do.
+// player would: buttons pressed as the Player's call/listen commands do, and game time for the animations' events.
 public class BattleJobsTests
 {
 	// A tap on the first hero of the bottom list: the hero goes into the fight (the newest fighter).
@@ -17,13 +17,10 @@ public class BattleJobsTests
 		return Last<csHeroBase>();
 	}
 
-	// One swing of the hero: the attack animation's two events.
+	// Game time for one swing of the hero: its attack clip and the wait before the next.
 	static void Swing(csHeroBase _hero)
 	{
-		csHeroAnimation _anim = _hero.mAnimation;
-		_anim.AttackTiming();
-		_anim.AttackEnd();
-		EngineHost.Run(1.2f);
+		EngineHost.Run(1.6f);
 	}
 
 	// J08: a stage with a (middle) boss sends its monsters first, then the boss; its fall clears the stage and drops the stage chest.
@@ -132,7 +129,7 @@ public class BattleJobsTests
 		EngineHost.Step(0.1f);
 		Assert.True(_button == null);
 		Assert.True(_hero.mIsSkill);
-		_hero.mAnimation.AttackTiming();
+		EngineHost.Run(1f);
 
 		csHeroSwordAuraController _aura = Find<csHeroSwordAuraController>();
 		Assert.NotNull(_aura);
@@ -147,6 +144,7 @@ public class BattleJobsTests
 		TestEnv.Fresh();
 		csMainGameController _main = Battle();
 		csHeroBase _hero = Place();
+		_hero.mMaxHp = _hero.mCurrHp = 100000;
 		_hero.mMaxMoney = 10;
 		for(int i = 0; i < 40 && !_hero.mMoneyState; i++)
 		{
@@ -161,8 +159,9 @@ public class BattleJobsTests
 		Assert.Equal("0", Count("CurrentGold"));
 		EngineHost.Run(101f);
 
-		Assert.Equal("10", Count("CurrentGold"));
-		Assert.False(_hero.mMoneyState);
+		// The hero fights on, so the meter may have filled again and again: whole meters only.
+		Assert.True(int.Parse(Count("CurrentGold")) >= 10);
+		Assert.Equal(0, int.Parse(Count("CurrentGold")) % 10);
 	}
 
 	// J19: no rewarded video is ever ready here: the auto-skill offer hides its Yes, and an ad asked for anyway
@@ -312,13 +311,21 @@ public class BattleJobsTests
 		_wanted.Listener("MoveMent");
 		_wanted.Listener("GameStart");
 		EngineHost.Step(0.1f);
+		// the boss's blows are left out: one would fell the new hero
+		csHeroBase _boss = _wanted.mWantedObj.GetComponent<csHeroBase>();
+		_boss.mAttack = 0;
 
 		csHeroBase _hero = Place();
-		csHeroBase _boss = _wanted.mWantedObj.GetComponent<csHeroBase>();
-		Swing(_hero);
+		for(int i = 0; i < 20 && _boss.mCurrHp == _boss.mMaxHp; i++)
+		{
+			Swing(_hero);
+		}
 		Assert.True(_boss.mCurrHp < _boss.mMaxHp);
 		_boss.mCurrHp = 1;
-		Swing(_hero);
+		for(int i = 0; i < 20 && Find<csWantedClearController>() == null; i++)
+		{
+			Swing(_hero);
+		}
 
 		csWantedClearController _clear = Find<csWantedClearController>();
 		Assert.NotNull(_clear);

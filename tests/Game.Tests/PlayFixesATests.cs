@@ -7,7 +7,7 @@ using static TestEnv;
 // the channel button's reward.
 public class PlayFixesATests
 {
-	// J08: from stage 14 a ranged enemy takes a hero in range as its target, and its attack event shoots it.
+	// J08: from stage 14 a ranged enemy takes a hero in range as its target, and its attack clip shoots it.
 	[Fact]
 	public void J08_ARangedEnemyShootsTheHeroInItsRange()
 	{
@@ -20,10 +20,7 @@ public class PlayFixesATests
 		_hero.mMaxHp = 1000;
 		_hero.mCurrHp = 1000;
 		_hero.transform.position = _enemy.transform.position;
-		EngineHost.Run(3f);
-
-		_enemy.GetComponentInChildren<csEnemyAnimation>().AttackTiming();
-		EngineHost.Run(1f);
+		EngineHost.Run(5f);
 
 		Assert.True(_hero.mCurrHp < 1000);
 	}

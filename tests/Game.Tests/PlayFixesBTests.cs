@@ -77,6 +77,8 @@ public class PlayFixesBTests
 		Assert.Equal(55, _hero.mMoney);
 		_hero.mMaxHp = 1000;
 		_hero.mCurrHp = 1;
+		// the monsters on the field neither hurt the hero nor fall (so no others come) while the heal is awaited
+		_main.mEnemyCreateController.mEnemyContainer.ForEach(go => { go.GetComponent<csEnemyBase>().mAttack = 0; go.GetComponent<csEnemyBase>().mCurrHp = 1000000; });
 		Play("wait 6");
 		Assert.Equal(151, _hero.mCurrHp);
 	}

@@ -21,13 +21,11 @@ public class PlayFixesETests
 		return Last<csHeroBase>();
 	}
 
-	// The hero's swings (its attack animation's two events) until that is so.
+	// The hero's swings (game time for its attack clips) until that is so.
 	static void SwingUntil(csHeroBase _hero, System.Func<bool> _until)
 	{
 		for(int i = 0; i < 100 && !_until(); i++)
 		{
-			_hero.mAnimation.AttackTiming();
-			_hero.mAnimation.AttackEnd();
 			EngineHost.Run(1.2f);
 		}
 		Assert.True(_until());
@@ -92,6 +90,7 @@ public class PlayFixesETests
 		csPlayerInfoManager.GetInstance().AddHero("Hero_03");
 		Find<csHeroButtonDragDrop>().ButtonActionHeroLevelUp();
 		csHeroBase _hero = Place();
+		_hero.mMaxHp = _hero.mCurrHp = 100000;
 		SwingUntil(_hero, () => _hero.mSkillButtonObj != null);
 		_hero.mSkillButtonObj.GetComponent<csDefaultButtonListener>().ButtonAction();
 		csEnemyCreateController _spawner = _main.mEnemyCreateController;
@@ -114,6 +113,7 @@ public class PlayFixesETests
 		_wanted.Listener("MoveMent");
 		_wanted.Listener("GameStart");
 		EngineHost.Step(0.1f);
+		_wanted.mWantedObj.GetComponent<csHeroBase>().mAttack = 0;
 		_hero = Place();
 		_wanted.mWantedObj.GetComponent<csHeroBase>().mCurrHp = 1;
 		SwingUntil(_hero, () => Find<csWantedClearController>() != null);

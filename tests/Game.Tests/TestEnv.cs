@@ -151,8 +151,6 @@ public static class TestEnv
 		csHeroBase _hero = Find<csHeroPvpController>();
 		csHeroBase _enemy = Find<csEnemyPvpController>();
 		Assert.True(_hero.mCurrHp > 0 && _enemy.mCurrHp > 0);
-		_hero.mAnimation.StartUpdate();
-		_enemy.mAnimation.StartUpdate();
 		EngineHost.Run(3f);
 		return _enemy;
 	}
