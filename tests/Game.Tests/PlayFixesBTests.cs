@@ -58,8 +58,8 @@ public class PlayFixesBTests
 		Assert.Equal("Lv.1", Find<csShopItemBaseController>().mGoldLevelLabel.text);
 	}
 
-	// J27: the gold mine bonus bought in the shop adds 10 % to the gold of a broken ore (50), and the HP recovery
-	// boost adds 50 % to the battle's heal (Item_05 level 1: 100).
+	// J27: the gold mine bonus bought in the shop adds 10 % to the gold of a broken ore (50) and of the next one, and
+	// the HP recovery boost adds 50 % to the battle's heal (Item_05 level 1: 100).
 	[Fact]
 	public void J27_GoldMineAndHpRecoveryBoostsPay()
 	{
@@ -75,6 +75,10 @@ public class PlayFixesBTests
 		csHeroBase _hero = Last<csHeroBase>();
 		_main.mEnemyCreateController.mOreObj.GetComponent<csEnemyBase>().SubHp(1000000, false, _hero.gameObject);
 		Assert.Equal(55, _hero.mMoney);
+		// The broken ore goes and a new one comes, with the bonus too.
+		Play("wait 1");
+		_main.mEnemyCreateController.mOreObj.GetComponent<csEnemyBase>().SubHp(1000000, false, _hero.gameObject);
+		Assert.Equal(110, _hero.mMoney);
 		_hero.mMaxHp = 1000;
 		_hero.mCurrHp = 1;
 		Play("wait 6");
