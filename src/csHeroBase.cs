@@ -1912,12 +1912,14 @@ public class csHeroBase : csCharacterBase
                 int dieCount = int.Parse(csCashItemInfoManager.GetInstance().GetItemCount("Item_2_03_Level"));
 
                 int dieAddCount = int.Parse(csPlayerInfoManager.GetInstance().GetHeroInfo(mIndex, "DieTimeAddCount"));
+                float dieShop = float.Parse(csCashItemInfoManager.GetInstance().GetItemCount("DieTimeAdd"));
 
-                // Revive time is recalculated only when the Item_2_03 level differs from the level
-                // recorded at the last death. Otherwise the previous CurrentDieTime stays.
-                if (dieCount != dieAddCount)
+                // Revive time is recalculated when the Item_2_03 level differs from the level
+                // recorded at the last death, or while the shop's DieTimeAdd share is held.
+                if (dieCount != dieAddCount || dieShop > 0)
                 {
                     int dieTime = int.Parse(csPlayerInfoManager.GetInstance().GetXmlData("Hero", mHeroKey, "DieTime"));
+                    dieTime -= (int)Mathf.Ceil(dieTime * dieShop);
 
                     if (dieCount > 0)
                     {

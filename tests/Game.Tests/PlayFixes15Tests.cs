@@ -28,4 +28,20 @@ public class PlayFixes15Tests
 		Assert.Equal("1", csGameInfoController.GetInstance().GetItemCount("Item"));
 		Assert.EndsWith("B", Find<csHeroItemButton>().mItemClassLabel.text);
 	}
+
+	// J27: the shop's revive boost (10 % at level 1) takes 6 s off a 60 s revive, though the item develop level is
+	// the one the hero last died with.
+	[Fact]
+	public void J27_TheReviveBoostShortensTheReviveTime()
+	{
+		TestEnv.Fresh();
+		House();
+		csCashItemInfoManager.GetInstance().AddItemCount("CurrentHonor", "20");
+		Play("call csMainGameController ButtonActionShowShop", "wait 0.1", "listen csShopItemBaseController ButtonActionListener RESULT=DieTimeAdd",
+			"call csShopController ButtonActionClose", "call csMainGameController ButtonActionMainMove", "listen csHouseController MoveMent", "wait 1",
+			"call csHeroButtonDragDrop ButtonActionBattle", "wait 1.5");
+		csHeroBase _hero = Last<csHeroBase>();
+		_hero.SubHp(1000000);
+		Assert.Equal("54", csPlayerInfoManager.GetInstance().GetHeroInfo(_hero.mIndex, "CurrentDieTime"));
+	}
 }
