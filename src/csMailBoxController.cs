@@ -36,9 +36,30 @@ public class csMailBoxController : csPopupBase
 			mMailLabel[i].gameObject.SetActive(i < mMailList.Count);
 			if(i < mMailList.Count)
 			{
-				mMailLabel[i].text = mMailList[i]["title"] + " : " + mMailList[i]["item"] + " " + mMailList[i]["desc"] + " x" + mMailList[i]["count"];
+				mMailLabel[i].text = mMailList[i]["title"] + " : " + MailName(mMailList[i]) + " x" + mMailList[i]["count"];
 			}
 		}
+	}
+
+	// A hero or an item by its table name in the player's language, a currency alone, else the mail's fields.
+	private string MailName(Dictionary<string, string> _mail)
+	{
+		string _item = _mail["item"];
+		string _desc = _mail["desc"];
+		string _name = "Name_" + csPlayerSecure.GetInstance().GetString("CURRENT_PLAYER_LANGUAGE");
+		if(_desc.StartsWith("Hero_"))
+		{
+			return csPlayerInfoManager.GetInstance().GetXmlData("Hero", _desc, _name);
+		}
+		if(_desc.StartsWith("Item_Type_"))
+		{
+			return csGameInfoController.GetInstance().GetItemXmlInfo("Item", _desc, _name);
+		}
+		if(_item == "Gem" || _item == "Gold" || _item == "Honor" || _item == "RainBow" || _item == "DarkGem")
+		{
+			return _item;
+		}
+		return _item + " " + _desc;
 	}
 
 	public override void Listener(string _tag = "", Dictionary<string, string> _info = null, Transform _transform = null)

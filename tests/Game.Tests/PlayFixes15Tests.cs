@@ -44,4 +44,19 @@ public class PlayFixes15Tests
 		_hero.SubHp(1000000);
 		Assert.Equal("54", csPlayerInfoManager.GetInstance().GetHeroInfo(_hero.mIndex, "CurrentDieTime"));
 	}
+
+	// A mail row names a hero or an item by its table name, a currency without its class, a chest with its class.
+	[Fact]
+	public void MailRowsNameHeroesItemsAndCurrencies()
+	{
+		TestEnv.Fresh();
+		csMainGameController _main = House(false);
+		csSolrofenMailController.AddLocalMail("Gift", "Gift", "ItemBox", "SS", "2");
+		csSolrofenMailController.AddLocalMail("Gift", "Gift", "Gold", "C", "5000");
+		csSolrofenMailController.AddLocalMail("Gift", "Gift", "Item", "Item_Type_01", "1");
+		csSolrofenMailController.AddLocalMail("Gift", "Gift", "Hero", "Hero_47", "1");
+		_main.ButtonActionMailBox();
+		Assert.Equal(new[] { "Gift : Treasure Miner x1", "Gift : Bronze Sword x1", "Gift : Gold x5000", "Gift : ItemBox SS x2" },
+			Find<csMailBoxController>().mMailLabel.Take(4).Select(l => l.text));
+	}
 }
