@@ -48,6 +48,8 @@ public class csIntroController : MonoBehaviour
 	/// <summary>
 	/// With a cloud id, the save kept on the server is compared with this device's; when the
 	/// versions differ the player chooses which one to keep, and the popup continues the start.
+	/// When the server holds none and this device has game data (a saved hero list, which a new
+	/// player's first start lacks), it is posted (as the popup's save) and the returned version kept.
 	/// </summary>
 	IEnumerator CheckDataVersion()
 	{
@@ -73,6 +75,23 @@ public class csIntroController : MonoBehaviour
 						string _date = _json.GetField("UPDATE_AT").ToString().Replace("\"", string.Empty);
 						mDataVersionCheckPopup.ShowPoup(_date);
 						yield break;
+					}
+				}
+				else if(_status == "0" && csDataReadWriteManager.GetInstance().GetStringData("HeroInfo") != string.Empty)
+				{
+					_form = new WWWForm();
+					_form.AddField("userId", _userId);
+					_form.AddField("deviceVersion", csStringUtill.GetCurrentUserDataVersion());
+					_form.AddField("deviceGameData", csDataReadWriteManager.GetInstance().GetGameData());
+					_www = new WWW("http://api.game.example:8888/check/insertGameData", _form);
+					yield return _www;
+					if(_www.text != string.Empty)
+					{
+						_json = new JSONObject(_www.text);
+						if(_json.GetField("status").ToString().Replace("\"", string.Empty) == "1")
+						{
+							csStringUtill.SetCurrentUserDataVersion(_json.GetField("SERVER_DATA_VERSION").ToString().Replace("\"", string.Empty));
+						}
 					}
 				}
 			}

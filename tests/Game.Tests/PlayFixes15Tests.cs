@@ -59,4 +59,24 @@ public class PlayFixes15Tests
 		Assert.Equal(new[] { "Gift : Treasure Miner x1", "Gift : Bronze Sword x1", "Gift : Gold x5000", "Gift : ItemBox SS x2" },
 			Find<csMailBoxController>().mMailLabel.Take(4).Select(l => l.text));
 	}
+
+	// J03: a new player's first start posts nothing; the next start, with a hero list, posts this device's data and
+	// keeps the version; a second device of the same player is offered that copy.
+	[Fact]
+	public void J03_TheIntroPostsTheFirstCopyAndASecondDeviceIsOfferedIt()
+	{
+		TestEnv.Fresh();
+		Returning();
+		Intro();
+		Assert.Equal("0", csStringUtill.GetCurrentUserDataVersion());
+		Load("SceneIntro");
+		Assert.Equal("1", csStringUtill.GetCurrentUserDataVersion());
+
+		string _player = Environment.GetEnvironmentVariable("GAME_PLAYER");
+		TestEnv.Fresh();
+		SignIn(_player);
+		Returning();
+		Intro();
+		Assert.NotNull(Find<csDataVersionCheckPopup>());
+	}
 }
