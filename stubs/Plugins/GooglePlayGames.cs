@@ -103,12 +103,12 @@ namespace GooglePlayGames
 
 		public void ShowAchievementsUI()
 		{
-			Debug.Log("ShowAchievementsUI can only be called after authentication.");
+			Debug.Log(mLocalUser.authenticated ? "ShowAchievementsUI: no Play Games screen on this machine, nothing shown." : "ShowAchievementsUI can only be called after authentication.");
 		}
 
 		public void ShowLeaderboardUI()
 		{
-			Debug.Log("ShowLeaderboardUI can only be called after authentication.");
+			Debug.Log(mLocalUser.authenticated ? "ShowLeaderboardUI: no Play Games screen on this machine, nothing shown." : "ShowLeaderboardUI can only be called after authentication.");
 		}
 	}
 
