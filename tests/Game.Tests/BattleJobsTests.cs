@@ -23,6 +23,22 @@ public class BattleJobsTests
 		EngineHost.Run(1.6f);
 	}
 
+	// J08: with only game time passing, a placed hero and the monsters fight: the hero's swings fell a monster,
+	// which leaves the field and pays, and the monsters' blows hurt the hero.
+	[Fact]
+	public void J08_APlacedHeroAndTheMonstersFightWithOnlyGameTime()
+	{
+		TestEnv.Fresh();
+		csEnemyCreateController _spawner = Battle().mEnemyCreateController;
+		List<GameObject> _monsters = _spawner.mEnemyContainer.ToList();
+		csHeroBase _hero = Place();
+		EngineHost.Run(15f);
+
+		Assert.Contains(_monsters, go => go == null);
+		Assert.True(_hero.mMoney > 0);
+		Assert.True(_hero.mCurrHp < _hero.mMaxHp);
+	}
+
 	// J08: a stage with a (middle) boss sends its monsters first, then the boss; its fall clears the stage and drops the stage chest.
 	[Fact]
 	public void J08_TheBossComesAfterTheMonstersAndItsFallClearsTheStage()
