@@ -295,7 +295,7 @@ public class BattleJobsTests
 		Assert.Equal("2/3", _hub.mCountLabel.text);
 	}
 
-	// J55: the hub's bounty entry spends a ticket and opens SceneWanted; the heroes fight the bounty boss and its
+	// J55: the hub's bounty entry spends a ticket and opens SceneWanted, whose curtain shows the start; the heroes fight the bounty boss and its
 	// fall pays 100,000 gold, 2,000 honor and 3 rainbow stones; OK goes home.
 	[Fact]
 	public void J55_TheBountyBossFallsForItsRewardAndTheHouseFollows()
@@ -309,7 +309,8 @@ public class BattleJobsTests
 		EngineHost.Run(1f);
 		Assert.Equal("Count_2", Key("DungeonTicketCount"));
 		csWantedController _wanted = Find<csWantedController>();
-		_wanted.Listener("MoveMent");
+		EngineHost.Run(1f);
+		Assert.True(_wanted.mStartObj.activeSelf);
 		_wanted.Listener("GameStart");
 		EngineHost.Step(0.1f);
 
@@ -331,9 +332,9 @@ public class BattleJobsTests
 		Assert.NotNull(Find<csHouseController>());
 	}
 
-	// J56: in the house the hub's dragon panel spends a ticket on the day's dragon at the chosen level and the move
-	// opens SceneDragon; the heroes fight the dragon, its fall pays gold and honor from its Dragon row and counts
-	// the hunt, OK goes home.
+	// J56: in the house the hub's dragon panel spends a ticket on the day's dragon at the chosen level and the door's
+	// curtain opens SceneDragon, whose curtain shows the start; the heroes fight the dragon, its fall pays gold and
+	// honor from its Dragon row and counts the hunt, OK goes home.
 	[Fact]
 	public void J56_TheDragonFallsForItsRewardAndTheHouseFollows()
 	{
@@ -351,10 +352,10 @@ public class BattleJobsTests
 		Assert.Equal("Lv.2", _enter.mLevelLabel.text);
 		_enter.ButtonActionDragonEnter();
 		Assert.Equal("Count_2", Key("DungeonTicketCount"));
-		Find<csHouseController>().Listener("MoveMent");
-		EngineHost.Run(1f);
+		EngineHost.Run(2f);
 		csDragonMapController _map = Find<csDragonMapController>();
-		_map.Listener("MoveMent");
+		EngineHost.Run(1f);
+		Assert.True(_map.mStartObj.activeSelf);
 		_map.Listener("GameStart");
 		int _maxHp = _map.mDragonBase.mMaxHp;
 

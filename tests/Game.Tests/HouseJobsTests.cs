@@ -16,8 +16,7 @@ public class HouseJobsTests
 			SignIn("none");
 		StartPlayer();
 		Run("call csLanguagePopupController ButtonActionEn", "call csLanguagePopupController ButtonActionOk", "wait 1",
-			"listen csStorySceneController BlackCover", "wait 25", "listen csStorySceneController BlackCover",
-			"listen csStorySceneController MoveMap", "wait 1");
+			"wait 40");
 	}
 
 	// ... the tutorial played through (its chest, the hero shop, the town button that ends it), then home to the house.
@@ -35,7 +34,7 @@ public class HouseJobsTests
 	void ToLaterBattle()
 	{
 		ToHouse();
-		Run("call csMainGameController ButtonActionMainMove", "listen csHouseController MoveMent", "wait 1");
+		Run("call csMainGameController ButtonActionMainMove", "wait 2");
 	}
 
 	// The Yes button of the newest confirm popup.
@@ -362,7 +361,7 @@ public class HouseJobsTests
 		Assert.Equal("Y", Key("Pet_0_BuyState"));
 		Assert.Equal(gem - 700, Count("CurrentGem"));
 		Run("listen csPetBasePopupController ButtonActionListener RESULT=0", "call csShopController ButtonActionClose",
-			"call csMainGameController ButtonActionMainMove", "listen csHouseController MoveMent", "wait 2");
+			"call csMainGameController ButtonActionMainMove", "wait 3");
 		Assert.Equal("Y", Key("Pet_0_EquipState"));
 		Assert.Equal("1", Find<csPetMoveController>().mPetIndex);
 	}

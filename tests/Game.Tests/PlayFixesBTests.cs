@@ -70,7 +70,7 @@ public class PlayFixesBTests
 		csCashItemInfoManager.GetInstance().AddItemCount("Item_05_Level", "1");
 		Play("call csMainGameController ButtonActionShowShop", "wait 0.1", "listen csShopItemBaseController ButtonActionListener RESULT=GoldMinePlus",
 			"listen csShopItemBaseController ButtonActionListener RESULT=RefreshHpAdd", "call csShopController ButtonActionClose",
-			"call csMainGameController ButtonActionMainMove", "listen csHouseController MoveMent", "wait 1", "call csHeroButtonDragDrop ButtonActionBattle", "wait 1.5");
+			"call csMainGameController ButtonActionMainMove", "wait 2", "call csHeroButtonDragDrop ButtonActionBattle", "wait 1.5");
 		csMainGameController _main = Find<csMainGameController>();
 		csHeroBase _hero = Last<csHeroBase>();
 		_main.mEnemyCreateController.mOreObj.GetComponent<csEnemyBase>().SubHp(1000000, false, _hero.gameObject);

@@ -111,7 +111,7 @@ public class PlayFixesETests
 		Find<csWantedEnterController>().ButtonActionWantedEnter();
 		EngineHost.Run(1f);
 		csWantedController _wanted = Find<csWantedController>();
-		_wanted.Listener("MoveMent");
+		EngineHost.Run(1f);
 		_wanted.Listener("GameStart");
 		EngineHost.Step(0.1f);
 		_hero = Place();
@@ -123,10 +123,9 @@ public class PlayFixesETests
 		Find<csMainGameController>().ButtonActionDungeonPopup();
 		Find<csDungeonPopupController>().ButtonActionDragonEnter();
 		Find<csDragonEnterController>().ButtonActionDragonEnter();
-		Find<csHouseController>().Listener("MoveMent");
-		EngineHost.Run(1f);
+		EngineHost.Run(2f);
 		csDragonMapController _map = Find<csDragonMapController>();
-		_map.Listener("MoveMent");
+		EngineHost.Run(1f);
 		_map.Listener("GameStart");
 		_hero = Place();
 		_map.mDragonBase.mCurrHp = 1;

@@ -126,12 +126,9 @@ public class StartJobsTests
 		csStorySceneController _story = Find<csStorySceneController>();
 		Assert.Equal("Act 2  The Orc Hills", _story.mActNameLabel.text);
 
-		_story.Listener("BlackCover");
-		EngineHost.Run(15f);
+		EngineHost.Run(16f);
 		Assert.Equal("Bigger pay. Now go!", _story.mRightTalkLabel.text);
-		_story.Listener("BlackCover");
-		_story.Listener("MoveMap");
-		EngineHost.Run(1f);
+		EngineHost.Run(5f);
 
 		Assert.Equal("Number_2", Key("MapNumber"));
 		Assert.Equal("Battle", Key("MapState_1"));
@@ -145,8 +142,7 @@ public class StartJobsTests
 		TestEnv.Fresh();
 		TestEnv.StartServer();
 		StartPlayer();
-		Run("call csLanguagePopupController ButtonActionEn", "call csLanguagePopupController ButtonActionOk", "wait 1",
-			"listen csStorySceneController BlackCover", "listen csStorySceneController BlackCover", "listen csStorySceneController MoveMap");
+		Run("call csLanguagePopupController ButtonActionEn", "call csLanguagePopupController ButtonActionOk", "wait 40");
 		Run(TutorialFight);
 		Assert.Equal("10", csCashItemInfoManager.GetInstance().GetItemCount("CurrentGem"));
 

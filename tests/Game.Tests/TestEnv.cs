@@ -145,7 +145,7 @@ public static class TestEnv
 		EngineHost.Run(1f);
 
 		csPvPController _pvp = Find<csPvPController>();
-		_pvp.Listener("MoveMent");
+		EngineHost.Run(1f);
 		_pvp.Listener("GameStart");
 		EngineHost.Run(4f);
 		csHeroBase _hero = Find<csHeroPvpController>();
