@@ -4,7 +4,8 @@
 // The first state is the default, played when the object becomes active; a trigger (SetTrigger) or Play starts the
 // state it names at once; at the clip's times, scaled by speed, its events call the method by name (Method(arg) passes
 // a string) on the scripts of the Animator's own object; at its end the clip loops, goes back to the default state or
-// stays on its last frame. "-" stands for no trigger. Nothing is drawn.
+// stays on its last frame. "-" stands for no trigger. "+Child@time" / "-Child@time" switch that child on or off, as a
+// clip's curve on its active flag does. Nothing is drawn.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -168,6 +169,12 @@ namespace UnityEngine
 
 		void Send(string evt)
 		{
+			if (evt[0] == '+' || evt[0] == '-')
+			{
+				Transform child = transform.Find(evt.Substring(1));
+				if (child != null) child.gameObject.SetActive(evt[0] == '+');
+				return;
+			}
 			int open = evt.IndexOf('(');
 			string method = open < 0 ? evt : evt.Substring(0, open);
 			string arg = open < 0 ? null : evt.Substring(open + 1, evt.Length - open - 2);

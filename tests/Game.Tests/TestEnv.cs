@@ -191,12 +191,9 @@ public static class TestEnv
 	// shop and the town button that ends it.
 	public static readonly string[] TutorialFight = {
 		"wait 4", "call csTutorialController ButtonActionEnter", "wait 0.1", "wait 4", "call csTutorialController ButtonActionEnter",
-		"wait 0.1", "call csTutorialController ButtonActionAdviceSuccess", "listen csTutorialAnimationController HeroAnimationEnd",
-		"wait 4", "call csTutorialController ButtonActionEnter", "wait 0.1", "listen csTutorialAnimationController MoveAnimationEnd",
-		"wait 4", "call csTutorialController ButtonActionEnter", "wait 0.1", "listen csTutorialAnimationController AttackAnimationEnd",
-		"wait 4", "call csTutorialController ButtonActionEnter", "wait 0.1", "listen csTutorialAnimationController SkillAnimationEnd",
-		"wait 2", "wait 4", "call csTutorialController ButtonActionEnter", "wait 0.1", "wait 4", "call csTutorialController ButtonActionEnter",
-		"wait 0.1"
+		"wait 0.1", "call csTutorialController ButtonActionAdviceSuccess", "wait 5", "call csTutorialController ButtonActionEnter",
+		"wait 5.1", "call csTutorialController ButtonActionEnter", "wait 6.1", "call csTutorialController ButtonActionEnter", "wait 7.1",
+		"call csTutorialController ButtonActionEnter", "wait 4.1", "call csTutorialController ButtonActionEnter", "wait 0.1"
 	};
 
 	public static readonly string[] TutorialShop = {
