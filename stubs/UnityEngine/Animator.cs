@@ -59,10 +59,6 @@ namespace UnityEngine
 			if (to != null) Enter(to);
 		}
 
-		public void SetBool(string name, bool value) { }
-		public void SetInteger(string name, int value) { }
-		public void SetFloat(string name, float value) { }
-
 		public void Play(string stateName)
 		{
 			List<State> states = Awake();

@@ -7,7 +7,7 @@ using Xunit;
 public class PlayerTests
 {
 	// The Player's own loop fed the example script: a new player from the intro through the story and the
-	// first battle with its tutorial to the house, and from the house back into a battle.
+	// first battle with its tutorial to the house, and from the house back into a battle that plays by itself.
 	[Fact]
 	public void PlaysFromTheIntroThroughTheHouseIntoABattle()
 	{
@@ -32,6 +32,8 @@ public class PlayerTests
 		Assert.Contains("TalkLabel: ", text);
 		Assert.Contains("HouseController/", text);
 		Assert.Contains(EngineHost.AllObjects(), go => go.activeInHierarchy && go.GetComponent<csEnemyCreateController>() != null);
+		// there the placed heroes fought with only time passing: the first stages are cleared
+		Assert.Equal("Y", csPlayerSecure.GetInstance().GetString("Map_1_3_State"));
 		Assert.DoesNotContain(EngineHost.AllObjects(), go => go.GetComponent<csHouseController>() != null);
 	}
 }
