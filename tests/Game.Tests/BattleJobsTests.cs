@@ -49,6 +49,29 @@ public class BattleJobsTests
 		Assert.Equal("Y", Key("Map_1_10_State"));
 		Assert.Equal(11, _spawner.mStageNumber);
 		Assert.NotNull(Find<csChestButtonSetting>());
+		// Left untaken, the chest's time runs out and its Disable clip removes it.
+		EngineHost.Run(11f);
+		Assert.Null(Find<csChestButtonSetting>());
+	}
+
+	// J08: the map boss comes with the camera's boss clip: the boss panel shows, then goes, and the camera zooms back.
+	[Fact]
+	public void J08_TheMapBossIsAnnouncedByTheCamera()
+	{
+		TestEnv.Fresh();
+		Set("StageNumber", "Number_25");
+		csEnemyCreateController _spawner = Battle().mEnemyCreateController;
+		float _size = Find<csCamera>().mCam.orthographicSize;
+		for(int i = 0; i < 30 && !_spawner.mEnemyContainer.Any(go => go.GetComponent<csEnemyBase>().mIsBoss); i++)
+		{
+			_spawner.mEnemyContainer.ToList().ForEach(go => go.GetComponent<csEnemyBase>().SubHp(1000000));
+			EngineHost.Step(0.1f);
+		}
+		EngineHost.Run(1.2f);
+		Assert.NotNull(Find<csBossAppearedController>());
+		EngineHost.Run(3f);
+		Assert.Null(Find<csBossAppearedController>());
+		Assert.Equal(_size, Find<csCamera>().mCam.orthographicSize);
 	}
 
 	// J09: a tap on a hero of the list puts it on the field; it counts as fighting.
@@ -379,6 +402,29 @@ public class BattleJobsTests
 		EngineHost.Step(0.1f);
 		Assert.NotNull(Find<csHouseController>());
 		Assert.Null(Find<csDragonMapController>());
+	}
+
+	// J56: the dragon's clips play by themselves: with only time passing it strikes a placed hero.
+	[Fact]
+	public void J56_TheDragonStrikesAPlacedHeroByItself()
+	{
+		TestEnv.Fresh();
+		Set("TutorialSate", "Y");
+		Set("HouseState", "Y");
+		Set("Map_6_1_State", "Y");
+		Set("WantedKey", "Hero_77");
+		EngineHost.LoadScene("SceneHouse");
+		EngineHost.Run(1f);
+		Find<csMainGameController>().ButtonActionDungeonPopup();
+		Find<csDungeonPopupController>().ButtonActionDragonEnter();
+		Find<csDragonEnterController>().ButtonActionDragonEnter();
+		Find<csHouseController>().Listener("MoveMent");
+		EngineHost.Run(1f);
+		Find<csDragonMapController>().Listener("MoveMent");
+		Find<csDragonMapController>().Listener("GameStart");
+		csHeroBase _hero = Place();
+		EngineHost.Run(5f);
+		Assert.True(_hero.mCurrHp < _hero.mMaxHp);
 	}
 
 	// J56: without a dungeon ticket the dragon panel refuses and the house stays.

@@ -7,11 +7,12 @@ using static TestEnv;
 // Rewards, mail, social, events and the house (jobs J32-J50, J58-J63), played in the house scene.
 public class EventJobsTests
 {
-	// The stamp of the day has played (its animation event), then the sheet is closed: the reward chain goes on.
+	// The sheet is closed: the stamp of the day plays, then the next close lets the reward chain go on.
 	static void CloseLoginSheet()
 	{
 		csLoginCheckController _sheet = Find<csLoginCheckController>();
-		_sheet.Listener("CheckEnd");
+		_sheet.ButtonActionClose();
+		EngineHost.Run(1f);
 		_sheet.ButtonActionClose();
 		EngineHost.Run(0.1f);
 	}
@@ -251,6 +252,9 @@ public class EventJobsTests
 		EngineHost.Run(0.1f);
 
 		Assert.Equal(LO.UILabelString("Text_1_122"), _main.mSysMessageController.mMessageLabel.text);
+		// The message's "Off" clip hides it after its three seconds.
+		EngineHost.Run(4f);
+		Assert.False(_main.mSysMessageController.mMessageObj.activeSelf);
 		Find<csChristmasEventPopupController>().ButtonActionClose();
 		EngineHost.Run(0.1f);
 		Assert.NotNull(Find<csHeroEventPopupController>());

@@ -109,7 +109,7 @@ public class HouseJobsTests
 		Run("wait 61");
 		Find<csItemButtonController>().GetComponentsInChildren<csHeroItemButton>()[0].ButtonActionShow();
 		Run("call csBoxInfoController ButtonActionGemOpen", "call csChestOpenController ButtonActionBoxOpen",
-			"listen csChestOpenController BoxOpen");
+			"wait 1.1");
 		for (int i = 0; i < 6; i++)
 			Run("call csChestOpenController ButtonActionNextItem");
 		Run("call csChestOpenController ButtonActionYes", "wait 0.1");
@@ -122,6 +122,8 @@ public class HouseJobsTests
 		ToLaterBattle();
 		DropAndTapChest("C");
 		Assert.Equal("1", csGameInfoController.GetInstance().GetItemCount("Box"));
+		Run("wait 1");
+		Assert.Null(Find<csChestButtonSetting>());
 		Run("call csBottomTapController ButtonActionTapItem", "wait 0.1");
 		Find<csItemButtonController>().GetComponentsInChildren<csHeroItemButton>()[0].ButtonActionShow();
 		Assert.Equal("Ing", csGameInfoController.GetInstance().GetItemInfo("Box", 0)["OpenState"]);
@@ -149,7 +151,7 @@ public class HouseJobsTests
 		Run("call csBottomTapController ButtonActionTapItem", "wait 0.1");
 		Find<csItemButtonController>().GetComponentsInChildren<csHeroItemButton>()[0].ButtonActionShow();
 		Assert.Equal("Bronze Sword", Find<csItemInfoController>().mNameLabel.text);
-		Run("call csItemInfoController ButtonActionEnhance", "listen csEnhanceController EnhantEnd", "listen csEnhanceController TapToNext",
+		Run("call csItemInfoController ButtonActionEnhance", "wait 2.1",
 			"call csEnhanceController ButtonActionClose", "wait 0.1");
 		Assert.Equal("2", csGameInfoController.GetInstance().GetItemInfo("Item", 0)["Level"]);
 		Assert.Equal("0", TestEnv.Count("CurrentDarkGem"));
@@ -312,7 +314,7 @@ public class HouseJobsTests
 		int gold = Count("CurrentGold");
 		Run("call csMainGameController ButtonActionShowShop", "wait 0.1", "call csShopController TapChest", "wait 0.1",
 			"call csShopChestBaseController ButtonActionShopBoxGet", "wait 0.1",
-			"call csChestOpenController ButtonActionBoxOpen", "listen csChestOpenController BoxOpen");
+			"call csChestOpenController ButtonActionBoxOpen", "wait 1.1");
 		Assert.Equal("0", TestEnv.Count("ShopFreeBox"));
 		for (int i = 0; i < 6; i++)
 			Run("call csChestOpenController ButtonActionNextItem");

@@ -37,7 +37,8 @@ public class PlayFixesATests
 		Set("OneDayRewardState", "Y");
 		House();
 		csLoginCheckController _sheet = Find<csLoginCheckController>();
-		_sheet.Listener("CheckEnd");
+		_sheet.ButtonActionClose();
+		EngineHost.Run(1f);
 		_sheet.ButtonActionClose();
 		EngineHost.Run(0.1f);
 		csNickNameCreateController _nick = Find<csNickNameCreateController>();

@@ -34,7 +34,7 @@ public class PlayFixesCTests
 		_chest.mMainController = _main;
 		_chest.ShowChestOpen("Box_0_6", -3, "Box");
 		_chest.ButtonActionBoxOpen();
-		_chest.Listener("BoxOpen");
+		Run("wait 1.1");
 
 		_chest.ButtonActionBreak();
 		Find<csItemBreakController>().ButtonActionBreak();

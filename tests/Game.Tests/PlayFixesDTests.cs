@@ -27,7 +27,7 @@ public class PlayFixesDTests
 		TakeFirstMail();
 		csHeroRollingController _rolling = Find<csHeroRollingController>();
 		_rolling.ButtonActionRolling();
-		_rolling.Listener("RollingHeroEnd");
+		EngineHost.Run(1.1f);
 		Assert.StartsWith("You got ", _rolling.mGetHeroNameLabel.text);
 		Assert.Equal(_heroes + 1, csPlayerInfoManager.GetInstance().GetHeroCount());
 		_rolling.ButtonActionClose();

@@ -99,7 +99,7 @@ public class PopupPartsTests
 		// Level 1 always succeeds, for 10 dark gems.
 		_info.ShowItemInfo(0, false, false);
 		_info.ButtonActionEnhance();
-		FindAny<csEnhanceController>().Listener("TapToNext");
+		EngineHost.Run(2.1f);
 		FindAny<csEnhanceController>().ButtonActionClose();
 		_info.ShowItemInfo(1, false, false);
 		_info.ButtonActionEnhance();

@@ -203,7 +203,7 @@ public static class TestEnv
 		"call csChestButtonSetting ButtonActionBoxGet", "wait 4", "call csTutorialController ButtonActionEnter",
 		"wait 0.1", "call csBottomTapController ButtonActionTapItem", "call csHeroItemButton ButtonActionShow",
 		"call csHeroItemButton ButtonActionShow", "call csBoxInfoController ButtonActionGemOpen", "listen csBoxInfoController GemOpenYes",
-		"call csChestOpenController ButtonActionBoxOpen", "listen csChestOpenController BoxOpen", "call csChestOpenController ButtonActionNextItem",
+		"call csChestOpenController ButtonActionBoxOpen", "wait 1.1", "call csChestOpenController ButtonActionNextItem",
 		"call csChestOpenController ButtonActionNextItem", "call csChestOpenController ButtonActionNextItem", "call csChestOpenController ButtonActionYes",
 		"wait 4", "call csTutorialController ButtonActionEnter", "wait 0.1", "call csBottomTapController ButtonActionTapHero",
 		"call csMainGameController ShowHeroBuyPopup", "wait 0.1", "listen csHeroBuyController ButtonActionListener RESULT=1",
