@@ -403,6 +403,9 @@ public class BattleJobsTests
 		EngineHost.Run(1f);
 		Assert.True(_map.mStartObj.activeSelf);
 		_map.Listener("GameStart");
+		// the dragon's blows are left out: one would fell the new hero
+		csEnemyDragonController _dragon = (csEnemyDragonController)_map.mDragonBase;
+		_dragon.mAtk_1 = _dragon.mAtk_2 = _dragon.mAtk_3 = 0;
 		int _maxHp = _map.mDragonBase.mMaxHp;
 
 		csHeroBase _hero = Place();

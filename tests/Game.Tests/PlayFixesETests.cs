@@ -127,6 +127,9 @@ public class PlayFixesETests
 		csDragonMapController _map = Find<csDragonMapController>();
 		EngineHost.Run(1f);
 		_map.Listener("GameStart");
+		// the dragon's blows are left out: one would fell the new hero
+		csEnemyDragonController _dragon = (csEnemyDragonController)_map.mDragonBase;
+		_dragon.mAtk_1 = _dragon.mAtk_2 = _dragon.mAtk_3 = 0;
 		_hero = Place();
 		_map.mDragonBase.mCurrHp = 1;
 		SwingUntil(_hero, () => Find<csDragonClearPopup>() != null);
