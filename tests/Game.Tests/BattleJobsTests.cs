@@ -403,17 +403,18 @@ public class BattleJobsTests
 		EngineHost.Run(1f);
 		Assert.True(_map.mStartObj.activeSelf);
 		_map.Listener("GameStart");
-		// the dragon's blows are left out: one would fell the new hero
-		csEnemyDragonController _dragon = (csEnemyDragonController)_map.mDragonBase;
-		_dragon.mAtk_1 = _dragon.mAtk_2 = _dragon.mAtk_3 = 0;
 		int _maxHp = _map.mDragonBase.mMaxHp;
 
-		csHeroBase _hero = Place();
-		for(int i = 0; i < 10 && _map.mDragonBase.mCurrHp == _maxHp; i++)
+		// the dragon's clips strike the hero by themselves (the new hero is made to outlast them)
+		Find<csHeroButtonDragDrop>().ButtonActionBattle();
+		csHeroBase _hero = Last<csHeroBase>();
+		_hero.mMaxHp = _hero.mCurrHp = 100000000;
+		for(int i = 0; i < 10 && (_map.mDragonBase.mCurrHp == _maxHp || _hero.mCurrHp == _hero.mMaxHp); i++)
 		{
 			Swing(_hero);
 		}
 		Assert.True(_map.mDragonBase.mCurrHp < _maxHp);
+		Assert.True(_hero.mCurrHp < _hero.mMaxHp);
 		_map.mDragonBase.mCurrHp = 1;
 		for(int i = 0; i < 10 && Find<csDragonClearPopup>() == null; i++)
 		{
@@ -429,29 +430,6 @@ public class BattleJobsTests
 		EngineHost.Step(0.1f);
 		Assert.NotNull(Find<csHouseController>());
 		Assert.Null(Find<csDragonMapController>());
-	}
-
-	// J56: the dragon's clips play by themselves: with only time passing it strikes a placed hero.
-	[Fact]
-	public void J56_TheDragonStrikesAPlacedHeroByItself()
-	{
-		TestEnv.Fresh();
-		Set("TutorialSate", "Y");
-		Set("HouseState", "Y");
-		Set("Map_6_1_State", "Y");
-		Set("WantedKey", "Hero_77");
-		EngineHost.LoadScene("SceneHouse");
-		EngineHost.Run(1f);
-		Find<csMainGameController>().ButtonActionDungeonPopup();
-		Find<csDungeonPopupController>().ButtonActionDragonEnter();
-		Find<csDragonEnterController>().ButtonActionDragonEnter();
-		Find<csHouseController>().Listener("MoveMent");
-		EngineHost.Run(1f);
-		Find<csDragonMapController>().Listener("MoveMent");
-		Find<csDragonMapController>().Listener("GameStart");
-		csHeroBase _hero = Place();
-		EngineHost.Run(5f);
-		Assert.True(_hero.mCurrHp < _hero.mMaxHp);
 	}
 
 	// J56: without a dungeon ticket the dragon panel refuses and the house stays.

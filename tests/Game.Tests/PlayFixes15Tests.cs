@@ -8,23 +8,13 @@ using static TestEnv;
 // Issue 15, items 2, 5, 6 and 8: the test item, the shop's revive boost, the mail rows and the intro's first server copy.
 public class PlayFixes15Tests
 {
-	// Player commands on the scene loaded; none may print an error or an exception.
-	static void Play(params string[] _lines)
-	{
-		StringWriter _out = new StringWriter();
-		foreach (string _line in _lines)
-			Player.PlayerLoop.Execute(_line, _out);
-		string _bad = _out.ToString().Split('\n').FirstOrDefault(l => l.Contains("error:") || l.Contains("Exception"));
-		Assert.True(_bad == null, _bad);
-	}
-
 	// J65: the house's test item is an item of the Item table, shown in the item tab.
 	[Fact]
 	public void J65_TheTestItemShowsInTheItemTab()
 	{
 		TestEnv.Fresh();
 		House();
-		Play("call csHouseController ButtonActionTestItemAdd", "call csBottomTapController ButtonActionTapItem", "wait 0.1");
+		PlayFixesBTests.Play("call csHouseController ButtonActionTestItemAdd", "call csBottomTapController ButtonActionTapItem", "wait 0.1");
 		Assert.Equal("1", csGameInfoController.GetInstance().GetItemCount("Item"));
 		Assert.EndsWith("B", Find<csHeroItemButton>().mItemClassLabel.text);
 	}
@@ -37,7 +27,7 @@ public class PlayFixes15Tests
 		TestEnv.Fresh();
 		House();
 		csCashItemInfoManager.GetInstance().AddItemCount("CurrentHonor", "20");
-		Play("call csMainGameController ButtonActionShowShop", "wait 0.1", "listen csShopItemBaseController ButtonActionListener RESULT=DieTimeAdd",
+		PlayFixesBTests.Play("call csMainGameController ButtonActionShowShop", "wait 0.1", "listen csShopItemBaseController ButtonActionListener RESULT=DieTimeAdd",
 			"call csShopController ButtonActionClose", "call csMainGameController ButtonActionMainMove", "listen csHouseController MoveMent", "wait 1",
 			"call csHeroButtonDragDrop ButtonActionBattle", "wait 1.5");
 		csHeroBase _hero = Last<csHeroBase>();

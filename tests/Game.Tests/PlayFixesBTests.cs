@@ -9,7 +9,7 @@ using static TestEnv;
 public class PlayFixesBTests
 {
 	// Player commands on the scene loaded; none may print an error or an exception.
-	static void Play(params string[] _lines)
+	internal static void Play(params string[] _lines)
 	{
 		StringWriter _out = new StringWriter();
 		foreach (string _line in _lines)
