@@ -54,14 +54,14 @@ namespace UnityEngine
 
 		public void SetTrigger(string name)
 		{
-			List<State> states = Awake();
+			List<State> states = States();
 			State to = states == null ? null : states.Find(s => s.mTriggers.Contains(name));
 			if (to != null) Enter(to);
 		}
 
 		public void Play(string stateName)
 		{
-			List<State> states = Awake();
+			List<State> states = States();
 			State to = states == null ? null : states.Find(s => "Base Layer." + s.mName == stateName || s.mName == stateName);
 			if (to != null) Enter(to);
 		}
@@ -69,7 +69,7 @@ namespace UnityEngine
 		// The state playing, as "Base Layer.<state>".
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
-			Awake();
+			States();
 			AnimatorStateInfo info = new AnimatorStateInfo();
 			info.mHash = mState == null ? 0 : StringToHash("Base Layer." + mState.mName);
 			return info;
@@ -113,7 +113,7 @@ namespace UnityEngine
 		}
 
 		// The controller's states; an object that became active (or a new copy) starts again in the default state.
-		List<State> Awake()
+		List<State> States()
 		{
 			List<State> states = Load(mController);
 			if (states == null || states.Count == 0) return null;
@@ -138,7 +138,7 @@ namespace UnityEngine
 				mRunOn = 0;
 				return;
 			}
-			List<State> states = Awake();
+			List<State> states = States();
 			if (states == null) return;
 			float left = dt * speed;
 			while (left > 0f && mState != null)
