@@ -10,6 +10,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -100,7 +101,8 @@ namespace UnityEngine
 							s.mEvents.Add(new KeyValuePair<float, string>(float.Parse(t, CultureInfo.InvariantCulture), cols[i].Substring(0, at)));
 						}
 					}
-					s.mEvents.Sort((a, b) => a.Key.CompareTo(b.Key));
+					// Stable: events at the same time keep the file's order.
+					s.mEvents = s.mEvents.OrderBy(e => e.Key).ToList();
 					states.Add(s);
 				}
 			}
@@ -133,13 +135,9 @@ namespace UnityEngine
 		// Plays dt seconds of game time: sends the events that fall in it, then loops, goes back or stays at the end.
 		internal void Tick(float dt)
 		{
-			if (mDestroyed || !enabled || !gameObject.activeInHierarchy)
-			{
-				mRunOn = 0;
-				return;
-			}
+			if (mDestroyed || !enabled) return;
 			List<State> states = States();
-			if (states == null) return;
+			if (states == null || !gameObject.activeInHierarchy) return;
 			float left = dt * speed;
 			while (left > 0f && mState != null)
 			{
