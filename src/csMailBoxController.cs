@@ -231,12 +231,17 @@ public class csMailBoxController : csPopupBase
 	{
 		csPlayerInfoManager _player = csPlayerInfoManager.GetInstance();
 		List<string> _new = new List<string>();
+		int _team = 0;
 		int _stored = 0;
 		foreach(string _hero in _heroes)
 		{
 			if(_player.HaveHeroState(_hero) == -1 && _player.HouseHaveHeroState(_hero) == -1 && _player.HousePopupHaveHeroState(_hero) == -1 && !_new.Contains(_hero))
 			{
-				if(csPlayerSecure.GetInstance().GetString("OpenHeroButtonSlot_" + (_player.GetHeroCount() + _new.Count - _stored)) != "Y" && ++_stored > _player.HousePopupRoom())
+				if(csPlayerSecure.GetInstance().GetString("OpenHeroButtonSlot_" + (_player.GetHeroCount() + _team)) == "Y")
+				{
+					_team++;
+				}
+				else if(++_stored > _player.HousePopupRoom())
 				{
 					mMainController.ShowSysMessage(LO.UILabelString("Text_1_133"), 3.0f);
 					return false;
