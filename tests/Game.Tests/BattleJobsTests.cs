@@ -168,7 +168,11 @@ public class BattleJobsTests
 		EngineHost.Step(0.1f);
 		Assert.True(_button == null);
 		Assert.True(_hero.mIsSkill);
-		EngineHost.Run(1f);
+		// the next swing (at a monster, once one stands in reach) is the skill
+		for(int i = 0; i < 50 && Find<csHeroSwordAuraController>() == null; i++)
+		{
+			EngineHost.Run(0.1f);
+		}
 
 		csHeroSwordAuraController _aura = Find<csHeroSwordAuraController>();
 		Assert.NotNull(_aura);

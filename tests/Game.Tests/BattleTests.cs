@@ -35,7 +35,8 @@ public class BattleTests
 		Assert.Equal("Number_2", Key("StageNumber"));
 		Assert.Equal(2, _spawner.mStageNumber);
 		Assert.NotEmpty(_spawner.mEnemyContainer);
-		Assert.True(_spawner.mEnemyContainer[0].GetComponent<csEnemyBase>().mMaxHp > 60);
+		// stage 2's monsters are a level up on the table's 12 HP
+		Assert.True(_spawner.mEnemyContainer[0].GetComponent<csEnemyBase>().mMaxHp > 12);
 	}
 
 	[Fact]

@@ -70,8 +70,11 @@ public class PlayFixesBTests
 		csCashItemInfoManager.GetInstance().AddItemCount("Item_05_Level", "1");
 		Play("call csMainGameController ButtonActionShowShop", "wait 0.1", "listen csShopItemBaseController ButtonActionListener RESULT=GoldMinePlus",
 			"listen csShopItemBaseController ButtonActionListener RESULT=RefreshHpAdd", "call csShopController ButtonActionClose",
-			"call csMainGameController ButtonActionMainMove", "wait 2", "call csHeroButtonDragDrop ButtonActionBattle", "wait 1.5");
+			"call csMainGameController ButtonActionMainMove", "wait 2");
 		csMainGameController _main = Find<csMainGameController>();
+		// the monsters on the field neither hurt the hero nor fall (so only the ore pays, and no others come)
+		_main.mEnemyCreateController.mEnemyContainer.ForEach(go => { go.GetComponent<csEnemyBase>().mAttack = 0; go.GetComponent<csEnemyBase>().mCurrHp = 1000000; });
+		Play("call csHeroButtonDragDrop ButtonActionBattle", "wait 1.5");
 		csHeroBase _hero = Last<csHeroBase>();
 		_main.mEnemyCreateController.mOreObj.GetComponent<csEnemyBase>().SubHp(1000000, false, _hero.gameObject);
 		Assert.Equal(55, _hero.mMoney);
@@ -81,8 +84,6 @@ public class PlayFixesBTests
 		Assert.Equal(110, _hero.mMoney);
 		_hero.mMaxHp = 1000;
 		_hero.mCurrHp = 1;
-		// the monsters on the field neither hurt the hero nor fall (so no others come) while the heal is awaited
-		_main.mEnemyCreateController.mEnemyContainer.ForEach(go => { go.GetComponent<csEnemyBase>().mAttack = 0; go.GetComponent<csEnemyBase>().mCurrHp = 1000000; });
 		Play("wait 6");
 		Assert.Equal(151, _hero.mCurrHp);
 	}

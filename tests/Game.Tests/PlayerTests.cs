@@ -32,8 +32,8 @@ public class PlayerTests
 		Assert.Contains("TalkLabel: ", text);
 		Assert.Contains("HouseController/", text);
 		Assert.Contains(EngineHost.AllObjects(), go => go.activeInHierarchy && go.GetComponent<csEnemyCreateController>() != null);
-		// there the placed heroes fought with only time passing: the first stages are cleared
-		Assert.Equal("Y", csPlayerSecure.GetInstance().GetString("Map_1_3_State"));
+		// there the placed heroes fought with only time passing: map 1 is cleared, its middle bosses and its map boss
+		Assert.Equal("Y", csPlayerSecure.GetInstance().GetString("MapClearState_1"));
 		Assert.DoesNotContain(EngineHost.AllObjects(), go => go.GetComponent<csHouseController>() != null);
 	}
 }
