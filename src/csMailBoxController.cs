@@ -71,6 +71,12 @@ public class csMailBoxController : csPopupBase
 			{
 				RefreshList(mMailController.GetRewarded("key_" + mMailList[_index]["pid"]));
 				mMainController.RefreshCharge();
+				// A hero the mail gave shows in the hero list and its count at once, as after a buy.
+				if(mMainController.mHeroButtonController != null)
+				{
+					mMainController.mHeroButtonController.RefreshList(true);
+				}
+				mMainController.TapCountRefresh("Hero");
 			}
 		}
 	}

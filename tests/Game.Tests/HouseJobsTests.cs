@@ -351,7 +351,7 @@ public class HouseJobsTests
 		Assert.NotNull(Find<csGetIncentivePopup>());
 	}
 
-	// J29: the dodo pet is bought for 700 gems (7 days), equipped, and follows the heroes into the next battle.
+	// J29: the dodo pet is bought for 700 gems (7 days), equipped, and follows the heroes into the next battle, walking.
 	[Fact]
 	public void J29_BuyEquipPetAndSeeItInBattle()
 	{
@@ -365,7 +365,13 @@ public class HouseJobsTests
 		Run("listen csPetBasePopupController ButtonActionListener RESULT=0", "call csShopController ButtonActionClose",
 			"call csMainGameController ButtonActionMainMove", "wait 3");
 		Assert.Equal("Y", Key("Pet_0_EquipState"));
-		Assert.Equal("1", Find<csPetMoveController>().mPetIndex);
+		csPetMoveController _pet = Find<csPetMoveController>();
+		Assert.Equal("1", _pet.mPetIndex);
+		// Its walk steps the sprite through its frames with game time alone.
+		string _frame = _pet.mSpriteRenderer.sprite.name;
+		Run("wait 0.1");
+		Assert.StartsWith("pet_ss_move_1_0", _pet.mSpriteRenderer.sprite.name);
+		Assert.NotEqual(_frame, _pet.mSpriteRenderer.sprite.name);
 	}
 
 	// J30: free charge needs a signed-in player (signed out, it stays covered); once the player signs in (the house's

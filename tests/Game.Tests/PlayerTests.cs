@@ -30,6 +30,8 @@ public class PlayerTests
 		// the story typed its dialogue, the tutorial ended, then the house showed its own labels
 		Assert.Equal("Y", csPlayerSecure.GetInstance().GetString("TutorialSate"));
 		Assert.Contains("TalkLabel: ", text);
+		// the chest's gem confirm was closed by its own Yes button
+		Assert.DoesNotContain("Spend gems?", text);
 		Assert.Contains("HouseController/", text);
 		Assert.Contains(EngineHost.AllObjects(), go => go.activeInHierarchy && go.GetComponent<csEnemyCreateController>() != null);
 		// there the placed heroes fought with only time passing: map 1 is cleared, its middle bosses and its map boss

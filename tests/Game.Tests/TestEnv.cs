@@ -197,7 +197,8 @@ public static class TestEnv
 	public static readonly string[] TutorialShop = {
 		"call csChestButtonSetting ButtonActionBoxGet", "wait 4", "call csTutorialController ButtonActionEnter",
 		"wait 0.1", "call csBottomTapController ButtonActionTapItem", "call csHeroItemButton ButtonActionShow",
-		"call csHeroItemButton ButtonActionShow", "call csBoxInfoController ButtonActionGemOpen", "listen csBoxInfoController GemOpenYes",
+		"call csHeroItemButton ButtonActionShow", "call csBoxInfoController ButtonActionGemOpen",
+		"call csDefaultButtonListener#MainController/mAnchor_Center/SlotExtendPanel(Clone)/mYesButton ButtonAction",
 		"call csChestOpenController ButtonActionBoxOpen", "wait 1.1", "call csChestOpenController ButtonActionNextItem",
 		"call csChestOpenController ButtonActionNextItem", "call csChestOpenController ButtonActionNextItem", "call csChestOpenController ButtonActionYes",
 		"wait 4", "call csTutorialController ButtonActionEnter", "wait 0.1", "call csBottomTapController ButtonActionTapHero",
