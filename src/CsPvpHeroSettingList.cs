@@ -22,6 +22,7 @@ public class csPvpHeroSettingList : MonoBehaviour
         // mHeroKey keeps its previous value.
         if (_key != string.Empty)
         {
+            this.gameObject.SetActive(true);
             mHeroKey    = _key;
             mIndex      = _index;
             mHeroImage.spriteName = csPlayerInfoManager.GetInstance().GetXmlData("Hero", _key, "SlotIcon");
