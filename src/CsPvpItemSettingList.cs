@@ -28,6 +28,7 @@ public class csPvpItemSettingList : MonoBehaviour
         if (_index >= 0)
         {
             mIndex = _index;
+            mOnItemType.SetActive(true);
             // _index is the position in the "Item" list; the XML lookup below then takes the icon
             // and class from that item's key.
             mItemInfo = csGameInfoController.GetInstance().GetItemInfo("Item", _index);
@@ -55,8 +56,8 @@ public class csPvpItemSettingList : MonoBehaviour
     public void
         ButtonActionSetItem()
     {
-		// An empty cell keeps the empty dictionary it started with, so it passes this check.
-		if (mItemInfo != null) 
+		// An empty cell has a negative index, so it fails this check.
+		if (mItemInfo != null && mIndex >= 0) 
 		{
 			mControlelr.ButtonActionSetItem (mItemInfo, mIndex);
 		}
