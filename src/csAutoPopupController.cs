@@ -210,7 +210,10 @@ public class csAutoPopupController : csPopupBase
 		if(tempState != "0")
 		{
 			csPlayerSecure.GetInstance().SetString("GetGoldAutoState", "Y");
-			mMainController.mEnemyCreateController.GetAutoGoldSetting();
+			if(mMainController.mEnemyCreateController != null)
+			{
+				mMainController.mEnemyCreateController.GetAutoGoldSetting();
+			}
 			mOnObjList[2].SetActive(true);
 			mOffObjList[2].SetActive(false);
 		}
@@ -223,7 +226,10 @@ public class csAutoPopupController : csPopupBase
 	public void ButtonAction_3_Off()
 	{
 		csPlayerSecure.GetInstance().SetString("GetGoldAutoState", "N");
-		mMainController.mEnemyCreateController.GetAutoGoldEnd();
+		if(mMainController.mEnemyCreateController != null)
+		{
+			mMainController.mEnemyCreateController.GetAutoGoldEnd();
+		}
 		mOnObjList[2].SetActive(false);
 		mOffObjList[2].SetActive(true);
 	}
