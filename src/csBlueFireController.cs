@@ -40,9 +40,9 @@ public class csBlueFireController : csEventReceiver
 
     void MoveToTarget()
     {
-        var newPos = Vector2.MoveTowards(new Vector3(this.transform.localPosition.x, this.transform.localPosition.y), mTargetpos, Time.deltaTime * 1.0f);
+        var newPos = Vector2.MoveTowards(new Vector3(this.transform.position.x, this.transform.position.y), mTargetpos, Time.deltaTime * 1.0f);
         this.transform.position = new Vector3(newPos.x, newPos.y, 0);
-        var distance = Vector2.Distance(this.transform.localPosition, mTargetpos);
+        var distance = Vector2.Distance(this.transform.position, mTargetpos);
         if (distance < 0.01f)
         {
             Destroy(this.gameObject);
