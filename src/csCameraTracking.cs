@@ -69,14 +69,15 @@ public class csCameraTracking : MonoBehaviour
 			if(mIsSizeChanging)
 			{
 				float distance = Mathf.Abs(Mathf.Abs(mCurrentCameraSize) - Mathf.Abs(mMoveToSize));
-				// The zoom keeps lerping without stopping when no listener is set.
-				if(distance < 0.01f && mListener != null)
+				// The zoom stops once it is within 0.01 of the target size.
+				if(distance < 0.01f)
 				{
 					csEventReceiver temListener = mListener;
 					string temTag = mTag;
 					mListener = null;
 					mTag = string.Empty;
-					temListener.Listener(temTag, null, null);
+					if(temListener != null)
+						temListener.Listener(temTag, null, null);
 					mIsSizeChanging = false;
 					return;
 				}
