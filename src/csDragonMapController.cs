@@ -445,6 +445,7 @@ public class csDragonMapController : csEventReceiver
 	//2016.09.14 드래곤 적이 다 죽었다면
 	public void DragonDie()
 	{
+		CancelInvoke("DragonTimeRefresh");
 		HeroStop();
 		csWeekQuestController.GetInstance().SetQuestCount("11", 1);
 		

@@ -430,6 +430,11 @@ public class BattleJobsTests
 		Assert.InRange(int.Parse(Count("CurrentGold")), 40000, 79999);
 		Assert.InRange(int.Parse(Count("CurrentHonor")), 200, 399);
 		Assert.Equal("Count_1", Key("DragonHuntingCount"));
+		for(int i = 0; i < 300; i++)
+		{
+			EngineHost.Step(1f);
+		}
+		Assert.Null(Find<csWantedTimeOverController>());
 		_clear.ButtonActionOk();
 		EngineHost.Step(0.1f);
 		Assert.NotNull(Find<csHouseController>());
