@@ -58,6 +58,23 @@ public class csDragon_G_SkillController : MonoBehaviour
                 }
             }
 
+            for( int i = mHeroList.Count - 1; i >= 0; i-- )
+            {
+                if( mHeroList[ i ] != null )
+                {
+                    csHeroBase tmpHero = mHeroList[ i ].GetComponent<csHeroBase>();
+
+                    if( tmpHero.mIsDragonSkillState )
+                    {
+                        mHeroList.RemoveAt( i );
+                    }
+                    else
+                    {
+                        tmpHero.mIsDragonSkillState = true;
+                    }
+                }
+            }
+
             csBGMManager.PlayEffect( "Snd_Boom" );
             Invoke( "StartDotDamage", 0.5f );
         }
