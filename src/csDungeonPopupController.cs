@@ -46,8 +46,8 @@ public class csDungeonPopupController : csPopupBase
     }
 
     /// <summary>
-    /// Runs on every activation, so TicketMaxSetting adds its bonus to mTicketMax again each time
-    /// the popup is re-enabled without being recreated.
+    /// Runs on every activation, so TicketMaxSetting recomputes mTicketMax from the base cap each
+    /// time the popup is re-enabled without being recreated.
     /// </summary>
     public void OnEnable()
     {
@@ -223,6 +223,9 @@ public class csDungeonPopupController : csPopupBase
     {
         string slevel = csCashItemInfoManager.GetInstance().GetItemCount("Item_2_06_Level");
 
+        mTicketMax = 3;
+        mStrTicketMax = "3";
+
         if(slevel != "0")
         {
             int itemMax = int.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("GameItem_2", "Item_2_06", "Value"));
@@ -361,7 +364,7 @@ public class csDungeonPopupController : csPopupBase
                 csPlayerSecure.GetInstance().SetString("DungeonTicketStartServerTime", "Time_" + steTime.ToString());
             }
         }
-        else
+        else if (currentTime > 0)
         {
             int start = int.Parse(startTime);
             // A start in the future or below zero, such as after a clock change, discards all
