@@ -156,6 +156,7 @@ public class csEnemyBase : csCharacterBase
 		{
 			Destroy(mHpBar.gameObject);
 		}
+		HeroSilenceEnd();
 		// Destroying an ore clears the controller's ore slot before a new ore is set up.
 		if(mIsOre)
 		{
