@@ -36,11 +36,10 @@ public class csEnemyController : csEnemyBase {
 		{
 			csHeroBase _hBase		= other.gameObject.GetComponent <csHeroBase>();
 
-			// Requires x < -1.67 and x > 1.67 together, which no position satisfies, so this
-			// trigger never sets a target.
-			if (transform.position.x < -1.67f)
+			// Only an enemy whose x lies between -1.67 and 1.67 takes a target from this trigger.
+			if (transform.position.x > -1.67f)
 			{
-				if (transform.position.x > 1.67f)
+				if (transform.position.x < 1.67f)
 				{
 					Vector2 _heroPos    = other.gameObject.transform.position;
 					// Distance is measured on the horizontal only, by copying the enemy's y onto
