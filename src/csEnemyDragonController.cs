@@ -371,7 +371,7 @@ public class csEnemyDragonController : csEnemyBase
             mDragon_B_SkillIndex = Random.Range(0, mDragonMapController.mHeroList.Count );
 
             // A null entry in the hero list makes it reroll at once by recursion. If every entry
-            // were null this would not end.
+            // is null the dragon lands instead.
             if( mDragonMapController.mHeroList[ mDragon_B_SkillIndex ] != null )
             {
                 mDragon_B_SkillWaning = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString( "ui/DragonWarningPanel" );
@@ -398,9 +398,14 @@ public class csEnemyDragonController : csEnemyBase
                     Invoke( "Attack_3_Come", 2.0f );
                 }
             }
-            else
+            else if( mDragonMapController.mHeroList.Exists( h => h != null ) )
             {
                 DragonBSkill();
+            }
+            else
+            {
+                mDragon_B_SkillCount = 0;
+                Invoke( "Attack_3_Come", 2.0f );
             }
         }
         else
@@ -575,7 +580,8 @@ public class csEnemyDragonController : csEnemyBase
 
         for (int i = 0; i < tmpHero.Count; i++)
         {
-             // Entries are read without a null check, unlike the other hero loops.
+             // Null or destroyed entries are skipped, as in the other hero loops.
+             if( tmpHero[ i ] == null ) { continue; }
              tmpHero[ i ].GetComponent<csHeroBase>().mIsDragonSkillState = false;
 
             if( tmpHero[ i ].GetComponent<csHeroBase>().mStunObj == null )
