@@ -710,7 +710,7 @@ public class csEnemyPvpArrowController : csHeroBase
 		num4 += num7;
 		int num8 = AddDamage();
 		csBGMManager.PlayEffect("Sound_2_03_attack_magic");
-		csHeroBase component = mSelectEnemy.GetComponent<csHeroBase>();
+		csHeroBase component = (mSelectEnemy != null) ? mSelectEnemy.GetComponent<csHeroBase>() : null;
 		if (flag2)
 		{
 			GameObject gameObjectFromPrefabString = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("etc/DefaultAttackEffectCri");
@@ -739,7 +739,7 @@ public class csEnemyPvpArrowController : csHeroBase
 				}
 			}
 		}
-		else
+		else if (component != null)
 		{
 			component.SubHp(num4, flag2, base.gameObject, true, false, 0f, false, num8, 0f, false, false);
 		}
