@@ -1416,6 +1416,7 @@ public class csEnemyPvpController : csHeroBase
 				_damageLabel.GetComponentInChildren<UILabel> ().text = "+ " + _heal.ToString ();
 			}
 
+			mCurrHp += _heal;
 			if (mCurrHp > mMaxHp) {
 				mCurrHp = mMaxHp;
 			}
