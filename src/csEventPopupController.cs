@@ -161,6 +161,8 @@ public class csEventPopupController : csEventReceiver
 
         // Builds the random hero pools by number: 48 to 58 go to the S list (11 heroes) and 59 to
         // 84 to the SS list (26 heroes).
+        mRandomSList.Clear();
+        mRandomSSList.Clear();
         for (int i = 48; i < 85; i++)
         {
             if (i < 59)
