@@ -71,7 +71,8 @@ public class csFreeChargePopup : MonoBehaviour {
         public IEnumerator ChargeRewardInfo()
         {
 				string Url = "http://api.game.example:8888/event_accumulate/info?userId=" + mUserCode + "&event_type=charge";
-                WWW www = new WWW(Url);
+                using (WWW www = new WWW(Url))
+                {
 
                 yield return www;
 
@@ -115,6 +116,7 @@ public class csFreeChargePopup : MonoBehaviour {
 							
 								
                         }
+                }
                 }
         }
 
@@ -166,7 +168,8 @@ public class csFreeChargePopup : MonoBehaviour {
                 form.AddField("userId", mUserCode);
                 form.AddField("event_type", "charge");
                 form.AddField("th", mNextLevel.ToString());
-                WWW www = new WWW(usa, form);
+                using (WWW www = new WWW(usa, form))
+                {
 
                 yield return www;
 
@@ -186,6 +189,11 @@ public class csFreeChargePopup : MonoBehaviour {
                         Message = Message.Replace("\"", string.Empty);
 
                         mShopController.mMainController.ShowSysMessage(Message);
+                }
+                else
+                {
+                        mGetItemState = true;
+                }
                 }
         }
 

@@ -1,5 +1,6 @@
 // Stands in for the Unity engine: WWW and WWWForm. The request is made at once with HttpClient (GET, or a form POST);
 // env GAME_SERVER (default http://127.0.0.1:8888) replaces scheme, host and port of every URL. text is "" on failure.
+// Dispose has nothing to free, as the response is read whole in the constructor.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,7 +16,7 @@ namespace UnityEngine
 		public void AddField(string fieldName, string value) { mFields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
 	}
 
-	public class WWW
+	public class WWW : IDisposable
 	{
 		static readonly HttpClient sClient = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
 
@@ -53,6 +54,8 @@ namespace UnityEngine
 			Uri target = new Uri(url);
 			return new Uri(server).GetLeftPart(UriPartial.Authority) + target.PathAndQuery;
 		}
+
+		public void Dispose() { }
 
 		public static string UnEscapeURL(string s) { return WebUtility.UrlDecode(s); }
 	}
