@@ -879,7 +879,7 @@ public class csHeroArrowController : csHeroBase
 
 			csBGMManager.PlayEffect("Sound_2_03_attack_magic");
 			
-			csEnemyBase tempEnemyController = mSelectEnemy.GetComponent<csEnemyBase>();
+			csEnemyBase tempEnemyController = mSelectEnemy != null ? mSelectEnemy.GetComponent<csEnemyBase>() : null;
 			
 			if(cri)
 			{
@@ -911,7 +911,7 @@ public class csHeroArrowController : csHeroBase
 	                }
 				}
 			}
-			else
+			else if(tempEnemyController != null)
 			{
 				tempEnemyController.SubHp(attack, cri, gameObject, false, false, 0f, false, dropPer, mEnemyResistDown, false, false, false, false);
 			}
@@ -1026,13 +1026,13 @@ public class csHeroArrowController : csHeroBase
 				arrowObj.GetComponent<csArrowController>().mSpeed = 1.5f;
 				
 				// Silence is rolled only while mSilenceState is true, and it succeeds when the
-				// roll is at or above mSilence. Success disarms it until RefreshSilenceState runs
+				// roll is below mSilence. Success disarms it until RefreshSilenceState runs
 				// after mSilenceRefreshTiem, so at most one silencing bullet fires per interval.
 				if(mSilenceState)
 				{
 					float randomSilence = Random.Range(0f, 100f);
 					
-					if(mSilence <= randomSilence)
+					if(randomSilence < mSilence)
 					{
 						silence = true;
 						mSilenceState = false;
