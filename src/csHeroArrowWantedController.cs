@@ -883,7 +883,7 @@ public class csHeroArrowWantedController : csHeroBase
             int addDamage = AddDamage();
 
             csBGMManager.PlayEffect("Sound_2_03_attack_magic");
-            csHeroBase hero = mSelectEnemy.GetComponent<csHeroBase>();
+            csHeroBase hero = mSelectEnemy != null ? mSelectEnemy.GetComponent<csHeroBase>() : null;
 
             // A crit also spawns the crit effect at the hero and shakes the main camera.
             if (hellCri)
@@ -913,7 +913,7 @@ public class csHeroArrowWantedController : csHeroBase
                     }
                 }
             }
-            else
+            else if (hero != null)
             {
                 // Without splash, only the selected enemy takes the hit.
                 hero.SubHp(realAtt, hellCri, gameObject, true,false, 0F, false, addDamage, 0);
@@ -1025,14 +1025,14 @@ public class csHeroArrowWantedController : csHeroBase
                 effect = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("char/WantedBulletBase", string.Empty);
                 // Bullets have their projectile speed set to 1.5 here.
                 effect.GetComponent<csArrowWantedController>().mSpeed = 1.5F;
-                // While mSilenceState is set, the roll succeeds when the draw is at least
-                // mSilence; for example, mSilence 70 succeeds on about 30 percent of draws. A
+                // While mSilenceState is set, the roll succeeds when the draw is at most
+                // mSilence; for example, mSilence 70 succeeds on about 70 percent of draws. A
                 // success marks this bullet, clears mSilenceState and schedules
                 // RefreshSilenceState, so at most one bullet per refresh period can silence.
                 if(mSilenceState == true)
                 {
                     float percent = UnityEngine.Random.Range(0, 100F);
-                    if(mSilence <= percent)
+                    if(percent <= mSilence)
                     {
                         isSilence = true;
                         mSilenceState = false;
