@@ -671,7 +671,8 @@ public class csHeroBase : csCharacterBase
     /// <summary>
     /// Passing true sets the animator to speed 2 and divides both attack-speed values, by 1.5 when
     /// the enemy controller reports mIsDavilStage and by 2 otherwise. For example, 1.2 becomes 0.8
-    /// or 0.6. Passing false sets the animator back to speed 1 and multiplies both values by 2.
+    /// or 0.6. Passing false sets the animator back to speed 1 and multiplies both values by the same
+    /// divisor.
     /// MoveToTarget also reads mSpeedUpState to double walking speed.
     /// </summary>
     public void RefreshSpeedUp(bool _state = false)
@@ -704,8 +705,13 @@ public class csHeroBase : csCharacterBase
         {
             mSpeedUpState = false;
             mAnimation.mAnimator.speed = 1.0f;
-            mAttackSpeed = mAttackSpeed * 2.0f;
-            mItemAttackSpeed = mItemAttackSpeed * 2.0f;
+            float factor = 2.0f;
+            if (mMainController.mEnemyCreateController != null && mMainController.mEnemyCreateController.mIsDavilStage == true)
+            {
+                factor = 1.5f;
+            }
+            mAttackSpeed = mAttackSpeed * factor;
+            mItemAttackSpeed = mItemAttackSpeed * factor;
         }
     }
 
@@ -2552,6 +2558,10 @@ public class csHeroBase : csCharacterBase
 
             for (int i = 0; i < mHeroList.Count; i++)
             {
+                if (mHeroList[i] == null)
+                {
+                    continue;
+                }
                 // A hero holding Skill_45 is not also checked as Hero_69, because of the else-if.
                 if (mHeroList[i].GetComponent<csHeroBase>().mSkillKey_1 == "Skill_45" || mHeroList[i].GetComponent<csHeroBase>().mSkillKey_2 == "Skill_45")
                 {
@@ -2929,8 +2939,8 @@ public class csHeroBase : csCharacterBase
     /// <summary>
     /// Walks toward mMoveTargetPos by Time.deltaTime × speed per call, so speed is in world units
     /// per second when called once a frame. Speed-up and the skill speed-up each double it, e.g.
-    /// 0.5 becomes 2.0. A full gold meter without mGoldMaxMoveSpeed replaces it with 0.1 under
-    /// speed-up or 0.3 otherwise.
+    /// 0.5 becomes 2.0. A full gold meter without mGoldMaxMoveSpeed replaces it with 0.3, or twice
+    /// that under speed-up.
     /// </summary>
     public virtual void MoveToTartget()
     {
@@ -2976,7 +2986,7 @@ public class csHeroBase : csCharacterBase
                 {
                     if (mSpeedUpState == true)
                     {
-                        speed = 0.1f;
+                        speed = 0.3f * 2.0f;
                     }
                     else
                     {
@@ -3006,6 +3016,7 @@ public class csHeroBase : csCharacterBase
                         mRandomMoveState = false;
                         mMoveState = false;
                         HeroAttack(mDirection);
+                        return;
                     }
                 }
 
