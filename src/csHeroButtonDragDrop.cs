@@ -430,6 +430,7 @@ public class csHeroButtonDragDrop : csEventReceiver
                 else
                 {
                     // With no saved entry, the hero is stored at full HP.
+                    currentvalue = maxhp_value;
                     csPlayerSecure.GetInstance().SetString("CurrentHp_" + mKey, maxhp_value.ToString());
                 }
             }
@@ -518,6 +519,12 @@ public class csHeroButtonDragDrop : csEventReceiver
                 {
                     currentvalue = maxhp_value;
                     csPlayerSecure.GetInstance().SetString("CurrentHp_" + mKey, "Hp_" + currentvalue.ToString());
+                    if (mHeroBase == null)
+                    {
+                        mInfoHpLabel.text = currentvalue.ToString();
+                        mHpPrgressAgoValue = 1f;
+                        mInfoHpProgressbar.value = mHpPrgressAgoValue;
+                    }
                 }
             }
             else if (mHeroInfo["BattleState"] == "Refresh")
@@ -3328,7 +3335,9 @@ public class csHeroButtonDragDrop : csEventReceiver
        
                 float mAdd = mHeroUpGradeCount * 0.1f;
 
+                int nMaxLevelPlus = int.Parse(csCashItemInfoManager.GetInstance().GetItemCount("Class_" + mXml["Class"] + "_MaxLevelPlus"));
                 float maxlevel = float.Parse(mXml["MaxLevel"]);
+                maxlevel += nMaxLevelPlus;
                 maxlevel -= 1;
                 maxlevel *= 0.1f;
 
