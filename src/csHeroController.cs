@@ -1228,7 +1228,7 @@ public class csHeroController : csHeroBase
 			}
 			// mSpeedUpState and mSkillSpeedUp each double mMoveSpeed, so both together give four
 			// times the speed. Once mMoney has reached mMaxMoney without mGoldMaxMoveSpeed, the
-			// speed is replaced outright by 0.3, or 0.1 under mSpeedUpState.
+			// speed is replaced outright by 0.3, or twice that under mSpeedUpState.
 			float num = this.mMoveSpeed;
 			if (this.mSpeedUpState)
 			{
@@ -1242,7 +1242,7 @@ public class csHeroController : csHeroBase
 			{
 				if (this.mSpeedUpState)
 				{
-					num = 0.1f;
+					num = 0.3f * 2f;
 				}
 				else
 				{
@@ -1270,6 +1270,7 @@ public class csHeroController : csHeroBase
 					this.mRandomMoveState = false;
 					this.mMoveState = false;
 					this.HeroAttack(this.mDirection);
+					return;
 				}
 			}
 			// This check uses full 2D distance to the enemy, while HeroAttack measures horizontal
