@@ -1424,7 +1424,7 @@ public class csHeroDragonController : csHeroBase
 				
 				// Each speed flag doubles the speed, so both together give four times the base
 				// (1.0 becomes 4.0). When mMoney is at least mMaxMoney and mGoldMaxMoveSpeed is
-				// off, the speed is replaced by a fixed 0.1 or 0.3.
+				// off, the speed is replaced by a fixed 0.3, or twice that under mSpeedUpState.
 				float value = mMoveSpeed;
 				if(mSpeedUpState)
 				{
@@ -1440,7 +1440,7 @@ public class csHeroDragonController : csHeroBase
 				{
 					if(mSpeedUpState)
 					{
-						value = 0.1f;
+						value = 0.3f * 2f;
 					}
 					else
 					{
@@ -1496,6 +1496,7 @@ public class csHeroDragonController : csHeroBase
 						mRandomMoveState = false;
 						mMoveState = false;
 						HeroAttack(mDirection);
+						return;
 					}
 					else if(mIsAttackState && mSelectEnemy == null)
 					{
