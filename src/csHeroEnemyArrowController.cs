@@ -573,7 +573,7 @@ public class csHeroEnemyArrowController : csHeroBase {
                 // stays off until RefreshSilenceState runs, mSilenceRefreshTiem seconds later.
                 if (mSilenceState) {
                     float _r = Random.Range(0.0f, 100.0f);
-                    if (mSilence <= _r) {
+                    if (_r <= mSilence) {
                         _silence = true;
                         mSilenceState = false;
                         Invoke("RefreshSilenceState", mSilenceRefreshTiem);
@@ -648,7 +648,7 @@ public class csHeroEnemyArrowController : csHeroBase {
 
             csBGMManager.PlayEffect("Sound_2_03_attack_magic");
 
-            csHeroBase _heroBase = mSelectEnemy.GetComponent<csHeroBase>();
+            csHeroBase _heroBase = mSelectEnemy != null ? mSelectEnemy.GetComponent<csHeroBase>() : null;
             if (_cri) {
                 GameObject _CriEffect = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("etc/DefaultAttackEffectCri");
                 _CriEffect.transform.position = this.transform.position;
@@ -669,7 +669,7 @@ public class csHeroEnemyArrowController : csHeroBase {
                     }
                 }
             }
-            else {
+            else if (_heroBase != null) {
                 // _type true selects the mDamageDown path in this class's SubHp.
                 _heroBase.SubHp(_attack, _cri, this.gameObject, true, false, 0f, false, _plus);
             }
