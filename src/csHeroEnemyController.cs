@@ -1020,7 +1020,7 @@ public class csHeroEnemyController : csHeroBase
 									SkillBloodSucking(splashDamage);
 								}
 								
-								mTargetTwo.SubHp(splashDamage, criState, this.gameObject);
+								mTargetTwo.SubHp(splashDamage, criState, this.gameObject, false, false, 0.2f, mStunState);
 							}
 						}
 					}
@@ -1037,7 +1037,7 @@ public class csHeroEnemyController : csHeroBase
 					SkillBloodSucking(normalAttackDamage);
 				}
 				
-				mTarget.SubHp(normalAttackDamage, criState, this.gameObject);	
+				mTarget.SubHp(normalAttackDamage, criState, this.gameObject, false, false, 0.2f, mStunState);	
 			}
 	
 			if(mSelectEnemy != null)
