@@ -82,6 +82,7 @@ public class csHeroHouseList : csEventReceiver
 
             mCloseObj.SetActive(false);
             mOpenObj.SetActive(true);
+            mHeroObj.SetActive(true);
             mHeroSprite.spriteName = DescDataTable["Icon"];
 
             // The cap shown is the table MaxLevel plus the owned count of the class's
@@ -530,6 +531,13 @@ public class csHeroHouseList : csEventReceiver
         else if (_tag == "DispatchOutYes")
         {
             // A recall frees a dispatch place the same way collecting does, clamped at 0.
+            int heroCount = csPlayerInfoManager.GetInstance().GetHeroCount();
+            if (csPlayerSecure.GetInstance().GetString("OpenHeroButtonSlot_" + heroCount.ToString()) != "Y")
+            {
+                mController.mMainController.ShowSysMessage(LO.UILabelString("Text_1_133"), 3);
+                return;
+            }
+
             string DispatchCount = csPlayerSecure.GetInstance().GetString("DispatchCount");
             DispatchCount = DispatchCount.Replace("Count_", string.Empty);
             if (DispatchCount == string.Empty)
@@ -623,7 +631,8 @@ public class csHeroHouseList : csEventReceiver
             int _maxDispatchCount = 0; // 파견 최대 수    
 
             // The cap is set by salary tier: from 1,000,000 up to 100,000,000 allows 3, up to
-            // 500,000,000 allows 6, and up to 1,200,000,000 allows 9. Any other value gets 10.
+            // 500,000,000 allows 6, and up to 1,200,000,000 allows 9. From 1,200,000,000 it
+            // allows 10, and below 1,000,000 none.
             int _yearSalary = int.Parse(csCashItemInfoManager.GetInstance().GetItemCount("YearSalary"));
             if (_yearSalary >= 1000000 && _yearSalary < 100000000)
                 _maxDispatchCount = 3;
@@ -631,7 +640,7 @@ public class csHeroHouseList : csEventReceiver
                 _maxDispatchCount = 6;
             else if (_yearSalary >= 500000000 && _yearSalary < 1200000000)
                 _maxDispatchCount = 9;
-            else
+            else if (_yearSalary >= 1200000000)
                 _maxDispatchCount = 10;
 
             if (_maxDispatchCount > 0)

@@ -436,10 +436,16 @@ public class EventJobsTests
 		FullTeam();
 		csMainGameController _main = House();
 		csCashItemInfoManager.GetInstance().SetItemCount("CurrentGold", "5000");
+		csCashItemInfoManager.GetInstance().SetItemCount("YearSalary", "999999");
 		BuyHero(_main, 1);
 		_main.ButtonActionHousePopup();
 		EngineHost.Run(0.1f);
 		csHeroHousePopupController _storage = Find<csHeroHousePopupController>();
+		// below the first salary tier no one is sent
+		_storage.mList[0].ButtonActionDispatch();
+		Assert.False(_storage.mDispatchObj.activeSelf);
+		Assert.Equal(LO.UILabelString("Text_1_432"), _main.mSysMessageController.mMessageLabel.text);
+		csCashItemInfoManager.GetInstance().SetItemCount("YearSalary", "1000000");
 		_storage.mList[0].ButtonActionDispatch();
 		_storage.ButtonActionDispatch_1();
 
@@ -491,6 +497,7 @@ public class EventJobsTests
 		csPlayerInfoManager.GetInstance().AddHousePopupHero("Hero_02");
 		csPlayerInfoManager.GetInstance().AddHousePopupHero("Hero_03");
 		csCashItemInfoManager.GetInstance().SetItemCount("CurrentGem", "100");
+		csCashItemInfoManager.GetInstance().SetItemCount("YearSalary", "1000000");
 		_main.ButtonActionHousePopup();
 		EngineHost.Run(0.1f);
 		csHeroHousePopupController _storage = Find<csHeroHousePopupController>();

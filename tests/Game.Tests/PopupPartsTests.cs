@@ -182,6 +182,7 @@ public class PopupPartsTests
 		csPlayerInfoManager.GetInstance().AddHousePopupInfoDic(new Dictionary<string, string> {
 			{ "Key", "Hero_02" }, { "Level", "3" }, { "HeroUpGradeCount", "0" }, { "HeroCount", "0" }, { "DieTimeAddCount", "0" }, { "Class", "C" } });
 		csCashItemInfoManager.GetInstance().SetItemCount("CurrentHonor", "0");
+		csCashItemInfoManager.GetInstance().SetItemCount("YearSalary", "1000000");
 		_main.ButtonActionHousePopup();
 		EngineHost.Step(0.1f);
 		csHeroHousePopupController _house = FindAny<csHeroHousePopupController>();
