@@ -682,7 +682,10 @@ public class csHeroPvpArrowController : csHeroBase {
             }
             else
             {
-                HeroNormalAttack();
+                if (mSelectEnemy != null || mHeroKey != "Hero_69")
+                {
+                    HeroNormalAttack();
+                }
             }
         }
     }
@@ -892,7 +895,7 @@ public class csHeroPvpArrowController : csHeroBase {
                 if (mSilenceState == true)
                 {
                     float newRandomPer = Random.Range(0f, 100f);
-                    if (mSilence <= newRandomPer)
+                    if (newRandomPer <= mSilence)
                     {
                         silence = true;
                         mSilenceState = false;
