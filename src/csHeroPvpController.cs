@@ -1161,7 +1161,7 @@ public class csHeroPvpController : csHeroBase
                 // mSpeedUpState and mSkillSpeedUp each double the speed, so together they give
                 // four times the base speed. When mMoney has reached mMaxMoney and
                 // mGoldMaxMoveSpeed is false, the speed is replaced with a fixed value. That value
-                // is 0.1 under mSpeedUpState and 0.3 otherwise, and it ignores the multipliers.
+                // is 0.3, or twice that under mSpeedUpState, and it ignores the multipliers.
                 float _movespeed = mMoveSpeed;
                 if (mSpeedUpState)
                 {
@@ -1177,7 +1177,7 @@ public class csHeroPvpController : csHeroBase
                 {
                     if (mSpeedUpState)
                     {
-                        _movespeed = 0.1f;
+                        _movespeed = 0.3f * 2f;
                     }
                     else
                     {
@@ -1210,6 +1210,7 @@ public class csHeroPvpController : csHeroBase
                         mMoveState = false;
                         HeroAttack(mDirection);
                     }
+                    return;
                 }
 
                 // Also stops early once the live enemy is within mRange. This check uses the full
