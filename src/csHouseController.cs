@@ -360,6 +360,7 @@ public class csHouseController : csEventReceiver
         else
         {
             int _count = int.Parse(csPlayerInfoManager.GetInstance().GetHeroInfo(_index, "HeroCount"));
+            _count += int.Parse(mTestHeroCount);
             csPlayerInfoManager.GetInstance().SetHeroInfo(_index, "HeroCount", _count.ToString(), false);
         }
     }
