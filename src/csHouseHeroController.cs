@@ -101,6 +101,11 @@ public class csHouseHeroController : MonoBehaviour {
 					csPlayerInfoManager.GetInstance().SetHouseHeroInfo(mHouseIndex, "ArbeitIndex", houseArbeitIndex.ToString());
 					ArbeitSetting(houseArbeitIndex.ToString());
 				}
+				else
+				{
+					csPlayerInfoManager.GetInstance().SetHouseHeroInfo(mHouseIndex, "ArbeitState", "N");
+					mHouseContoller.mMainController.mArbeitController.CheckArbeit(mHouseIndex, this);
+				}
 			}
 			else
 			{
@@ -375,6 +380,7 @@ public class csHouseHeroController : MonoBehaviour {
 			if(goldMaxValue <= currentGold)
 			{
 				mHouseContoller.mMainController.ShowSysMessage(LO.UILabelString("Text_1_313"), 3.0f);
+				value = "0";
 			}
 			else
 			{
@@ -387,6 +393,7 @@ public class csHouseHeroController : MonoBehaviour {
 				}
 
 				csCashItemInfoManager.GetInstance().AddItemCount(("Current" + valueType), goldValue.ToString(), false);
+				value = goldValue.ToString();
 			}
 		}
 		else
@@ -526,7 +533,7 @@ public class csHouseHeroController : MonoBehaviour {
 		if(mMoveState == true)
 		{
 			//꼭 이거 넣어 줘야함.
-			if(mMovePos.x > this.transform.position.x)
+			if(mMovePos.x > this.transform.localPosition.x)
 			{
 				// Facing follows the target. Rotation 0 faces right, and 180 around y mirrors the
 				// sprite to face left.
@@ -542,7 +549,7 @@ public class csHouseHeroController : MonoBehaviour {
 			this.transform.localPosition = new Vector3(targetManAniPos.x, targetManAniPos.y, 0.0f);
 
 			// 슬롯과 포지션이 일치하면 슬롯체크를 푼다.
-			float dis = Vector2.Distance(this.transform.position, mMovePos);
+			float dis = Vector2.Distance(this.transform.localPosition, mMovePos);
 			if(dis < 0.01f)
 			{
 				mMovePos = Vector3.zero;
@@ -822,6 +829,22 @@ public class csHouseHeroController : MonoBehaviour {
 
 								//House Json File에 있는 내용을 지워 준다.
 								csPlayerInfoManager.GetInstance().SellHouseHero(mHouseIndex);
+
+								if(mArbeitObj != null)
+								{
+									Destroy(mArbeitObj);
+								}
+								if(mArbeitTimeObj != null)
+								{
+									Destroy(mArbeitTimeObj);
+								}
+								foreach(csArbeitGetButton getButton in FindObjectsOfType<csArbeitGetButton>())
+								{
+									if(getButton.mHeroController == this)
+									{
+										Destroy(getButton.gameObject);
+									}
+								}
 
 								// Destroy is deferred to the end of the frame, so the lines below
 								// still run. mHouseIndex was used above both as the position in
