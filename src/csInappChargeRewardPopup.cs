@@ -126,6 +126,8 @@ public class csInappChargeRewardPopup : MonoBehaviour
             Message = Message.Replace ("\"", string.Empty);
 
             mShopController.mMainController.ShowSysMessage (Message, 3f);
+        } else {
+            mState = true;
         }
     }
 
@@ -133,7 +135,9 @@ public class csInappChargeRewardPopup : MonoBehaviour
     {
         if (!mInfoPopup.activeSelf) {
             mInfoPopup.SetActive (true);
-            int stampCount = int.Parse (mGetItemLevel) - 1;
+            int itemLevel = 0;
+            int.TryParse (mGetItemLevel, out itemLevel);
+            int stampCount = itemLevel - 1;
             if (mNextLevel == 13 && stampCount == 11) {
                 stampCount = 12;
             }
