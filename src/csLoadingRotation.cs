@@ -31,6 +31,7 @@ public class csLoadingRotation : MonoBehaviour
     public void CloseLoading()
     {
         CancelInvoke( "LoadingRotation" );
+        CancelInvoke( "LoadingLabel" );
 
         this.gameObject.SetActive( false );
     }
