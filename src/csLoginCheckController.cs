@@ -56,8 +56,17 @@ public class csLoginCheckController : csPopupBase
             WWW www = null;
             www = new WWW("http://api.game.example:8888/check/connectReward?userId=" + Uid);
             yield return www;
-            JSONObject JsonTemp = new JSONObject(www.text, -2, false, false);
-            Dictionary<string, string> Info = JsonTemp.GetField("data").ToDictionary();
+            bool wwwError = !string.IsNullOrEmpty(www.error);
+            string wwwText = wwwError ? string.Empty : www.text;
+            www.Dispose();
+            JSONObject JsonTemp = wwwError ? null : new JSONObject(wwwText, -2, false, false);
+            JSONObject dataTemp = (JsonTemp == null) ? null : JsonTemp.GetField("data");
+            Dictionary<string, string> Info = (dataTemp == null) ? null : dataTemp.ToDictionary();
+            if (Info == null || !Info.ContainsKey("CNT") || !Info.ContainsKey("COMBACK_USER_AT"))
+            {
+                mGetState = "Exit";
+                yield break;
+            }
             mCount = int.Parse(Info["CNT"]);
             mTotalCount = int.Parse(Info["CNT"]);
             mReturnState = Info["COMBACK_USER_AT"];
