@@ -34,10 +34,7 @@ public class csLuckyBoxPopup : csPopupBase
 			mHpList[i].text = itemXmlInfo["MaxHp"];
 			mMaxHpList[i].text = "/" + itemXmlInfo["MaxHp"];
 			string @string = csPlayerSecure.GetInstance().GetString("LuckBoxStage_" + (i + 1) + "_Clear");
-			if (@string == "Y")
-			{
-				mClearObj[i].SetActive(true);
-			}
+			mClearObj[i].SetActive(@string == "Y");
 		}
 		// A missing entry count means the full daily allowance of 3.
 		string text2 = csPlayerSecure.GetInstance().GetString("LuckBoxEnterCount");
