@@ -172,7 +172,7 @@ public class csMainGameController : csEventReceiver {
     }
 
 	/// <summary>
-	/// Shows the dove timer as HH:MM above an hour and 00:MM below. Both PvP and dragon modes skip
+	/// Shows the dove timer as HH:MM from an hour up and 00:MM below. Both PvP and dragon modes skip
 	/// the update entirely.
 	/// </summary>
 	public void SettingDoveTime(int _time){
@@ -182,7 +182,7 @@ public class csMainGameController : csEventReceiver {
 			// black dove creation.
 			if(_salary < 2000000000){
 				if(_time > 0){
-					if(_time > 3600){
+					if(_time >= 3600){
 						int _hour = (int)(_time / 3600);
 						_time -= (3600 * _hour);
 						int _min = (int)(_time / 60);
