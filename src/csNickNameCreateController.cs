@@ -68,7 +68,8 @@ public class csNickNameCreateController : MonoBehaviour {
 		
 		// ToString keeps the JSON quotes around the value, so they are stripped before comparing
 		// with "1".
-		string Status = JsonTemp.GetField ("status").ToString();
+		JSONObject StatusField = JsonTemp.GetField ("status");
+		string Status = StatusField != null ? StatusField.ToString() : string.Empty;
 		Status = Status.Replace( "\"" ,string.Empty );
 		
 		if (Status == "1") {
@@ -128,14 +129,26 @@ public class csNickNameCreateController : MonoBehaviour {
 		form.AddField("userNick", mNickNameLabel.text );
 		
 		WWW www = new WWW("http://api.game.example:8888/user/nickCheck", form);
+		string checkedNick = mNickNameLabel.text;
 		
 		yield return www;
+		
+		if (checkedNick != mNickNameLabel.text) {
+			yield break;
+		}
 		
 		Debug.Log ("Result:" + www.text);
 		
 		JSONObject JsonTemp = new JSONObject (www.text);
 		
 		Dictionary<string , string> Info = JsonTemp.ToDictionary();
+		
+		string StatusValue;
+		if (Info == null || !Info.TryGetValue ("status", out StatusValue) || !Info.ContainsKey ("message")) {
+			mIdentifyState = false;
+			mNoticeLabel.text = "[FF5219FF]" + LO.UILabelString("Text_1_388");
+			yield break;
+		}
 		
 		// A status of "1" means the name is available. The message is shown in green on success
 		// and in red otherwise.
