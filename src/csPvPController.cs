@@ -1182,7 +1182,7 @@ public class csPvPController : csEventReceiver
 
 		t_temp_base_list[t_hero_index].mImageIndex = t_image_index;
 
-		if (mHeroEtcInfo[0]["Emblem"] == "4")
+		if ((_enemy ? mEnemyEtcInfo : mHeroEtcInfo)[0]["Emblem"] == "4")
 		{ 
 			float t_value = float.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Emblem", "4", "Value"));
 			t_temp_base_list[t_hero_index].mEmblemDamageDown = t_value;
@@ -2628,7 +2628,7 @@ public class csPvPController : csEventReceiver
 						t_temp_value += (t_temp_level - 1) * t_temp_value_add;
 					}
 
-					t_skill_per += t_temp_level;
+					t_skill_per += t_temp_value;
 				}
 
 				float t_up_value = t_skill_per * 0.01f;
@@ -2709,7 +2709,7 @@ public class csPvPController : csEventReceiver
 						t_temp_value += (t_temp_level - 1) * t_temp_value_add;
 					}
 
-					t_skill_per += t_temp_level;
+					t_skill_per += t_temp_value;
 				}
 
 				float t_up_value = t_skill_per * 0.01f;
@@ -2799,7 +2799,7 @@ public class csPvPController : csEventReceiver
 		WWW www_2 = new WWW("http://api.game.example:8888/pvp/setPvpResult", form_2);
 		yield return www_2;
 
-		if (www_2.text != string.Empty)
+		if (string.IsNullOrEmpty(www_2.error) && www_2.text != string.Empty)
 		{
 			JSONObject JsonTemp = new JSONObject(www_2.text, -2, false, false);
 
@@ -2866,6 +2866,10 @@ public class csPvPController : csEventReceiver
 			{
 				mRankUpState = false;
 			}
+		}
+		else
+		{
+			ButtonActionExit();
 		}
 	}
 
