@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using Valvivel.JSON;
 
@@ -33,9 +34,11 @@ public class csRankRewardController : MonoBehaviour
 	{
 		WWW www = new WWW("http://api.game.example:8888/rank/pastRank?userId=" + csStringUtill.GetUniqueKeyCloud());
 		yield return www;
-		string tempJson = www.text;
+		string tempJson = string.IsNullOrEmpty(www.error) ? www.text : string.Empty;
+		www.Dispose();
 		JSONObject JsonTemp = new JSONObject(tempJson);
-		string Status = JsonTemp.GetField("status").ToString();
+		JSONObject StatusField = string.IsNullOrEmpty(tempJson) ? null : JsonTemp.GetField("status");
+		string Status = StatusField != null ? StatusField.ToString() : "-1";
 		Status = Status.Replace("\"", string.Empty);
 		Dictionary<string, string> Devil = null;
 		Dictionary<string, string> Heaven = null;
@@ -58,7 +61,7 @@ public class csRankRewardController : MonoBehaviour
 			if(Devil != null)
 			{
 				mDevilRankLabel.text = Devil["RANK"];
-				float TempPer = float.Parse(Devil["PERSENTAGE"]);
+				float TempPer = float.Parse(Devil["PERSENTAGE"], CultureInfo.InvariantCulture);
 				int Per = (int)TempPer;
 				if(Per == 0) Per = 1;
 				mDevilInTopLabel.text = Per.ToString() + "%";
@@ -80,7 +83,7 @@ public class csRankRewardController : MonoBehaviour
 			if(Heaven != null)
 			{
 				mHeavenRankLabel.text = Heaven["RANK"];
-				float TempPer = float.Parse(Heaven["PERSENTAGE"]);
+				float TempPer = float.Parse(Heaven["PERSENTAGE"], CultureInfo.InvariantCulture);
 				int Per = (int)TempPer;
 				if(Per == 0) Per = 1;
 				mHeavenInTopLabel.text = Per.ToString() + "%";
