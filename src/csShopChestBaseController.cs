@@ -344,7 +344,7 @@ public class csShopChestBaseController : csEventReceiver {
 				SecText = "0" + SecText;
 			}
 			mFreeBoxTime.text = "0" + Hour.ToString() + ":" + MinText + ":" + SecText;
-			mFreeBoxTimeProgress.value = (float)Time / (float)mMaxTime;
+			mFreeBoxTimeProgress.value = (float)(mMaxTime - IngTimeCount) / (float)mMaxTime;
 		}else{
 			int Minute = (Time / 60);
 			int Second = (Time % 60);
