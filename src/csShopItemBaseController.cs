@@ -229,7 +229,7 @@ public class csShopItemBaseController : csEventReceiver {
 				int tCurrentHonor		= int.Parse(csCashItemInfoManager.GetInstance().GetItemCount("CurrentHonor"));
 				string tCountD			= csCashItemInfoManager.GetInstance().GetItemCount("DieTimeAddCount");
 				int tCountDI			= int.Parse(tCountD);
-				int tNeedHonor			= 20;
+				int tNeedHonor			= 200;
 				tNeedHonor				+= 50 * tCountDI;
 				if(tCurrentHonor >= tNeedHonor)
 				{
@@ -279,7 +279,7 @@ public class csShopItemBaseController : csEventReceiver {
 				int tCurrentHonorH		= int.Parse(csCashItemInfoManager.GetInstance().GetItemCount("CurrentHonor"));
 				string tCountH			= csCashItemInfoManager.GetInstance().GetItemCount("RefreshHpCount");
 				int tCountHi			= int.Parse(tCountH);
-				int tNeedHonorH			= 20;
+				int tNeedHonorH			= 100;
 				tNeedHonorH				+= 50 * tCountHi;
 				if(tCurrentHonorH >= tNeedHonorH)
 				{

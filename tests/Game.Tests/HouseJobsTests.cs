@@ -331,7 +331,7 @@ public class HouseJobsTests
 		Run("call csMainGameController ButtonActionShowShop", "wait 0.1",
 			"listen csShopItemBaseController ButtonActionListener RESULT=DieTimeAdd",
 			"listen csShopItemBaseController ButtonActionListener RESULT=DieTimeAdd");
-		Assert.Equal(honor - 90, Count("CurrentHonor"));
+		Assert.Equal(honor - 450, Count("CurrentHonor"));
 		Assert.Equal("2", TestEnv.Count("DieTimeAddCount"));
 		Assert.Equal(0.15f, float.Parse(TestEnv.Count("DieTimeAdd")), 3);
 	}

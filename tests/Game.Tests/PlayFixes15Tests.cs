@@ -26,7 +26,7 @@ public class PlayFixes15Tests
 	{
 		TestEnv.Fresh();
 		House();
-		csCashItemInfoManager.GetInstance().AddItemCount("CurrentHonor", "20");
+		csCashItemInfoManager.GetInstance().AddItemCount("CurrentHonor", "200");
 		PlayFixesBTests.Play("call csMainGameController ButtonActionShowShop", "wait 0.1", "listen csShopItemBaseController ButtonActionListener RESULT=DieTimeAdd",
 			"call csShopController ButtonActionClose", "call csMainGameController ButtonActionMainMove", "listen csHouseController MoveMent", "wait 1",
 			"call csHeroButtonDragDrop ButtonActionBattle", "wait 1.5");

@@ -66,7 +66,7 @@ public class PlayFixesBTests
 		TestEnv.Fresh();
 		House();
 		csCashItemInfoManager.GetInstance().AddItemCount("CurrentGem", "40");
-		csCashItemInfoManager.GetInstance().AddItemCount("CurrentHonor", "20");
+		csCashItemInfoManager.GetInstance().AddItemCount("CurrentHonor", "100");
 		csCashItemInfoManager.GetInstance().AddItemCount("Item_05_Level", "1");
 		Play("call csMainGameController ButtonActionShowShop", "wait 0.1", "listen csShopItemBaseController ButtonActionListener RESULT=GoldMinePlus",
 			"listen csShopItemBaseController ButtonActionListener RESULT=RefreshHpAdd", "call csShopController ButtonActionClose",
