@@ -16,6 +16,8 @@ public class csSkillArrowController : MonoBehaviour
     public bool mWantedState;
     public bool mWantedEnemy;
 
+    private bool mHit;
+
     // Use this for initialization
     void Start()
     {
@@ -71,6 +73,10 @@ public class csSkillArrowController : MonoBehaviour
     /// </summary>
     private void OnTriggerEnter2D(Collider2D other)
     {
+        if (mHit)
+        {
+            return;
+        }
         if(mWantedState)
         {
             if(mWantedEnemy)
@@ -86,6 +92,7 @@ public class csSkillArrowController : MonoBehaviour
                             obj.transform.position = other.gameObject.transform.position;
                             // Destroy only takes effect at the end of the frame, so the damage
                             // call below still runs.
+                            mHit = true;
                             Destroy(this.gameObject);
                             hero.SubHp(mAttack, mCri, mHeroObj, false, false);
                         }
@@ -103,6 +110,7 @@ public class csSkillArrowController : MonoBehaviour
                         {
                             GameObject obj = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("etc/DefaultAttackEffectBase");
                             obj.transform.position = other.gameObject.transform.position;
+                            mHit = true;
                             Destroy(this.gameObject);
                             hero.SubHp(mAttack, mCri, mHeroObj, false, false);
                         }
@@ -123,6 +131,7 @@ public class csSkillArrowController : MonoBehaviour
                     {
                         GameObject obj = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("etc/DefaultAttackEffectBase");
                         obj.transform.position = other.gameObject.transform.position;
+                        mHit = true;
                         Destroy(this.gameObject);
                         // Only this branch passes the knockback flag, a 0.2 knock value, bonus
                         // attack and resist reduction to the target.
