@@ -11,7 +11,7 @@ public class csSolrofenFacebookManager : MonoBehaviour
 
     public static csSolrofenFacebookManager GetInstance()
     {
-        if (_instance == null)
+        if ((object)_instance == null)
         {
             // Creating a MonoBehaviour with new bypasses Unity's component lifecycle, so Update
             // and OnApplicationPause are only called on an instance attached to a GameObject.
@@ -142,12 +142,16 @@ public class csSolrofenFacebookManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Every line dereferences CurrentAccessToken, so calling this before a successful login throws
-    /// on the first access.
+    /// Every line dereferences CurrentAccessToken, so nothing is logged beyond the header before a
+    /// successful login.
     /// </summary>
     public void GetFackBookToken()
     {
         Debug.Log("===========GetFackBookToken===========");
+        if (AccessToken.CurrentAccessToken == null)
+        {
+            return;
+        }
         Debug.Log("AccessToken.CurrentAccessToken  : " + AccessToken.CurrentAccessToken.ToString());
         Debug.Log("TokenString : " + AccessToken.CurrentAccessToken.TokenString.ToString());
         Debug.Log("ExpirationTime : " + AccessToken.CurrentAccessToken.ExpirationTime.ToString());
