@@ -125,6 +125,11 @@ public class csSolrofenInAppManager : MonoBehaviour
     private IEnumerator CheckCPIStateFromServer(WWW _www)
     {
         yield return _www;
+        if (!string.IsNullOrEmpty(_www.error))
+        {
+            csPlayerSecure.GetInstance().SetString("CURRENT_CPI_SHOW_STATE", string.Empty);
+            yield break;
+        }
         string xmlString = _www.text;
 
         Debug.Log("CheckServerCoupon -> " + _www.text);
@@ -132,7 +137,20 @@ public class csSolrofenInAppManager : MonoBehaviour
         System.Xml.XmlDocument xmlDoc = new XmlDocument();
         xmlDoc.XmlResolver = null;
 
-        xmlDoc.LoadXml(xmlString);
+        bool isLoaded = true;
+        try
+        {
+            xmlDoc.LoadXml(xmlString);
+        }
+        catch (XmlException)
+        {
+            isLoaded = false;
+        }
+        if (!isLoaded)
+        {
+            csPlayerSecure.GetInstance().SetString("CURRENT_CPI_SHOW_STATE", string.Empty);
+            yield break;
+        }
 
         System.Xml.XmlNode rootNode = xmlDoc.DocumentElement;
         if (rootNode.HasChildNodes)
@@ -245,8 +263,6 @@ public class csSolrofenInAppManager : MonoBehaviour
     //------------------------------
     private void mOnGetRewardInfo(String campaignkey, string campaignname, string quantity, string cv, string rewardkey)
     {
-
-        IgaworksUnityPluginAOS.Common.didGiveRewardItem(cv, rewardkey);
 
         //보상 지급시 실행 
 
