@@ -130,6 +130,14 @@ public class csSolrofenMailController : MonoBehaviour
                 //#5
                 _listener( CovertDictionaryToList(container));
             }
+            else
+            {
+                Dictionary<string, Dictionary<string, string>> mailList = csSolrofenMailController.GetReadMailDic();
+                if (mailList.Count > 0)
+                {
+                    _listener(CovertDictionaryToList(mailList));
+                }
+            }
         }
         else
         {
