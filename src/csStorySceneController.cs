@@ -195,7 +195,7 @@ public class csStorySceneController : csEventReceiver
                     }
 
 
-                    string tStoryMent = tStorySceneNode.ChildNodes[tLanguageIndex].InnerXml;
+                    string tStoryMent = tStorySceneNode.ChildNodes[tLanguageIndex].InnerText;
                     // The table stores line breaks as literal "\n", which also drive bubble height
                     // below.
                     tStoryMent = tStoryMent.Replace("\\n", "\n");
@@ -254,7 +254,7 @@ public class csStorySceneController : csEventReceiver
                 tStorySceneNumber = tStorySceneNumber.Replace("Number_" , string.Empty);
                 // For story N above 1, map N-1 becomes "Battle", the current map minus one becomes
                 // "Wait", and the current map becomes N at stage 1.
-                if(tStorySceneNumber != "1")
+                if(tStorySceneNumber != "1" && tStorySceneNumber != string.Empty)
                 {
                     int tMapNumber = System.Int32.Parse(tStorySceneNumber);
                     tMapNumber--;
