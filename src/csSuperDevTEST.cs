@@ -15,7 +15,7 @@ public class csSuperDevTEST : MonoBehaviour {
 
 	void Update () {
 
-		foreach ( string key in container.Keys ){
+		foreach ( string key in new List<string>( container.Keys ) ){
 			float value = container[key] - Time.deltaTime;
 
 			if(value <= 0){
