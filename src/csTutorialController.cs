@@ -59,15 +59,15 @@ public class csTutorialController : csEventReceiver {
 
 					// Column order is fixed: key, then kr, en, ja, ch, tw, fr, ru, es, de.
 					string skey = item.ChildNodes[0].InnerXml;
-					string kr = item.ChildNodes[1].InnerXml;
-					string en = item.ChildNodes[2].InnerXml;
-					string ja = item.ChildNodes[3].InnerXml;
-					string ch = item.ChildNodes[4].InnerXml;
-					string tw = item.ChildNodes[5].InnerXml;
-					string fr = item.ChildNodes[6].InnerXml;
-					string ru = item.ChildNodes[7].InnerXml;
-					string es = item.ChildNodes[8].InnerXml;
-					string de = item.ChildNodes[9].InnerXml;
+					string kr = item.ChildNodes[1].InnerText;
+					string en = item.ChildNodes[2].InnerText;
+					string ja = item.ChildNodes[3].InnerText;
+					string ch = item.ChildNodes[4].InnerText;
+					string tw = item.ChildNodes[5].InnerText;
+					string fr = item.ChildNodes[6].InnerText;
+					string ru = item.ChildNodes[7].InnerText;
+					string es = item.ChildNodes[8].InnerText;
+					string de = item.ChildNodes[9].InnerText;
 
 					int index = int.Parse( skey.Replace( "Tutorial_" , string.Empty ) );
 
@@ -454,6 +454,11 @@ public class csTutorialController : csEventReceiver {
 
 		if (mMentString.Length <= mMentIndex) {
 			Debug.Log( "MentString Index Error ==== " + mMentString );
+			mMentIndex = 0;
+			mMentString = string.Empty;
+			mMentListIndex++;
+			mMentState = true;
+			return;
 		}
 
 		char ment = mMentString [mMentIndex];
