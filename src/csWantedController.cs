@@ -202,6 +202,7 @@ public class csWantedController : csEventReceiver
     /// </summary>
     public void WantedEnemyDie()
     {
+        CancelInvoke("WantedTimeRefresh");
         HeroStop();
 
         csPlayerSecure.GetInstance().SetString("WantedHp", "Hp_0");

@@ -377,6 +377,13 @@ public class BattleJobsTests
 		Assert.Equal("100000", Count("CurrentGold"));
 		Assert.Equal("2000", Count("CurrentHonor"));
 		Assert.Equal("3", Count("CurrentRainBow"));
+		// the time running out after the fall opens no fail panel over the reward
+		for(int i = 0; i < 120; i++)
+		{
+			EngineHost.Step(1f);
+		}
+		Assert.Null(Find<csWantedTimeOverController>());
+		Assert.Equal("Hp_0", Key("WantedHp"));
 		_clear.ButtonActionOk();
 		EngineHost.Step(0.1f);
 		Assert.NotNull(Find<csHouseController>());
