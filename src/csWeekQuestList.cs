@@ -44,10 +44,11 @@ public class csWeekQuestList : MonoBehaviour
 			string tCount = csPlayerSecure.GetInstance().GetString("WeekQuset_0" + _key + "_Count");
 			tCount = tCount.Replace("Count_", string.Empty);
 			
-			// A missing count shows as 0. A missing max count is not defaulted, so int.Parse
-			// throws.
+			// A missing count or max count shows as 0.
 			if(tCount == string.Empty)
 				tCount = "0";
+			if(tMaxCount == string.Empty)
+				tMaxCount = "0";
 
 			mCountLabel.text = tCount + "/" + tMaxCount;
 			
@@ -56,7 +57,7 @@ public class csWeekQuestList : MonoBehaviour
 			
 			// With count 3 and max 5 the bar reads 0.6. At 1 or more, the full-bar object replaces
 			// the slider.
-			float tBarValue = (float)tCountInt/(float)tMaxCountInt;
+			float tBarValue = tMaxCountInt > 0 ? (float)tCountInt/(float)tMaxCountInt : 0f;
 			
 			if(tBarValue >= 1)
 			{
