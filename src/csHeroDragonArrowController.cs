@@ -1037,13 +1037,13 @@ public class csHeroDragonArrowController : csHeroBase
 				// While mSilenceState is true, a roll may mark this bullet with mSilence. When it
 				// does, the state clears and RefreshSilenceState re-arms it after
 				// mSilenceRefreshTiem, so at most one such bullet fires per cooldown. With
-				// mSilence 70, rolls from 70 to 100 qualify.
+				// mSilence 70, rolls from 0 to 70 qualify.
 				if(mSilenceState == true)
 				{
 					// 실버 랜덤
 					float t_Random = Random.Range(0.0f,100.0f);
 					
-					if(mSilence <= t_Random)
+					if(t_Random <= mSilence)
 					{
 		        		tSilence = true;
 		        		mSilenceState = false;
@@ -1394,12 +1394,12 @@ public class csHeroDragonArrowController : csHeroBase
 			if(mMoney >= mMaxMoney)
 			{
 				// With gold at max and no mGoldMaxMoveSpeed, speed is replaced by a fixed 0.3, or
-				// 0.1 under speed-up, discarding the doubling above.
+				// twice that under speed-up, discarding the doubling above.
 				if(mGoldMaxMoveSpeed == false)
 				{
 					if(mSpeedUpState)
 					{
-						tAllSpeed = 0.1f;
+						tAllSpeed = 0.3f * 2f;
 					}
 					else
 					{
@@ -1456,6 +1456,7 @@ public class csHeroDragonArrowController : csHeroBase
 					mRandomMoveState = false;
 					mMoveState = false;
 					HeroAttack(mDirection);
+					return;
 				}
 				else if(mIsAttackState && mSelectEnemy == null)
 				{
