@@ -6,6 +6,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using Valvivel.JSON;
 
 public class csRankPopupController : csPopupBase
@@ -75,7 +76,7 @@ public class csRankPopupController : csPopupBase
 		{
 			Dictionary<string, string> _myRank = _my.ToDictionary();
 			mMyRankLabel.text = _myRank["RANK"];
-			int _per = (int)float.Parse(_myRank["PERSENTAGE"]);
+			int _per = (int)float.Parse(_myRank["PERSENTAGE"], CultureInfo.InvariantCulture);
 			if (_per == 0)
 				_per = 1;
 			mMyPerLabel.text = _per.ToString() + "%";
