@@ -124,8 +124,8 @@ public class csCamera : csEventReceiver
         int height = Screen.height;
         int width = Screen.width;
 
-        // Keeps a 720x1280 layout filling the width; for example, 1080x1920 gives 1.0 and
-        // 1080x2160 gives about 1.11.
+        // Keeps the view 2 x 1280 / 720, about 3.56 units, wide on any screen, so the field fills
+        // the width; for example, 1080x1920 gives about 3.16 and 1080x2160 about 3.56.
         return (float)(1280 * height) / (float)(720 * width);
     }
 }
