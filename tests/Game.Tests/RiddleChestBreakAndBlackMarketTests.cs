@@ -1,8 +1,8 @@
 using Xunit;
 using static TestEnv;
 
-// Issue 10, items 5, 13 and 15: riddle chests, breaking a chest's reward, the black market.
-public class PlayFixesCTests
+// Riddle chests, breaking a chest's reward, the black market.
+public class RiddleChestBreakAndBlackMarketTests
 {
 	// J48: with no free opens left, a riddle chest costs 30 gems to open.
 	[Fact]

@@ -2,8 +2,8 @@ using UnityEngine;
 using Xunit;
 using static TestEnv;
 
-// Issue 10, item 7 (J36, J49): package, random-hero and random-item mails are taken and show their popups.
-public class PlayFixesDTests
+// Package, random-hero and random-item mails are taken and show their popups (J36, J49).
+public class PackageAndRandomMailTests
 {
 	// The mailbox's first row taken (its button).
 	static void TakeFirstMail()

@@ -3,9 +3,8 @@ using UnityEngine;
 using Xunit;
 using static TestEnv;
 
-// Issue 10, items 1, 6, 8, 9 and 10: ranged enemies, typed text, the sound switch, the language list's close and
-// the channel button's reward.
-public class PlayFixesATests
+// Ranged enemies, typed text, the sound switch, the language list's close and the channel button's reward.
+public class RangedEnemyTypingSoundAndChannelTests
 {
 	// J08: from stage 14 a ranged enemy takes a hero in range as its target, and its attack clip shoots it.
 	[Fact]

@@ -4,8 +4,8 @@ using UnityEngine;
 using Xunit;
 using static TestEnv;
 
-// Issue 10, items 12 (J59) and 16 (J22), played from the house and the battle.
-public class PlayFixesETests
+// A job kept over a reload (J59) and the other weekly quest kinds (J22), played from the house and the battle.
+public class JobReloadAndWeeklyQuestTests
 {
 	static csHouseHeroController HouseHero(int _index)
 	{

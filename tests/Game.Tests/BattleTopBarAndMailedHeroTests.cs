@@ -3,8 +3,8 @@ using UnityEngine;
 using Xunit;
 using static TestEnv;
 
-// Issue 19: the battle's top bar (csResistLabel) and the hero list after a mail.
-public class PlayFixes19Tests
+// The battle's top bar (csResistLabel) and the hero list after a mail.
+public class BattleTopBarAndMailedHeroTests
 {
 	// The speed-up from the auto popup (no ad is ready, so it is given for 1200 s): its button shows the time left
 	// for a second; Physical then Magic swap the resistance markers, which hide a second later.
@@ -14,21 +14,21 @@ public class PlayFixes19Tests
 		TestEnv.Fresh();
 		StartServer();
 		Battle();
-		PlayFixesBTests.Play("call csMainGameController ButtonActionShowAutoPopup", "wait 0.1", "call csAutoPopupController ButtonAction_2_On");
+		HeroShopBookAndShopBoostTests.Play("call csMainGameController ButtonActionShowAutoPopup", "wait 0.1", "call csAutoPopupController ButtonAction_2_On");
 		Find<csSlotBuyPopup>().mYesButton.ButtonAction();
-		PlayFixesBTests.Play("call csAutoPopupController ButtonActionClose", "wait 5", "call csResistLabel ButtonActionSpeedUpTime");
+		HeroShopBookAndShopBoostTests.Play("call csAutoPopupController ButtonActionClose", "wait 5", "call csResistLabel ButtonActionSpeedUpTime");
 		csResistLabel _bar = Find<csResistLabel>();
 		Assert.True(_bar.mSpeedUpLabel.gameObject.activeInHierarchy);
 		Assert.Equal("00:19", _bar.mSpeedUpLabel.text);
 
-		PlayFixesBTests.Play("wait 0.5", "call csResistLabel ButtonActionPhysical");
+		HeroShopBookAndShopBoostTests.Play("wait 0.5", "call csResistLabel ButtonActionPhysical");
 		Assert.True(_bar.mPhysicalObj.activeSelf);
-		PlayFixesBTests.Play("wait 0.6");
+		HeroShopBookAndShopBoostTests.Play("wait 0.6");
 		Assert.False(_bar.mSpeedUpLabel.gameObject.activeSelf);
-		PlayFixesBTests.Play("call csResistLabel ButtonActionMagic");
+		HeroShopBookAndShopBoostTests.Play("call csResistLabel ButtonActionMagic");
 		Assert.False(_bar.mPhysicalObj.activeSelf);
 		Assert.True(_bar.mMagicObj.activeSelf);
-		PlayFixesBTests.Play("wait 1.1");
+		HeroShopBookAndShopBoostTests.Play("wait 1.1");
 		Assert.False(_bar.mMagicObj.activeSelf);
 	}
 
@@ -54,7 +54,7 @@ public class PlayFixes19Tests
 		Assert.Equal("(" + (_heroes + 1) + "/4)", Find<csBottomTapController>().mListCountLabel[0].text);
 		Assert.Contains(_list.mListButton.Take(_heroes + 1), b => b.gameObject.activeSelf && b.mKey == "Hero_47");
 
-		PlayFixesBTests.Play("wait 2", "call csResistLabel ButtonActionAutoBoxTime");
+		HeroShopBookAndShopBoostTests.Play("wait 2", "call csResistLabel ButtonActionAutoBoxTime");
 		Assert.Equal("23:59", Find<csResistLabel>().mAutoBoxOpenLabel.text);
 	}
 }

@@ -5,8 +5,8 @@ using UnityEngine;
 using Xunit;
 using static TestEnv;
 
-// Issue 15, items 2, 5, 6 and 8: the test item, the shop's revive boost, the mail rows and the intro's first server copy.
-public class PlayFixes15Tests
+// The test item, the shop's revive boost, the mail rows and the intro's first server copy.
+public class TestItemReviveBoostMailAndIntroCopyTests
 {
 	// J65: the house's test item is an item of the Item table, shown in the item tab.
 	[Fact]
@@ -14,7 +14,7 @@ public class PlayFixes15Tests
 	{
 		TestEnv.Fresh();
 		House();
-		PlayFixesBTests.Play("call csHouseController ButtonActionTestItemAdd", "call csBottomTapController ButtonActionTapItem", "wait 0.1");
+		HeroShopBookAndShopBoostTests.Play("call csHouseController ButtonActionTestItemAdd", "call csBottomTapController ButtonActionTapItem", "wait 0.1");
 		Assert.Equal("1", csGameInfoController.GetInstance().GetItemCount("Item"));
 		Assert.EndsWith("B", Find<csHeroItemButton>().mItemClassLabel.text);
 	}
@@ -27,7 +27,7 @@ public class PlayFixes15Tests
 		TestEnv.Fresh();
 		House();
 		csCashItemInfoManager.GetInstance().AddItemCount("CurrentHonor", "200");
-		PlayFixesBTests.Play("call csMainGameController ButtonActionShowShop", "wait 0.1", "listen csShopItemBaseController ButtonActionListener RESULT=DieTimeAdd",
+		HeroShopBookAndShopBoostTests.Play("call csMainGameController ButtonActionShowShop", "wait 0.1", "listen csShopItemBaseController ButtonActionListener RESULT=DieTimeAdd",
 			"call csShopController ButtonActionClose", "call csMainGameController ButtonActionMainMove", "listen csHouseController MoveMent", "wait 1",
 			"call csHeroButtonDragDrop ButtonActionBattle", "wait 1.5");
 		csHeroBase _hero = Last<csHeroBase>();

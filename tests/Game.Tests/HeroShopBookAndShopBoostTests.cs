@@ -4,9 +4,9 @@ using UnityEngine;
 using Xunit;
 using static TestEnv;
 
-// Issue 10, items 2, 3, 4, 11 and 14: the hero shop's B and A rows, the hero book's list, auto gold bought in the
-// house, the shop's gold mine and HP recovery boosts, and the auto chest, played as the Player's commands do.
-public class PlayFixesBTests
+// The hero shop's B and A rows, the hero book's list, auto gold bought in the house, the shop's gold mine and HP
+// recovery boosts, and the auto chest, played as the Player's commands do.
+public class HeroShopBookAndShopBoostTests
 {
 	// Player commands on the scene loaded; none may print an error or an exception.
 	internal static void Play(params string[] _lines)
