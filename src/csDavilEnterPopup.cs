@@ -41,8 +41,8 @@ public class csDavilEnterPopup : csEventReceiver
 	/// </summary>
 	private void MapSelectSetting()
 	{
-		string @string = csPlayerSecure.GetInstance().GetString(mClearKey);
-		if (@string == "Y")
+		string clearState = csPlayerSecure.GetInstance().GetString(mClearKey);
+		if (clearState == "Y")
 		{
 			mNextMapLockObj.SetActive(false);
 		}
@@ -70,86 +70,86 @@ public class csDavilEnterPopup : csEventReceiver
 	/// </summary>
 	private void SettingTimeLabel()
 	{
-		string text = csPlayerSecure.GetInstance().GetString(mServerKey);
-		string text2 = csPlayerSecure.GetInstance().GetString(mIngTimeKey);
-		text2 = text2.Replace("Time_", string.Empty);
-		if (text2 == string.Empty)
+		string startTimeText = csPlayerSecure.GetInstance().GetString(mServerKey);
+		string elapsedText = csPlayerSecure.GetInstance().GetString(mIngTimeKey);
+		elapsedText = elapsedText.Replace("Time_", string.Empty);
+		if (elapsedText == string.Empty)
 		{
-			text2 = mEndTime.ToString();
+			elapsedText = mEndTime.ToString();
 			csPlayerSecure.GetInstance().SetString(mIngTimeKey, "Time_" + mEndTime);
 		}
-		text = text.Replace("Time_", string.Empty);
-		if (text == string.Empty)
+		startTimeText = startTimeText.Replace("Time_", string.Empty);
+		if (startTimeText == string.Empty)
 		{
-			text = "0";
+			startTimeText = "0";
 		}
 		// int.Parse throws if a stored value, once the prefix is stripped, is not an integer.
-		int num = int.Parse(text);
-		if (num < 0)
+		int startTime = int.Parse(startTimeText);
+		if (startTime < 0)
 		{
-			text = "0";
-			num = 0;
+			startTimeText = "0";
+			startTime = 0;
 			csPlayerSecure.GetInstance().SetString(mServerKey, "Time_0");
 		}
-		int num2 = int.Parse(text2);
-		if (num2 < 0)
+		int elapsedTime = int.Parse(elapsedText);
+		if (elapsedTime < 0)
 		{
-			num2 = 0;
+			elapsedTime = 0;
 			csPlayerSecure.GetInstance().SetString(mIngTimeKey, "Time_0");
 		}
 		int time = csTimerCheckedUtill.GetInstance().GetTime();
-		int num3 = 0;
+		int remainingTime = 0;
 		if (time > 0)
 		{
 			// A start time later than the current time is treated as unset and reset to zero.
-			if (num > time)
+			if (startTime > time)
 			{
-				text = "0";
-				num = 0;
+				startTimeText = "0";
+				startTime = 0;
 				csPlayerSecure.GetInstance().SetString(mServerKey, "Time_0");
 			}
-			if (text != "0")
+			if (startTimeText != "0")
 			{
-				num2 = time - num;
-				csPlayerSecure.GetInstance().SetString(mIngTimeKey, "Time_" + num2.ToString());
-				num3 = mEndTime - num2;
-				if (num3 < 0)
+				elapsedTime = time - startTime;
+				csPlayerSecure.GetInstance().SetString(mIngTimeKey, "Time_" + elapsedTime.ToString());
+				remainingTime = mEndTime - elapsedTime;
+				if (remainingTime < 0)
 				{
-					num3 = 0;
+					remainingTime = 0;
 				}
-				TimeLabelSetting(num3);
+				TimeLabelSetting(remainingTime);
 			}
 			else
 			{
 				// With no start time, one is back-dated by the elapsed seconds, so a later check
 				// still yields the same elapsed value.
-				num = time;
-				if (num2 > 0)
+				startTime = time;
+				if (elapsedTime > 0)
 				{
-					num -= num2;
+					startTime -= elapsedTime;
 				}
-				csPlayerSecure.GetInstance().SetString(mServerKey, "Time_" + num.ToString());
-				num3 = mEndTime - num2;
-				if (num3 < 0)
+				csPlayerSecure.GetInstance().SetString(mServerKey, "Time_" + startTime.ToString());
+				remainingTime = mEndTime - elapsedTime;
+				if (remainingTime < 0)
 				{
-					num3 = 0;
+					remainingTime = 0;
 				}
-				TimeLabelSetting(num3);
+				TimeLabelSetting(remainingTime);
 			}
 		}
 		else
 		{
-			num2 = int.Parse(text2);
-			num3 = mEndTime - num2;
-			if (num3 < 0)
+			elapsedTime = int.Parse(elapsedText);
+			remainingTime = mEndTime - elapsedTime;
+			if (remainingTime < 0)
 			{
-				num3 = 0;
+				remainingTime = 0;
 			}
-			TimeLabelSetting(num3);
+			TimeLabelSetting(remainingTime);
 		}
 		// Entry is allowed only when the countdown has reached zero. Otherwise a single one-second
 		// tick is scheduled, and the IsInvoking check prevents stacking on re-enable.
-		if (num3 == 0)
+		if (remainingTime == 0)
 		{
 			mEnterState = true;
 		}
@@ -165,22 +165,22 @@ public class csDavilEnterPopup : csEventReceiver
 	/// </summary>
 	private void RefreshTime()
 	{
-		string text = csPlayerSecure.GetInstance().GetString(mIngTimeKey);
-		text = text.Replace("Time_", string.Empty);
-		if (text == string.Empty)
+		string elapsedText = csPlayerSecure.GetInstance().GetString(mIngTimeKey);
+		elapsedText = elapsedText.Replace("Time_", string.Empty);
+		if (elapsedText == string.Empty)
 		{
-			text = "0";
+			elapsedText = "0";
 		}
-		int num = int.Parse(text);
-		num++;
-		csPlayerSecure.GetInstance().SetString(mIngTimeKey, "Time_" + num);
-		int num2 = mEndTime - num;
-		if (num2 < 0)
+		int elapsedTime = int.Parse(elapsedText);
+		elapsedTime++;
+		csPlayerSecure.GetInstance().SetString(mIngTimeKey, "Time_" + elapsedTime);
+		int remainingTime = mEndTime - elapsedTime;
+		if (remainingTime < 0)
 		{
-			num2 = 0;
+			remainingTime = 0;
 		}
-		TimeLabelSetting(num2);
-		if (num2 == 0)
+		TimeLabelSetting(remainingTime);
+		if (remainingTime == 0)
 		{
 			mEnterState = true;
 		}
@@ -196,37 +196,37 @@ public class csDavilEnterPopup : csEventReceiver
 		// digits. Minutes and seconds are padded to two characters.
 		if (_time >= 3600)
 		{
-			int num = _time / 3600;
-			_time -= 3600 * num;
-			int num2 = _time / 60;
-			int num3 = _time % 60;
-			string text = string.Format("{0:D2}", num2.ToString());
-			string text2 = string.Format("{0:D2}", num3.ToString());
-			if (text.Length == 1)
+			int hours = _time / 3600;
+			_time -= 3600 * hours;
+			int minutes = _time / 60;
+			int seconds = _time % 60;
+			string minutesText = string.Format("{0:D2}", minutes.ToString());
+			string secondsText = string.Format("{0:D2}", seconds.ToString());
+			if (minutesText.Length == 1)
 			{
-				text = "0" + text;
+				minutesText = "0" + minutesText;
 			}
-			if (text2.Length == 1)
+			if (secondsText.Length == 1)
 			{
-				text2 = "0" + text2;
+				secondsText = "0" + secondsText;
 			}
-			mTimeLabel.text = "0" + num + ":" + text + ":" + text2;
+			mTimeLabel.text = "0" + hours + ":" + minutesText + ":" + secondsText;
 		}
 		else
 		{
-			int num4 = _time / 60;
-			int num5 = _time % 60;
-			string text3 = string.Format("{0:D2}", num4.ToString());
-			string text4 = string.Format("{0:D2}", num5.ToString());
-			if (text3.Length == 1)
+			int minutes = _time / 60;
+			int seconds = _time % 60;
+			string minutesText = string.Format("{0:D2}", minutes.ToString());
+			string secondsText = string.Format("{0:D2}", seconds.ToString());
+			if (minutesText.Length == 1)
 			{
-				text3 = "0" + text3;
+				minutesText = "0" + minutesText;
 			}
-			if (text4.Length == 1)
+			if (secondsText.Length == 1)
 			{
-				text4 = "0" + text4;
+				secondsText = "0" + secondsText;
 			}
-			mTimeLabel.text = "00:" + text3 + ":" + text4;
+			mTimeLabel.text = "00:" + minutesText + ":" + secondsText;
 		}
 	}
 
@@ -236,8 +236,8 @@ public class csDavilEnterPopup : csEventReceiver
 		{
 			// Both timer keys are reset only after the battle is confirmed entered. The start time
 			// becomes the current server time, or zero when the server time is unavailable.
-			bool flag = mEnemyCreateController.EnterDavilBattle(mStage, mMapNumber);
-			if (flag)
+			bool entered = mEnemyCreateController.EnterDavilBattle(mStage, mMapNumber);
+			if (entered)
 			{
 				int time = csTimerCheckedUtill.GetInstance().GetTime();
 				if (time > 0)
@@ -263,8 +263,8 @@ public class csDavilEnterPopup : csEventReceiver
 		// Gem entry is confirmed here. Gems are subtracted only after the battle entry succeeds.
 		if (_tag == "GemEnterYes" && csTimerCheckedUtill.GetInstance().CheckNetwork())
 		{
-			bool flag = mEnemyCreateController.EnterDavilBattle(mStage, mMapNumber);
-			if (flag)
+			bool entered = mEnemyCreateController.EnterDavilBattle(mStage, mMapNumber);
+			if (entered)
 			{
 				csCashItemInfoManager.GetInstance().SubItemCount("CurrentGem", mGemPrice);
 				mEnemyCreateController.mMainController.RefreshCharge();
@@ -288,28 +288,28 @@ public class csDavilEnterPopup : csEventReceiver
 			mEnemyCreateController.mMainController.ShowSysMessage(LO.UILabelString("Text_1_259"));
 			return;
 		}
-		int num = int.Parse(mGemPrice);
-		int num2 = int.Parse(csCashItemInfoManager.GetInstance().GetItemCount("CurrentGem"));
-		if (num2 >= num)
+		int gemPrice = int.Parse(mGemPrice);
+		int gemCount = int.Parse(csCashItemInfoManager.GetInstance().GetItemCount("CurrentGem"));
+		if (gemCount >= gemPrice)
 		{
-			GameObject gameObjectFromPrefabString = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/SlotExtendPanel");
-			gameObjectFromPrefabString.transform.parent = mEnemyCreateController.mMainController.mAnchor_Center;
-			gameObjectFromPrefabString.transform.position = Vector3.zero;
-			gameObjectFromPrefabString.transform.localScale = new Vector3(1f, 1f, 1f);
-			gameObjectFromPrefabString.GetComponent<csSlotBuyPopup>().SettingListener(this, LO.UILabelString("Text_1_360"), "GemEnterYes", "GemEnterNo");
+			GameObject confirmPopup = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/SlotExtendPanel");
+			confirmPopup.transform.parent = mEnemyCreateController.mMainController.mAnchor_Center;
+			confirmPopup.transform.position = Vector3.zero;
+			confirmPopup.transform.localScale = new Vector3(1f, 1f, 1f);
+			confirmPopup.GetComponent<csSlotBuyPopup>().SettingListener(this, LO.UILabelString("Text_1_360"), "GemEnterYes", "GemEnterNo");
 			// The confirm popup takes the first free popup slot. If all three slots are taken, it
 			// is not registered in any of them.
 			if (mEnemyCreateController.mMainController.mPopupController.mPopupBase_1 == null)
 			{
-				mEnemyCreateController.mMainController.mPopupController.mPopupBase_1 = gameObjectFromPrefabString.GetComponent<csSlotBuyPopup>();
+				mEnemyCreateController.mMainController.mPopupController.mPopupBase_1 = confirmPopup.GetComponent<csSlotBuyPopup>();
 			}
 			else if (mEnemyCreateController.mMainController.mPopupController.mPopupBase_2 == null)
 			{
-				mEnemyCreateController.mMainController.mPopupController.mPopupBase_2 = gameObjectFromPrefabString.GetComponent<csSlotBuyPopup>();
+				mEnemyCreateController.mMainController.mPopupController.mPopupBase_2 = confirmPopup.GetComponent<csSlotBuyPopup>();
 			}
 			else if (mEnemyCreateController.mMainController.mPopupController.mPopupBase_3 == null)
 			{
-				mEnemyCreateController.mMainController.mPopupController.mPopupBase_3 = gameObjectFromPrefabString.GetComponent<csSlotBuyPopup>();
+				mEnemyCreateController.mMainController.mPopupController.mPopupBase_3 = confirmPopup.GetComponent<csSlotBuyPopup>();
 			}
 		}
 		else
@@ -328,60 +328,60 @@ public class csDavilEnterPopup : csEventReceiver
 	{
 		if (CheckNetwork())
 		{
-			string @string = csPlayerSecure.GetInstance().GetString("UserNickName");
+			string nickName = csPlayerSecure.GetInstance().GetString("UserNickName");
 			// With no nickname, a nickname panel opens if a cloud key exists; otherwise rankings
 			// are shown directly. The placeholders "-" and "NoName" also prompt for a nickname.
-			if (@string == string.Empty)
+			if (nickName == string.Empty)
 			{
 				string uniqueKeyCloud = csStringUtill.GetUniqueKeyCloud();
 				if (uniqueKeyCloud != string.Empty)
 				{
-					GameObject gameObjectFromPrefabString = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/NickName_Panel");
-					gameObjectFromPrefabString.transform.parent = mEnemyCreateController.mMainController.mAnchor_Center;
-					gameObjectFromPrefabString.transform.localScale = new Vector3(1f, 1f, 1f);
-					gameObjectFromPrefabString.transform.localPosition = Vector3.zero;
-					gameObjectFromPrefabString.GetComponent<csNickNameCreateController>().mMainController = mEnemyCreateController.mMainController;
-					gameObjectFromPrefabString.GetComponent<csNickNameCreateController>().mPopupSate = true;
+					GameObject nickNamePanel = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/NickName_Panel");
+					nickNamePanel.transform.parent = mEnemyCreateController.mMainController.mAnchor_Center;
+					nickNamePanel.transform.localScale = new Vector3(1f, 1f, 1f);
+					nickNamePanel.transform.localPosition = Vector3.zero;
+					nickNamePanel.GetComponent<csNickNameCreateController>().mMainController = mEnemyCreateController.mMainController;
+					nickNamePanel.GetComponent<csNickNameCreateController>().mPopupSate = true;
 					return;
 				}
-				GameObject gameObjectFromPrefabString2 = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/RankPanel");
-				gameObjectFromPrefabString2.transform.parent = mEnemyCreateController.mMainController.mAnchor_Center;
-				gameObjectFromPrefabString2.transform.localScale = new Vector3(1f, 1f, 1f);
-				gameObjectFromPrefabString2.transform.localPosition = Vector3.zero;
-				mEnemyCreateController.mMainController.mPopupController.mPopupBase_1 = gameObjectFromPrefabString2.GetComponent<csRankPopupController>();
+				GameObject rankPanel = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/RankPanel");
+				rankPanel.transform.parent = mEnemyCreateController.mMainController.mAnchor_Center;
+				rankPanel.transform.localScale = new Vector3(1f, 1f, 1f);
+				rankPanel.transform.localPosition = Vector3.zero;
+				mEnemyCreateController.mMainController.mPopupController.mPopupBase_1 = rankPanel.GetComponent<csRankPopupController>();
 				// Map 7 shows ranking "M"; any other map shows "C".
 				if (mMapNumber == 7)
 				{
-					gameObjectFromPrefabString2.GetComponent<csRankPopupController>().ShowRankPopup("M");
+					rankPanel.GetComponent<csRankPopupController>().ShowRankPopup("M");
 				}
 				else
 				{
-					gameObjectFromPrefabString2.GetComponent<csRankPopupController>().ShowRankPopup("C");
+					rankPanel.GetComponent<csRankPopupController>().ShowRankPopup("C");
 				}
 			}
-			else if (@string == "-" || @string == "NoName")
+			else if (nickName == "-" || nickName == "NoName")
 			{
-				GameObject gameObjectFromPrefabString3 = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/NickName_Panel");
-				gameObjectFromPrefabString3.transform.parent = mEnemyCreateController.mMainController.mAnchor_Center;
-				gameObjectFromPrefabString3.transform.localScale = new Vector3(1f, 1f, 1f);
-				gameObjectFromPrefabString3.transform.localPosition = Vector3.zero;
-				gameObjectFromPrefabString3.GetComponent<csNickNameCreateController>().mMainController = mEnemyCreateController.mMainController;
-				gameObjectFromPrefabString3.GetComponent<csNickNameCreateController>().mPopupSate = true;
+				GameObject nickNamePanel = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/NickName_Panel");
+				nickNamePanel.transform.parent = mEnemyCreateController.mMainController.mAnchor_Center;
+				nickNamePanel.transform.localScale = new Vector3(1f, 1f, 1f);
+				nickNamePanel.transform.localPosition = Vector3.zero;
+				nickNamePanel.GetComponent<csNickNameCreateController>().mMainController = mEnemyCreateController.mMainController;
+				nickNamePanel.GetComponent<csNickNameCreateController>().mPopupSate = true;
 			}
 			else
 			{
-				GameObject gameObjectFromPrefabString4 = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/RankPanel");
-				gameObjectFromPrefabString4.transform.parent = mEnemyCreateController.mMainController.mAnchor_Center;
-				gameObjectFromPrefabString4.transform.localScale = new Vector3(1f, 1f, 1f);
-				gameObjectFromPrefabString4.transform.localPosition = Vector3.zero;
-				mEnemyCreateController.mMainController.mPopupController.mPopupBase_1 = gameObjectFromPrefabString4.GetComponent<csRankPopupController>();
+				GameObject rankPanel = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/RankPanel");
+				rankPanel.transform.parent = mEnemyCreateController.mMainController.mAnchor_Center;
+				rankPanel.transform.localScale = new Vector3(1f, 1f, 1f);
+				rankPanel.transform.localPosition = Vector3.zero;
+				mEnemyCreateController.mMainController.mPopupController.mPopupBase_1 = rankPanel.GetComponent<csRankPopupController>();
 				if (mMapNumber == 7)
 				{
-					gameObjectFromPrefabString4.GetComponent<csRankPopupController>().ShowRankPopup("M");
+					rankPanel.GetComponent<csRankPopupController>().ShowRankPopup("M");
 				}
 				else
 				{
-					gameObjectFromPrefabString4.GetComponent<csRankPopupController>().ShowRankPopup("C");
+					rankPanel.GetComponent<csRankPopupController>().ShowRankPopup("C");
 				}
 			}
 		}
