@@ -84,58 +84,58 @@ public class csLoginCheckController : csPopupBase
 
     private void RefreshList()
     {
-        int num = 0;
+        int cycle = 0;
         if (mCount <= 28)
         {
-            num = 0;
+            cycle = 0;
         }
         else if (mCount >= 29 && mCount <= 56)
         {
-            num = 1;
+            cycle = 1;
         }
         else if (mCount >= 57 && mCount <= 84)
         {
-            num = 2;
+            cycle = 2;
         }
         else if (mCount >= 85 && mCount <= 112)
         {
-            num = 3;
+            cycle = 3;
         }
         else if (mCount >= 113 && mCount <= 140)
         {
-            num = 4;
+            cycle = 4;
         }
         else if (mCount >= 141)
         {
-            num = 5;
+            cycle = 5;
         }
-        mCount -= num * 28;
-        string text = num.ToString();
-        string empty = string.Empty;
+        mCount -= cycle * 28;
+        string cycleKey = cycle.ToString();
+        string infoText = string.Empty;
         if (mReturnState.Equals("Y"))
         {
             mTitleLabel.text = LO.UILabelString("Text_1_665");
-            empty = LO.UILabelString("Text_1_662");
-            empty = empty.Replace("[VALUE]", "0");
+            infoText = LO.UILabelString("Text_1_662");
+            infoText = infoText.Replace("[VALUE]", "0");
             mReturnItemOffLabelObj.SetActive(false);
             mReturnItemSprite.spriteName = "Ui_Icon_RandomS";
-            text = "6";
+            cycleKey = "6";
         }
         else
         {
             mTitleLabel.text = LO.UILabelString("Text_1_661");
-            empty = LO.UILabelString("Text_1_662");
-            empty = empty.Replace("[VALUE]", text);
+            infoText = LO.UILabelString("Text_1_662");
+            infoText = infoText.Replace("[VALUE]", cycleKey);
         }
-        mInfoLabel.text = empty;
-        mXmlKey = text + "_" + mCount;
-        string text2 = csPlayerSecure.GetInstance().GetString("AgoRewardCount");
-        text2 = text2.Replace("Count_", string.Empty);
-        if (text2 == string.Empty)
+        mInfoLabel.text = infoText;
+        mXmlKey = cycleKey + "_" + mCount;
+        string agoCountText = csPlayerSecure.GetInstance().GetString("AgoRewardCount");
+        agoCountText = agoCountText.Replace("Count_", string.Empty);
+        if (agoCountText == string.Empty)
         {
-            text2 = "0";
+            agoCountText = "0";
         }
-        mAgoCount = int.Parse(text2);
+        mAgoCount = int.Parse(agoCountText);
         Debug.Log((object)("AgoCount == " + mAgoCount));
         if (mCount == 1 && mAgoCount > mCount)
         {
@@ -151,7 +151,7 @@ public class csLoginCheckController : csPopupBase
             {
                 mStampObj[i].SetActive(true);
             }
-            string itemXmlInfo = csGameInfoController.GetInstance().GetItemXmlInfo("LogIn", text + "_" + (i + 1), "Count");
+            string itemXmlInfo = csGameInfoController.GetInstance().GetItemXmlInfo("LogIn", cycleKey + "_" + (i + 1), "Count");
             mCountLabel[i].text = itemXmlInfo;
         }
         if (mCount > mAgoCount)
@@ -191,8 +191,8 @@ public class csLoginCheckController : csPopupBase
         }
         else if (itemXmlInfo["Type"] == "Hero")
         {
-            int num = int.Parse(itemXmlInfo["Count"]);
-            for (int i = 0; i < num; i++)
+            int heroCount = int.Parse(itemXmlInfo["Count"]);
+            for (int i = 0; i < heroCount; i++)
             {
                 int index = Random.Range(0, mRandomSSList.Count);
                 index = mRandomSSList[index];
@@ -205,28 +205,28 @@ public class csLoginCheckController : csPopupBase
             string grade = itemXmlInfo["Grade"];
             if (mReturnState.Equals("Y"))
             {
-                int num2 = int.Parse(itemXmlInfo["Count"]);
+                int returnItemCount = int.Parse(itemXmlInfo["Count"]);
                 if (mCount != 24)
                 {
-                    for (int j = 0; j < num2; j++)
+                    for (int j = 0; j < returnItemCount; j++)
                     {
-                        string text = GetItem(grade);
-                        csSolrofenMailController.AddLocalMail(LO.UILabelString("Text_1_659"), LO.UILabelString("Text_1_660"), itemXmlInfo["Type"], text, "1");
+                        string itemKey = GetItem(grade);
+                        csSolrofenMailController.AddLocalMail(LO.UILabelString("Text_1_659"), LO.UILabelString("Text_1_660"), itemXmlInfo["Type"], itemKey, "1");
                     }
                     return;
                 }
-                for (int k = 0; k < num2; k++)
+                for (int k = 0; k < returnItemCount; k++)
                 {
-                    string text2 = GetItem("SSS");
-                    csSolrofenMailController.AddLocalMail(LO.UILabelString("Text_1_659"), LO.UILabelString("Text_1_660"), itemXmlInfo["Type"], text2, "1");
+                    string itemKey = GetItem("SSS");
+                    csSolrofenMailController.AddLocalMail(LO.UILabelString("Text_1_659"), LO.UILabelString("Text_1_660"), itemXmlInfo["Type"], itemKey, "1");
                 }
                 return;
             }
-            int num3 = int.Parse(itemXmlInfo["Count"]);
-            for (int l = 0; l < num3; l++)
+            int itemCount = int.Parse(itemXmlInfo["Count"]);
+            for (int l = 0; l < itemCount; l++)
             {
-                string text3 = GetItem(grade);
-                csSolrofenMailController.AddLocalMail(LO.UILabelString("Text_1_659"), LO.UILabelString("Text_1_660"), itemXmlInfo["Type"], text3, "1");
+                string itemKey = GetItem(grade);
+                csSolrofenMailController.AddLocalMail(LO.UILabelString("Text_1_659"), LO.UILabelString("Text_1_660"), itemXmlInfo["Type"], itemKey, "1");
             }
         }
     }
@@ -241,53 +241,53 @@ public class csLoginCheckController : csPopupBase
         }
         if (mGetState == "Exit")
         {
-            string @string = csPlayerSecure.GetInstance().GetString("NewPlayerState");
-            if (@string != "Y")
+            string newPlayerState = csPlayerSecure.GetInstance().GetString("NewPlayerState");
+            if (newPlayerState != "Y")
             {
-                string string2 = csPlayerSecure.GetInstance().GetString("OneDayRewardState");
-                if (string2 != "Y")
+                string oneDayRewardState = csPlayerSecure.GetInstance().GetString("OneDayRewardState");
+                if (oneDayRewardState != "Y")
                 {
                     mMainController.ShowOneDayReward();
                     mMainController.mPopupState = false;
                 }
                 else
                 {
-                    string string3 = csPlayerSecure.GetInstance().GetString("QuitRewardState");
-                    if (string3 == "Y")
+                    string quitRewardState = csPlayerSecure.GetInstance().GetString("QuitRewardState");
+                    if (quitRewardState == "Y")
                     {
-                        GameObject gameObject = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/TimeRewardPanel");
-                        gameObject.transform.parent = mMainController.mAnchor_Center;
-                        gameObject.transform.position = Vector3.zero;
-                        gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
-                        gameObject.GetComponent<csTimeRewardPopup>().mMainController = mMainController;
+                        GameObject timeRewardPanel = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/TimeRewardPanel");
+                        timeRewardPanel.transform.parent = mMainController.mAnchor_Center;
+                        timeRewardPanel.transform.position = Vector3.zero;
+                        timeRewardPanel.transform.localScale = new Vector3(1f, 1f, 1f);
+                        timeRewardPanel.GetComponent<csTimeRewardPopup>().mMainController = mMainController;
                     }
                     else
                     {
                         string uniqueKeyCloud = csStringUtill.GetUniqueKeyCloud();
                         if (uniqueKeyCloud != string.Empty)
                         {
-                            string string4 = csPlayerSecure.GetInstance().GetString("UserNickName");
-                            if (string4 == string.Empty || string4 == "-" || string4 == "NoName")
+                            string nickName = csPlayerSecure.GetInstance().GetString("UserNickName");
+                            if (nickName == string.Empty || nickName == "-" || nickName == "NoName")
                             {
                                 mMainController.mPopupState = true;
-                                GameObject gameObject2 = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/NickName_Panel");
-                                gameObject2.transform.parent = mMainController.mAnchor_Center;
-                                gameObject2.transform.localScale = new Vector3(1f, 1f, 1f);
-                                gameObject2.transform.localPosition = Vector3.zero;
-                                gameObject2.GetComponent<csNickNameCreateController>().mMainController = mMainController;
+                                GameObject nickNamePanel = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/NickName_Panel");
+                                nickNamePanel.transform.parent = mMainController.mAnchor_Center;
+                                nickNamePanel.transform.localScale = new Vector3(1f, 1f, 1f);
+                                nickNamePanel.transform.localPosition = Vector3.zero;
+                                nickNamePanel.GetComponent<csNickNameCreateController>().mMainController = mMainController;
                             }
                             else
                             {
-                                string string5 = csPlayerSecure.GetInstance().GetString("RankEndState");
-                                if (string5 == "Y")
+                                string rankEndState = csPlayerSecure.GetInstance().GetString("RankEndState");
+                                if (rankEndState == "Y")
                                 {
                                     mMainController.mPopupState = true;
-                                    GameObject gameObject3 = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/RankRewardPanel");
-                                    gameObject3.transform.parent = mMainController.mAnchor_Center;
-                                    gameObject3.transform.localScale = new Vector3(1f, 1f, 1f);
-                                    gameObject3.transform.localPosition = Vector3.zero;
-                                    gameObject3.GetComponent<csRankRewardController>().mMainController = mMainController;
-                                    gameObject3.GetComponent<csRankRewardController>().ShowRankReward();
+                                    GameObject rankRewardPanel = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/RankRewardPanel");
+                                    rankRewardPanel.transform.parent = mMainController.mAnchor_Center;
+                                    rankRewardPanel.transform.localScale = new Vector3(1f, 1f, 1f);
+                                    rankRewardPanel.transform.localPosition = Vector3.zero;
+                                    rankRewardPanel.GetComponent<csRankRewardController>().mMainController = mMainController;
+                                    rankRewardPanel.GetComponent<csRankRewardController>().ShowRankReward();
                                 }
                                 else
                                 {
@@ -305,11 +305,11 @@ public class csLoginCheckController : csPopupBase
             else
             {
                 mMainController.mPopupState = true;
-                GameObject gameObject4 = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/NewUserCheckPopupPanel");
-                gameObject4.transform.parent = mMainController.mAnchor_Center;
-                gameObject4.transform.localScale = new Vector3(1f, 1f, 1f);
-                gameObject4.transform.localPosition = Vector3.zero;
-                gameObject4.GetComponent<csNewPlayerRewardController>().mMainController = mMainController;
+                GameObject newUserPanel = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/NewUserCheckPopupPanel");
+                newUserPanel.transform.parent = mMainController.mAnchor_Center;
+                newUserPanel.transform.localScale = new Vector3(1f, 1f, 1f);
+                newUserPanel.transform.localPosition = Vector3.zero;
+                newUserPanel.GetComponent<csNewPlayerRewardController>().mMainController = mMainController;
             }
             Object.Destroy(base.gameObject);
         }
@@ -317,80 +317,80 @@ public class csLoginCheckController : csPopupBase
 
     private string GetItem(string _grade)
     {
-        string text = "Item_Type_";
+        string itemKey = "Item_Type_";
         if (_grade == "A")
         {
-            int num = Random.Range(1, 28);
-            num = ((num <= 1) ? 2 : (num * 3 - 1));
-            if (num == 87)
+            int itemNumber = Random.Range(1, 28);
+            itemNumber = ((itemNumber <= 1) ? 2 : (itemNumber * 3 - 1));
+            if (itemNumber == 87)
             {
-                num = 86;
+                itemNumber = 86;
             }
-            else if (num == 25 || num == 26 || num == 27)
+            else if (itemNumber == 25 || itemNumber == 26 || itemNumber == 27)
             {
-                num = 23;
+                itemNumber = 23;
             }
-            string text2 = num.ToString();
-            if (text2.Length == 1)
+            string itemNumberText = itemNumber.ToString();
+            if (itemNumberText.Length == 1)
             {
-                text2 = "0" + text2;
+                itemNumberText = "0" + itemNumberText;
             }
-            text += text2;
+            itemKey += itemNumberText;
         }
         else if (_grade == "S")
         {
-            int num2 = Random.Range(3, 39);
-            if (num2 > 3)
+            int itemNumber = Random.Range(3, 39);
+            if (itemNumber > 3)
             {
-                if (num2 >= 30)
+                if (itemNumber >= 30)
                 {
-                    num2 += 52;
+                    itemNumber += 52;
                 }
                 else
                 {
-                    num2 += num2 * 2;
+                    itemNumber += itemNumber * 2;
                 }
             }
-            if (num2 == 87)
+            if (itemNumber == 87)
             {
-                num2 = 86;
+                itemNumber = 86;
             }
-            else if (num2 == 25 || num2 == 26 || num2 == 27)
+            else if (itemNumber == 25 || itemNumber == 26 || itemNumber == 27)
             {
-                num2 = 24;
+                itemNumber = 24;
             }
-            string text3 = num2.ToString();
-            if (text3.Length == 1)
+            string itemNumberText = itemNumber.ToString();
+            if (itemNumberText.Length == 1)
             {
-                text3 = "0" + text3;
+                itemNumberText = "0" + itemNumberText;
             }
-            text += text3;
+            itemKey += itemNumberText;
         }
         else if (_grade == "SS")
         {
-            int num4 = Random.Range(91, 107);
-            if (num4 >= 103)
+            int itemNumber = Random.Range(91, 107);
+            if (itemNumber >= 103)
             {
-                num4 += 10;
+                itemNumber += 10;
             }
-            string text4 = num4.ToString();
-            if (text4.Length == 1)
+            string itemNumberText = itemNumber.ToString();
+            if (itemNumberText.Length == 1)
             {
-                text4 = "0" + text4;
+                itemNumberText = "0" + itemNumberText;
             }
-            text += text4;
-            Debug.Log((object)("Item Key === " + text));
+            itemKey += itemNumberText;
+            Debug.Log((object)("Item Key === " + itemKey));
         }
         else if (_grade == "SSS")
         {
-            int num5 = Random.Range(91, 117);
-            string text5 = num5.ToString();
-            if (text5.Length == 1)
+            int itemNumber = Random.Range(91, 117);
+            string itemNumberText = itemNumber.ToString();
+            if (itemNumberText.Length == 1)
             {
-                text5 = "0" + text5;
+                itemNumberText = "0" + itemNumberText;
             }
-            text += text5;
+            itemKey += itemNumberText;
         }
-        return text;
+        return itemKey;
     }
 }
