@@ -440,9 +440,9 @@ public class csChestOpenController : csEventReceiver
         {
             // The slot total is stored as text such as "Count_20", so the prefix is stripped
             // before parsing; int.Parse throws if the remainder is not a number.
-            var check = csPlayerSecure.GetInstance().GetString("OpenHeroItemButtonSlotCount");
-            check = check.Replace("Count_", "");
-            var count = int.Parse(check);
+            var slotCountText = csPlayerSecure.GetInstance().GetString("OpenHeroItemButtonSlotCount");
+            slotCountText = slotCountText.Replace("Count_", "");
+            var count = int.Parse(slotCountText);
             // The item fits only if the slot total is strictly greater than boxes plus items held,
             // e.g. 20 slots with 12 boxes and 8 items gives 20 > 20 as false, so the item is
             // mailed.
@@ -845,57 +845,57 @@ public class csChestOpenController : csEventReceiver
                 if (treusreCheck < tresure_B)
                 {
                     var itemInfo = new Dictionary<string, string>();
-                    var num = 0;
-                    var arry = new string[0];
+                    var itemRoll = 0;
+                    var codeList = new string[0];
                     if (boxInfo["Tresuer_Code_B"] != "all")
                     {
                         // A code list such as "03_15" is split on underscores and one code is
                         // picked uniformly to form the key "Item_Type_03".
-                        arry = boxInfo["Tresuer_Code_B"].Split('_');
-                        num = Random.Range(0, arry.Length);
-                        itemInfo.Add("Key", "Item_Type_" + arry[num]);
+                        codeList = boxInfo["Tresuer_Code_B"].Split('_');
+                        itemRoll = Random.Range(0, codeList.Length);
+                        itemInfo.Add("Key", "Item_Type_" + codeList[itemRoll]);
                         itemInfo.Add("Level", "1");
 
                         // The same key goes to both the display entry and mGetItemInfo; Add throws
                         // if a key is already there, so this depends on mGetItemInfo starting
                         // empty.
-                        mGetItemInfo.Add("Key", "Item_Type_" + arry[num]);
+                        mGetItemInfo.Add("Key", "Item_Type_" + codeList[itemRoll]);
                         mGetItemInfo.Add("Level", "1");
                     }
                     else
                     {
                         // "all" picks from 1 to 27 and maps n to (n-1)*3+1, e.g. 2 gives 4 and 27
                         // gives 79; 1 stays 1.
-                        num = Random.Range(1, 28);
-                        if (num > 1)
+                        itemRoll = Random.Range(1, 28);
+                        if (itemRoll > 1)
                         {
-                            var num2 = num - 1;
-                            num = num2*3 + 1;
+                            var zeroBasedRoll = itemRoll - 1;
+                            itemRoll = zeroBasedRoll*3 + 1;
                         }
                         // Results of 25, 26 or 27 are replaced with 22, e.g. a pick of 9 gives 25
                         // and becomes 22.
-                        if (num == 87)
+                        if (itemRoll == 87)
                         {
-                            num = 86;
+                            itemRoll = 86;
                         }
-                        else if (num == 25 || num == 26 || num == 27)
+                        else if (itemRoll == 25 || itemRoll == 26 || itemRoll == 27)
                         {
-                            num = 22;
+                            itemRoll = 22;
                         }
 
-                        var check = num.ToString();
+                        var itemCode = itemRoll.ToString();
 
                         // Single digits are padded so keys read "Item_Type_01" rather than
                         // "Item_Type_1".
-                        if (check.Length == 1)
+                        if (itemCode.Length == 1)
                         {
-                            check = "0" + check;
+                            itemCode = "0" + itemCode;
                         }
 
-                        itemInfo.Add("Key", "Item_Type_" + check);
+                        itemInfo.Add("Key", "Item_Type_" + itemCode);
                         itemInfo.Add("Level", "1");
 
-                        mGetItemInfo.Add("Key", "Item_Type_" + check);
+                        mGetItemInfo.Add("Key", "Item_Type_" + itemCode);
                         mGetItemInfo.Add("Level", "1");
                     }
 
@@ -907,53 +907,53 @@ public class csChestOpenController : csEventReceiver
                 else if (treusreCheck >= tresure_B && treusreCheck < tresure_A)
                 {
                     var itemInfo = new Dictionary<string, string>();
-                    var num = 0;
-                    var arry = new string[0];
+                    var itemRoll = 0;
+                    var codeList = new string[0];
                     if (boxInfo["Tresuer_Code_A"] != "all")
                     {
-                        arry = boxInfo["Tresuer_Code_A"].Split('_');
-                        num = Random.Range(0, arry.Length);
-                        itemInfo.Add("Key", "Item_Type_" + arry[num]);
+                        codeList = boxInfo["Tresuer_Code_A"].Split('_');
+                        itemRoll = Random.Range(0, codeList.Length);
+                        itemInfo.Add("Key", "Item_Type_" + codeList[itemRoll]);
                         itemInfo.Add("Level", "1");
 
-                        mGetItemInfo.Add("Key", "Item_Type_" + arry[num]);
+                        mGetItemInfo.Add("Key", "Item_Type_" + codeList[itemRoll]);
                         mGetItemInfo.Add("Level", "1");
                     }
                     else
                     {
                         // For A, "all" maps n to n*3-1, e.g. 2 gives 5 and 27 gives 80, while a
                         // pick of 1 becomes 2.
-                        num = Random.Range(1, 28);
+                        itemRoll = Random.Range(1, 28);
 
-                        if (num > 1)
+                        if (itemRoll > 1)
                         {
-                            num = (num * 3) - 1;
+                            itemRoll = (itemRoll * 3) - 1;
                         }
                         else
                         {
-                            num = 2;
+                            itemRoll = 2;
                         }
                         // A pick of 9 gives 26, which is replaced with 23.
-                        if (num == 87)
+                        if (itemRoll == 87)
                         {
-                            num = 86;
+                            itemRoll = 86;
                         }
-                        else if (num == 25 || num == 26 || num == 27)
+                        else if (itemRoll == 25 || itemRoll == 26 || itemRoll == 27)
                         {
-                            num = 23;
-                        }
-
-                        var check = num.ToString();
-
-                        if (check.Length == 1)
-                        {
-                            check = "0" + check;
+                            itemRoll = 23;
                         }
 
-                        itemInfo.Add("Key", "Item_Type_" + check);
+                        var itemCode = itemRoll.ToString();
+
+                        if (itemCode.Length == 1)
+                        {
+                            itemCode = "0" + itemCode;
+                        }
+
+                        itemInfo.Add("Key", "Item_Type_" + itemCode);
                         itemInfo.Add("Level", "1");
 
-                        mGetItemInfo.Add("Key", "Item_Type_" + check);
+                        mGetItemInfo.Add("Key", "Item_Type_" + itemCode);
                         mGetItemInfo.Add("Level", "1");
                     }
 
@@ -965,16 +965,16 @@ public class csChestOpenController : csEventReceiver
                 else if (treusreCheck >= tresure_A && treusreCheck < tresure_S)
                 {
                     var itemInfo = new Dictionary<string, string>();
-                    var num = 0;
-                    var arry = new string[0];
+                    var itemRoll = 0;
+                    var codeList = new string[0];
                     if (boxInfo["Tresuer_Code_S"] != "all")
                     {
-                        arry = boxInfo["Tresuer_Code_S"].Split('_');
-                        num = Random.Range(0, arry.Length);
-                        itemInfo.Add("Key", "Item_Type_" + arry[num]);
+                        codeList = boxInfo["Tresuer_Code_S"].Split('_');
+                        itemRoll = Random.Range(0, codeList.Length);
+                        itemInfo.Add("Key", "Item_Type_" + codeList[itemRoll]);
                         itemInfo.Add("Level", "1");
 
-                        mGetItemInfo.Add("Key", "Item_Type_" + arry[num]);
+                        mGetItemInfo.Add("Key", "Item_Type_" + codeList[itemRoll]);
                         mGetItemInfo.Add("Level", "1");
                     }
                     else
@@ -982,37 +982,37 @@ public class csChestOpenController : csEventReceiver
                         // For S, "all" picks from 3 to 38: 3 stays 3, picks 30 and up add 52 (30
                         // gives 82, 35 gives 87 and then 86), and picks 4 to 29 are tripled (4
                         // gives 12, 9 gives 27 and then 24).
-                        num = Random.Range(3, 39);
-                        if (num > 3)
+                        itemRoll = Random.Range(3, 39);
+                        if (itemRoll > 3)
                         {
-                            if (num >= 30)
+                            if (itemRoll >= 30)
                             {
-                                num = num + 52;
+                                itemRoll = itemRoll + 52;
                             }
                             else
                             {
-                                num = num + (num*2);
+                                itemRoll = itemRoll + (itemRoll*2);
                             }
                         }
-                        if (num == 87)
+                        if (itemRoll == 87)
                         {
-                            num = 86;
+                            itemRoll = 86;
                         }
-                        else if (num == 25 || num == 26 || num == 27)
+                        else if (itemRoll == 25 || itemRoll == 26 || itemRoll == 27)
                         {
-                            num = 24;
+                            itemRoll = 24;
                         }
-                        var check = num.ToString();
+                        var itemCode = itemRoll.ToString();
 
-                        if (check.Length == 1)
+                        if (itemCode.Length == 1)
                         {
-                            check = "0" + check;
+                            itemCode = "0" + itemCode;
                         }
 
-                        itemInfo.Add("Key", "Item_Type_" + check);
+                        itemInfo.Add("Key", "Item_Type_" + itemCode);
                         itemInfo.Add("Level", "1");
 
-                        mGetItemInfo.Add("Key", "Item_Type_" + check);
+                        mGetItemInfo.Add("Key", "Item_Type_" + itemCode);
                         mGetItemInfo.Add("Level", "1");
                     }
 
@@ -1026,16 +1026,16 @@ public class csChestOpenController : csEventReceiver
                     // The SS slice only counts when its column is set, with the roll between the S
                     // and SS bounds.
                     var itemInfo = new Dictionary<string, string>();
-                    var num = 0;
-                    var arry = new string[0];
+                    var itemRoll = 0;
+                    var codeList = new string[0];
                     if (boxInfo["Tresuer_Code_SS"] != "all")
                     {
-                        arry = boxInfo["Tresuer_Code_SS"].Split('_');
-                        num = Random.Range(0, arry.Length);
-                        itemInfo.Add("Key", "Item_Type_" + arry[num]);
+                        codeList = boxInfo["Tresuer_Code_SS"].Split('_');
+                        itemRoll = Random.Range(0, codeList.Length);
+                        itemInfo.Add("Key", "Item_Type_" + codeList[itemRoll]);
                         itemInfo.Add("Level", "1");
 
-                        mGetItemInfo.Add("Key", "Item_Type_" + arry[num]);
+                        mGetItemInfo.Add("Key", "Item_Type_" + codeList[itemRoll]);
                         mGetItemInfo.Add("Level", "1");
                     }
                     else
@@ -1044,61 +1044,61 @@ public class csChestOpenController : csEventReceiver
                         // draws 91 to 99 and turns 98 and 99 into 115 and 116.
                         if (mBoxKey == ("Box_7_5"))
                         {
-                            num = Random.Range(91, 100);
-                            if (num == 98)
+                            itemRoll = Random.Range(91, 100);
+                            if (itemRoll == 98)
                             {
-                                num = 115;
+                                itemRoll = 115;
                             }
-                            else if (num == 99)
+                            else if (itemRoll == 99)
                             {
-                                num = 116;
+                                itemRoll = 116;
                             }
                         }
                         else if (mBoxKey == ("Box_8_5"))
                         {
                             // "Box_8_5" draws 98 to 104, turning 103 and 104 into 113 and 114.
-                            num = Random.Range(98, 105);
+                            itemRoll = Random.Range(98, 105);
 
-                            if (num == 103)
+                            if (itemRoll == 103)
                             {
-                                num = 113;
+                                itemRoll = 113;
                             }
-                            else if (num == 104)
+                            else if (itemRoll == 104)
                             {
-                                num = 114;
+                                itemRoll = 114;
                             }
                         }
                         else if (mBoxKey == ("Box_0_5"))
                         {
-                            num = Random.Range(91, 108);
+                            itemRoll = Random.Range(91, 108);
                         }
                         else if (mBoxKey.Contains("10"))
                         {
-                            num = Random.Range(91, 103);
+                            itemRoll = Random.Range(91, 103);
                         }
                         else if (mBoxKey == ("Box_11_1") || mBoxKey == ("Box_11_2"))
                         {
-                            num = Random.Range(91, 103);
+                            itemRoll = Random.Range(91, 103);
                         }
                         else if (mBoxKey == ("Box_12_1"))
                         {
-                            num = Random.Range(91, 103);
+                            itemRoll = Random.Range(91, 103);
                         }
                         else
                         {
-                            num = Random.Range(91, 103);
+                            itemRoll = Random.Range(91, 103);
                         }
 
-                        var check = num.ToString();
-                        if (check.Length == 1)
+                        var itemCode = itemRoll.ToString();
+                        if (itemCode.Length == 1)
                         {
-                            check = "0" + check;
+                            itemCode = "0" + itemCode;
                         }
 
-                        itemInfo.Add("Key", "Item_Type_" + check);
+                        itemInfo.Add("Key", "Item_Type_" + itemCode);
                         itemInfo.Add("Level", "1");
 
-                        mGetItemInfo.Add("Key", "Item_Type_" + check);
+                        mGetItemInfo.Add("Key", "Item_Type_" + itemCode);
                         mGetItemInfo.Add("Level", "1");
                     }
 
@@ -1111,30 +1111,30 @@ public class csChestOpenController : csEventReceiver
                 {
                     // CS picks from its code list or, with "all", from 103 to 107.
                     var itemInfo = new Dictionary<string, string>();
-                    var num = 0;
-                    var arry = new string[0];
+                    var itemRoll = 0;
+                    var codeList = new string[0];
                     if (boxInfo["Tresuer_Code_CS"] != "all")
                     {
-                        arry = boxInfo["Tresuer_Code_CS"].Split('_');
-                        num = Random.Range(0, arry.Length);
-                        itemInfo.Add("Key", "Item_Type_" + arry[num]);
+                        codeList = boxInfo["Tresuer_Code_CS"].Split('_');
+                        itemRoll = Random.Range(0, codeList.Length);
+                        itemInfo.Add("Key", "Item_Type_" + codeList[itemRoll]);
                         itemInfo.Add("Level", "1");
 
-                        mGetItemInfo.Add("Key", "Item_Type_" + arry[num]);
+                        mGetItemInfo.Add("Key", "Item_Type_" + codeList[itemRoll]);
                         mGetItemInfo.Add("Level", "1");
                     }
                     else
                     {
-                        num = Random.Range(103, 108);
-                        var check = num.ToString();
-                        if (check.Length == 1)
+                        itemRoll = Random.Range(103, 108);
+                        var itemCode = itemRoll.ToString();
+                        if (itemCode.Length == 1)
                         {
-                            check = "0" + check;
+                            itemCode = "0" + itemCode;
                         }
-                        itemInfo.Add("Key", "Item_Type_" + check);
+                        itemInfo.Add("Key", "Item_Type_" + itemCode);
                         itemInfo.Add("Level", "1");
 
-                        mGetItemInfo.Add("Key", "Item_Type_" + check);
+                        mGetItemInfo.Add("Key", "Item_Type_" + itemCode);
                         mGetItemInfo.Add("Level", "1");
                     }
 
@@ -1148,16 +1148,16 @@ public class csChestOpenController : csEventReceiver
                     // RS is reached only when the roll is above the SS bound but not taken by CS;
                     // it picks from 108 to 112 with "all".
                     var itemInfo = new Dictionary<string, string>();
-                    var num = 0;
-                    var arry = new string[0];
+                    var itemRoll = 0;
+                    var codeList = new string[0];
                     if (boxInfo["Tresuer_Code_RS"] != "all")
                     {
-                        arry = boxInfo["Tresuer_Code_RS"].Split('_');
-                        num = Random.Range(0, arry.Length);
-                        itemInfo.Add("Key", "Item_Type_" + arry[num]);
+                        codeList = boxInfo["Tresuer_Code_RS"].Split('_');
+                        itemRoll = Random.Range(0, codeList.Length);
+                        itemInfo.Add("Key", "Item_Type_" + codeList[itemRoll]);
                         itemInfo.Add("Level", "1");
 
-                        mGetItemInfo.Add("Key", "Item_Type_" + arry[num]);
+                        mGetItemInfo.Add("Key", "Item_Type_" + codeList[itemRoll]);
                         mGetItemInfo.Add("Level", "1");
                         // RS and RJ items also carry an upgrade value of "0" into mGetItemInfo,
                         // and that value is stored or mailed with the item; the display entry does
@@ -1166,12 +1166,12 @@ public class csChestOpenController : csEventReceiver
                     }
                     else
                     {
-                        num = Random.Range(108, 113);
-                        var check = num.ToString();
-                        itemInfo.Add("Key", "Item_Type_" + check);
+                        itemRoll = Random.Range(108, 113);
+                        var itemCode = itemRoll.ToString();
+                        itemInfo.Add("Key", "Item_Type_" + itemCode);
                         itemInfo.Add("Level", "1");
 
-                        mGetItemInfo.Add("Key", "Item_Type_" + check);
+                        mGetItemInfo.Add("Key", "Item_Type_" + itemCode);
                         mGetItemInfo.Add("Level", "1");
                         mGetItemInfo.Add("UpgradeValue", "0");
                     }
@@ -1185,27 +1185,27 @@ public class csChestOpenController : csEventReceiver
                     // RJ covers the slice from the RS bound up to its own bound and picks from 113
                     // to 116 with "all".
                     var itemInfo = new Dictionary<string, string>();
-                    var num = 0;
-                    var arry = new string[0];
+                    var itemRoll = 0;
+                    var codeList = new string[0];
                     if (boxInfo["Tresuer_Code_RJ"] != "all")
                     {
-                        arry = boxInfo["Tresuer_Code_RJ"].Split('_');
-                        num = Random.Range(0, arry.Length);
-                        itemInfo.Add("Key", "Item_Type_" + arry[num]);
+                        codeList = boxInfo["Tresuer_Code_RJ"].Split('_');
+                        itemRoll = Random.Range(0, codeList.Length);
+                        itemInfo.Add("Key", "Item_Type_" + codeList[itemRoll]);
                         itemInfo.Add("Level", "1");
 
-                        mGetItemInfo.Add("Key", "Item_Type_" + arry[num]);
+                        mGetItemInfo.Add("Key", "Item_Type_" + codeList[itemRoll]);
                         mGetItemInfo.Add("Level", "1");
                         mGetItemInfo.Add("UpgradeValue", "0");
                     }
                     else
                     {
-                        num = Random.Range(113, 117);
-                        var check = num.ToString();
-                        itemInfo.Add("Key", "Item_Type_" + check);
+                        itemRoll = Random.Range(113, 117);
+                        var itemCode = itemRoll.ToString();
+                        itemInfo.Add("Key", "Item_Type_" + itemCode);
                         itemInfo.Add("Level", "1");
 
-                        mGetItemInfo.Add("Key", "Item_Type_" + check);
+                        mGetItemInfo.Add("Key", "Item_Type_" + itemCode);
                         mGetItemInfo.Add("Level", "1");
                         mGetItemInfo.Add("UpgradeValue", "0");
                     }
