@@ -84,108 +84,108 @@ public class csBoxInfoController : csPopupBase
         Dictionary<string, string> itemXmlInfo = csGameInfoController.GetInstance().GetItemXmlInfo("Box", itemInfo["Key"]);
         mBoxTopSprite.spriteName = itemInfo["Top"];
         mBoxBottomSprite.spriteName = itemInfo["Bottom"];
-        int num = 1;
+        int gemPrice = 1;
         mMapNameLabel.text = itemInfo["Name"];
         mGemSprite.spriteName = "Ui_Icon_Dia";
         if (itemInfo["Class"] == "C")
         {
             mBoxClassName.text = LO.UILabelString("Text_1_150");
-            num = 1;
+            gemPrice = 1;
         }
         else if (itemInfo["Class"] == "B")
         {
             mBoxClassName.text = LO.UILabelString("Text_1_151");
-            num = 2;
+            gemPrice = 2;
         }
         else if (itemInfo["Class"] == "A")
         {
             mBoxClassName.text = LO.UILabelString("Text_1_152");
-            num = 4;
+            gemPrice = 4;
         }
         else if (itemInfo["Class"] == "S")
         {
             mBoxClassName.text = LO.UILabelString("Text_1_153");
-            num = 8;
+            gemPrice = 8;
         }
         else if (itemInfo["Class"] == "SS")
         {
             mBoxClassName.text = LO.UILabelString("Text_1_376");
-            num = 10;
+            gemPrice = 10;
         }
         else if (itemInfo["Class"] == "W")
         {
             mGemSprite.spriteName = "Ui_Icon_Rainbow";
             mBoxClassName.text = LO.UILabelString("Text_1_378");
-            num = 20;
+            gemPrice = 20;
         }
         else if (itemInfo["Class"] == "X")
         {
             mBoxClassName.text = LO.UILabelString("Text_1_150");
-            num = 20;
+            gemPrice = 20;
         }
         else if (itemInfo["Class"] == "XX")
         {
             mBoxClassName.text = LO.UILabelString("Text_1_151");
-            num = 20;
+            gemPrice = 20;
         }
         else if (itemInfo["Class"] == "Y")
         {
             mGemSprite.spriteName = "Ui_Icon_Rainbow";
             mBoxClassName.text = "NewYearBox";
-            num = 20;
+            gemPrice = 20;
         }
         else if (itemInfo["Class"] == "Q")
         {
             mBoxClassName.text = "Box";
-            num = 20;
+            gemPrice = 20;
         }
         else if (itemInfo["Class"] == "D_R" || itemInfo["Class"] == "DDR")
         {
             mBoxClassName.text = "Dragon";
-            num = 20;
+            gemPrice = 20;
         }
         else if (itemInfo["Class"] == "D_B")
         {
             mBoxClassName.text = "Dragon";
-            num = 20;
+            gemPrice = 20;
         }
         else if (itemInfo["Class"] == "D_W")
         {
             mBoxClassName.text = "Dragon";
-            num = 20;
+            gemPrice = 20;
         }
         else if (itemInfo["Class"] == "D_G")
         {
             mBoxClassName.text = "Dragon";
-            num = 20;
+            gemPrice = 20;
         }
         else if (itemInfo["Class"] == "D_E")
         {
             mBoxClassName.text = "BOX";
-            num = 20;
+            gemPrice = 20;
         }
         else if (itemInfo["Class"] == "J_E" || itemInfo["Class"] == "J_D")
         {
             mBoxClassName.text = "BOX";
             if (RiddleBoxNoTime())
             {
-                num = 0;
+                gemPrice = 0;
             }
             else
             {
-                num = 30;
+                gemPrice = 30;
             }
         }
         else if (itemInfo["Class"] == "PVP")
         {
             mBoxClassName.text = "PVP";
-            num = 20;
+            gemPrice = 20;
         }
         mGoldLabel.text = itemXmlInfo["Gold"];
         mHonorLabel.text = itemXmlInfo["Honor"];
         mGemLabel.text = itemXmlInfo["Gem"];
-        string text = itemXmlInfo["Tresuer_B"];
-        mItemClasslabel.text = ((!(text != "0")) ? "-" : "B-S");
+        string treasureBChance = itemXmlInfo["Tresuer_B"];
+        mItemClasslabel.text = ((!(treasureBChance != "0")) ? "-" : "B-S");
         if (itemInfo["Class"] == "SS" || itemInfo["Class"] == "W")
         {
             mItemClasslabel.text = "B-SS";
@@ -222,8 +222,8 @@ public class csBoxInfoController : csPopupBase
         {
             mItemClasslabel.text = "B-SS";
         }
-        int num2 = int.Parse(itemInfo["EndTime"]);
-        if (num2 == 0)
+        int endTime = int.Parse(itemInfo["EndTime"]);
+        if (endTime == 0)
         {
             if (itemInfo["Class"] == "J_E" || itemInfo["Class"] == "J_D")
             {
@@ -243,7 +243,7 @@ public class csBoxInfoController : csPopupBase
         }
         else
         {
-            mPriceGemLabel.text = num.ToString();
+            mPriceGemLabel.text = gemPrice.ToString();
         }
     }
 
@@ -258,29 +258,29 @@ public class csBoxInfoController : csPopupBase
             Dictionary<string, string> itemInfo = csGameInfoController.GetInstance().GetItemInfo(mType, mIndex);
             if (itemInfo["Class"] == "J_E" || itemInfo["Class"] == "J_D")
             {
-                string @string = csPlayerSecure.GetInstance().GetString("RiddleBoxNoTimeCount");
-                @string = @string.Replace("Count_", string.Empty);
-                if (@string == string.Empty)
+                string noTimeCountText = csPlayerSecure.GetInstance().GetString("RiddleBoxNoTimeCount");
+                noTimeCountText = noTimeCountText.Replace("Count_", string.Empty);
+                if (noTimeCountText == string.Empty)
                 {
-                    @string = "3";
+                    noTimeCountText = "3";
                 }
-                int num = int.Parse(@string);
-                if (num > 0)
+                int noTimeCount = int.Parse(noTimeCountText);
+                if (noTimeCount > 0)
                 {
-                    num--;
-                    csPlayerSecure.GetInstance().SetString("RiddleBoxNoTimeCount", "Count_" + num);
+                    noTimeCount--;
+                    csPlayerSecure.GetInstance().SetString("RiddleBoxNoTimeCount", "Count_" + noTimeCount);
                 }
             }
-            int num2 = int.Parse(mPriceGemLabel.text);
-            csCashItemInfoManager.GetInstance().SubItemCount("CurrentGem", num2.ToString(), false);
+            int gemPrice = int.Parse(mPriceGemLabel.text);
+            csCashItemInfoManager.GetInstance().SubItemCount("CurrentGem", gemPrice.ToString(), false);
             mMainController.RefreshCharge();
-            GameObject gameObject = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/ChestOpenPanel");
-            gameObject.transform.parent = mMainController.mAnchor_Center;
-            gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
-            gameObject.transform.localPosition = Vector3.zero;
-            gameObject.GetComponent<csChestOpenController>().mMainController = mMainController;
-            gameObject.GetComponent<csChestOpenController>().ShowChestOpen(mKey, mIndex, mType);
-            gameObject.GetComponent<csChestOpenController>().mPopupState = false;
+            GameObject chestOpenPanel = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/ChestOpenPanel");
+            chestOpenPanel.transform.parent = mMainController.mAnchor_Center;
+            chestOpenPanel.transform.localScale = new Vector3(1f, 1f, 1f);
+            chestOpenPanel.transform.localPosition = Vector3.zero;
+            chestOpenPanel.GetComponent<csChestOpenController>().mMainController = mMainController;
+            chestOpenPanel.GetComponent<csChestOpenController>().ShowChestOpen(mKey, mIndex, mType);
+            chestOpenPanel.GetComponent<csChestOpenController>().mPopupState = false;
             mMainController.mPopupState = true;
             mMainController.BoxOpenSaveData();
             Object.Destroy(base.gameObject);
@@ -328,26 +328,26 @@ public class csBoxInfoController : csPopupBase
         }
         if (!mTimeSetting)
         {
-            int num = int.Parse(csCashItemInfoManager.GetInstance().GetItemCount("CurrentGem"));
-            int num2 = int.Parse(mPriceGemLabel.text);
-            if (num >= num2)
+            int gemCount = int.Parse(csCashItemInfoManager.GetInstance().GetItemCount("CurrentGem"));
+            int gemPrice = int.Parse(mPriceGemLabel.text);
+            if (gemCount >= gemPrice)
             {
-                GameObject gameObject = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/SlotExtendPanel");
-                gameObject.transform.parent = mMainController.mAnchor_Center;
-                gameObject.transform.position = Vector3.zero;
-                gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
-                gameObject.GetComponent<csSlotBuyPopup>().SettingListener(this, LO.UILabelString("Text_1_360"), "GemOpenYes", "GemOpenNo", false);
+                GameObject confirmPopup = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/SlotExtendPanel");
+                confirmPopup.transform.parent = mMainController.mAnchor_Center;
+                confirmPopup.transform.position = Vector3.zero;
+                confirmPopup.transform.localScale = new Vector3(1f, 1f, 1f);
+                confirmPopup.GetComponent<csSlotBuyPopup>().SettingListener(this, LO.UILabelString("Text_1_360"), "GemOpenYes", "GemOpenNo", false);
                 if (mMainController.mPopupController.mPopupBase_1 == null)
                 {
-                    mMainController.mPopupController.mPopupBase_1 = gameObject.GetComponent<csSlotBuyPopup>();
+                    mMainController.mPopupController.mPopupBase_1 = confirmPopup.GetComponent<csSlotBuyPopup>();
                 }
                 else if (mMainController.mPopupController.mPopupBase_2 == null)
                 {
-                    mMainController.mPopupController.mPopupBase_2 = gameObject.GetComponent<csSlotBuyPopup>();
+                    mMainController.mPopupController.mPopupBase_2 = confirmPopup.GetComponent<csSlotBuyPopup>();
                 }
                 else if (mMainController.mPopupController.mPopupBase_3 == null)
                 {
-                    mMainController.mPopupController.mPopupBase_3 = gameObject.GetComponent<csSlotBuyPopup>();
+                    mMainController.mPopupController.mPopupBase_3 = confirmPopup.GetComponent<csSlotBuyPopup>();
                 }
             }
             else
@@ -357,13 +357,13 @@ public class csBoxInfoController : csPopupBase
         }
         else
         {
-            GameObject gameObject2 = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/ChestOpenPanel");
-            gameObject2.transform.parent = mMainController.mAnchor_Center;
-            gameObject2.transform.localScale = new Vector3(1f, 1f, 1f);
-            gameObject2.transform.localPosition = Vector3.zero;
-            gameObject2.GetComponent<csChestOpenController>().mMainController = mMainController;
-            gameObject2.GetComponent<csChestOpenController>().ShowChestOpen(mKey, mIndex, mType);
-            gameObject2.GetComponent<csChestOpenController>().mPopupState = false;
+            GameObject chestOpenPanel = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/ChestOpenPanel");
+            chestOpenPanel.transform.parent = mMainController.mAnchor_Center;
+            chestOpenPanel.transform.localScale = new Vector3(1f, 1f, 1f);
+            chestOpenPanel.transform.localPosition = Vector3.zero;
+            chestOpenPanel.GetComponent<csChestOpenController>().mMainController = mMainController;
+            chestOpenPanel.GetComponent<csChestOpenController>().ShowChestOpen(mKey, mIndex, mType);
+            chestOpenPanel.GetComponent<csChestOpenController>().mPopupState = false;
             mMainController.mPopupState = true;
             mMainController.BoxOpenSaveData();
             Object.Destroy(base.gameObject);
@@ -372,35 +372,35 @@ public class csBoxInfoController : csPopupBase
 
     public void ButtonActionDrop()
     {
-        GameObject gameObject = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/SlotExtendPanel");
-        gameObject.transform.parent = mMainController.mAnchor_Center;
-        gameObject.transform.position = Vector3.zero;
-        gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
-        gameObject.GetComponent<csSlotBuyPopup>().SettingListener(this, LO.UILabelString("Text_1_387"), "BoxDropYes", "BoxDropNo", false);
+        GameObject confirmPopup = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/SlotExtendPanel");
+        confirmPopup.transform.parent = mMainController.mAnchor_Center;
+        confirmPopup.transform.position = Vector3.zero;
+        confirmPopup.transform.localScale = new Vector3(1f, 1f, 1f);
+        confirmPopup.GetComponent<csSlotBuyPopup>().SettingListener(this, LO.UILabelString("Text_1_387"), "BoxDropYes", "BoxDropNo", false);
         if (mMainController.mPopupController.mPopupBase_1 == null)
         {
-            mMainController.mPopupController.mPopupBase_1 = gameObject.GetComponent<csSlotBuyPopup>();
+            mMainController.mPopupController.mPopupBase_1 = confirmPopup.GetComponent<csSlotBuyPopup>();
         }
         else if (mMainController.mPopupController.mPopupBase_2 == null)
         {
-            mMainController.mPopupController.mPopupBase_2 = gameObject.GetComponent<csSlotBuyPopup>();
+            mMainController.mPopupController.mPopupBase_2 = confirmPopup.GetComponent<csSlotBuyPopup>();
         }
         else if (mMainController.mPopupController.mPopupBase_3 == null)
         {
-            mMainController.mPopupController.mPopupBase_3 = gameObject.GetComponent<csSlotBuyPopup>();
+            mMainController.mPopupController.mPopupBase_3 = confirmPopup.GetComponent<csSlotBuyPopup>();
         }
     }
 
     private bool RiddleBoxNoTime()
     {
-        string @string = csPlayerSecure.GetInstance().GetString("RiddleBoxNoTimeCount");
-        @string = @string.Replace("Count_", string.Empty);
-        if (@string == string.Empty)
+        string noTimeCountText = csPlayerSecure.GetInstance().GetString("RiddleBoxNoTimeCount");
+        noTimeCountText = noTimeCountText.Replace("Count_", string.Empty);
+        if (noTimeCountText == string.Empty)
         {
-            @string = "3";
+            noTimeCountText = "3";
         }
-        int num = int.Parse(@string);
-        if (num > 0)
+        int noTimeCount = int.Parse(noTimeCountText);
+        if (noTimeCount > 0)
         {
             return true;
         }
