@@ -19,9 +19,9 @@ public class csDavilDomClearPopup : MonoBehaviour
 		if (_type == 7)
 		{
 			mTitle.text = LO.UILabelString("Text_1_362") + " CLEAR";
-			string text = LO.UILabelString("Text_1_390");
-			text = text.Replace("[VALUE]", LO.UILabelString("Text_1_362"));
-			mMsg.text = text;
+			string clearMessage = LO.UILabelString("Text_1_390");
+			clearMessage = clearMessage.Replace("[VALUE]", LO.UILabelString("Text_1_362"));
+			mMsg.text = clearMessage;
 			mTitleSprite.spriteName = "Ui_Title_Label2";
 			mWingLeft.spriteName = "Ui_Title_Darkwing";
 			mWingRight.spriteName = "Ui_Title_Darkwing";
@@ -29,9 +29,9 @@ public class csDavilDomClearPopup : MonoBehaviour
 		else
 		{
 			mTitle.text = LO.UILabelString("Text_1_373") + " CLEAR";
-			string text2 = LO.UILabelString("Text_1_390");
-			text2 = text2.Replace("[VALUE]", LO.UILabelString("Text_1_373"));
-			mMsg.text = text2;
+			string clearMessage = LO.UILabelString("Text_1_390");
+			clearMessage = clearMessage.Replace("[VALUE]", LO.UILabelString("Text_1_373"));
+			mMsg.text = clearMessage;
 			mTitleSprite.spriteName = "Ui_Title_Label";
 			mWingLeft.spriteName = "Ui_Title_wing";
 			mWingRight.spriteName = "Ui_Title_wing";
