@@ -22,29 +22,29 @@ public class csLuckyBoxPopup : csPopupBase
 	/// </summary>
 	private void OnEnable()
 	{
-		string text = csPlayerSecure.GetInstance().GetString("CURRENT_PLAYER_LANGUAGE");
-		if (text == string.Empty)
+		string language = csPlayerSecure.GetInstance().GetString("CURRENT_PLAYER_LANGUAGE");
+		if (language == string.Empty)
 		{
-			text = "kr";
+			language = "kr";
 		}
 		for (int i = 0; i < mHpList.Count; i++)
 		{
 			Dictionary<string, string> itemXmlInfo = csGameInfoController.GetInstance().GetItemXmlInfo("LuckBox", "luckybox_" + (i + 1).ToString());
-			mNameList[i].text = itemXmlInfo["Name_" + text];
+			mNameList[i].text = itemXmlInfo["Name_" + language];
 			mHpList[i].text = itemXmlInfo["MaxHp"];
 			mMaxHpList[i].text = "/" + itemXmlInfo["MaxHp"];
-			string @string = csPlayerSecure.GetInstance().GetString("LuckBoxStage_" + (i + 1) + "_Clear");
-			mClearObj[i].SetActive(@string == "Y");
+			string clearState = csPlayerSecure.GetInstance().GetString("LuckBoxStage_" + (i + 1) + "_Clear");
+			mClearObj[i].SetActive(clearState == "Y");
 		}
 		// A missing entry count means the full daily allowance of 3.
-		string text2 = csPlayerSecure.GetInstance().GetString("LuckBoxEnterCount");
-		text2 = text2.Replace("Count_", string.Empty);
-		if (text2 == string.Empty)
+		string enterCountText = csPlayerSecure.GetInstance().GetString("LuckBoxEnterCount");
+		enterCountText = enterCountText.Replace("Count_", string.Empty);
+		if (enterCountText == string.Empty)
 		{
-			text2 = "3";
+			enterCountText = "3";
 		}
-		mCountLabel.text = text2 + "/3";
-		mCount = int.Parse(text2);
+		mCountLabel.text = enterCountText + "/3";
+		mCount = int.Parse(enterCountText);
 	}
 
 	public override void Listener(string _tag = "", Dictionary<string, string> _info = null, Transform _transform = null)
@@ -55,23 +55,23 @@ public class csLuckyBoxPopup : csPopupBase
 		}
 		// _info must hold "RESULT", the stage number. A stage that is already cleared, or a count
 		// of zero, is rejected with a message.
-		string text = _info["RESULT"];
-		string @string = csPlayerSecure.GetInstance().GetString("LuckBoxStage_" + text + "_Clear");
-		if (@string != "Y" && mCount > 0)
+		string stage = _info["RESULT"];
+		string clearState = csPlayerSecure.GetInstance().GetString("LuckBoxStage_" + stage + "_Clear");
+		if (clearState != "Y" && mCount > 0)
 		{
 			// The level and the reduced count are saved before entering the stage, so they persist
 			// even if entry does not return.
-			csPlayerSecure.GetInstance().SetString("LuckyBoxLevel", "Level_" + text);
-			string text2 = csPlayerSecure.GetInstance().GetString("LuckBoxEnterCount");
-			text2 = text2.Replace("Count_", string.Empty);
-			if (text2 == string.Empty)
+			csPlayerSecure.GetInstance().SetString("LuckyBoxLevel", "Level_" + stage);
+			string enterCountText = csPlayerSecure.GetInstance().GetString("LuckBoxEnterCount");
+			enterCountText = enterCountText.Replace("Count_", string.Empty);
+			if (enterCountText == string.Empty)
 			{
-				text2 = "3";
+				enterCountText = "3";
 			}
-			int num = int.Parse(text2);
-			num--;
-			csPlayerSecure.GetInstance().SetString("LuckBoxEnterCount", "Count_" + num.ToString());
-			mMainController.mEnemyCreateController.EnterLuckyBox(text);
+			int enterCount = int.Parse(enterCountText);
+			enterCount--;
+			csPlayerSecure.GetInstance().SetString("LuckBoxEnterCount", "Count_" + enterCount.ToString());
+			mMainController.mEnemyCreateController.EnterLuckyBox(stage);
 			ButtonActionClose();
 		}
 		else
