@@ -63,11 +63,11 @@ public class csHeroController : csHeroBase
 				{
 					if (this.mSelectEnemy == null)
 					{
-						Vector3 position = other.gameObject.transform.position;
+						Vector3 pos = other.gameObject.transform.position;
 						// Only enemies with x strictly between -1.71 and 1.71 that are not mIsOre
 						// get picked up by contact; enemies outside that band are ignored even
 						// when touched.
-						if (position.x > -1.71f && position.x < 1.71f && !other.gameObject.GetComponent<csEnemyBase>().mIsOre)
+						if (pos.x > -1.71f && pos.x < 1.71f && !other.gameObject.GetComponent<csEnemyBase>().mIsOre)
 						{
 							this.mSelectEnemy = other.gameObject;
 							this.mMoveState = false;
@@ -85,14 +85,14 @@ public class csHeroController : csHeroBase
 				}
 				else if (this.mSelectEnemy != null)
 				{
-					Vector3 position2 = other.gameObject.transform.position;
-					if (position2.x > -1.71f && position2.x < 1.71f && other.gameObject == this.mSelectEnemy)
+					Vector3 pos = other.gameObject.transform.position;
+					if (pos.x > -1.71f && pos.x < 1.71f && other.gameObject == this.mSelectEnemy)
 					{
 						// Distance is measured from the hero's local position to the stored walk
 						// target, not to the enemy itself, and the attack starts only when it is
 						// below mRange.
-						float num = Vector2.Distance(base.transform.localPosition, this.mMoveTargetPos);
-						if (num < this.mRange)
+						float between = Vector2.Distance(base.transform.localPosition, this.mMoveTargetPos);
+						if (between < this.mRange)
 						{
 							this.mMoveState = false;
 							this.mRandomMoveState = false;
@@ -144,59 +144,59 @@ public class csHeroController : csHeroBase
 			{
 				if (!this.mSelectEnemy.GetComponent<csEnemyBase>().mDieState)
 				{
-					Vector2 v = this.mSelectEnemy.transform.position;
+					Vector2 pos = this.mSelectEnemy.transform.position;
 					// The target's y is replaced with the hero's, so only horizontal distance
 					// counts against mRange. For example, a target at (1.0, 0.5) and a hero at
 					// (0.4, 0.2) are 0.6 apart.
-					v.y = base.transform.position.y;
-					float num = Vector2.Distance(v, base.transform.position);
-					if (num > this.mRange)
+					pos.y = base.transform.position.y;
+					float between = Vector2.Distance(pos, base.transform.position);
+					if (between > this.mRange)
 					{
-						this.mMoveTargetPos = v;
+						this.mMoveTargetPos = pos;
 						this.mMoveState = true;
 						this.mIsAttack = false;
 					}
 					else
 					{
-						string @string = csPlayerSecure.GetInstance().GetString("Boss_Skill_7");
+						string angelCross = csPlayerSecure.GetInstance().GetString("Boss_Skill_7");
 						// The whole skill decision is skipped while the stored "Boss_Skill_7"
 						// value is "Y" and mAbsoluteObj is null, so the hero uses only normal
 						// attacks.
-						if (@string != "Y" || this.mAbsoluteObj != null)
+						if (angelCross != "Y" || this.mAbsoluteObj != null)
 						{
-							string string2 = csPlayerSecure.GetInstance().GetString("SkillAutoState");
+							string skillAutoState = csPlayerSecure.GetInstance().GetString("SkillAutoState");
 							// Random.Range with ints returns 0 to 99, so a chance of 30 fires the
 							// skill on 30 of the 100 possible values.
-							float num2 = (float)UnityEngine.Random.Range(0, 100);
-							float num3 = this.mSkillPer;
+							float randSkill = (float)UnityEngine.Random.Range(0, 100);
+							float skillPer = this.mSkillPer;
 							// Bonus chances apply only when the hero has a nonzero mSkillPer; with
 							// mSkillPer 0 the chance stays 0 and only mSkill82State can fire the
 							// skill. For example, 20 + 5 + 10 gives 35, while a total of 55 would
 							// be capped to 50.
-							if (num3 != 0f)
+							if (skillPer != 0f)
 							{
 								if (this.mAllSkillPerAdd > 0f)
 								{
-									num3 += this.mAllSkillPerAdd;
+									skillPer += this.mAllSkillPerAdd;
 								}
 								if (this.mSkillPerAdd > 0f)
 								{
-									num3 += this.mSkillPerAdd;
+									skillPer += this.mSkillPerAdd;
 								}
 							}
-							if (num3 > 50f)
+							if (skillPer > 50f)
 							{
-								num3 = 50f;
+								skillPer = 50f;
 							}
 							// mSkill82State forces the skill whatever the roll. The Skill_82 roll
 							// below sets it, and it is cleared the next time the skill passes its
 							// precondition.
-							if (num2 < num3 || this.mSkill82State)
+							if (randSkill < skillPer || this.mSkill82State)
 							{
 								// Any "SkillAutoState" value other than "Y" means manual mode,
 								// where a button is spawned for the player to press; "Y" sets
 								// mIsSkill directly instead.
-								if (string2 != "Y")
+								if (skillAutoState != "Y")
 								{
 									// At most one button exists at a time, tracked in
 									// mSkillButtonObj, and none is offered while a whirlwind runs.
@@ -207,59 +207,59 @@ public class csHeroController : csHeroBase
 										// at or below 0. Skill_33, Skill_46, Skill_55 and Skill_62
 										// each need their own flag set. Every other key always
 										// qualifies.
-										bool flag = false;
+										bool skillOn = false;
 										if (this.mSkillKey == "Skill_4")
 										{
 											if (this.mHealingFieldObj == null)
 											{
-												flag = true;
+												skillOn = true;
 											}
 										}
 										else if (this.mSkillKey == "Skill_33")
 										{
 											if (this.mTinaShield)
 											{
-												flag = true;
+												skillOn = true;
 											}
 										}
 										else if (this.mSkillKey == "Skill_42")
 										{
 											if (this.mAttackPlusAdd <= 0f)
 											{
-												flag = true;
+												skillOn = true;
 											}
 										}
 										else if (this.mSkillKey == "Skill_46")
 										{
 											if (this.mSkillSpeedUpState)
 											{
-												flag = true;
+												skillOn = true;
 											}
 										}
 										else if (this.mSkillKey == "Skill_55")
 										{
 											if (this.mAbsolute)
 											{
-												flag = true;
+												skillOn = true;
 											}
 										}
 										else if (this.mSkillKey == "Skill_57")
 										{
 											if (this.mHealingFieldObj == null)
 											{
-												flag = true;
+												skillOn = true;
 											}
 										}
 										else if (this.mSkillKey == "Skill_62")
 										{
 											if (this.mImmortalityState)
 											{
-												flag = true;
+												skillOn = true;
 											}
 										}
 										else
 										{
-											flag = true;
+											skillOn = true;
 										}
 										// When the skill qualifies and no double is pending,
 										// Skill_82's "SkillPer" from item data is rolled. A roll
@@ -268,18 +268,18 @@ public class csHeroController : csHeroBase
 										// forces the skill on the next attack too, and the else
 										// branch consumes it there. int.Parse throws if that entry
 										// is not an integer.
-										if (flag && !this.mSkill82State && this.mSkill82DoubleSkill)
+										if (skillOn && !this.mSkill82State && this.mSkill82DoubleSkill)
 										{
-											int num4 = int.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", "Skill_82", "SkillPer"));
-											int num5 = UnityEngine.Random.Range(0, 100);
-											if (num5 <= num4)
+											int percent = int.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", "Skill_82", "SkillPer"));
+											int randNum = UnityEngine.Random.Range(0, 100);
+											if (randNum <= percent)
 											{
 												this.mSkill82State = true;
 											}
 										}
-										else if (flag && this.mSkill82State)
+										else if (skillOn && this.mSkill82State)
 										{
-											flag = true;
+											skillOn = true;
 											this.mSkill82State = false;
 										}
 										// No button appears while mAngelSkillOff is set or a
@@ -287,18 +287,18 @@ public class csHeroController : csHeroBase
 										// hero, and NGUI's UIFollowTarget keeps it over
 										// mDamagePosition by mapping from the game camera to the
 										// UI camera.
-										if (flag && !this.mAngelSkillOff && this.mSilenceObj == null)
+										if (skillOn && !this.mAngelSkillOff && this.mSilenceObj == null)
 										{
-											GameObject gameObject = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/SkillButton", string.Empty);
-											gameObject.transform.parent = this.mMainController.mAnchor_Center;
-											gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
-											this.mSkillButtonObj = gameObject;
-											string itemXmlInfo = csGameInfoController.GetInstance().GetItemXmlInfo("Skill", this.mSkillKey, "SkillIcon");
-											gameObject.GetComponent<UIButton>().normalSprite = itemXmlInfo;
-											gameObject.GetComponent<csDefaultButtonListener>().mListener = this;
-											gameObject.GetComponent<UIFollowTarget>().gameCamera = this.mMainCam;
-											gameObject.GetComponent<UIFollowTarget>().uiCamera = this.mUiCam;
-											gameObject.GetComponent<UIFollowTarget>().target = this.mDamagePosition.transform;
+											GameObject skillButton = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/SkillButton", string.Empty);
+											skillButton.transform.parent = this.mMainController.mAnchor_Center;
+											skillButton.transform.localScale = new Vector3(1f, 1f, 1f);
+											this.mSkillButtonObj = skillButton;
+											string skillIcon = csGameInfoController.GetInstance().GetItemXmlInfo("Skill", this.mSkillKey, "SkillIcon");
+											skillButton.GetComponent<UIButton>().normalSprite = skillIcon;
+											skillButton.GetComponent<csDefaultButtonListener>().mListener = this;
+											skillButton.GetComponent<UIFollowTarget>().gameCamera = this.mMainCam;
+											skillButton.GetComponent<UIFollowTarget>().uiCamera = this.mUiCam;
+											skillButton.GetComponent<UIFollowTarget>().target = this.mDamagePosition.transform;
 										}
 									}
 								}
@@ -362,9 +362,9 @@ public class csHeroController : csHeroBase
 									}
 									if (this.mIsSkill && !this.mSkill82State && this.mSkill82DoubleSkill)
 									{
-										int num6 = int.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", "Skill_82", "SkillPer"));
-										int num7 = UnityEngine.Random.Range(0, 100);
-										if (num7 <= num6)
+										int percent = int.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", "Skill_82", "SkillPer"));
+										int randNum = UnityEngine.Random.Range(0, 100);
+										if (randNum <= percent)
 										{
 											this.mSkill82State = true;
 											Debug.Log("Skill82 Ture");
@@ -422,8 +422,8 @@ public class csHeroController : csHeroBase
 				}
 				else
 				{
-					string @string = csPlayerSecure.GetInstance().GetString("Boss_Skill_7");
-					if (@string != "Y" || this.mAbsoluteObj != null)
+					string angelCross = csPlayerSecure.GetInstance().GetString("Boss_Skill_7");
+					if (angelCross != "Y" || this.mAbsoluteObj != null)
 					{
 						// The start sound, the map "Skill" trigger and the start effect play only
 						// on the first swing, not on the Skill_10 repeats counted by
@@ -432,58 +432,58 @@ public class csHeroController : csHeroBase
 						{
 							csBGMManager.PlayEffect("Sound_1_01_skill_activate");
 							this.mMainController.mEnemyCreateController.mMapAnim.SetTrigger("Skill");
-							GameObject gameObjectFromPrefabString = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("etc/Fx_SkillStart", string.Empty);
-							gameObjectFromPrefabString.transform.position = base.transform.position;
+							GameObject startObj = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("etc/Fx_SkillStart", string.Empty);
+							startObj.transform.position = base.transform.position;
 						}
-						bool flag = false;
+						bool cri = false;
 						// A float roll from 0 to 100 that lands below the chance, capped at 90, is
 						// a critical. A critical adds mAttack times 0.5 plus any critical-value
 						// bonuses. For example, mAttack 200 with mAllCriValueAdd 0.3 adds
 						// (int)(200 × 0.8) = 160.
-						float num = UnityEngine.Random.Range(0f, 100f);
-						int num2 = this.mAttack;
-						float num3 = 0.5f;
-						float num4 = this.mCri;
+						float randomCri = UnityEngine.Random.Range(0f, 100f);
+						int attack = this.mAttack;
+						float criPer = 0.5f;
+						float currCri = this.mCri;
 						if (this.mAllCriAdd > 0f)
 						{
-							num4 += this.mAllCriAdd;
+							currCri += this.mAllCriAdd;
 						}
 						if (this.mAllCriAddSkill > 0.0)
 						{
-							num4 += (float)this.mAllCriAddSkill;
+							currCri += (float)this.mAllCriAddSkill;
 						}
 						if (this.mSkill83SkillCri)
 						{
 							// Skill_83's "SkillPer" from item data is added to the critical chance
 							// as whole percentage points.
-							int num5 = int.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", "Skill_83", "SkillPer"));
-							num4 += (float)num5;
+							int skillCri = int.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", "Skill_83", "SkillPer"));
+							currCri += (float)skillCri;
 						}
-						if (num4 > 90f)
+						if (currCri > 90f)
 						{
-							num4 = 90f;
+							currCri = 90f;
 						}
-						int num6 = 0;
-						if (num < num4)
+						int att = 0;
+						if (randomCri < currCri)
 						{
 							if (this.mAllCriValueAdd > 0f)
 							{
-								num3 += this.mAllCriValueAdd;
+								criPer += this.mAllCriValueAdd;
 							}
 							if (this.mSkill_50_CriAtkAdd > 0f)
 							{
-								num3 += this.mSkill_50_CriAtkAdd;
+								criPer += this.mSkill_50_CriAtkAdd;
 							}
-							flag = true;
-							num6 = (int)((float)num2 * num3);
+							cri = true;
+							att = (int)((float)attack * criPer);
 						}
 						// The critical bonus comes from the raw mAttack, while the base damage
 						// gets every AttackDamageSetting bonus, and the two are summed.
-						num2 = this.AttackDamageSetting(this.mAttack);
-						num2 += num6;
+						attack = this.AttackDamageSetting(this.mAttack);
+						attack += att;
 						// The AddDamage result is passed separately to most skill calls and is not
-						// part of num2.
-						int num7 = this.AddDamage();
+						// part of attack.
+						int dropPer = this.AddDamage();
 						// Cleared before dispatch, so the next AttackTiming is a normal attack
 						// unless HeroAttack or AttackEnd sets it again.
 						this.mIsSkill = false;
@@ -492,83 +492,83 @@ public class csHeroController : csHeroBase
 							// Picks the hero with the lowest current-to-max HP ratio. It starts at
 							// index 0 and switches only on a strictly lower ratio, so ties keep
 							// the earlier hero: 50/100 at index 0 and 30/60 at index 1 stay at 0.
-							// mHeroObj[0] is always read, so the list must not be empty.
-							List<GameObject> mHeroObj = this.mMainController.mEnemyCreateController.mHeroObj;
+							// heroList[0] is always read, so the list must not be empty.
+							List<GameObject> heroList = this.mMainController.mEnemyCreateController.mHeroObj;
 							int index = 0;
-							for (int i = 1; i < mHeroObj.Count; i++)
+							for (int i = 1; i < heroList.Count; i++)
 							{
-								int mMaxHp = mHeroObj[i].GetComponent<csHeroBase>().mMaxHp;
-								int mCurrHp = mHeroObj[i].GetComponent<csHeroBase>().mCurrHp;
-								int mMaxHp2 = mHeroObj[index].GetComponent<csHeroBase>().mMaxHp;
-								int mCurrHp2 = mHeroObj[index].GetComponent<csHeroBase>().mCurrHp;
-								float num8 = (float)mCurrHp / (float)mMaxHp;
-								float num9 = (float)mCurrHp2 / (float)mMaxHp2;
-								if (num8 < num9)
+								int maxHp = heroList[i].GetComponent<csHeroBase>().mMaxHp;
+								int currHp = heroList[i].GetComponent<csHeroBase>().mCurrHp;
+								int preMaxHp = heroList[index].GetComponent<csHeroBase>().mMaxHp;
+								int preCurrHp = heroList[index].GetComponent<csHeroBase>().mCurrHp;
+								float per = (float)currHp / (float)maxHp;
+								float prePer = (float)preCurrHp / (float)preMaxHp;
+								if (per < prePer)
 								{
 									index = i;
 								}
 							}
 							// Skill_1 to Skill_3 pass null as the last argument, while Skill_4
 							// below passes this hero.
-							this.mMainController.mSkillController.ActionSkillHeal(this.mSkillKey, mHeroObj[index], num2, this.mHealerHealAdd, null);
+							this.mMainController.mSkillController.ActionSkillHeal(this.mSkillKey, heroList[index], attack, this.mHealerHealAdd, null);
 						}
 						else if (this.mSkillKey == "Skill_4")
 						{
-							List<GameObject> mHeroObj2 = this.mMainController.mEnemyCreateController.mHeroObj;
-							int index2 = 0;
-							for (int j = 1; j < mHeroObj2.Count; j++)
+							List<GameObject> heroList = this.mMainController.mEnemyCreateController.mHeroObj;
+							int index = 0;
+							for (int i = 1; i < heroList.Count; i++)
 							{
-								int mMaxHp3 = mHeroObj2[j].GetComponent<csHeroBase>().mMaxHp;
-								int mCurrHp3 = mHeroObj2[j].GetComponent<csHeroBase>().mCurrHp;
-								int mMaxHp4 = mHeroObj2[index2].GetComponent<csHeroBase>().mMaxHp;
-								int mCurrHp4 = mHeroObj2[index2].GetComponent<csHeroBase>().mCurrHp;
-								float num10 = (float)mCurrHp3 / (float)mMaxHp3;
-								float num11 = (float)mCurrHp4 / (float)mMaxHp4;
-								if (num10 < num11)
+								int maxHp = heroList[i].GetComponent<csHeroBase>().mMaxHp;
+								int currHp = heroList[i].GetComponent<csHeroBase>().mCurrHp;
+								int preMaxHp = heroList[index].GetComponent<csHeroBase>().mMaxHp;
+								int preCurrHp = heroList[index].GetComponent<csHeroBase>().mCurrHp;
+								float per = (float)currHp / (float)maxHp;
+								float prePer = (float)preCurrHp / (float)preMaxHp;
+								if (per < prePer)
 								{
-									index2 = j;
+									index = i;
 								}
 							}
-							this.mMainController.mSkillController.ActionSkillHeal(this.mSkillKey, mHeroObj2[index2], num2, this.mHealerHealAdd, this);
+							this.mMainController.mSkillController.ActionSkillHeal(this.mSkillKey, heroList[index], attack, this.mHealerHealAdd, this);
 						}
 						else if (this.mSkillKey == "Skill_37")
 						{
 							// Skill_37 is sent with no chosen hero.
-							this.mMainController.mSkillController.ActionSkillHeal(this.mSkillKey, null, num2, this.mHealerHealAdd, null);
+							this.mMainController.mSkillController.ActionSkillHeal(this.mSkillKey, null, attack, this.mHealerHealAdd, null);
 						}
 						else if (this.mSkillKey == "Skill_5" || this.mSkillKey == "Skill_6" || this.mSkillKey == "Skill_7")
 						{
 							this.mMainCam.gameObject.GetComponent<Animator>().SetTrigger("shake");
-							this.mMainController.mSkillController.ActionSkillBash(this.mSkillKey, this.mCurrentDir, this.mSelectEnemy, base.gameObject, num2, flag, num7);
+							this.mMainController.mSkillController.ActionSkillBash(this.mSkillKey, this.mCurrentDir, this.mSelectEnemy, base.gameObject, attack, cri, dropPer);
 						}
 						else if (this.mSkillKey == "Skill_21" || this.mSkillKey == "Skill_22" || this.mSkillKey == "Skill_23")
 						{
 							if (this.mSkillKey == "Skill_23")
 							{
-								this.mMainController.mSkillController.ActionSkillMagic(this.mSkillKey, num2, base.gameObject, null, flag, true, num7, this.mDarkThunderAdd);
+								this.mMainController.mSkillController.ActionSkillMagic(this.mSkillKey, attack, base.gameObject, null, cri, true, dropPer, this.mDarkThunderAdd);
 							}
 							else
 							{
-								this.mMainController.mSkillController.ActionSkillMagic(this.mSkillKey, num2, base.gameObject, null, flag, true, num7, 0f);
+								this.mMainController.mSkillController.ActionSkillMagic(this.mSkillKey, attack, base.gameObject, null, cri, true, dropPer, 0f);
 							}
 						}
 						else if (this.mSkillKey == "Skill_8" || this.mSkillKey == "Skill_9" || this.mSkillKey == "Skill_10" || this.mSkillKey == "Skill_11")
 						{
-							float num12 = 0f;
+							float swordAuraAdd = 0f;
 							if (this.mSkillKey == "Skill_9")
 							{
-								num12 = this.mDarkSwordAuraAdd;
+								swordAuraAdd = this.mDarkSwordAuraAdd;
 							}
 							else if (this.mSkillKey == "Skill_10")
 							{
-								num12 = this.mAgainSwordAuraAdd;
+								swordAuraAdd = this.mAgainSwordAuraAdd;
 							}
 							else if (this.mSkillKey == "Skill_11")
 							{
-								num12 = this.mLightSwordAuraAdd;
+								swordAuraAdd = this.mLightSwordAuraAdd;
 							}
 							this.mMainCam.gameObject.GetComponent<Animator>().SetTrigger("shake");
-							this.mMainController.mSkillController.ActionSkillSwordAura(this.mSkillKey, this.mCurrentDir, base.gameObject, num2, flag, num7, num12);
+							this.mMainController.mSkillController.ActionSkillSwordAura(this.mSkillKey, this.mCurrentDir, base.gameObject, attack, cri, dropPer, swordAuraAdd);
 							if (this.mSkillKey == "Skill_10")
 							{
 								// Counts Skill_10 swings; AttackEnd repeats the attack until this
@@ -579,18 +579,18 @@ public class csHeroController : csHeroBase
 						else if (this.mSkillKey == "Skill_27" || this.mSkillKey == "Skill_28")
 						{
 							this.mMainCam.gameObject.GetComponent<Animator>().SetTrigger("shake");
-							this.mMainController.mSkillController.ActionSkillEtc(this.mSkillKey, num2, base.gameObject, flag, this.mSelectEnemy, 0);
+							this.mMainController.mSkillController.ActionSkillEtc(this.mSkillKey, attack, base.gameObject, cri, this.mSelectEnemy, 0);
 						}
 						else if (this.mSkillKey == "Skill_12" || this.mSkillKey == "Skill_13")
 						{
 							csBGMManager.PlayEffect("Sound_1_09_skill_whirlwind");
 							// "SkillPer" is divided by 100 and rounded up to a whole multiplier,
-							// so 150 gives 2 and 80 gives 1. Damage is ceil(num2 × multiplier),
-							// and mSkillAdd then adds its fraction rounded up. For example, num2
+							// so 150 gives 2 and 80 gives 1. Damage is ceil(attack × multiplier),
+							// and mSkillAdd then adds its fraction rounded up. For example, attack
 							// 200 with SkillPer 150 and mSkillAdd 0.1 gives 400 + 40 = 440.
-							float num13 = float.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", this.mSkillKey, "SkillPer"));
-							num13 *= 0.01f;
-							num13 = Mathf.Ceil(num13);
+							float dmgPer = float.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", this.mSkillKey, "SkillPer"));
+							dmgPer *= 0.01f;
+							dmgPer = Mathf.Ceil(dmgPer);
 							this.mWhirlwindObj = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("skill/skill_Whirlwind", string.Empty);
 							this.mWhirlwindObj.transform.parent = base.transform;
 							this.mWhirlwindObj.transform.localScale = new Vector3(3.8f, 3.8f, 1f);
@@ -598,15 +598,15 @@ public class csHeroController : csHeroBase
 							// The hero sprite stays hidden while the whirlwind object, parented to
 							// the hero, stands in for it.
 							this.mHeroImageObj.SetActive(false);
-							int num14 = (int)Mathf.Ceil((float)num2 * num13);
+							int dmg = (int)Mathf.Ceil((float)attack * dmgPer);
 							this.mAllSkillDamageUp = this.mHeroButton.mMainController.mSkillController.mSkillAdd;
 							if (this.mAllSkillDamageUp > 0f)
 							{
-								float num15 = (float)num14 * this.mAllSkillDamageUp;
-								num14 += (int)Mathf.Ceil(num15);
+								float dmgUp = (float)dmg * this.mAllSkillDamageUp;
+								dmg += (int)Mathf.Ceil(dmgUp);
 							}
 							this.mWhirldwindPos = Vector3.zero;
-							this.mWhirlwindObj.GetComponent<csWhirlwindController>().ShowWhirlwind(num14, base.gameObject, flag, num7, false, false);
+							this.mWhirlwindObj.GetComponent<csWhirlwindController>().ShowWhirlwind(dmg, base.gameObject, cri, dropPer, false, false);
 							// mWhirlwindState blocks FindTarget, MoveToTartget, MoveToRandom and
 							// the skill button, and makes Update run WhirlwindMove. Clearing the
 							// walk and attack flags keeps the hero from acting outside the
@@ -629,7 +629,7 @@ public class csHeroController : csHeroBase
 						}
 						else if (this.mSkillKey == "Skill_42")
 						{
-							this.mMainController.mSkillController.ActionSkillEtc(this.mSkillKey, num2, base.gameObject, flag, this.mSelectEnemy, num7);
+							this.mMainController.mSkillController.ActionSkillEtc(this.mSkillKey, attack, base.gameObject, cri, this.mSelectEnemy, dropPer);
 						}
 						else if (this.mSkillKey == "Skill_46")
 						{
@@ -638,7 +638,7 @@ public class csHeroController : csHeroBase
 						else if (this.mSkillKey == "Skill_24")
 						{
 							this.mMainCam.gameObject.GetComponent<Animator>().SetTrigger("shake");
-							this.mMainController.mSkillController.ActionSkillMagic(this.mSkillKey, num2, base.gameObject, this.mSelectEnemy, flag, true, num7, this.mMeteorAdd);
+							this.mMainController.mSkillController.ActionSkillMagic(this.mSkillKey, attack, base.gameObject, this.mSelectEnemy, cri, true, dropPer, this.mMeteorAdd);
 						}
 						else if (this.mSkillKey == "Skill_55")
 						{
@@ -650,7 +650,7 @@ public class csHeroController : csHeroBase
 						}
 						else if (this.mSkillKey == "Skill_65")
 						{
-							this.mMainController.mSkillController.ActionSkillMagic(this.mSkillKey, num2, base.gameObject, this.mSelectEnemy, flag, this.mCurrentDir, num7, 0f);
+							this.mMainController.mSkillController.ActionSkillMagic(this.mSkillKey, attack, base.gameObject, this.mSelectEnemy, cri, this.mCurrentDir, dropPer, 0f);
 						}
 					}
 					else
@@ -666,128 +666,128 @@ public class csHeroController : csHeroBase
 				// No target is selected, but heals, shields and buffs can still fire. With the
 				// gate open and no skill pending nothing happens. With the gate closed
 				// HeroNormalAttack runs, and it damages nothing without a target.
-				string string2 = csPlayerSecure.GetInstance().GetString("Boss_Skill_7");
-				if (string2 != "Y" || this.mAbsoluteObj != null)
+				string angelCross = csPlayerSecure.GetInstance().GetString("Boss_Skill_7");
+				if (angelCross != "Y" || this.mAbsoluteObj != null)
 				{
 					if (this.mIsSkill)
 					{
 						if (this.mCurrentAgainAttack == 0)
 						{
 							this.mMainController.mEnemyCreateController.mMapAnim.SetTrigger("Skill");
-							GameObject gameObjectFromPrefabString2 = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("etc/Fx_SkillStart", string.Empty);
-							gameObjectFromPrefabString2.transform.position = base.transform.position;
+							GameObject startObj = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("etc/Fx_SkillStart", string.Empty);
+							startObj.transform.position = base.transform.position;
 						}
-						bool flag2 = false;
-						float num16 = UnityEngine.Random.Range(0f, 100f);
-						int num17 = this.mAttack;
-						float num18 = 0.5f;
-						float num19 = this.mCri;
+						bool cri = false;
+						float randomCri = UnityEngine.Random.Range(0f, 100f);
+						int attack = this.mAttack;
+						float criPer = 0.5f;
+						float currCri = this.mCri;
 						if (this.mAllCriAdd > 0f)
 						{
-							num19 += this.mAllCriAdd;
+							currCri += this.mAllCriAdd;
 						}
 						if (this.mAllCriAddSkill > 0.0)
 						{
-							num19 += (float)this.mAllCriAddSkill;
+							currCri += (float)this.mAllCriAddSkill;
 						}
-						if (num19 > 90f)
+						if (currCri > 90f)
 						{
-							num19 = 90f;
+							currCri = 90f;
 						}
-						int num20 = 0;
-						if (num16 < num19)
+						int att = 0;
+						if (randomCri < currCri)
 						{
 							if (this.mAllCriValueAdd > 0f)
 							{
-								num18 += this.mAllCriValueAdd;
+								criPer += this.mAllCriValueAdd;
 							}
 							if (this.mSkill_50_CriAtkAdd > 0f)
 							{
-								num18 += this.mSkill_50_CriAtkAdd;
+								criPer += this.mSkill_50_CriAtkAdd;
 							}
-							flag2 = true;
-							num20 = (int)((float)num17 * num18);
+							cri = true;
+							att = (int)((float)attack * criPer);
 						}
-						num17 = this.AttackDamageSetting(this.mAttack);
-						num17 += num20;
-						int num21 = this.AddDamage();
+						attack = this.AttackDamageSetting(this.mAttack);
+						attack += att;
+						int dropPer = this.AddDamage();
 						this.mIsSkill = false;
 						if (this.mSkillKey == "Skill_1" || this.mSkillKey == "Skill_2" || this.mSkillKey == "Skill_3")
 						{
-							List<GameObject> mHeroObj3 = this.mMainController.mEnemyCreateController.mHeroObj;
-							int index3 = 0;
-							for (int k = 1; k < mHeroObj3.Count; k++)
+							List<GameObject> heroList = this.mMainController.mEnemyCreateController.mHeroObj;
+							int index = 0;
+							for (int i = 1; i < heroList.Count; i++)
 							{
-								int mMaxHp5 = mHeroObj3[k].GetComponent<csHeroBase>().mMaxHp;
-								int mCurrHp5 = mHeroObj3[k].GetComponent<csHeroBase>().mCurrHp;
-								int mMaxHp6 = mHeroObj3[index3].GetComponent<csHeroBase>().mMaxHp;
-								int mCurrHp6 = mHeroObj3[index3].GetComponent<csHeroBase>().mCurrHp;
-								float num22 = (float)mCurrHp5 / (float)mMaxHp5;
-								float num23 = (float)mCurrHp6 / (float)mMaxHp6;
-								if (num22 < num23)
+								int maxHp = heroList[i].GetComponent<csHeroBase>().mMaxHp;
+								int currHp = heroList[i].GetComponent<csHeroBase>().mCurrHp;
+								int preMaxHp = heroList[index].GetComponent<csHeroBase>().mMaxHp;
+								int preCurrHp = heroList[index].GetComponent<csHeroBase>().mCurrHp;
+								float per = (float)currHp / (float)maxHp;
+								float prePer = (float)preCurrHp / (float)preMaxHp;
+								if (per < prePer)
 								{
-									index3 = k;
+									index = i;
 								}
 							}
-							this.mMainController.mSkillController.ActionSkillHeal(this.mSkillKey, mHeroObj3[index3], num17, this.mHealerHealAdd, null);
+							this.mMainController.mSkillController.ActionSkillHeal(this.mSkillKey, heroList[index], attack, this.mHealerHealAdd, null);
 						}
 						else if (this.mSkillKey == "Skill_4")
 						{
-							List<GameObject> mHeroObj4 = this.mMainController.mEnemyCreateController.mHeroObj;
-							int index4 = 0;
-							for (int l = 1; l < mHeroObj4.Count; l++)
+							List<GameObject> heroList = this.mMainController.mEnemyCreateController.mHeroObj;
+							int index = 0;
+							for (int i = 1; i < heroList.Count; i++)
 							{
-								int mMaxHp7 = mHeroObj4[l].GetComponent<csHeroBase>().mMaxHp;
-								int mCurrHp7 = mHeroObj4[l].GetComponent<csHeroBase>().mCurrHp;
-								int mMaxHp8 = mHeroObj4[index4].GetComponent<csHeroBase>().mMaxHp;
-								int mCurrHp8 = mHeroObj4[index4].GetComponent<csHeroBase>().mCurrHp;
-								float num24 = (float)mCurrHp7 / (float)mMaxHp7;
-								float num25 = (float)mCurrHp8 / (float)mMaxHp8;
-								if (num24 < num25)
+								int maxHp = heroList[i].GetComponent<csHeroBase>().mMaxHp;
+								int currHp = heroList[i].GetComponent<csHeroBase>().mCurrHp;
+								int preMaxHp = heroList[index].GetComponent<csHeroBase>().mMaxHp;
+								int preCurrHp = heroList[index].GetComponent<csHeroBase>().mCurrHp;
+								float per = (float)currHp / (float)maxHp;
+								float prePer = (float)preCurrHp / (float)preMaxHp;
+								if (per < prePer)
 								{
-									index4 = l;
+									index = i;
 								}
 							}
-							this.mMainController.mSkillController.ActionSkillHeal(this.mSkillKey, mHeroObj4[index4], num17, this.mHealerHealAdd, this);
+							this.mMainController.mSkillController.ActionSkillHeal(this.mSkillKey, heroList[index], attack, this.mHealerHealAdd, this);
 						}
 						else if (this.mSkillKey == "Skill_37")
 						{
-							this.mMainController.mSkillController.ActionSkillHeal(this.mSkillKey, null, num17, this.mHealerHealAdd, null);
+							this.mMainController.mSkillController.ActionSkillHeal(this.mSkillKey, null, attack, this.mHealerHealAdd, null);
 						}
 						else if (this.mSkillKey == "Skill_5" || this.mSkillKey == "Skill_6" || this.mSkillKey == "Skill_7")
 						{
 							this.mMainCam.gameObject.GetComponent<Animator>().SetTrigger("shake");
-							this.mMainController.mSkillController.ActionSkillBash(this.mSkillKey, this.mCurrentDir, this.mSelectEnemy, base.gameObject, num17, flag2, num21);
+							this.mMainController.mSkillController.ActionSkillBash(this.mSkillKey, this.mCurrentDir, this.mSelectEnemy, base.gameObject, attack, cri, dropPer);
 						}
 						else if (this.mSkillKey == "Skill_21" || this.mSkillKey == "Skill_22" || this.mSkillKey == "Skill_23")
 						{
 							this.mMainCam.gameObject.GetComponent<Animator>().SetTrigger("shake");
 							if (this.mSkillKey == "Skill_23")
 							{
-								this.mMainController.mSkillController.ActionSkillMagic(this.mSkillKey, num17, base.gameObject, null, flag2, true, num21, this.mDarkThunderAdd);
+								this.mMainController.mSkillController.ActionSkillMagic(this.mSkillKey, attack, base.gameObject, null, cri, true, dropPer, this.mDarkThunderAdd);
 							}
 							else
 							{
-								this.mMainController.mSkillController.ActionSkillMagic(this.mSkillKey, num17, base.gameObject, null, flag2, true, num21, 0f);
+								this.mMainController.mSkillController.ActionSkillMagic(this.mSkillKey, attack, base.gameObject, null, cri, true, dropPer, 0f);
 							}
 						}
 						else if (this.mSkillKey == "Skill_8" || this.mSkillKey == "Skill_9" || this.mSkillKey == "Skill_10" || this.mSkillKey == "Skill_11")
 						{
-							float num26 = 0f;
+							float swordAuraAdd = 0f;
 							if (this.mSkillKey == "Skill_9")
 							{
-								num26 = this.mDarkSwordAuraAdd;
+								swordAuraAdd = this.mDarkSwordAuraAdd;
 							}
 							else if (this.mSkillKey == "Skill_10")
 							{
-								num26 = this.mAgainSwordAuraAdd;
+								swordAuraAdd = this.mAgainSwordAuraAdd;
 							}
 							else if (this.mSkillKey == "Skill_11")
 							{
-								num26 = this.mLightSwordAuraAdd;
+								swordAuraAdd = this.mLightSwordAuraAdd;
 							}
 							this.mMainCam.gameObject.GetComponent<Animator>().SetTrigger("shake");
-							this.mMainController.mSkillController.ActionSkillSwordAura(this.mSkillKey, this.mCurrentDir, base.gameObject, num17, flag2, num21, num26);
+							this.mMainController.mSkillController.ActionSkillSwordAura(this.mSkillKey, this.mCurrentDir, base.gameObject, attack, cri, dropPer, swordAuraAdd);
 							if (this.mSkillKey == "Skill_10")
 							{
 								this.mCurrentAgainAttack++;
@@ -796,28 +796,28 @@ public class csHeroController : csHeroBase
 						else if (this.mSkillKey == "Skill_27" || this.mSkillKey == "Skill_28")
 						{
 							this.mMainCam.gameObject.GetComponent<Animator>().SetTrigger("shake");
-							this.mMainController.mSkillController.ActionSkillEtc(this.mSkillKey, num17, base.gameObject, flag2, this.mSelectEnemy, 0);
+							this.mMainController.mSkillController.ActionSkillEtc(this.mSkillKey, attack, base.gameObject, cri, this.mSelectEnemy, 0);
 						}
 						else if (this.mSkillKey == "Skill_12" || this.mSkillKey == "Skill_13")
 						{
 							csBGMManager.PlayEffect("Sound_1_09_skill_whirlwind");
-							float num27 = float.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", this.mSkillKey, "SkillPer"));
-							num27 *= 0.01f;
-							num27 = Mathf.Ceil(num27);
+							float dmgPer = float.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", this.mSkillKey, "SkillPer"));
+							dmgPer *= 0.01f;
+							dmgPer = Mathf.Ceil(dmgPer);
 							this.mWhirlwindObj = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("skill/skill_Whirlwind", string.Empty);
 							this.mWhirlwindObj.transform.parent = base.transform;
 							this.mWhirlwindObj.transform.localScale = new Vector3(3.8f, 3.8f, 1f);
 							this.mWhirlwindObj.transform.localPosition = Vector3.zero;
 							this.mHeroImageObj.SetActive(false);
-							int num28 = (int)Mathf.Ceil((float)num17 * num27);
+							int dmg = (int)Mathf.Ceil((float)attack * dmgPer);
 							this.mAllSkillDamageUp = this.mHeroButton.mMainController.mSkillController.mSkillAdd;
 							if (this.mAllSkillDamageUp > 0f)
 							{
-								float num29 = (float)num28 * this.mAllSkillDamageUp;
-								num28 += (int)Mathf.Ceil(num29);
+								float dmgUp = (float)dmg * this.mAllSkillDamageUp;
+								dmg += (int)Mathf.Ceil(dmgUp);
 							}
 							this.mWhirldwindPos = Vector3.zero;
-							this.mWhirlwindObj.GetComponent<csWhirlwindController>().ShowWhirlwind(num28, base.gameObject, flag2, num21, false, false);
+							this.mWhirlwindObj.GetComponent<csWhirlwindController>().ShowWhirlwind(dmg, base.gameObject, cri, dropPer, false, false);
 							this.mWhirlwindState = true;
 							this.mIsAttack = false;
 							this.mRandomMoveState = false;
@@ -834,7 +834,7 @@ public class csHeroController : csHeroBase
 						}
 						else if (this.mSkillKey == "Skill_42")
 						{
-							this.mMainController.mSkillController.ActionSkillEtc(this.mSkillKey, num17, base.gameObject, flag2, this.mSelectEnemy, num21);
+							this.mMainController.mSkillController.ActionSkillEtc(this.mSkillKey, attack, base.gameObject, cri, this.mSelectEnemy, dropPer);
 						}
 						else if (this.mSkillKey == "Skill_46")
 						{
@@ -843,7 +843,7 @@ public class csHeroController : csHeroBase
 						else if (this.mSkillKey == "Skill_24")
 						{
 							this.mMainCam.gameObject.GetComponent<Animator>().SetTrigger("shake");
-							this.mMainController.mSkillController.ActionSkillMagic(this.mSkillKey, num17, base.gameObject, this.mSelectEnemy, flag2, true, num21, this.mMeteorAdd);
+							this.mMainController.mSkillController.ActionSkillMagic(this.mSkillKey, attack, base.gameObject, this.mSelectEnemy, cri, true, dropPer, this.mMeteorAdd);
 						}
 						else if (this.mSkillKey == "Skill_55")
 						{
@@ -868,49 +868,49 @@ public class csHeroController : csHeroBase
 	/// </summary>
 	private void HeroNormalAttack()
 	{
-		bool flag = false;
-		float num = UnityEngine.Random.Range(0f, 100f);
-		int num2 = this.mAttack;
-		float num3 = 0.5f;
-		float num4 = this.mCri;
+		bool cri = false;
+		float randomCri = UnityEngine.Random.Range(0f, 100f);
+		int attack = this.mAttack;
+		float criPer = 0.5f;
+		float currCri = this.mCri;
 		if (this.mAllCriAdd > 0f)
 		{
-			num4 += this.mAllCriAdd;
+			currCri += this.mAllCriAdd;
 		}
 		if (this.mAllCriAddSkill > 0.0)
 		{
-			num4 += (float)this.mAllCriAddSkill;
+			currCri += (float)this.mAllCriAddSkill;
 		}
-		if (num4 > 90f)
+		if (currCri > 90f)
 		{
-			num4 = 90f;
+			currCri = 90f;
 		}
-		int num5 = 0;
-		if (num < num4)
+		int att = 0;
+		if (randomCri < currCri)
 		{
 			if (this.mAllCriValueAdd > 0f)
 			{
-				num3 += this.mAllCriValueAdd;
+				criPer += this.mAllCriValueAdd;
 			}
 			if (this.mSkill_50_CriAtkAdd > 0f)
 			{
-				num3 += this.mSkill_50_CriAtkAdd;
+				criPer += this.mSkill_50_CriAtkAdd;
 			}
-			flag = true;
-			num5 = (int)((float)num2 * num3);
+			cri = true;
+			att = (int)((float)attack * criPer);
 		}
-		num2 = this.AttackDamageSetting(this.mAttack);
-		num2 += num5;
-		int num6 = this.AddDamage();
-		bool flag2 = false;
+		attack = this.AttackDamageSetting(this.mAttack);
+		attack += att;
+		int dropPer = this.AddDamage();
+		bool stun = false;
 		if (this.mStunPerAdd > 0f)
 		{
 			// The stun roll is an integer from 0 to 99 and stuns at or below mStunPerAdd, so a
 			// value of 10 stuns on 11 values.
-			float num7 = (float)UnityEngine.Random.Range(0, 100);
-			if (num7 <= this.mStunPerAdd)
+			float randomStun = (float)UnityEngine.Random.Range(0, 100);
+			if (randomStun <= this.mStunPerAdd)
 			{
-				flag2 = true;
+				stun = true;
 			}
 		}
 		if (this.mAttackType == "Spear")
@@ -927,11 +927,11 @@ public class csHeroController : csHeroBase
 		}
 		if (this.mSelectEnemy != null)
 		{
-			csEnemyBase component = this.mSelectEnemy.GetComponent<csEnemyBase>();
-			if (flag)
+			csEnemyBase tempEnemyController = this.mSelectEnemy.GetComponent<csEnemyBase>();
+			if (cri)
 			{
-				GameObject gameObjectFromPrefabString = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("etc/DefaultAttackEffectCri", string.Empty);
-				gameObjectFromPrefabString.transform.position = base.transform.position;
+				GameObject criEffect = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("etc/DefaultAttackEffectCri", string.Empty);
+				criEffect.transform.position = base.transform.position;
 				this.mMainCam.gameObject.GetComponent<Animator>().SetTrigger("shake");
 			}
 			// Splash hits every container enemy within 0.3 units of the target, each with the same
@@ -939,50 +939,50 @@ public class csHeroController : csHeroBase
 			// mEnemyContainer, since its distance is 0.
 			if (this.mSwordSplashDamage)
 			{
-				List<GameObject> mEnemyContainer = this.mMainController.mEnemyCreateController.mEnemyContainer;
-				for (int i = 0; i < mEnemyContainer.Count; i++)
+				List<GameObject> mobList = this.mMainController.mEnemyCreateController.mEnemyContainer;
+				for (int i = 0; i < mobList.Count; i++)
 				{
-					if (mEnemyContainer[i] != null && this.mSelectEnemy != null)
+					if (mobList[i] != null && this.mSelectEnemy != null)
 					{
-						float num8 = Vector2.Distance(this.mSelectEnemy.transform.position, mEnemyContainer[i].transform.position);
-						if (num8 <= 0.3f)
+						float between = Vector2.Distance(this.mSelectEnemy.transform.position, mobList[i].transform.position);
+						if (between <= 0.3f)
 						{
-							csEnemyBase component2 = mEnemyContainer[i].GetComponent<csEnemyBase>();
-							int num9 = num2;
+							csEnemyBase mob = mobList[i].GetComponent<csEnemyBase>();
+							int damage = attack;
 							// Against a boss, mBossDamageAdd multiplies the damage instead of
 							// adding to it: 300 becomes 450 at 1.5 but 150 at 0.5.
-							if (component2.mIsBoss && this.mBossDamageAdd > 0f)
+							if (mob.mIsBoss && this.mBossDamageAdd > 0f)
 							{
-								num9 = (int)((float)num2 * this.mBossDamageAdd);
+								damage = (int)((float)attack * this.mBossDamageAdd);
 							}
 							if (this.mSkillKey_1 == "Skill_28" || this.mSkillKey_2 == "Skill_28")
 							{
 								// Blood sucking runs once per enemy hit, with that hit's damage,
 								// when either skill slot holds Skill_28.
-								this.SkillBloodSucking(num9);
+								this.SkillBloodSucking(damage);
 							}
-							component2.SubHp(num9, flag, base.gameObject, true, false, 0f, flag2, num6, this.mEnemyResistDown, false, false, false, false);
+							mob.SubHp(damage, cri, base.gameObject, true, false, 0f, stun, dropPer, this.mEnemyResistDown, false, false, false, false);
 						}
 					}
 				}
 			}
 			else
 			{
-				int num10 = num2;
-				if (component.mIsBoss && this.mBossDamageAdd > 0f)
+				int damage = attack;
+				if (tempEnemyController.mIsBoss && this.mBossDamageAdd > 0f)
 				{
-					num10 = (int)((float)num2 * this.mBossDamageAdd);
+					damage = (int)((float)attack * this.mBossDamageAdd);
 				}
 				if (this.mSkillKey_1 == "Skill_28" || this.mSkillKey_2 == "Skill_28")
 				{
-					this.SkillBloodSucking(num10);
+					this.SkillBloodSucking(damage);
 				}
-				component.SubHp(num10, flag, base.gameObject, true, false, 0f, flag2, num6, this.mEnemyResistDown, false, false, false, false);
+				tempEnemyController.SubHp(damage, cri, base.gameObject, true, false, 0f, stun, dropPer, this.mEnemyResistDown, false, false, false, false);
 			}
 			if (this.mSelectEnemy != null)
 			{
-				GameObject gameObjectFromPrefabString2 = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("etc/DefaultSlashEffect", string.Empty);
-				gameObjectFromPrefabString2.transform.position = this.mSelectEnemy.transform.position;
+				GameObject slashEffect = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("etc/DefaultSlashEffect", string.Empty);
+				slashEffect.transform.position = this.mSelectEnemy.transform.position;
 			}
 		}
 	}
@@ -996,92 +996,92 @@ public class csHeroController : csHeroBase
 	/// </summary>
 	private int AttackDamageSetting(int _att)
 	{
-		int result = _att;
+		int att = _att;
 		if (this.mSkill84AttackUpValue > 0)
 		{
-			result = _att + this.mSkill84AttackUpValue;
-			_att = result;
+			att = _att + this.mSkill84AttackUpValue;
+			_att = att;
 		}
 		if (this.mSkill_51_AtkAdd > 0f && this.mMoneyState)
 		{
-			float num = this.mSkill_51_AtkAdd;
+			float per = this.mSkill_51_AtkAdd;
 			// While mAngelSkillOff is set, mAngelSkillOffValue is added both to the Skill_51
 			// fraction here and to the mAllAttAdd fraction below.
 			if (this.mAngelSkillOff)
 			{
-				num += this.mAngelSkillOffValue;
+				per += this.mAngelSkillOffValue;
 			}
-			float num2 = (float)_att * num;
-			num2 = Mathf.Ceil(num2);
-			result += (int)num2;
+			float addValue = (float)_att * per;
+			addValue = Mathf.Ceil(addValue);
+			att += (int)addValue;
 		}
 		// This block is entered on mAngelSkillOffValue alone, but that value is added only while
 		// mAngelSkillOff is set.
 		if (this.mAllAttAdd > 0f || this.mAngelSkillOffValue > 0f)
 		{
-			float num3 = this.mAllAttAdd;
+			float per = this.mAllAttAdd;
 			if (this.mAngelSkillOff)
 			{
-				num3 += this.mAngelSkillOffValue;
+				per += this.mAngelSkillOffValue;
 			}
-			float num4 = (float)_att * num3;
-			num4 = Mathf.Ceil(num4);
-			result += (int)num4;
+			float addValue = (float)_att * per;
+			addValue = Mathf.Ceil(addValue);
+			att += (int)addValue;
 		}
 		if (this.mMoneyState && this.mAllGoldMaxAttAdd > 0f)
 		{
-			float num5 = (float)_att * this.mAllGoldMaxAttAdd;
-			num5 = Mathf.Ceil(num5);
-			result += (int)num5;
+			float addValue = (float)_att * this.mAllGoldMaxAttAdd;
+			addValue = Mathf.Ceil(addValue);
+			att += (int)addValue;
 		}
 		if (this.mDamageUpSkill > 0f)
 		{
-			float num6 = (float)_att * this.mDamageUpSkill;
-			num6 = Mathf.Ceil(num6);
-			result += (int)num6;
+			float addValue = (float)_att * this.mDamageUpSkill;
+			addValue = Mathf.Ceil(addValue);
+			att += (int)addValue;
 		}
 		if (this.mFriendAttAdd > 0f)
 		{
-			float num7 = (float)_att * this.mFriendAttAdd;
-			num7 = Mathf.Ceil(num7);
-			result += (int)num7;
+			float addValue = (float)_att * this.mFriendAttAdd;
+			addValue = Mathf.Ceil(addValue);
+			att += (int)addValue;
 		}
 		if (this.mDamageUp > 0f)
 		{
-			float num8 = (float)_att * this.mDamageUp;
-			num8 = Mathf.Ceil(num8);
-			result += (int)num8;
+			float addValue = (float)_att * this.mDamageUp;
+			addValue = Mathf.Ceil(addValue);
+			att += (int)addValue;
 		}
 		// Applies only while the hero is at exactly full HP.
 		if (this.mMaxHp == this.mCurrHp && this.mHpMaxAtkAdd > 0f)
 		{
-			float num9 = (float)_att * this.mHpMaxAtkAdd;
-			num9 = Mathf.Ceil(num9);
-			result += (int)num9;
+			float addValue = (float)_att * this.mHpMaxAtkAdd;
+			addValue = Mathf.Ceil(addValue);
+			att += (int)addValue;
 		}
 		if (this.mSelectEnemy != null)
 		{
-			csEnemyBase component = this.mSelectEnemy.GetComponent<csEnemyBase>();
+			csEnemyBase enemy = this.mSelectEnemy.GetComponent<csEnemyBase>();
 			// Bosses and middle bosses both get mAllBossAttAdd; with no target selected this bonus
 			// is skipped.
-			if (component.mIsBoss || component.mIsMiddleBoss)
+			if (enemy.mIsBoss || enemy.mIsMiddleBoss)
 			{
 				if (this.mAllBossAttAdd > 0f)
 				{
-					float num10 = (float)_att * this.mAllBossAttAdd;
-					num10 = Mathf.Ceil(num10);
-					result += (int)num10;
+					float addValue = (float)_att * this.mAllBossAttAdd;
+					addValue = Mathf.Ceil(addValue);
+					att += (int)addValue;
 				}
 			}
 		}
-		string @string = csPlayerSecure.GetInstance().GetString("Pet_2_EquipState");
-		if (@string == "Y")
+		string petState = csPlayerSecure.GetInstance().GetString("Pet_2_EquipState");
+		if (petState == "Y")
 		{
 			// Takes 15% of the running result, so it also scales every bonus above, and truncates
 			// the fraction.
-			result += (int)((float)result * 0.15);
+			att += (int)((float)att * 0.15);
 		}
-		return result;
+		return att;
 	}
 
 	/// <summary>
@@ -1097,10 +1097,10 @@ public class csHeroController : csHeroBase
 		{
 			if (!this.mIsAgainAttack)
 			{
-				float num = this.mAttackSpeed;
+				float attackSpeed = this.mAttackSpeed;
 				if (this.mSkillSpeedUp)
 				{
-					num /= 2f;
+					attackSpeed /= 2f;
 				}
 				if (this.mSelectEnemy != null)
 				{
@@ -1108,17 +1108,17 @@ public class csHeroController : csHeroBase
 					{
 						if (!base.IsInvoking("SettingAttack"))
 						{
-							base.Invoke("SettingAttack", num);
+							base.Invoke("SettingAttack", attackSpeed);
 						}
 					}
 					else if (!base.IsInvoking("AttackEndFindTarget"))
 					{
-						base.Invoke("AttackEndFindTarget", num);
+						base.Invoke("AttackEndFindTarget", attackSpeed);
 					}
 				}
 				else if (!base.IsInvoking("AttackEndFindTarget"))
 				{
-					base.Invoke("AttackEndFindTarget", num);
+					base.Invoke("AttackEndFindTarget", attackSpeed);
 				}
 			}
 			else if (this.mSkillKey == "Skill_10")
@@ -1229,34 +1229,34 @@ public class csHeroController : csHeroBase
 			// mSpeedUpState and mSkillSpeedUp each double mMoveSpeed, so both together give four
 			// times the speed. Once mMoney has reached mMaxMoney without mGoldMaxMoveSpeed, the
 			// speed is replaced outright by 0.3, or twice that under mSpeedUpState.
-			float num = this.mMoveSpeed;
+			float speed = this.mMoveSpeed;
 			if (this.mSpeedUpState)
 			{
-				num *= 2f;
+				speed *= 2f;
 			}
 			if (this.mSkillSpeedUp)
 			{
-				num *= 2f;
+				speed *= 2f;
 			}
 			if (this.mMoney >= this.mMaxMoney && !this.mGoldMaxMoveSpeed)
 			{
 				if (this.mSpeedUpState)
 				{
-					num = 0.3f * 2f;
+					speed = 0.3f * 2f;
 				}
 				else
 				{
-					num = 0.3f;
+					speed = 0.3f;
 				}
 			}
 			// MoveTowards moves at most Time.deltaTime × speed per frame, so speed is in world
 			// units per second and the step never overshoots.
-			Vector2 a = Vector2.MoveTowards(new Vector3(base.transform.position.x, base.transform.position.y), this.mMoveTargetPos, Time.deltaTime * num);
-			base.transform.position = new Vector3(a.x, a.y, 0f);
-			float num2 = Vector2.Distance(base.transform.position, this.mMoveTargetPos);
+			Vector2 nextPos = Vector2.MoveTowards(new Vector3(base.transform.position.x, base.transform.position.y), this.mMoveTargetPos, Time.deltaTime * speed);
+			base.transform.position = new Vector3(nextPos.x, nextPos.y, 0f);
+			float dis = Vector2.Distance(base.transform.position, this.mMoveTargetPos);
 			// Arrival counts within 0.01 units. With no target it searches again, otherwise it
 			// attacks in the current facing direction.
-			if (num2 < 0.01f)
+			if (dis < 0.01f)
 			{
 				this.mIsSelectEnemyMove = false;
 				this.mMoveState = false;
@@ -1277,8 +1277,8 @@ public class csHeroController : csHeroBase
 			// distance only.
 			if (this.mSelectEnemy != null)
 			{
-				float num3 = Vector2.Distance(base.transform.position, this.mSelectEnemy.transform.position);
-				if (num3 <= this.mRange)
+				float enemyDis = Vector2.Distance(base.transform.position, this.mSelectEnemy.transform.position);
+				if (enemyDis <= this.mRange)
 				{
 					this.mIsSelectEnemyMove = false;
 					this.mIsAttack = true;
@@ -1316,8 +1316,8 @@ public class csHeroController : csHeroBase
 			if (this.mMoveRandomPos == Vector3.zero)
 			{
 				this.mAnimation.PlayMove();
-				float x = (float)UnityEngine.Random.Range(-1.4f, 1.4f);
-				this.mMoveRandomPos = new Vector3(x, base.transform.position.y, 0f);
+				float randomValue = (float)UnityEngine.Random.Range(-1.4f, 1.4f);
+				this.mMoveRandomPos = new Vector3(randomValue, base.transform.position.y, 0f);
 			}
 			if (this.mMoveRandomPos.x > base.transform.position.x)
 			{
@@ -1333,12 +1333,12 @@ public class csHeroController : csHeroBase
 			}
 			// Wandering moves at a fixed 0.1 units per second, ignoring mMoveSpeed and speed
 			// buffs.
-			Vector2 a = Vector2.MoveTowards(new Vector3(base.transform.position.x, base.transform.position.y), this.mMoveRandomPos, Time.deltaTime * 0.1f);
-			base.transform.position = new Vector3(a.x, a.y, 0f);
-			float num = Vector2.Distance(base.transform.position, this.mMoveRandomPos);
+			Vector2 nextPos = Vector2.MoveTowards(new Vector3(base.transform.position.x, base.transform.position.y), this.mMoveRandomPos, Time.deltaTime * 0.1f);
+			base.transform.position = new Vector3(nextPos.x, nextPos.y, 0f);
+			float dis = Vector2.Distance(base.transform.position, this.mMoveRandomPos);
 			// On arrival the wander ends and the point resets to zero; FindTarget then starts a
 			// new wander if it still finds nothing.
-			if (num < 0.01f)
+			if (dis < 0.01f)
 			{
 				this.mRandomMoveState = false;
 				this.mMoveRandomPos = Vector3.zero;
@@ -1360,33 +1360,33 @@ public class csHeroController : csHeroBase
 			{
 				base.CancelInvoke("SettingAttack");
 			}
-			List<GameObject> mEnemyContainer = this.mMainController.mEnemyCreateController.mEnemyContainer;
-			List<int> list = new List<int>();
-			List<float> list2 = new List<float>();
-			if (mEnemyContainer.Count > 0)
+			List<GameObject> mobList = this.mMainController.mEnemyCreateController.mEnemyContainer;
+			List<int> indexList = new List<int>();
+			List<float> disList = new List<float>();
+			if (mobList.Count > 0)
 			{
-				for (int i = 0; i < mEnemyContainer.Count; i++)
+				for (int i = 0; i < mobList.Count; i++)
 				{
-					if (mEnemyContainer[i] != null)
+					if (mobList[i] != null)
 					{
-						csEnemyBase component = mEnemyContainer[i].GetComponent<csEnemyBase>();
-						if (!component.mDieState)
+						csEnemyBase enemy = mobList[i].GetComponent<csEnemyBase>();
+						if (!enemy.mDieState)
 						{
-							if (!component.mIsOre)
+							if (!enemy.mIsOre)
 							{
-								float num = Vector2.Distance(base.transform.position, mEnemyContainer[i].transform.position);
+								float dis = Vector2.Distance(base.transform.position, mobList[i].transform.position);
 								// A candidate must be non-null, alive, not mIsOre, within 2 units
-								// of the hero and with x strictly between -1.7 and 1.7. list and
-								// list2 stay index-aligned, holding the container index and the
+								// of the hero and with x strictly between -1.7 and 1.7. indexList and
+								// disList stay index-aligned, holding the container index and the
 								// distance.
-								if (num <= 2f)
+								if (dis <= 2f)
 								{
-									if (mEnemyContainer[i].transform.position.x > -1.7f)
+									if (mobList[i].transform.position.x > -1.7f)
 									{
-										if (mEnemyContainer[i].transform.position.x < 1.7f)
+										if (mobList[i].transform.position.x < 1.7f)
 										{
-											list.Add(i);
-											list2.Add(num);
+											indexList.Add(i);
+											disList.Add(dis);
 										}
 									}
 								}
@@ -1395,21 +1395,21 @@ public class csHeroController : csHeroBase
 					}
 				}
 			}
-			if (list.Count > 0)
+			if (indexList.Count > 0)
 			{
-				int num2 = 0;
-				// base.FindEnemy returns a position in the candidate lists, and list maps that
+				int enemyIndex = 0;
+				// base.FindEnemy returns a position in the candidate lists, and indexList maps that
 				// position back to an index in mEnemyContainer.
-				int num3 = base.FindEnemy(list2, list, 0);
-				num2 = list[num3];
-				this.mSelectEnemy = mEnemyContainer[num2];
+				int index = base.FindEnemy(disList, indexList, 0);
+				enemyIndex = indexList[index];
+				this.mSelectEnemy = mobList[enemyIndex];
 				this.mMoveState = false;
 				this.mRandomMoveState = false;
-				float num4 = Vector2.Distance(base.transform.position, this.mSelectEnemy.transform.position);
+				float enemyDis = Vector2.Distance(base.transform.position, this.mSelectEnemy.transform.position);
 				// This range check uses full 2D distance. When the enemy is out of range its
 				// position becomes the walk target, and mIsSelectEnemyMove lets MoveToTartget
 				// notice if the enemy disappears.
-				if (num4 <= this.mRange)
+				if (enemyDis <= this.mRange)
 				{
 					if (this.mSelectEnemy.transform.position.x > base.transform.position.x)
 					{
