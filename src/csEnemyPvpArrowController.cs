@@ -75,11 +75,11 @@ public class csEnemyPvpArrowController : csHeroBase
 				{
 					return;
 				}
-				Vector3 position = other.gameObject.transform.position;
+				Vector3 enemyPos = other.gameObject.transform.position;
 				// The open band -1.71 to 1.71 keeps out heroes at or beyond the arena edges. For
 				// example, a hero at x = 1.8 is ignored. FindTarget uses a slightly narrower 1.7
 				// band.
-				if (!(position.x <= -1.71f) && !(position.x >= 1.71f))
+				if (!(enemyPos.x <= -1.71f) && !(enemyPos.x >= 1.71f))
 				{
 					mSelectEnemy = other.gameObject;
 					mMoveState = false;
@@ -102,14 +102,14 @@ public class csEnemyPvpArrowController : csHeroBase
 				{
 					return;
 				}
-				Vector3 position2 = other.gameObject.transform.position;
-				if (!(position2.x <= -1.71f) && !(position2.x >= 1.71f) && !(other.gameObject != mSelectEnemy))
+				Vector3 enemyPos = other.gameObject.transform.position;
+				if (!(enemyPos.x <= -1.71f) && !(enemyPos.x >= 1.71f) && !(other.gameObject != mSelectEnemy))
 				{
 					// Distance is measured from this hero's local position to the stored chase
 					// point, not to the collider. A touch therefore starts an attack only once the
 					// chase point itself is under mRange.
-					float num = Vector2.Distance(base.transform.localPosition, mMoveTargetPos);
-					if (!(num >= mRange))
+					float dis = Vector2.Distance(base.transform.localPosition, mMoveTargetPos);
+					if (!(dis >= mRange))
 					{
 						mMoveState = false;
 						mRandomMoveState = false;
@@ -157,15 +157,15 @@ public class csEnemyPvpArrowController : csHeroBase
 		{
 			if (!mSelectEnemy.GetComponent<csHeroBase>().mDie)
 			{
-				Vector2 vector = mSelectEnemy.transform.position;
+				Vector2 enemyPos = mSelectEnemy.transform.position;
 				// Copying this hero's y into the target point makes the distance purely
 				// horizontal. For example, a target at (1.0, 0.8) and a hero at (0.2, 0.1) give
 				// (1.0, 0.1) against (0.2, 0.1), a distance of 0.8.
-				vector.y = base.transform.position.y;
-				float num = Vector2.Distance(vector, base.transform.position);
-				if (num > mRange)
+				enemyPos.y = base.transform.position.y;
+				float dis = Vector2.Distance(enemyPos, base.transform.position);
+				if (dis > mRange)
 				{
-					mMoveTargetPos = vector;
+					mMoveTargetPos = enemyPos;
 					mMoveState = true;
 					mIsAttack = false;
 				}
@@ -173,9 +173,9 @@ public class csEnemyPvpArrowController : csHeroBase
 				{
 					// The integer Range gives 0 to 99, so with mSkillPer at 30 the values 0 to 29
 					// pass, about 30 percent. A pending Skill_82 state skips this roll.
-					float num2 = Random.Range(0, 100);
-					float num3 = mSkillPer;
-					if (num2 < num3 || mSkill82State)
+					float randomPer = Random.Range(0, 100);
+					float skillPer = mSkillPer;
+					if (randomPer < skillPer || mSkill82State)
 					{
 						// No skill fires while mAngelSkillOff is set or a silence effect exists.
 						// Skill_4 and Skill_57 also need no healing field present, Skill_33 needs
@@ -224,9 +224,9 @@ public class csEnemyPvpArrowController : csHeroBase
 							{
 								// The roll gives 0 to 99 and passes on less than or equal, so a
 								// SkillPer of 20 passes 21 values out of 100.
-								int num4 = int.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", "Skill_82", "SkillPer"));
-								int num5 = Random.Range(0, 100);
-								if (num5 <= num4)
+								int skill82Per = int.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", "Skill_82", "SkillPer"));
+								int skill82RandomPer = Random.Range(0, 100);
+								if (skill82RandomPer <= skill82Per)
 								{
 									mSkill82State = true;
 								}
@@ -281,8 +281,8 @@ public class csEnemyPvpArrowController : csHeroBase
 			// When the stored "Boss_Skill_7" string is "Y" and no mAbsoluteObj exists, the pending
 			// skill is replaced by a normal attack and the method returns before mIsSkill is
 			// cleared.
-			string @string = csPlayerSecure.GetInstance().GetString("Boss_Skill_7");
-			if (@string == "Y" && !(mAbsoluteObj != null))
+			string skill7State = csPlayerSecure.GetInstance().GetString("Boss_Skill_7");
+			if (skill7State == "Y" && !(mAbsoluteObj != null))
 			{
 				HeroNormalAttack();
 				return;
@@ -292,55 +292,55 @@ public class csEnemyPvpArrowController : csHeroBase
 			if (mCurrentAgainAttack == 0)
 			{
 				csBGMManager.PlayEffect("Sound_1_01_skill_activate");
-				GameObject gameObjectFromPrefabString = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("etc/Fx_SkillStart");
-				gameObjectFromPrefabString.transform.position = base.transform.position;
+				GameObject startObj = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("etc/Fx_SkillStart");
+				startObj.transform.position = base.transform.position;
 			}
-			bool flag = false;
+			bool cri = false;
 			// The critical chance adds mCri, both all-crit bonuses and Skill_83's SkillPer, capped
 			// at 90 against a 0 to 100 roll. For example, 40 + 30 + 30 = 100 is capped to 90, so
 			// one roll in ten still misses.
-			float num = Random.Range(0f, 100f);
-			int num2 = mAttack;
+			float randomCri = Random.Range(0f, 100f);
+			int attack = mAttack;
 			// The critical multiplier starts at 0.5 plus bonuses, and the extra is taken from raw
 			// mAttack, not the boosted value. For example, mAttack 200 with no bonuses adds 100.
-			float num3 = 0.5f;
-			float num4 = mCri;
+			float criPer = 0.5f;
+			float currCri = mCri;
 			if (mAllCriAdd > 0f)
 			{
-				num4 += mAllCriAdd;
+				currCri += mAllCriAdd;
 			}
 			if (mAllCriAddSkill > 0.0)
 			{
-				num4 += (float)mAllCriAddSkill;
+				currCri += (float)mAllCriAddSkill;
 			}
 			if (mSkill83SkillCri)
 			{
-				int num5 = int.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", "Skill_83", "SkillPer"));
-				num4 += (float)num5;
+				int skillCri = int.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", "Skill_83", "SkillPer"));
+				currCri += (float)skillCri;
 			}
-			if (num4 > 90f)
+			if (currCri > 90f)
 			{
-				num4 = 90f;
+				currCri = 90f;
 			}
-			int num6 = 0;
-			if (num < num4)
+			int criDamage = 0;
+			if (randomCri < currCri)
 			{
 				if (mAllCriValueAdd > 0f)
 				{
-					num3 += mAllCriValueAdd;
+					criPer += mAllCriValueAdd;
 				}
 				if (mSkill_50_CriAtkAdd > 0f)
 				{
-					num3 += mSkill_50_CriAtkAdd;
+					criPer += mSkill_50_CriAtkAdd;
 				}
-				flag = true;
-				num6 = (int)((float)num2 * num3);
+				cri = true;
+				criDamage = (int)((float)attack * criPer);
 			}
 			// The final damage is the boosted attack plus the critical extra. AddDamage's value
-			// travels separately as num7 so the receivers can add it on top.
-			num2 = AttackDamageSetting(mAttack);
-			num2 += num6;
-			int num7 = AddDamage();
+			// travels separately as dropPer so the receivers can add it on top.
+			attack = AttackDamageSetting(mAttack);
+			attack += criDamage;
+			int dropPer = AddDamage();
 			// Cleared before dispatch so the next HeroAttack rolls afresh.
 			mIsSkill = false;
 			if (mSkillKey == "Skill_1" || mSkillKey == "Skill_2" || mSkillKey == "Skill_3")
@@ -349,228 +349,228 @@ public class csEnemyPvpArrowController : csHeroBase
 				// starting from index 0. The strict less-than keeps the earliest entry on ties;
 				// for example, ratios 0.8, 0.4 and 0.4 pick index 1.
 				List<GameObject> enemyList = mMainController.mPvpController.mEnemyObj;
-				int index = 0;
+				int lowTargetIndex = 0;
 				for (int i = 1; i < enemyList.Count; i++)
 				{
-					float num8 = (float)enemyList[i].GetComponent<csHeroBase>().mCurrHp / (float)enemyList[i].GetComponent<csHeroBase>().mMaxHp;
-					float num9 = (float)enemyList[index].GetComponent<csHeroBase>().mCurrHp / (float)enemyList[index].GetComponent<csHeroBase>().mMaxHp;
-					if (num8 < num9)
+					float per = (float)enemyList[i].GetComponent<csHeroBase>().mCurrHp / (float)enemyList[i].GetComponent<csHeroBase>().mMaxHp;
+					float prePer = (float)enemyList[lowTargetIndex].GetComponent<csHeroBase>().mCurrHp / (float)enemyList[lowTargetIndex].GetComponent<csHeroBase>().mMaxHp;
+					if (per < prePer)
 					{
-						index = i;
+						lowTargetIndex = i;
 					}
 				}
-				// With an empty list, index stays 0 and this check fails, so no heal is cast.
-				if (enemyList.Count > index)
+				// With an empty list, lowTargetIndex stays 0 and this check fails, so no heal is cast.
+				if (enemyList.Count > lowTargetIndex)
 				{
-					mMainController.mPvpSkillController.ActionSkillHeal(mSkillKey, enemyList[index], num2, mHealerHealAdd, null, mWantedState);
+					mMainController.mPvpSkillController.ActionSkillHeal(mSkillKey, enemyList[lowTargetIndex], attack, mHealerHealAdd, null, mWantedState);
 				}
 			}
 			else if (mSkillKey == "Skill_4")
 			{
-				List<GameObject> enemyList2 = mMainController.mPvpController.mEnemyObj;
-				int index2 = 0;
-				for (int j = 1; j < enemyList2.Count; j++)
+				List<GameObject> enemyList = mMainController.mPvpController.mEnemyObj;
+				int lowTargetIndex = 0;
+				for (int j = 1; j < enemyList.Count; j++)
 				{
-					float num10 = (float)enemyList2[j].GetComponent<csHeroBase>().mCurrHp / (float)enemyList2[j].GetComponent<csHeroBase>().mMaxHp;
-					float num11 = (float)enemyList2[index2].GetComponent<csHeroBase>().mCurrHp / (float)enemyList2[index2].GetComponent<csHeroBase>().mMaxHp;
-					if (num10 < num11)
+					float per = (float)enemyList[j].GetComponent<csHeroBase>().mCurrHp / (float)enemyList[j].GetComponent<csHeroBase>().mMaxHp;
+					float prePer = (float)enemyList[lowTargetIndex].GetComponent<csHeroBase>().mCurrHp / (float)enemyList[lowTargetIndex].GetComponent<csHeroBase>().mMaxHp;
+					if (per < prePer)
 					{
-						index2 = j;
+						lowTargetIndex = j;
 					}
 				}
-				mMainController.mPvpSkillController.ActionSkillHeal(mSkillKey, enemyList2[index2], num2, mHealerHealAdd, this, mWantedState);
+				mMainController.mPvpSkillController.ActionSkillHeal(mSkillKey, enemyList[lowTargetIndex], attack, mHealerHealAdd, this, mWantedState);
 			}
 			else if (mSkillKey == "Skill_37")
 			{
-				mMainController.mPvpSkillController.ActionSkillHeal(mSkillKey, null, num2, mHealerHealAdd, null, mWantedState);
+				mMainController.mPvpSkillController.ActionSkillHeal(mSkillKey, null, attack, mHealerHealAdd, null, mWantedState);
 			}
 			else if (mSkillKey == "Skill_14" || mSkillKey == "Skill_15")
 			{
 				// Passes the current facing. The hit count feeds AttackEnd's comparison with
 				// mMaxAgainAttack.
-				mMainController.mPvpSkillController.ActionSkillArrow(mSkillKey, mSelectEnemy, num2, base.gameObject, flag, mCurrentDir, num7, 0f, mWantedState);
+				mMainController.mPvpSkillController.ActionSkillArrow(mSkillKey, mSelectEnemy, attack, base.gameObject, cri, mCurrentDir, dropPer, 0f, mWantedState);
 				mCurrentAgainAttack++;
 			}
 			else if (mSkillKey == "Skill_16" || mSkillKey == "Skill_17")
 			{
-				mMainController.mPvpSkillController.ActionSkillArrow(mSkillKey, mSelectEnemy, num2, base.gameObject, flag, mCurrentDir, num7, 0f, mWantedState);
+				mMainController.mPvpSkillController.ActionSkillArrow(mSkillKey, mSelectEnemy, attack, base.gameObject, cri, mCurrentDir, dropPer, 0f, mWantedState);
 			}
 			else if (mSkillKey == "Skill_18" || mSkillKey == "Skill_19")
 			{
 				// Skill_18 and Skill_19 always pass true for direction, whatever the hero's
 				// facing.
-				mMainController.mPvpSkillController.ActionSkillArrow(mSkillKey, mSelectEnemy, num2, base.gameObject, flag, true, num7, 0f, mWantedState);
+				mMainController.mPvpSkillController.ActionSkillArrow(mSkillKey, mSelectEnemy, attack, base.gameObject, cri, true, dropPer, 0f, mWantedState);
 			}
 			else if (mSkillKey == "Skill_20")
 			{
 				// Triggers the main camera's "shake" animation, as Skill_24, Skill_32 and Skill_33
 				// also do.
 				mMainCam.gameObject.GetComponent<Animator>().SetTrigger("shake");
-				mMainController.mPvpSkillController.ActionSkillMagic(mSkillKey, num2, base.gameObject, mSelectEnemy, flag, mCurrentDir, num7, 0f, mWantedState);
+				mMainController.mPvpSkillController.ActionSkillMagic(mSkillKey, attack, base.gameObject, mSelectEnemy, cri, mCurrentDir, dropPer, 0f, mWantedState);
 			}
 			else if (mSkillKey == "Skill_21" || mSkillKey == "Skill_22" || mSkillKey == "Skill_23")
 			{
 				// Only Skill_23 carries the mDarkThunderAdd bonus; Skill_21 and Skill_22 pass 0.
 				if (mSkillKey == "Skill_23")
 				{
-					mMainController.mPvpSkillController.ActionSkillMagic(mSkillKey, num2, base.gameObject, null, flag, true, num7, mDarkThunderAdd, mWantedState);
+					mMainController.mPvpSkillController.ActionSkillMagic(mSkillKey, attack, base.gameObject, null, cri, true, dropPer, mDarkThunderAdd, mWantedState);
 				}
 				else
 				{
-					mMainController.mPvpSkillController.ActionSkillMagic(mSkillKey, num2, base.gameObject, null, flag, true, num7, 0f, mWantedState);
+					mMainController.mPvpSkillController.ActionSkillMagic(mSkillKey, attack, base.gameObject, null, cri, true, dropPer, 0f, mWantedState);
 				}
 			}
 			else if (mSkillKey == "Skill_24")
 			{
 				mMainCam.gameObject.GetComponent<Animator>().SetTrigger("shake");
-				mMainController.mPvpSkillController.ActionSkillMagic(mSkillKey, num2, base.gameObject, mSelectEnemy, flag, true, num7, mMeteorAdd, mWantedState);
+				mMainController.mPvpSkillController.ActionSkillMagic(mSkillKey, attack, base.gameObject, mSelectEnemy, cri, true, dropPer, mMeteorAdd, mWantedState);
 			}
 			else if (mSkillKey == "Skill_32")
 			{
 				mMainCam.gameObject.GetComponent<Animator>().SetTrigger("shake");
 				// Passes mHellBoomAdd as the bonus here; the no-target branch passes 0 for the
 				// same skill.
-				mMainController.mPvpSkillController.ActionSkillHellBoom(mSkillKey, num2, flag, base.gameObject, num7, mHellBoomAdd, mWantedState);
+				mMainController.mPvpSkillController.ActionSkillHellBoom(mSkillKey, attack, cri, base.gameObject, dropPer, mHellBoomAdd, mWantedState);
 			}
 			else if (mSkillKey == "Skill_33")
 			{
 				mMainCam.gameObject.GetComponent<Animator>().SetTrigger("shake");
-				csPvPController csPvpHeroController3 = mMainController.mPvpController;
+				csPvPController pvpController = mMainController.mPvpController;
 				// The shield is applied across the whole mEnemyObj list and carries no damage
 				// value.
-				mMainController.mPvpSkillController.ActionShield(mSkillKey, csPvpHeroController3.mEnemyObj, base.gameObject, mWantedState);
+				mMainController.mPvpSkillController.ActionShield(mSkillKey, pvpController.mEnemyObj, base.gameObject, mWantedState);
 			}
 			else if (mSkillKey == "Skill_52")
 			{
-				mMainController.mPvpSkillController.ActionSkillMagic(mSkillKey, num2, base.gameObject, mSelectEnemy, flag, true, num7, 0f, mWantedState);
+				mMainController.mPvpSkillController.ActionSkillMagic(mSkillKey, attack, base.gameObject, mSelectEnemy, cri, true, dropPer, 0f, mWantedState);
 			}
 			else if (mSkillKey == "Skill_57")
 			{
-				List<GameObject> enemyList4 = mMainController.mPvpController.mEnemyObj;
-				int index3 = 0;
-				for (int k = 1; k < enemyList4.Count; k++)
+				List<GameObject> enemyList = mMainController.mPvpController.mEnemyObj;
+				int lowTargetIndex = 0;
+				for (int k = 1; k < enemyList.Count; k++)
 				{
-					float num12 = (float)enemyList4[k].GetComponent<csHeroBase>().mCurrHp / (float)enemyList4[k].GetComponent<csHeroBase>().mMaxHp;
-					float num13 = (float)enemyList4[index3].GetComponent<csHeroBase>().mCurrHp / (float)enemyList4[index3].GetComponent<csHeroBase>().mMaxHp;
-					if (num12 < num13)
+					float per = (float)enemyList[k].GetComponent<csHeroBase>().mCurrHp / (float)enemyList[k].GetComponent<csHeroBase>().mMaxHp;
+					float prePer = (float)enemyList[lowTargetIndex].GetComponent<csHeroBase>().mCurrHp / (float)enemyList[lowTargetIndex].GetComponent<csHeroBase>().mMaxHp;
+					if (per < prePer)
 					{
-						index3 = k;
+						lowTargetIndex = k;
 					}
 				}
 				// Also skips an entry that has been destroyed before healing it.
-				if (enemyList4.Count > index3 && enemyList4[index3] != null)
+				if (enemyList.Count > lowTargetIndex && enemyList[lowTargetIndex] != null)
 				{
-					mMainController.mPvpSkillController.ActionSkillHeal(mSkillKey, enemyList4[index3], num2, mHealerHealAdd, this, mWantedState);
+					mMainController.mPvpSkillController.ActionSkillHeal(mSkillKey, enemyList[lowTargetIndex], attack, mHealerHealAdd, this, mWantedState);
 				}
 			}
 			else if (mSkillKey == "Skill_49")
 			{
-				mMainController.mPvpSkillController.ActionSkillArrow(mSkillKey, mSelectEnemy, num2, base.gameObject, flag, mCurrentDir, num7, 0f, mWantedState);
+				mMainController.mPvpSkillController.ActionSkillArrow(mSkillKey, mSelectEnemy, attack, base.gameObject, cri, mCurrentDir, dropPer, 0f, mWantedState);
 			}
 			else if (mSkillKey == "Skill_66")
 			{
-				mMainController.mPvpSkillController.ActionSkillArrow(mSkillKey, mSelectEnemy, num2, base.gameObject, flag, mCurrentDir, num7, mHellBoomAdd, mWantedState);
+				mMainController.mPvpSkillController.ActionSkillArrow(mSkillKey, mSelectEnemy, attack, base.gameObject, cri, mCurrentDir, dropPer, mHellBoomAdd, mWantedState);
 			}
 		}
 		else if (mIsSkill)
 		{
 			if (mCurrentAgainAttack == 0)
 			{
-				GameObject gameObjectFromPrefabString2 = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("etc/Fx_SkillStart");
-				gameObjectFromPrefabString2.transform.position = base.transform.position;
+				GameObject startObj = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("etc/Fx_SkillStart");
+				startObj.transform.position = base.transform.position;
 			}
-			bool flag2 = false;
-			float num14 = Random.Range(0f, 100f);
-			int num15 = mAttack;
-			float num16 = 0.5f;
-			float num17 = mCri;
+			bool cri = false;
+			float randomCri = Random.Range(0f, 100f);
+			int attack = mAttack;
+			float criPer = 0.5f;
+			float currCri = mCri;
 			if (mAllCriAdd > 0f)
 			{
-				num17 += mAllCriAdd;
+				currCri += mAllCriAdd;
 			}
 			if (mAllCriAddSkill > 0.0)
 			{
-				num17 += (float)mAllCriAddSkill;
+				currCri += (float)mAllCriAddSkill;
 			}
-			if (num17 > 90f)
+			if (currCri > 90f)
 			{
-				num17 = 90f;
+				currCri = 90f;
 			}
-			int num18 = 0;
-			if (num14 < num17)
+			int criDamage = 0;
+			if (randomCri < currCri)
 			{
 				if (mAllCriValueAdd > 0f)
 				{
-					num16 += mAllCriValueAdd;
+					criPer += mAllCriValueAdd;
 				}
 				if (mSkill_50_CriAtkAdd > 0f)
 				{
-					num16 += mSkill_50_CriAtkAdd;
+					criPer += mSkill_50_CriAtkAdd;
 				}
-				flag2 = true;
-				num18 = (int)((float)num15 * num16);
+				cri = true;
+				criDamage = (int)((float)attack * criPer);
 			}
-			num15 = AttackDamageSetting(mAttack);
-			num15 += num18;
-			int num19 = AddDamage();
+			attack = AttackDamageSetting(mAttack);
+			attack += criDamage;
+			int dropPer = AddDamage();
 			mIsSkill = false;
 			if (mSkillKey == "Skill_1" || mSkillKey == "Skill_2" || mSkillKey == "Skill_3")
 			{
-				mMainController.mPvpSkillController.ActionSkillHeal(mSkillKey, base.gameObject, num15, mHealerHealAdd, this, mWantedState);
+				mMainController.mPvpSkillController.ActionSkillHeal(mSkillKey, base.gameObject, attack, mHealerHealAdd, this, mWantedState);
 			}
 			else if (mSkillKey == "Skill_4")
 			{
-				mMainController.mPvpSkillController.ActionSkillHeal(mSkillKey, base.gameObject, num15, mHealerHealAdd, this, mWantedState);
+				mMainController.mPvpSkillController.ActionSkillHeal(mSkillKey, base.gameObject, attack, mHealerHealAdd, this, mWantedState);
 			}
 			else if (mSkillKey == "Skill_37")
 			{
-				mMainController.mPvpSkillController.ActionSkillHeal(mSkillKey, null, num15, mHealerHealAdd, this, mWantedState);
+				mMainController.mPvpSkillController.ActionSkillHeal(mSkillKey, null, attack, mHealerHealAdd, this, mWantedState);
 			}
 			else if (mSkillKey == "Skill_14" || mSkillKey == "Skill_15")
 			{
-				mMainController.mPvpSkillController.ActionSkillArrow(mSkillKey, mSelectEnemy, num15, base.gameObject, flag2, mCurrentDir, num19, 0f, mWantedState);
+				mMainController.mPvpSkillController.ActionSkillArrow(mSkillKey, mSelectEnemy, attack, base.gameObject, cri, mCurrentDir, dropPer, 0f, mWantedState);
 				mCurrentAgainAttack++;
 			}
 			else if (mSkillKey == "Skill_21" || mSkillKey == "Skill_22" || mSkillKey == "Skill_23")
 			{
 				if (mSkillKey == "Skill_23")
 				{
-					mMainController.mPvpSkillController.ActionSkillMagic(mSkillKey, num15, base.gameObject, null, flag2, true, num19, mDarkThunderAdd, mWantedState);
+					mMainController.mPvpSkillController.ActionSkillMagic(mSkillKey, attack, base.gameObject, null, cri, true, dropPer, mDarkThunderAdd, mWantedState);
 				}
 				else
 				{
-					mMainController.mPvpSkillController.ActionSkillMagic(mSkillKey, num15, base.gameObject, null, flag2, true, num19, 0f, mWantedState);
+					mMainController.mPvpSkillController.ActionSkillMagic(mSkillKey, attack, base.gameObject, null, cri, true, dropPer, 0f, mWantedState);
 				}
 			}
 			else if (mSkillKey == "Skill_32")
 			{
 				mMainCam.gameObject.GetComponent<Animator>().SetTrigger("shake");
-				mMainController.mPvpSkillController.ActionSkillHellBoom(mSkillKey, num15, flag2, base.gameObject, num19, 0f, mWantedState);
+				mMainController.mPvpSkillController.ActionSkillHellBoom(mSkillKey, attack, cri, base.gameObject, dropPer, 0f, mWantedState);
 			}
 			else if (mSkillKey == "Skill_33")
 			{
 				mMainCam.gameObject.GetComponent<Animator>().SetTrigger("shake");
-				csPvPController csPvpHeroController5 = mMainController.mPvpController;
-				mMainController.mPvpSkillController.ActionShield(mSkillKey, csPvpHeroController5.mEnemyObj, base.gameObject, mWantedState);
+				csPvPController pvpController = mMainController.mPvpController;
+				mMainController.mPvpSkillController.ActionShield(mSkillKey, pvpController.mEnemyObj, base.gameObject, mWantedState);
 			}
 			else if (mSkillKey == "Skill_52")
 			{
-				mMainController.mPvpSkillController.ActionSkillMagic(mSkillKey, num15, base.gameObject, mSelectEnemy, flag2, true, num19, 0f, mWantedState);
+				mMainController.mPvpSkillController.ActionSkillMagic(mSkillKey, attack, base.gameObject, mSelectEnemy, cri, true, dropPer, 0f, mWantedState);
 			}
 			else if (mSkillKey == "Skill_57")
 			{
-				List<GameObject> list = new List<GameObject>();
-				list = mMainController.mPvpController.mEnemyObj;
+				List<GameObject> enemyList = new List<GameObject>();
+				enemyList = mMainController.mPvpController.mEnemyObj;
 				// Takes the first entry of mEnemyObj instead of searching for the lowest HP ratio.
-				mMainController.mPvpSkillController.ActionSkillHeal(mSkillKey, list[0], num15, mHealerHealAdd, this, mWantedState);
+				mMainController.mPvpSkillController.ActionSkillHeal(mSkillKey, enemyList[0], attack, mHealerHealAdd, this, mWantedState);
 			}
 			else if (mSkillKey == "Skill_49")
 			{
-				mMainController.mPvpSkillController.ActionSkillArrow(mSkillKey, mSelectEnemy, num15, base.gameObject, flag2, mCurrentDir, num19, 0f, mWantedState);
+				mMainController.mPvpSkillController.ActionSkillArrow(mSkillKey, mSelectEnemy, attack, base.gameObject, cri, mCurrentDir, dropPer, 0f, mWantedState);
 			}
 			else if (mSkillKey == "Skill_66")
 			{
-				mMainController.mPvpSkillController.ActionSkillArrow(mSkillKey, mSelectEnemy, num15, base.gameObject, flag2, mCurrentDir, num19, mHellBoomAdd, mWantedState);
+				mMainController.mPvpSkillController.ActionSkillArrow(mSkillKey, mSelectEnemy, attack, base.gameObject, cri, mCurrentDir, dropPer, mHellBoomAdd, mWantedState);
 			}
 		}
 		else
@@ -588,27 +588,27 @@ public class csEnemyPvpArrowController : csHeroBase
 	{
 		if (mHeroKey != "Hero_69")
 		{
-			GameObject gameObject = null;
-			bool flag = false;
+			GameObject arrowObj = null;
+			bool pass = false;
 			bool silence = false;
 			if (mAttackType == "Long")
 			{
 				if (mHeroKey == "Hero_67")
 				{
-					gameObject = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("char/Saint_ArrowWantedBase");
+					arrowObj = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("char/Saint_ArrowWantedBase");
 				}
 				else
 				{
-					gameObject = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("char/ArrowWantedBase");
+					arrowObj = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("char/ArrowWantedBase");
 				}
 				// Piercing chance: a 0 to 100 roll at or below mArrowPassAdd sets mIsPass on the
 				// projectile.
 				if (mArrowPassAdd > 0f)
 				{
-					float num = Random.Range(0f, 100f);
-					if (num <= mArrowPassAdd)
+					float randomPass = Random.Range(0f, 100f);
+					if (randomPass <= mArrowPassAdd)
 					{
-						flag = true;
+						pass = true;
 					}
 				}
 			}
@@ -616,24 +616,24 @@ public class csEnemyPvpArrowController : csHeroBase
 			{
 				if (mHeroKey == "Hero_71")
 				{
-					gameObject = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("char/WantedWaterMagicEffect");
+					arrowObj = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("char/WantedWaterMagicEffect");
 				}
 				else
 				{
-					gameObject = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("etc/WantedDefaultMagicEffect");
+					arrowObj = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("etc/WantedDefaultMagicEffect");
 				}
 			}
 			else if (mAttackType == "Bullet")
 			{
-				gameObject = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("char/WantedBulletBase");
-				gameObject.GetComponent<csArrowWantedController>().mSpeed = 1.5f;
+				arrowObj = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("char/WantedBulletBase");
+				arrowObj.GetComponent<csArrowWantedController>().mSpeed = 1.5f;
 				// While silence is ready, a roll at or below mSilence marks the bullet to silence
 				// its target. It then disables further silence until RefreshSilenceState runs
 				// after mSilenceRefreshTiem seconds.
 				if (mSilenceState)
 				{
-					float num2 = Random.Range(0f, 100f);
-					if (mSilence >= num2)
+					float randomSilence = Random.Range(0f, 100f);
+					if (mSilence >= randomSilence)
 					{
 						silence = true;
 						mSilenceState = false;
@@ -644,77 +644,77 @@ public class csEnemyPvpArrowController : csHeroBase
 			// Skill_79 in either skill slot marks the projectile with mDamageUp.
 			if (mSkillKey_1 == "Skill_79" || mSkillKey_2 == "Skill_79")
 			{
-				gameObject.GetComponent<csArrowWantedController>().mDamageUp = true;
+				arrowObj.GetComponent<csArrowWantedController>().mDamageUp = true;
 			}
-			gameObject.GetComponent<csArrowWantedController>().mHeroController = this;
+			arrowObj.GetComponent<csArrowWantedController>().mHeroController = this;
 			// The projectile gets raw mAttack and mCri, not the value boosted by
 			// AttackDamageSetting.
-			gameObject.GetComponent<csArrowWantedController>().mAttack = mAttack;
-			gameObject.GetComponent<csArrowWantedController>().mHeroObj = base.gameObject;
-			gameObject.GetComponent<csArrowWantedController>().mCri = mCri;
-			gameObject.GetComponent<csArrowWantedController>().mCamAnim = mMainCam.gameObject.GetComponent<Animator>();
-			gameObject.GetComponent<csArrowWantedController>().mType = mAttackType;
-			gameObject.GetComponent<csArrowWantedController>().mSilence = silence;
+			arrowObj.GetComponent<csArrowWantedController>().mAttack = mAttack;
+			arrowObj.GetComponent<csArrowWantedController>().mHeroObj = base.gameObject;
+			arrowObj.GetComponent<csArrowWantedController>().mCri = mCri;
+			arrowObj.GetComponent<csArrowWantedController>().mCamAnim = mMainCam.gameObject.GetComponent<Animator>();
+			arrowObj.GetComponent<csArrowWantedController>().mType = mAttackType;
+			arrowObj.GetComponent<csArrowWantedController>().mSilence = silence;
 			// Spawns the projectile 0.15 ahead of the hero on its facing side at y = 0, aimed at a
 			// fixed point at x = ±1.6.
 			if (mCurrentDir)
 			{
-				gameObject.transform.rotation = Quaternion.Euler(0f, 0f, 0f);
-				gameObject.transform.position = new Vector3(base.transform.position.x + 0.15f, 0f, 0f);
-				gameObject.GetComponent<csArrowWantedController>().mTargetPos = new Vector3(1.6f, 0f, 0f);
+				arrowObj.transform.rotation = Quaternion.Euler(0f, 0f, 0f);
+				arrowObj.transform.position = new Vector3(base.transform.position.x + 0.15f, 0f, 0f);
+				arrowObj.GetComponent<csArrowWantedController>().mTargetPos = new Vector3(1.6f, 0f, 0f);
 			}
 			else
 			{
-				gameObject.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
-				gameObject.transform.position = new Vector3(base.transform.position.x - 0.15f, 0f, 0f);
-				gameObject.GetComponent<csArrowWantedController>().mTargetPos = new Vector3(-1.6f, 0f, 0f);
+				arrowObj.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+				arrowObj.transform.position = new Vector3(base.transform.position.x - 0.15f, 0f, 0f);
+				arrowObj.GetComponent<csArrowWantedController>().mTargetPos = new Vector3(-1.6f, 0f, 0f);
 			}
 			// Switched on last, after every field above has been filled in.
-			gameObject.GetComponent<csArrowWantedController>().mIsPlay = true;
-			gameObject.GetComponent<csArrowWantedController>().mIsPass = flag;
+			arrowObj.GetComponent<csArrowWantedController>().mIsPlay = true;
+			arrowObj.GetComponent<csArrowWantedController>().mIsPass = pass;
 			return;
 		}
 		// Uses the same critical rules as AttackTiming except for the Skill_83 bonus.
-		bool flag2 = false;
-		float num3 = Random.Range(0f, 100f);
-		int num4 = mAttack;
-		float num5 = 0.5f;
-		float num6 = mCri;
+		bool cri = false;
+		float randomCri = Random.Range(0f, 100f);
+		int attack = mAttack;
+		float criPer = 0.5f;
+		float currCri = mCri;
 		if (mAllCriAdd > 0f)
 		{
-			num6 += mAllCriAdd;
+			currCri += mAllCriAdd;
 		}
 		if (mAllCriAddSkill > 0.0)
 		{
-			num6 += (float)mAllCriAddSkill;
+			currCri += (float)mAllCriAddSkill;
 		}
-		if (num6 > 90f)
+		if (currCri > 90f)
 		{
-			num6 = 90f;
+			currCri = 90f;
 		}
-		int num7 = 0;
-		if (num3 < num6)
+		int criDamage = 0;
+		if (randomCri < currCri)
 		{
 			if (mAllCriValueAdd > 0f)
 			{
-				num5 += mAllCriValueAdd;
+				criPer += mAllCriValueAdd;
 			}
 			if (mSkill_50_CriAtkAdd > 0f)
 			{
-				num5 += mSkill_50_CriAtkAdd;
+				criPer += mSkill_50_CriAtkAdd;
 			}
-			flag2 = true;
-			num7 = (int)((float)num4 * num5);
+			cri = true;
+			criDamage = (int)((float)attack * criPer);
 		}
-		num4 = AttackDamageSetting(mAttack);
-		num4 += num7;
-		int num8 = AddDamage();
+		attack = AttackDamageSetting(mAttack);
+		attack += criDamage;
+		int dropPer = AddDamage();
 		csBGMManager.PlayEffect("Sound_2_03_attack_magic");
-		csHeroBase component = (mSelectEnemy != null) ? mSelectEnemy.GetComponent<csHeroBase>() : null;
-		if (flag2)
+		csHeroBase enemyObj = (mSelectEnemy != null) ? mSelectEnemy.GetComponent<csHeroBase>() : null;
+		if (cri)
 		{
-			GameObject gameObjectFromPrefabString = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("etc/DefaultAttackEffectCri");
-			gameObjectFromPrefabString.transform.position = base.transform.position;
+			GameObject criEffectObj = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("etc/DefaultAttackEffectCri");
+			criEffectObj.transform.position = base.transform.position;
 			mMainCam.gameObject.GetComponent<Animator>().SetTrigger("shake");
 		}
 		// Iterates over a copy of mHeroObj, so changes to that list during the SubHp calls do not
@@ -722,31 +722,31 @@ public class csEnemyPvpArrowController : csHeroBase
 		// the target itself at distance 0.
 		if (mMagicSplashDamage)
 		{
-			List<GameObject> list = new List<GameObject>(mMainController.mPvpController.mHeroObj);
-			for (int i = 0; i < list.Count; i++)
+			List<GameObject> objList = new List<GameObject>(mMainController.mPvpController.mHeroObj);
+			for (int i = 0; i < objList.Count; i++)
 			{
-				if (list[i] == null || mSelectEnemy == null)
+				if (objList[i] == null || mSelectEnemy == null)
 				{
 					continue;
 				}
-				float num9 = Vector2.Distance(mSelectEnemy.transform.position, list[i].transform.position);
-				if (!(num9 > 0.3f))
+				float dis = Vector2.Distance(mSelectEnemy.transform.position, objList[i].transform.position);
+				if (!(dis > 0.3f))
 				{
-					csHeroBase component2 = list[i].GetComponent<csHeroBase>();
+					csHeroBase heroCompo = objList[i].GetComponent<csHeroBase>();
 					// AddDamage's value goes in as the plus argument, which SubHp adds after its
 					// reductions.
-					component2.SubHp(num4, flag2, base.gameObject, true, false, 0f, false, num8, 0f, false, false);
+					heroCompo.SubHp(attack, cri, base.gameObject, true, false, 0f, false, dropPer, 0f, false, false);
 				}
 			}
 		}
-		else if (component != null)
+		else if (enemyObj != null)
 		{
-			component.SubHp(num4, flag2, base.gameObject, true, false, 0f, false, num8, 0f, false, false);
+			enemyObj.SubHp(attack, cri, base.gameObject, true, false, 0f, false, dropPer, 0f, false, false);
 		}
 		if (mSelectEnemy != null)
 		{
-			GameObject gameObjectFromPrefabString2 = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("etc/DefaultAttackEffectBase");
-			gameObjectFromPrefabString2.transform.position = mSelectEnemy.transform.position;
+			GameObject hitEffectObj = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("etc/DefaultAttackEffectBase");
+			hitEffectObj.transform.position = mSelectEnemy.transform.position;
 		}
 	}
 
@@ -759,76 +759,76 @@ public class csEnemyPvpArrowController : csHeroBase
 	/// </summary>
 	private int AttackDamageSetting(int _att)
 	{
-		int num = _att;
+		int finalDamage = _att;
 		if (mSkill84AttackUpValue > 0)
 		{
-			num = (_att += mSkill84AttackUpValue);
+			finalDamage = (_att += mSkill84AttackUpValue);
 		}
 		if (mSkill_51_AtkAdd > 0f && mMoneyState)
 		{
-			float num2 = mSkill_51_AtkAdd;
+			float per = mSkill_51_AtkAdd;
 			// When mAngelSkillOff is set, the same mAngelSkillOffValue is added to this multiplier
 			// and again to the all-attack multiplier below.
 			if (mAngelSkillOff)
 			{
-				num2 += mAngelSkillOffValue;
+				per += mAngelSkillOffValue;
 			}
-			float num3 = (float)_att * num2;
-			num3 = Mathf.Ceil(num3);
-			num += (int)num3;
+			float addValue = (float)_att * per;
+			addValue = Mathf.Ceil(addValue);
+			finalDamage += (int)addValue;
 		}
 		// Entered when only the angel value is positive, but with the flag off it adds ceil(0),
 		// nothing.
 		if (mAllAttAdd > 0f || mAngelSkillOffValue > 0f)
 		{
-			float num4 = mAllAttAdd;
+			float per = mAllAttAdd;
 			if (mAngelSkillOff)
 			{
-				num4 += mAngelSkillOffValue;
+				per += mAngelSkillOffValue;
 			}
-			float num5 = (float)_att * num4;
-			num5 = Mathf.Ceil(num5);
-			num += (int)num5;
+			float addValue = (float)_att * per;
+			addValue = Mathf.Ceil(addValue);
+			finalDamage += (int)addValue;
 		}
 		if (mFriendAttAdd > 0f)
 		{
-			float num6 = (float)_att * mFriendAttAdd;
-			num6 = Mathf.Ceil(num6);
-			num += (int)num6;
+			float addValue = (float)_att * mFriendAttAdd;
+			addValue = Mathf.Ceil(addValue);
+			finalDamage += (int)addValue;
 		}
 		if (mDamageUpSkill > 0f)
 		{
-			float num7 = (float)_att * mDamageUpSkill;
-			num7 = Mathf.Ceil(num7);
-			num += (int)num7;
+			float addValue = (float)_att * mDamageUpSkill;
+			addValue = Mathf.Ceil(addValue);
+			finalDamage += (int)addValue;
 		}
 		if (mMoneyState && mAllGoldMaxAttAdd > 0f)
 		{
-			float num8 = (float)_att * mAllGoldMaxAttAdd;
-			num8 = Mathf.Ceil(num8);
-			num += (int)num8;
+			float addValue = (float)_att * mAllGoldMaxAttAdd;
+			addValue = Mathf.Ceil(addValue);
+			finalDamage += (int)addValue;
 		}
 		if (mDamageUp > 0f)
 		{
-			float num9 = (float)_att * mDamageUp;
-			num9 = Mathf.Ceil(num9);
-			num += (int)num9;
+			float addValue = (float)_att * mDamageUp;
+			addValue = Mathf.Ceil(addValue);
+			finalDamage += (int)addValue;
 		}
 		// Applies only at exactly full HP; one point of damage removes this bonus.
 		if (mMaxHp == mCurrHp && mHpMaxAtkAdd > 0f)
 		{
-			float num10 = (float)_att * mHpMaxAtkAdd;
-			num10 = Mathf.Ceil(num10);
-			num += (int)num10;
+			float addValue = (float)_att * mHpMaxAtkAdd;
+			addValue = Mathf.Ceil(addValue);
+			finalDamage += (int)addValue;
 		}
 		// Unlike the other bonuses, this one adds 15 percent of the running total rather than of
 		// _att, truncated toward zero.
-		string text = mHeroEtcInfo[3];
-		if (text == "Y")
+		string petState = mHeroEtcInfo[3];
+		if (petState == "Y")
 		{
-			num += (int)((float)num * 0.15);
+			finalDamage += (int)((float)finalDamage * 0.15);
 		}
-		return num;
+		return finalDamage;
 	}
 
 	/// <summary>
@@ -977,41 +977,41 @@ public class csEnemyPvpArrowController : csHeroBase
 		{
 			CancelInvoke("SettingAttack");
 		}
-		List<GameObject> mHeroObj = mMainController.mPvpController.mHeroObj;
-		List<int> list = new List<int>();
-		List<float> list2 = new List<float>();
-		if (mHeroObj.Count > 0)
+		List<GameObject> objList = mMainController.mPvpController.mHeroObj;
+		List<int> objIndexList = new List<int>();
+		List<float> objDistanceList = new List<float>();
+		if (objList.Count > 0)
 		{
-			for (int i = 0; i < mHeroObj.Count; i++)
+			for (int i = 0; i < objList.Count; i++)
 			{
-				if (!(mHeroObj[i] != null))
+				if (!(objList[i] != null))
 				{
 					continue;
 				}
-				csHeroBase component = mHeroObj[i].GetComponent<csHeroBase>();
-				if (!component.mDie && component.tag == "hero")
+				csHeroBase heroCompo = objList[i].GetComponent<csHeroBase>();
+				if (!heroCompo.mDie && heroCompo.tag == "hero")
 				{
-					float num = Vector2.Distance(base.transform.position, mHeroObj[i].transform.position);
-					if (num <= 5f && !(mHeroObj[i].transform.position.x <= -1.7f) && !(mHeroObj[i].transform.position.x >= 1.7f))
+					float dis = Vector2.Distance(base.transform.position, objList[i].transform.position);
+					if (dis <= 5f && !(objList[i].transform.position.x <= -1.7f) && !(objList[i].transform.position.x >= 1.7f))
 					{
-						list.Add(i);
-						list2.Add(num);
+						objIndexList.Add(i);
+						objDistanceList.Add(dis);
 					}
 				}
 			}
 		}
-		if (list.Count > 0)
+		if (objIndexList.Count > 0)
 		{
-			int num2 = 0;
-			int num3 = FindEnemy(list2, list, 0);
-			num2 = list[num3];
-			mSelectEnemy = mHeroObj[num2];
+			int currTargetIndex = 0;
+			int selectIndex = FindEnemy(objDistanceList, objIndexList, 0);
+			currTargetIndex = objIndexList[selectIndex];
+			mSelectEnemy = objList[currTargetIndex];
 			mMoveState = false;
 			mRandomMoveState = false;
 			// Uses full 2D distance here, unlike HeroAttack's horizontal distance, so a target
 			// accepted here is also in range there.
-			float num4 = Vector2.Distance(base.transform.position, mSelectEnemy.transform.position);
-			if (num4 <= mRange)
+			float dis = Vector2.Distance(base.transform.position, mSelectEnemy.transform.position);
+			if (dis <= mRange)
 			{
 				if (mSelectEnemy.transform.position.x > base.transform.position.x)
 				{
@@ -1055,8 +1055,8 @@ public class csEnemyPvpArrowController : csHeroBase
 		}
 		if (_damageUp)
 		{
-			float num = float.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", "Skill_79", "SkillTime"));
-			DamageUpStateOn(num);
+			float damageUpTime = float.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", "Skill_79", "SkillTime"));
+			DamageUpStateOn(damageUpTime);
 		}
 		// MaterialChange is invoked 0.1 seconds later. The flag stops repeated hits within that
 		// window from swapping the material again.
@@ -1078,9 +1078,9 @@ public class csEnemyPvpArrowController : csHeroBase
 		}
 		if (mAllHitDamageSub > 0f)
 		{
-			float num2 = (float)_damage * mAllHitDamageSub;
-			num2 = Mathf.Ceil(num2);
-			_damage -= (int)num2;
+			float damageDown = (float)_damage * mAllHitDamageSub;
+			damageDown = Mathf.Ceil(damageDown);
+			_damage -= (int)damageDown;
 			if (_damage <= 0)
 			{
 				_damage = 1;
@@ -1088,10 +1088,10 @@ public class csEnemyPvpArrowController : csHeroBase
 		}
 		if (mDamageDown > 0f)
 		{
-			float num3 = mDamageDown;
-			float num4 = (float)_damage * num3;
-			num4 = Mathf.Ceil(num4);
-			_damage -= (int)num4;
+			float downRate = mDamageDown;
+			float damageDown = (float)_damage * downRate;
+			damageDown = Mathf.Ceil(damageDown);
+			_damage -= (int)damageDown;
 			if (_damage <= 0)
 			{
 				_damage = 1;
@@ -1099,10 +1099,10 @@ public class csEnemyPvpArrowController : csHeroBase
 		}
 		if (mAllDamageDown > 0f)
 		{
-			float num5 = mAllDamageDown;
-			float num6 = (float)_damage * num5;
-			num6 = Mathf.Ceil(num6);
-			_damage -= (int)num6;
+			float downRate = mAllDamageDown;
+			float damageDown = (float)_damage * downRate;
+			damageDown = Mathf.Ceil(damageDown);
+			_damage -= (int)damageDown;
 			if (_damage <= 0)
 			{
 				_damage = 1;
@@ -1110,10 +1110,10 @@ public class csEnemyPvpArrowController : csHeroBase
 		}
 		if (mAngelShieldObj != null)
 		{
-			float num7 = mAngelValue;
-			float num8 = (float)_damage * num7;
-			num8 = Mathf.Ceil(num8);
-			_damage -= (int)num8;
+			float downRate = mAngelValue;
+			float damageDown = (float)_damage * downRate;
+			damageDown = Mathf.Ceil(damageDown);
+			_damage -= (int)damageDown;
 			if (_damage <= 0)
 			{
 				_damage = 1;
@@ -1121,10 +1121,10 @@ public class csEnemyPvpArrowController : csHeroBase
 		}
 		if (mWhirlwindState)
 		{
-			float num9 = 0.7f;
-			float num10 = (float)_damage * num9;
-			num10 = Mathf.Ceil(num10);
-			_damage -= (int)num10;
+			float downRate = 0.7f;
+			float damageDown = (float)_damage * downRate;
+			damageDown = Mathf.Ceil(damageDown);
+			_damage -= (int)damageDown;
 			if (_damage <= 0)
 			{
 				_damage = 1;
@@ -1134,12 +1134,12 @@ public class csEnemyPvpArrowController : csHeroBase
 		{
 			// SkillPer becomes a fraction rounded up to the next tenth. For example, 25 gives
 			// 0.25, then 2.5 rounds up to 3, so 0.3; 100 damage then loses 30.
-			float num11 = float.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", "Skill_29", "SkillPer"));
-			num11 *= 0.01f;
-			num11 = Mathf.Ceil(num11 / 0.1f) * 0.1f;
-			float num12 = (float)_damage * num11;
-			num12 = Mathf.Ceil(num12);
-			_damage -= (int)num12;
+			float downRate = float.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", "Skill_29", "SkillPer"));
+			downRate *= 0.01f;
+			downRate = Mathf.Ceil(downRate / 0.1f) * 0.1f;
+			float damageDown = (float)_damage * downRate;
+			damageDown = Mathf.Ceil(damageDown);
+			_damage -= (int)damageDown;
 			if (_damage <= 0)
 			{
 				_damage = 1;
@@ -1152,22 +1152,22 @@ public class csEnemyPvpArrowController : csHeroBase
 			// example, 50 incoming reflects 35, and this hero then keeps 50 - 35 = 15.
 			if (!_reflect && _obj != null)
 			{
-				int num13 = _damage;
-				float num14 = 0.3f;
-				float num15 = (float)num13 * num14;
-				num15 = Mathf.Ceil(num15);
-				num13 -= (int)num15;
-				if (num13 <= 0)
+				int reflectValue = _damage;
+				float reflectRate = 0.3f;
+				float reflectDamage = (float)reflectValue * reflectRate;
+				reflectDamage = Mathf.Ceil(reflectDamage);
+				reflectValue -= (int)reflectDamage;
+				if (reflectValue <= 0)
 				{
-					num13 = 1;
+					reflectValue = 1;
 				}
-				csHeroBase component = _obj.GetComponent<csHeroBase>();
-				component.SubHp(num13, false, base.gameObject, true, false, 0f, false, 0, 0f, false, true);
+				csHeroBase heroObj = _obj.GetComponent<csHeroBase>();
+				heroObj.SubHp(reflectValue, false, base.gameObject, true, false, 0f, false, 0, 0f, false, true);
 			}
-			float num16 = 0.7f;
-			float num17 = (float)_damage * num16;
-			num17 = Mathf.Ceil(num17);
-			_damage -= (int)num17;
+			float downRate = 0.7f;
+			float damageDown = (float)_damage * downRate;
+			damageDown = Mathf.Ceil(damageDown);
+			_damage -= (int)damageDown;
 			if (_damage <= 0)
 			{
 				_damage = 1;
@@ -1177,12 +1177,12 @@ public class csEnemyPvpArrowController : csHeroBase
 		// every reduction, so it needs no floor.
 		if (mDamageUpState)
 		{
-			float num18 = float.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", "Skill_79", "SkillPer"));
-			num18 *= 0.01f;
-			num18 = Mathf.Ceil(num18 / 0.1f) * 0.1f;
-			float num19 = (float)_damage * num18;
-			num19 = Mathf.Ceil(num19);
-			_damage += (int)num19;
+			float upRate = float.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", "Skill_79", "SkillPer"));
+			upRate *= 0.01f;
+			upRate = Mathf.Ceil(upRate / 0.1f) * 0.1f;
+			float damageUp = (float)_damage * upRate;
+			damageUp = Mathf.Ceil(damageUp);
+			_damage += (int)damageUp;
 		}
 		// While a shield exists, all the damage goes to ShieldHeal. HP is not lowered here, no
 		// label shows, the plus amount is ignored and no death is checked.
@@ -1199,32 +1199,32 @@ public class csEnemyPvpArrowController : csHeroBase
 		{
 			// Labels appear only when the stored "DamageLabelState" is "Y". The final text is
 			// either the plain damage or the damage followed by a red "+plus" suffix.
-			string @string = csPlayerSecure.GetInstance().GetString("DamageLabelState");
-			if (@string == "Y")
+			string labelState = csPlayerSecure.GetInstance().GetString("DamageLabelState");
+			if (labelState == "Y")
 			{
-				GameObject gameObject;
+				GameObject labelObj;
 				if (_cri)
 				{
-					gameObject = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/CriDamageLable");
+					labelObj = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/CriDamageLable");
 				}
 				else
 				{
-					gameObject = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/DamageLabel");
+					labelObj = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/DamageLabel");
 				}
-				gameObject.transform.parent = mMainController.mDamagePanel;
-				gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
-				gameObject.GetComponent<UIFollowTarget>().uiCamera = mUiCam;
-				gameObject.GetComponent<UIFollowTarget>().gameCamera = mMainCam;
-				gameObject.GetComponent<UIFollowTarget>().target = mDamagePosition.transform;
-				gameObject.GetComponent<UIFollowTarget>().mOnecFollow = true;
-				gameObject.GetComponentInChildren<UILabel>().text = "[FF0000FF]" + _damage.ToString();
+				labelObj.transform.parent = mMainController.mDamagePanel;
+				labelObj.transform.localScale = new Vector3(1f, 1f, 1f);
+				labelObj.GetComponent<UIFollowTarget>().uiCamera = mUiCam;
+				labelObj.GetComponent<UIFollowTarget>().gameCamera = mMainCam;
+				labelObj.GetComponent<UIFollowTarget>().target = mDamagePosition.transform;
+				labelObj.GetComponent<UIFollowTarget>().mOnecFollow = true;
+				labelObj.GetComponentInChildren<UILabel>().text = "[FF0000FF]" + _damage.ToString();
 				if (_plus > 0)
 				{
-					gameObject.GetComponentInChildren<UILabel>().text = _damage.ToString() + "[FF0000FF] +" + _plus.ToString();
+					labelObj.GetComponentInChildren<UILabel>().text = _damage.ToString() + "[FF0000FF] +" + _plus.ToString();
 				}
 				else
 				{
-					gameObject.GetComponentInChildren<UILabel>().text = _damage.ToString();
+					labelObj.GetComponentInChildren<UILabel>().text = _damage.ToString();
 				}
 			}
 			// The AddDamage extra is added after all reductions, so no reduction shrinks it.
@@ -1288,12 +1288,12 @@ public class csEnemyPvpArrowController : csHeroBase
 				mStunObj = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("etc/Fx_Sturn");
 				Vector3 position = base.transform.position;
 				Sprite sprite = mAnimation.mMoveSprite[0];
-				float num = (float)sprite.rect.height;
+				float spriteHeight = (float)sprite.rect.height;
 				// The effect height comes from the first move sprite's pixel height. For example,
 				// 150 pixels give 1.5 / 3 = 0.5, minus 0.25, so y = 0.25.
-				num = num * 0.01f / 3f;
-				num -= 0.25f;
-				position.y = num;
+				spriteHeight = spriteHeight * 0.01f / 3f;
+				spriteHeight -= 0.25f;
+				position.y = spriteHeight;
 				mStunObj.transform.position = position;
 			}
 			mStunFindTarget = true;
@@ -1329,35 +1329,35 @@ public class csEnemyPvpArrowController : csHeroBase
 	{
 		if (!mDie)
 		{
-			float num = _heal;
+			float healValue = _heal;
 			if (mAllHealAdd > 0f)
 			{
-				float num2 = mAllHealAdd;
-				num2 = num * num2;
-				num2 = Mathf.Ceil(num2);
-				_heal += (int)num2;
+				float heal = mAllHealAdd;
+				heal = healValue * heal;
+				heal = Mathf.Ceil(heal);
+				_heal += (int)heal;
 			}
 			if (mSkill80HealAdd > 0f)
 			{
-				float num3 = mSkill80HealAdd;
-				num3 = num * num3;
-				num3 = Mathf.Ceil(num3);
-				_heal += (int)num3;
+				float healAdd = mSkill80HealAdd;
+				healAdd = healValue * healAdd;
+				healAdd = Mathf.Ceil(healAdd);
+				_heal += (int)healAdd;
 			}
-			int num4 = _heal;
-			string @string = csPlayerSecure.GetInstance().GetString("DamageLabelState");
-			if (@string == "Y")
+			int plus = _heal;
+			string labelState = csPlayerSecure.GetInstance().GetString("DamageLabelState");
+			if (labelState == "Y")
 			{
-				GameObject gameObjectFromPrefabString = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/HealLabel");
-				gameObjectFromPrefabString.transform.parent = mMainController.mDamagePanel;
-				gameObjectFromPrefabString.transform.localScale = new Vector3(1f, 1f, 1f);
-				gameObjectFromPrefabString.GetComponent<UIFollowTarget>().uiCamera = mUiCam;
-				gameObjectFromPrefabString.GetComponent<UIFollowTarget>().gameCamera = mMainCam;
-				gameObjectFromPrefabString.GetComponent<UIFollowTarget>().target = mDamagePosition.transform;
-				gameObjectFromPrefabString.GetComponent<UIFollowTarget>().mOnecFollow = true;
-				gameObjectFromPrefabString.GetComponentInChildren<UILabel>().text = "+ " + num4;
+				GameObject labelObj = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/HealLabel");
+				labelObj.transform.parent = mMainController.mDamagePanel;
+				labelObj.transform.localScale = new Vector3(1f, 1f, 1f);
+				labelObj.GetComponent<UIFollowTarget>().uiCamera = mUiCam;
+				labelObj.GetComponent<UIFollowTarget>().gameCamera = mMainCam;
+				labelObj.GetComponent<UIFollowTarget>().target = mDamagePosition.transform;
+				labelObj.GetComponent<UIFollowTarget>().mOnecFollow = true;
+				labelObj.GetComponentInChildren<UILabel>().text = "+ " + plus;
 			}
-			mCurrHp += num4;
+			mCurrHp += plus;
 			if (mCurrHp > mMaxHp)
 			{
 				mCurrHp = mMaxHp;
@@ -1378,27 +1378,27 @@ public class csEnemyPvpArrowController : csHeroBase
 	{
 		if (!mDie)
 		{
-			int num = _heal;
-			num = (int)((float)_heal * mRefreshHpAdd);
+			int refreshHeal = _heal;
+			refreshHeal = (int)((float)_heal * mRefreshHpAdd);
 			if (mSkill80HealAdd > 0f)
 			{
-				float num2 = mSkill80HealAdd;
-				num2 = (float)_heal * num2;
-				num2 = Mathf.Ceil(num2);
-				_heal += (int)num2;
+				float healAdd = mSkill80HealAdd;
+				healAdd = (float)_heal * healAdd;
+				healAdd = Mathf.Ceil(healAdd);
+				_heal += (int)healAdd;
 			}
-			_heal += num;
-			string @string = csPlayerSecure.GetInstance().GetString("DamageLabelState");
-			if (@string == "Y")
+			_heal += refreshHeal;
+			string labelState = csPlayerSecure.GetInstance().GetString("DamageLabelState");
+			if (labelState == "Y")
 			{
-				GameObject gameObjectFromPrefabString = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/HealLabel");
-				gameObjectFromPrefabString.transform.parent = mMainController.mDamagePanel;
-				gameObjectFromPrefabString.transform.localScale = new Vector3(1f, 1f, 1f);
-				gameObjectFromPrefabString.GetComponent<UIFollowTarget>().uiCamera = mUiCam;
-				gameObjectFromPrefabString.GetComponent<UIFollowTarget>().gameCamera = mMainCam;
-				gameObjectFromPrefabString.GetComponent<UIFollowTarget>().target = mDamagePosition.transform;
-				gameObjectFromPrefabString.GetComponent<UIFollowTarget>().mOnecFollow = true;
-				gameObjectFromPrefabString.GetComponentInChildren<UILabel>().text = "+ " + _heal.ToString();
+				GameObject labelObj = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/HealLabel");
+				labelObj.transform.parent = mMainController.mDamagePanel;
+				labelObj.transform.localScale = new Vector3(1f, 1f, 1f);
+				labelObj.GetComponent<UIFollowTarget>().uiCamera = mUiCam;
+				labelObj.GetComponent<UIFollowTarget>().gameCamera = mMainCam;
+				labelObj.GetComponent<UIFollowTarget>().target = mDamagePosition.transform;
+				labelObj.GetComponent<UIFollowTarget>().mOnecFollow = true;
+				labelObj.GetComponentInChildren<UILabel>().text = "+ " + _heal.ToString();
 			}
 			mCurrHp += _heal;
 			if (mCurrHp > mMaxHp)
@@ -1421,13 +1421,13 @@ public class csEnemyPvpArrowController : csHeroBase
 	{
 		if (mSilenceObj == null)
 		{
-			GameObject gameObjectFromPrefabString = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/SilenceEffectBase");
-			gameObjectFromPrefabString.transform.parent = mMainController.mAnchor_Center;
-			gameObjectFromPrefabString.transform.localScale = new Vector3(1f, 1f, 1f);
-			mSilenceObj = gameObjectFromPrefabString;
-			gameObjectFromPrefabString.GetComponent<UIFollowTarget>().gameCamera = mMainCam;
-			gameObjectFromPrefabString.GetComponent<UIFollowTarget>().uiCamera = mUiCam;
-			gameObjectFromPrefabString.GetComponent<UIFollowTarget>().target = mSilencePos.transform;
+			GameObject silenceObj = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/SilenceEffectBase");
+			silenceObj.transform.parent = mMainController.mAnchor_Center;
+			silenceObj.transform.localScale = new Vector3(1f, 1f, 1f);
+			mSilenceObj = silenceObj;
+			silenceObj.GetComponent<UIFollowTarget>().gameCamera = mMainCam;
+			silenceObj.GetComponent<UIFollowTarget>().uiCamera = mUiCam;
+			silenceObj.GetComponent<UIFollowTarget>().target = mSilencePos.transform;
 			Invoke("HeroSilenceEnd", 5f);
 		}
 	}
@@ -1451,20 +1451,20 @@ public class csEnemyPvpArrowController : csHeroBase
 		{
 			return;
 		}
-		int num = (int)((float)mMaxHp * mSkill_68_Value);
-		string @string = csPlayerSecure.GetInstance().GetString("DamageLabelState");
-		if (@string == "Y")
+		int heal = (int)((float)mMaxHp * mSkill_68_Value);
+		string labelState = csPlayerSecure.GetInstance().GetString("DamageLabelState");
+		if (labelState == "Y")
 		{
-			GameObject gameObjectFromPrefabString = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/HealLabel");
-			gameObjectFromPrefabString.transform.parent = mMainController.mDamagePanel;
-			gameObjectFromPrefabString.transform.localScale = new Vector3(1f, 1f, 1f);
-			gameObjectFromPrefabString.GetComponent<UIFollowTarget>().uiCamera = mUiCam;
-			gameObjectFromPrefabString.GetComponent<UIFollowTarget>().gameCamera = mMainCam;
-			gameObjectFromPrefabString.GetComponent<UIFollowTarget>().target = mDamagePosition.transform;
-			gameObjectFromPrefabString.GetComponent<UIFollowTarget>().mOnecFollow = true;
-			gameObjectFromPrefabString.GetComponentInChildren<UILabel>().text = "+ " + num.ToString();
+			GameObject labelObj = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("ui/HealLabel");
+			labelObj.transform.parent = mMainController.mDamagePanel;
+			labelObj.transform.localScale = new Vector3(1f, 1f, 1f);
+			labelObj.GetComponent<UIFollowTarget>().uiCamera = mUiCam;
+			labelObj.GetComponent<UIFollowTarget>().gameCamera = mMainCam;
+			labelObj.GetComponent<UIFollowTarget>().target = mDamagePosition.transform;
+			labelObj.GetComponent<UIFollowTarget>().mOnecFollow = true;
+			labelObj.GetComponentInChildren<UILabel>().text = "+ " + heal.ToString();
 		}
-		mCurrHp += num;
+		mCurrHp += heal;
 		if (mCurrHp > mMaxHp)
 		{
 			mCurrHp = mMaxHp;
@@ -1486,18 +1486,18 @@ public class csEnemyPvpArrowController : csHeroBase
 	/// </summary>
 	private void HpBarSetting()
 	{
-		float num = (float)mCurrHp / (float)mMaxHp;
+		float currHpPer = (float)mCurrHp / (float)mMaxHp;
 		if (mCurrHp <= 0)
 		{
-			num = 0f;
+			currHpPer = 0f;
 		}
 		if (mTopHpBar != null)
 		{
-			mTopHpBar.value = num;
+			mTopHpBar.value = currHpPer;
 		}
 		if (mBottomHpBar != null)
 		{
-			mBottomHpBar.value = num;
+			mBottomHpBar.value = currHpPer;
 		}
 	}
 
@@ -1509,65 +1509,65 @@ public class csEnemyPvpArrowController : csHeroBase
 	/// </summary>
 	public override int AddDamage()
 	{
-		int result = 0;
-		string item = mHeroEtcInfo[0];
-		string item2 = mHeroEtcInfo[1];
-		int num = 5;
-		if (item2 != "0")
+		int drop = 0;
+		string autoState = mHeroEtcInfo[0];
+		string expState = mHeroEtcInfo[1];
+		int per = 5;
+		if (expState != "0")
 		{
-			int num2 = int.Parse(item2);
-			int num3 = int.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("GameItem", "Item_03", "Value"));
-			int num4 = int.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("GameItem", "Item_03", "Value_Add"));
+			int level = int.Parse(expState);
+			int value = int.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("GameItem", "Item_03", "Value"));
+			int plus = int.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("GameItem", "Item_03", "Value_Add"));
 			// Level 1 adds just Value, and each further level adds Value_Add. For example, level 2
 			// with Value 10 and Value_Add 5 adds 15, making 20.
-			num3 += num4 * (num2 - 1);
-			num += num3;
+			value += plus * (level - 1);
+			per += value;
 		}
-		int num5 = int.Parse(mHeroEtcInfo[2]);
-		if (num5 > 0)
+		int dropItemLevel = int.Parse(mHeroEtcInfo[2]);
+		if (dropItemLevel > 0)
 		{
-			int num6 = int.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("GameItem_2", "Item_2_02", "Value"));
-			int num7 = int.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("GameItem_2", "Item_2_02", "Value_Add"));
-			if (num5 > 1)
+			int defValue = int.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("GameItem_2", "Item_2_02", "Value"));
+			int addValue = int.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("GameItem_2", "Item_2_02", "Value_Add"));
+			if (dropItemLevel > 1)
 			{
-				num6 += (num5 - 1) * num7;
+				defValue += (dropItemLevel - 1) * addValue;
 			}
-			float num8 = (float)num6 * 0.01f;
+			float dropItemPer = (float)defValue * 0.01f;
 			// The percentage is rounded up to a hundredth and applied to the running amount, and
 			// the product is rounded up again.
-			num8 = Mathf.Ceil(num8 / 0.01f) * 0.01f;
-			float num9 = num;
-			num9 *= num8;
-			num += (int)Mathf.Ceil(num9);
+			dropItemPer = Mathf.Ceil(dropItemPer / 0.01f) * 0.01f;
+			float calc = per;
+			calc *= dropItemPer;
+			per += (int)Mathf.Ceil(calc);
 		}
-		if (item != "0")
+		if (autoState != "0")
 		{
-			int num10 = int.Parse(item);
-			int num11 = int.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("GameItem", "Item_12", "Value"));
-			int num12 = int.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("GameItem", "Item_12", "Value_Add"));
-			num11 += (num10 - 1) * num12;
-			int num13 = Random.Range(0, 100);
-			num11 += 5;
-			if (num13 <= num11)
+			int level = int.Parse(autoState);
+			int value = int.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("GameItem", "Item_12", "Value"));
+			int plus = int.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("GameItem", "Item_12", "Value_Add"));
+			value += (level - 1) * plus;
+			int randNum = Random.Range(0, 100);
+			value += 5;
+			if (randNum <= value)
 			{
-				result = num;
+				drop = per;
 			}
 		}
 		else
 		{
-			int num14 = Random.Range(0, 100);
-			if (num14 <= 5)
+			int randNum = Random.Range(0, 100);
+			if (randNum <= 5)
 			{
-				result = num;
+				drop = per;
 			}
 		}
-		if (result > 0 && mAttackPlusAdd > 0f)
+		if (drop > 0 && mAttackPlusAdd > 0f)
 		{
-			result = (int)((float)result * mAttackPlusAdd);
+			drop = (int)((float)drop * mAttackPlusAdd);
 		}
 		// Truncation makes small amounts vanish. With no items the granted 5 becomes 0.5 and then
 		// 0, while 20 becomes 2, or 3 after a 1.5 mAttackPlusAdd.
-		result = (int)((float)result * 0.1f);
-		return result;
+		drop = (int)((float)drop * 0.1f);
+		return drop;
 	}
 }
