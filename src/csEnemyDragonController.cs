@@ -366,12 +366,12 @@ public class csEnemyDragonController : csEnemyBase
     /// </summary>
     void DragonBSkill()
     {
-        if( mDragonMapController.mHeroList.Count > 0 )
+        // With no hero left, or only null entries, the dragon lands.
+        if( mDragonMapController.mHeroList.Exists( h => h != null ) )
         {
             mDragon_B_SkillIndex = Random.Range(0, mDragonMapController.mHeroList.Count );
 
-            // A null entry in the hero list makes it reroll at once by recursion. If every entry
-            // is null the dragon lands instead.
+            // A null entry in the hero list makes it reroll at once by recursion.
             if( mDragonMapController.mHeroList[ mDragon_B_SkillIndex ] != null )
             {
                 mDragon_B_SkillWaning = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString( "ui/DragonWarningPanel" );
@@ -398,14 +398,9 @@ public class csEnemyDragonController : csEnemyBase
                     Invoke( "Attack_3_Come", 2.0f );
                 }
             }
-            else if( mDragonMapController.mHeroList.Exists( h => h != null ) )
-            {
-                DragonBSkill();
-            }
             else
             {
-                mDragon_B_SkillCount = 0;
-                Invoke( "Attack_3_Come", 2.0f );
+                DragonBSkill();
             }
         }
         else
