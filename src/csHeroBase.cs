@@ -677,39 +677,24 @@ public class csHeroBase : csCharacterBase
     /// </summary>
     public void RefreshSpeedUp(bool _state = false)
     {
+        // With no enemy-create controller, as in other battle modes, the divisor is always 2.
+        float factor = 2.0f;
+        if (mMainController.mEnemyCreateController != null && mMainController.mEnemyCreateController.mIsDavilStage == true)
+        {
+            factor = 1.5f;
+        }
+
         if (_state == true)
         {
             mSpeedUpState = true;
             mAnimation.mAnimator.speed = 2.0f;
-            // With no enemy-create controller, as in other battle modes, the divisor is always 2.
-            if (mMainController.mEnemyCreateController != null)
-            {
-                if (mMainController.mEnemyCreateController.mIsDavilStage == true)
-                {
-                    mAttackSpeed = mAttackSpeed / 1.5f;
-                    mItemAttackSpeed = mItemAttackSpeed / 1.5f;
-                }
-                else
-                {
-                    mAttackSpeed = mAttackSpeed / 2.0f;
-                    mItemAttackSpeed = mItemAttackSpeed / 2.0f;
-                }
-            }
-            else
-            {
-                mAttackSpeed = mAttackSpeed / 2.0f;
-                mItemAttackSpeed = mItemAttackSpeed / 2.0f;
-            }
+            mAttackSpeed = mAttackSpeed / factor;
+            mItemAttackSpeed = mItemAttackSpeed / factor;
         }
         else
         {
             mSpeedUpState = false;
             mAnimation.mAnimator.speed = 1.0f;
-            float factor = 2.0f;
-            if (mMainController.mEnemyCreateController != null && mMainController.mEnemyCreateController.mIsDavilStage == true)
-            {
-                factor = 1.5f;
-            }
             mAttackSpeed = mAttackSpeed * factor;
             mItemAttackSpeed = mItemAttackSpeed * factor;
         }
