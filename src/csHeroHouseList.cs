@@ -273,12 +273,9 @@ public class csHeroHouseList : csEventReceiver
     /// </summary>
     void SlotToMove()
     {
-        int heroCount = csPlayerInfoManager.GetInstance().GetHeroCount();
-        string _buttonSlotYn = csPlayerSecure.GetInstance().GetString("OpenHeroButtonSlot_" + heroCount.ToString());
-
         string speedUpState = csPlayerSecure.GetInstance().GetString("SpeedUpState");
 
-        if (_buttonSlotYn == "Y")
+        if (TeamSlotOpen())
         {
             string heroKey = mHeroInfo["Key"];
             Dictionary<string, string> DescDataTable = csPlayerInfoManager.GetInstance().GetXmlData("Hero", heroKey);
@@ -400,6 +397,15 @@ public class csHeroHouseList : csEventReceiver
         }
         else
             mController.mMainController.ShowSysMessage(LO.UILabelString("Text_1_133"), 3);
+    }
+
+    /// <summary>
+    /// The team takes one more hero only while the slot after its last hero is open.
+    /// </summary>
+    bool TeamSlotOpen()
+    {
+        int heroCount = csPlayerInfoManager.GetInstance().GetHeroCount();
+        return csPlayerSecure.GetInstance().GetString("OpenHeroButtonSlot_" + heroCount.ToString()) == "Y";
     }
 
     /// <summary>
@@ -530,14 +536,13 @@ public class csHeroHouseList : csEventReceiver
         }
         else if (_tag == "DispatchOutYes")
         {
-            // A recall frees a dispatch place the same way collecting does, clamped at 0.
-            int heroCount = csPlayerInfoManager.GetInstance().GetHeroCount();
-            if (csPlayerSecure.GetInstance().GetString("OpenHeroButtonSlot_" + heroCount.ToString()) != "Y")
+            if (!TeamSlotOpen())
             {
                 mController.mMainController.ShowSysMessage(LO.UILabelString("Text_1_133"), 3);
                 return;
             }
 
+            // A recall frees a dispatch place the same way collecting does, clamped at 0.
             string DispatchCount = csPlayerSecure.GetInstance().GetString("DispatchCount");
             DispatchCount = DispatchCount.Replace("Count_", string.Empty);
             if (DispatchCount == string.Empty)
