@@ -129,23 +129,15 @@ public class csSolrofenMailController : MonoBehaviour
                 }
                 //#5
                 _listener( CovertDictionaryToList(container));
-            }
-            else
-            {
-                Dictionary<string, Dictionary<string, string>> mailList = csSolrofenMailController.GetReadMailDic();
-                if (mailList.Count > 0)
-                {
-                    _listener(CovertDictionaryToList(mailList));
-                }
+                yield break;
             }
         }
-        else
+
+        // No answer, or any status but 1: the stored local mails are shown.
+        Dictionary<string, Dictionary<string, string>> mailList = csSolrofenMailController.GetReadMailDic();
+        if (mailList.Count > 0)
         {
-            Dictionary<string, Dictionary<string, string>> mailList = csSolrofenMailController.GetReadMailDic();
-            if (mailList.Count > 0)
-            {
-                _listener(CovertDictionaryToList(mailList));
-            }
+            _listener(CovertDictionaryToList(mailList));
         }
     }
 
