@@ -24,6 +24,7 @@ public static class TestEnv
 		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		EngineHost.Reset();
+		mPlayerOut = new StringWriter();
 		// Chest rolls, drops and draws repeat from test to test.
 		UnityEngine.Random.InitState(1);
 		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
