@@ -389,11 +389,9 @@ public class BattleJobsTests
 		Assert.NotNull(Find<csHouseController>());
 	}
 
-	// J56: in the house the hub's dragon panel spends a ticket on the day's dragon at the chosen level and the door's
-	// curtain opens SceneDragon, whose curtain shows the start; the heroes fight the dragon, its fall pays gold and
-	// honor from its Dragon row and counts the hunt, OK goes home.
-	[Fact]
-	public void J56_TheDragonFallsForItsRewardAndTheHouseFollows()
+	// From the house's hub: the dragon panel at level 2 spends a ticket on the given dragon instead of the day's,
+	// and the fight starts.
+	static csDragonMapController EnterDragon(string _type)
 	{
 		TestEnv.Fresh();
 		Set("TutorialSate", "Y");
@@ -407,6 +405,7 @@ public class BattleJobsTests
 		csDragonEnterController _enter = Find<csDragonEnterController>();
 		_enter.ButtonActionLevelUp();
 		Assert.Equal("Lv.2", _enter.mLevelLabel.text);
+		Set("DragonDungeonType", _type);
 		_enter.ButtonActionDragonEnter();
 		Assert.Equal("Count_2", Key("DungeonTicketCount"));
 		EngineHost.Run(2f);
@@ -414,6 +413,16 @@ public class BattleJobsTests
 		EngineHost.Run(1f);
 		Assert.True(_map.mStartObj.activeSelf);
 		_map.Listener("GameStart");
+		return _map;
+	}
+
+	// J56: in the house the hub's dragon panel spends a ticket on a dragon (here B) at the chosen level and the door's
+	// curtain opens SceneDragon, whose curtain shows the start; the heroes fight the dragon, its fall pays gold and
+	// honor from its Dragon row and counts the hunt, OK goes home.
+	[Fact]
+	public void J56_TheDragonFallsForItsRewardAndTheHouseFollows()
+	{
+		csDragonMapController _map = EnterDragon("B");
 		int _maxHp = _map.mDragonBase.mMaxHp;
 
 		// the dragon's clips strike the hero by themselves (the new hero is made to outlast them)
@@ -446,6 +455,30 @@ public class BattleJobsTests
 		EngineHost.Step(0.1f);
 		Assert.NotNull(Find<csHouseController>());
 		Assert.Null(Find<csDragonMapController>());
+	}
+
+	// J56: each day's dragon (R meteors, B ice bolts, G poison, W lightning) lands after its area attack.
+	[Theory]
+	[InlineData("R")]
+	[InlineData("B")]
+	[InlineData("G")]
+	[InlineData("W")]
+	public void J56_EachDragonLandsAfterItsAreaAttack(string _type)
+	{
+		csDragonMapController _map = EnterDragon(_type);
+		Find<csHeroButtonDragDrop>().ButtonActionBattle();
+		csHeroBase _hero = Last<csHeroBase>();
+		_hero.mMaxHp = _hero.mCurrHp = 100000000;
+		for(int i = 0; i < 1200 && !_map.mIsDragonSkillState; i++)
+		{
+			EngineHost.Run(0.1f);
+		}
+		Assert.True(_map.mIsDragonSkillState);
+		for(int i = 0; i < 400 && _map.mIsDragonSkillState; i++)
+		{
+			EngineHost.Run(0.1f);
+		}
+		Assert.False(_map.mIsDragonSkillState);
 	}
 
 	// J56: without a dungeon ticket the dragon panel refuses and the house stays.
