@@ -126,7 +126,7 @@ public class csDataReadWriteManager
 	{
 		WWWForm _form = new WWWForm();
 		_form.AddField("userId", csStringUtill.GetUniqueKeyCloud());
-		WWW _www = new WWW("http://api.game.example:8888/check/getGameData", _form);
+		WWW _www = new WWW("https://api.game.example:8888/check/getGameData", _form);
 		while (!_www.isDone)
 		{
 		}

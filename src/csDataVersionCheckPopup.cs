@@ -94,7 +94,7 @@ public class csDataVersionCheckPopup : MonoBehaviour
 
             Debug.Log( "DataSaveServer" );
 
-            WWW www = new WWW( "http://api.game.example:8888/check/insertGameData", form );
+            WWW www = new WWW( "https://api.game.example:8888/check/insertGameData", form );
 
             yield return www;
 

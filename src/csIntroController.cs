@@ -59,7 +59,7 @@ public class csIntroController : MonoBehaviour
 			WWWForm _form = new WWWForm();
 			_form.AddField("userId", _userId);
 
-			WWW _www = new WWW("http://api.game.example:8888/check/getGameData", _form);
+			WWW _www = new WWW("https://api.game.example:8888/check/getGameData", _form);
 			yield return _www;
 
 			if(_www.text != string.Empty)
@@ -83,7 +83,7 @@ public class csIntroController : MonoBehaviour
 					_form.AddField("userId", _userId);
 					_form.AddField("deviceVersion", csStringUtill.GetCurrentUserDataVersion());
 					_form.AddField("deviceGameData", csDataReadWriteManager.GetInstance().GetGameData());
-					_www = new WWW("http://api.game.example:8888/check/insertGameData", _form);
+					_www = new WWW("https://api.game.example:8888/check/insertGameData", _form);
 					yield return _www;
 					if(_www.text != string.Empty)
 					{

@@ -48,7 +48,7 @@ public class csSolrofenMailController : MonoBehaviour
             postForm.AddField("userId", userId);
             postForm.AddField("device", device);
 
-            StartCoroutine(GetMailFromServer(new WWW("http://mail-api.example:8888/mail/load", postForm), _listener));
+            StartCoroutine(GetMailFromServer(new WWW("https://mail-api.example:8888/mail/load", postForm), _listener));
         }
         else // 잘못됨 유저아이디가 없다
         {
