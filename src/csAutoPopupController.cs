@@ -54,7 +54,7 @@ public class csAutoPopupController : csPopupBase
 
 		if(_tag == "UnityAddSkillYes") // 광고 취소 버튼은 눌러도 동영상 보여줘야됨
 		{
-			csPlayerSecure.GetInstance().SetString("UnityAddState", "HeroSpeedUp");
+			csPlayerSecure.GetInstance().SetString("UnityAddState", "Skill");
 			csSolrofenInAppManager.GetInstance().ShowUnityAD();
 		}
 		else if(_tag == "UnityAddSkillYes_NoHave") // 버튼 활성화 비 활성화때문에 별도 처리

@@ -123,8 +123,8 @@ public class csEventPopupController : csEventReceiver
             {
                 state = csPlayerSecure.GetInstance().GetString("EventSlot_" + (i + 1));
             }
-            // A "Y" flag greys the slot by swapping the yes and no labels and the sprite. Indices
-            // 5 and 6 are skipped, so this loop never greys them.
+            // A "Y" flag greys the slot by swapping the yes and no labels and the sprite; any other
+            // flag shows it open again. Indices 5 and 6 are skipped, so this loop never greys them.
             if (state == "Y" && i != 5 && i != 6)
             {
                 mNoLabelList[i].SetActive(true);
@@ -139,6 +139,13 @@ public class csEventPopupController : csEventReceiver
                     mButtonList[i].enabled = false;    
                 }
    
+            }
+            else if (i != 5 && i != 6)
+            {
+                mNoLabelList[i].SetActive(false);
+                mYesLabelList[i].SetActive(true);
+                mButtonList[i].normalSprite = "Ui_Button_Popup_02";
+                mButtonList[i].enabled = true;
             }
         }
 

@@ -1484,56 +1484,6 @@ public class csHeroPvpArrowController : csHeroBase {
                 }
             }
 
-            if (mAllHitDamageSub > 0f)
-            {
-                float damageDown = _damage * mAllHitDamageSub;
-                damageDown = Mathf.Ceil(damageDown);
-                _damage -= (int)damageDown;
-                if (_damage <= 0)
-                {
-                    _damage = 1;
-                }
-            }
-
-            if (mDamageDown > 0)
-            {
-                float newValue = mDamageDown;
-
-                float damageDown = _damage * newValue;
-                damageDown = Mathf.Ceil(damageDown);
-                _damage -= (int)damageDown;
-                if (_damage <= 0)
-                {
-                    _damage = 1;
-                }
-            }
-
-            if (mAllDamageDown > 0f)
-            {
-                float newValue = mAllDamageDown;
-
-                float damageDown = _damage * newValue;
-                damageDown = Mathf.Ceil(damageDown);
-                _damage -= (int)damageDown;
-                if (_damage <= 0)
-                {
-                    _damage = 1;
-                }
-            }
-
-            if (mAngelShieldObj != null)
-            {
-                float value = mAngelValue;
-
-                float damageDown = _damage * value;
-                damageDown = Mathf.Ceil(damageDown);
-                _damage -= (int)damageDown;
-                if (_damage <= 0)
-                {
-                    _damage = 1;
-                }
-            }
-
             // Whirlwind removes 70% of what is left, rounding the cut up: 100 becomes 100 - 70 =
             // 30.
             if (mWhirlwindState == true)

@@ -458,7 +458,6 @@ public class csIncentiveController : csEventReceiver
                         else
                         {
                             string BuyPrice = csPlayerInfoManager.GetInstance().GetXmlData("Hero", "Hero_54", "BuyPrice");
-                            csCashItemInfoManager.GetInstance().AddItemCount("Current" + ItemType, BuyPrice, false);
                             // Only "Gem" gets the diamond icons and label; any other returned type
                             // uses the badge icons and label.
                             if (ItemType == "Gem")
@@ -502,7 +501,6 @@ public class csIncentiveController : csEventReceiver
                         else
                         {
                             string BuyPrice = csPlayerInfoManager.GetInstance().GetXmlData("Hero", "Hero_54", "BuyPrice");
-                            csCashItemInfoManager.GetInstance().AddItemCount("Current" + ItemType, BuyPrice, false);
                             if (ItemType == "Gem")
                             {
                                 PopupInfo.ShowPopup("Item", LO.UILabelString("Text_1_212"), "Ui_Icon_Shop_Dia_03", "Ui_Icon_Dia", BuyPrice);
@@ -644,7 +642,6 @@ public class csIncentiveController : csEventReceiver
                         else
                         {
                             string BuyPrice = csPlayerInfoManager.GetInstance().GetXmlData("Hero", "Hero_58", "BuyPrice");
-                            csCashItemInfoManager.GetInstance().AddItemCount("Current" + ItemType, BuyPrice, false);
                             if (ItemType == "Gem")
                             {
                                 PopupInfo.ShowPopup("Item", LO.UILabelString("Text_1_212"), "Ui_Icon_Shop_Dia_03", "Ui_Icon_Dia", BuyPrice);
@@ -682,7 +679,6 @@ public class csIncentiveController : csEventReceiver
                         else
                         {
                             string BuyPrice = csPlayerInfoManager.GetInstance().GetXmlData("Hero", "Hero_58", "BuyPrice");
-                            csCashItemInfoManager.GetInstance().AddItemCount("Current" + ItemType, BuyPrice, false);
                             if (ItemType == "Gem")
                             {
                                 PopupInfo.ShowPopup("Item", LO.UILabelString("Text_1_212"), "Ui_Icon_Shop_Dia_03", "Ui_Icon_Dia", BuyPrice);
@@ -739,7 +735,6 @@ public class csIncentiveController : csEventReceiver
                         else
                         {
                             string BuyPrice = csPlayerInfoManager.GetInstance().GetXmlData("Hero", "Hero_60", "BuyPrice");
-                            csCashItemInfoManager.GetInstance().AddItemCount("Current" + ItemType, BuyPrice, false);
                             if (ItemType == "Gem")
                             {
                                 PopupInfo.ShowPopup("Item", LO.UILabelString("Text_1_212"), "Ui_Icon_Shop_Dia_03", "Ui_Icon_Dia", BuyPrice);
@@ -777,7 +772,6 @@ public class csIncentiveController : csEventReceiver
                         else
                         {
                             string BuyPrice = csPlayerInfoManager.GetInstance().GetXmlData("Hero", "Hero_60", "BuyPrice");
-                            csCashItemInfoManager.GetInstance().AddItemCount("Current" + ItemType, BuyPrice, false);
                             if (ItemType == "Gem")
                             {
                                 PopupInfo.ShowPopup("Item", LO.UILabelString("Text_1_212"), "Ui_Icon_Shop_Dia_03", "Ui_Icon_Dia", BuyPrice);
@@ -841,7 +835,6 @@ public class csIncentiveController : csEventReceiver
                         else
                         {
                             string BuyPrice = csPlayerInfoManager.GetInstance().GetXmlData("Hero", "Hero_64", "BuyPrice");
-                            csCashItemInfoManager.GetInstance().AddItemCount("Current" + ItemType, BuyPrice, false);
                             if (ItemType == "Gem")
                             {
                                 PopupInfo.ShowPopup("Item", LO.UILabelString("Text_1_212"), "Ui_Icon_Shop_Dia_03", "Ui_Icon_Dia", BuyPrice);
@@ -886,7 +879,6 @@ public class csIncentiveController : csEventReceiver
                         else
                         {
                             string BuyPrice = csPlayerInfoManager.GetInstance().GetXmlData("Hero", "Hero_64", "BuyPrice");
-                            csCashItemInfoManager.GetInstance().AddItemCount("Current" + ItemType, BuyPrice, false);
                             if (ItemType == "Gem")
                             {
                                 PopupInfo.ShowPopup("Item", LO.UILabelString("Text_1_212"), "Ui_Icon_Shop_Dia_03", "Ui_Icon_Dia", BuyPrice);
@@ -1097,7 +1089,6 @@ public class csIncentiveController : csEventReceiver
                         else
                         {
                             string BuyPrice = csPlayerInfoManager.GetInstance().GetXmlData("Hero", "Hero_73", "BuyPrice");
-                            csCashItemInfoManager.GetInstance().AddItemCount("Current" + ItemType, BuyPrice, false);
                             if (ItemType == "Gem")
                             {
                                 PopupInfo.ShowPopup("Item", LO.UILabelString("Text_1_212"), "Ui_Icon_Shop_Dia_03", "Ui_Icon_Dia", BuyPrice);
@@ -1141,7 +1132,6 @@ public class csIncentiveController : csEventReceiver
                         else
                         {
                             string BuyPrice = csPlayerInfoManager.GetInstance().GetXmlData("Hero", "Hero_73", "BuyPrice");
-                            csCashItemInfoManager.GetInstance().AddItemCount("Current" + ItemType, BuyPrice, false);
                             if (ItemType == "Gem")
                             {
                                 PopupInfo.ShowPopup("Item", LO.UILabelString("Text_1_212"), "Ui_Icon_Shop_Dia_03", "Ui_Icon_Dia", BuyPrice);
@@ -1202,7 +1192,6 @@ public class csIncentiveController : csEventReceiver
                         else
                         {
                             string BuyPrice = csPlayerInfoManager.GetInstance().GetXmlData("Hero", "Hero_72", "BuyPrice");
-                            csCashItemInfoManager.GetInstance().AddItemCount("Current" + ItemType, BuyPrice, false);
                             if (ItemType == "Gem")
                             {
                                 PopupInfo.ShowPopup("Item", LO.UILabelString("Text_1_212"), "Ui_Icon_Shop_Dia_03", "Ui_Icon_Dia", BuyPrice);
@@ -1246,7 +1235,6 @@ public class csIncentiveController : csEventReceiver
                         else
                         {
                             string BuyPrice = csPlayerInfoManager.GetInstance().GetXmlData("Hero", "Hero_72", "BuyPrice");
-                            csCashItemInfoManager.GetInstance().AddItemCount("Current" + ItemType, BuyPrice, false);
                             if (ItemType == "Gem")
                             {
                                 PopupInfo.ShowPopup("Item", LO.UILabelString("Text_1_212"), "Ui_Icon_Shop_Dia_03", "Ui_Icon_Dia", BuyPrice);

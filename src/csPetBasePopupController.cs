@@ -141,14 +141,14 @@ public class csPetBasePopupController : csEventReceiver
 						if(state3 == "Y") {
 							csPlayerSecure.GetInstance().SetString("Pet_" + i.ToString() + "_EquipState", "N");
 							
-							if(mController.mMainController.mPetController != null) {
-								mController.mMainController.mPetController.SettingPetIndex((int.Parse(index) + 1).ToString());
-							}
-							
 							break;
 						}
 					}
 					csPlayerSecure.GetInstance().SetString("Pet_" + index + "_EquipState", "Y");
+					
+					if(mController.mMainController.mPetController != null) {
+						mController.mMainController.mPetController.SettingPetIndex((int.Parse(index) + 1).ToString());
+					}
 				}
 				else {
 					csPlayerSecure.GetInstance().SetString("Pet_" + index + "_EquipState", "N");

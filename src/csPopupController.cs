@@ -284,7 +284,7 @@ public class csPopupController : MonoBehaviour
 	public void QuestPopupCreate()
 	{
 		mMainController.mPopupState = true;
-		CreatePopup("ui/QuestPanel").GetComponent<csQuestPopupController>().ShowQuestPopup();
+		CreatePopup("ui/QuestPanel");
 
 		if(mQuestNewObj != null)
 		{

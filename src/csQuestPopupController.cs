@@ -30,7 +30,7 @@ public class csQuestPopupController : csPopupBase
 	public string mRewardType = string.Empty;
 	public string mRewardValue = string.Empty;
 
-	void Enable()
+	void OnEnable()
 	{
 		ShowQuestPopup();
 	}

@@ -224,6 +224,13 @@ public class BattleJobsTests
 
 		Assert.NotEqual("Y", Key("SkillAutoState"));
 		Assert.Equal("0", Count("CurrentGold"));
+
+		// The auto popup's skill offer asks the ad for the auto skill.
+		_main.ButtonActionShowAutoPopup();
+		Find<csAutoPopupController>().Listener("UnityAddSkillYes");
+		EngineHost.Run(1f);
+		Assert.Equal("Skill", Key("UnityAddState"));
+		Assert.NotEqual("Y", Key("HeroSpeedUpState"));
 	}
 
 	// J51: during the Christmas event the side button calls the event boss into the field; its fall pays honor
@@ -510,21 +517,7 @@ public class BattleJobsTests
 	public void J57_APvpWinIsSettledByTheServerAndPaysHonor()
 	{
 		TestEnv.Fresh();
-		// A server of its own: the shared one may hold other tests' line-ups.
-		var _listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-		_listener.Start();
-		string _server = "http://127.0.0.1:" + ((System.Net.IPEndPoint)_listener.LocalEndpoint).Port;
-		_listener.Stop();
-		using var _app = GameServer.Program.Start(_server);
-		System.Environment.SetEnvironmentVariable("GAME_SERVER", _server);
-		var _rival = new Dictionary<string, string> { { "userId", "rival-id" }, { "userNick", "rival" },
-			{ "heroInfo", "{\"0\":{\"HeroObjName\":\"char/Character_Base\",\"Key\":\"Hero_01\",\"Level\":\"1\",\"Class\":\"C\",\"HeroUpGradeCount\":\"0\","
-				+ "\"StatusCount\":\"0\",\"StatusHp\":\"0\",\"StatusGold\":\"0\",\"StatusAtk\":\"0\",\"StatusCri\":\"0\",\"AttackTriger\":\"0\"}}" },
-			{ "itemInfo", "{}" }, { "etcInfo", "{\"Item_03_Level\":\"0\",\"Item_05_Level\":\"0\",\"Item_12_Level\":\"0\",\"Item_2_02_Level\":\"0\",\"Pet_2_EquipState\":\"N\",\"Emblem\":\"1\"}" } };
-		using(HttpClient _client = new HttpClient())
-		{
-			_client.PostAsync(_server + "/pvp/setPvpInfo", new FormUrlEncodedContent(_rival)).Result.EnsureSuccessStatusCode();
-		}
+		using var _app = TestEnv.PvpRival();
 		csStringUtill.SetUniqueKeyCloud("battle-user");
 		Set("Map_6_1_State", "Y");
 		Set("WantedKey", "Hero_77");
@@ -547,5 +540,27 @@ public class BattleJobsTests
 		Assert.Equal("N", Key("PvpState"));
 		Assert.NotNull(Find<csHouseController>());
 		TestEnv.StartServer();
+	}
+
+	// J57: a PvP archer's damage cuts each take their share of a blow once: at half, a blow of 100 takes 50.
+	[Fact]
+	public void J57_APvpArchersDamageCutTakesItsShareOnce()
+	{
+		TestEnv.Fresh();
+		using var _app = TestEnv.PvpRival();
+		csStringUtill.SetUniqueKeyCloud("archer-user");
+		Set("Map_6_1_State", "Y");
+		Set("WantedKey", "Hero_77");
+		Set("UserNickName", "me");
+		csMainGameController _main = Battle();
+		csPlayerInfoManager.GetInstance().AddHero("Hero_02");
+		StartPvpMatch(_main, 1);
+		csHeroBase _archer = Find<csHeroPvpArrowController>();
+		_archer.mEmblemDamageDown = _archer.mAllHitDamageSub = _archer.mAllDamageDown = 0f;
+		_archer.mDamageDown = 0.5f;
+		_archer.mMaxHp = _archer.mCurrHp = 1000;
+		_archer.SubHp(100);
+		TestEnv.StartServer();
+		Assert.Equal(950, _archer.mCurrHp);
 	}
 }

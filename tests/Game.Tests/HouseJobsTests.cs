@@ -304,6 +304,22 @@ public class HouseJobsTests
 		Assert.Equal(gem - 253, Count("CurrentGem"));
 	}
 
+	// J25: the auto chest opening, bought, greys its package; when its day is over the open package takes a purchase again.
+	[Fact]
+	public void J25_AnEndedAutoChestPackageOpensAgain()
+	{
+		ToHouse();
+		Set("BoxAutoOpenState", "Y");
+		Set("EventSlot_12", "Y");
+		Set("AutoBoxOpenIngTime", "Time_86398");
+		Run("call csMainGameController ButtonActionShowShop", "wait 0.1", "call csShopController TapPakage", "wait 0.1");
+		csEventPopupController _event = Find<csEventPopupController>();
+		Assert.False(_event.mButtonList[11].enabled);
+		Run("call csMainGameController AutoBoxOpenTimeSetting", "wait 2.5");
+		Assert.Equal("N", Key("EventSlot_12"));
+		Assert.True(_event.mButtonList[11].enabled);
+	}
+
 	// J26: a shop box held in stock opens at once from the chest tab and pays out.
 	[Fact]
 	public void J26_ShopBoxOpensFromTheChestTab()
@@ -351,7 +367,27 @@ public class HouseJobsTests
 		Assert.NotNull(Find<csGetIncentivePopup>());
 	}
 
-	// J29: the dodo pet is bought for 700 gems (7 days), equipped, and follows the heroes into the next battle, walking.
+	// J28: the fifth tier grants Hero_54; a player who holds it at its top grade gets its price, 800 honor, once.
+	[Fact]
+	public void J28_AHeroTierPaysAMaxedHerosPriceOnce()
+	{
+		ToHouse();
+		Dictionary<string, string> _hero = new Dictionary<string, string>(csPlayerInfoManager.GetInstance().GetHeroInfo(0));
+		_hero["Key"] = "Hero_54";
+		_hero["HeroUpGradeCount"] = "10";
+		csPlayerInfoManager.GetInstance().AddHeroInfoDic(_hero, false);
+		Set("OpenHeroButtonSlot_" + csPlayerInfoManager.GetInstance().GetHeroCount(), "Y");
+		Set("GetIncentiveCount", "Count_4");
+		csCashItemInfoManager.GetInstance().AddItemCount("YearSalary", (8000000 - Count("YearSalary")).ToString());
+		int honor = Count("CurrentHonor");
+		Run("call csMainGameController ButtonActionShowShop", "wait 0.1", "call csShopController TapIncentive", "wait 0.1",
+			"call csIncentiveController ButtonActionGet", "wait 0.1");
+		Assert.Equal("Y", Key("GetIncentiveState_4"));
+		Assert.Equal(honor + 800, Count("CurrentHonor"));
+	}
+
+	// J29: the dodo pet is bought for 700 gems (7 days), equipped (it shows at once), and follows the heroes into the
+	// next battle, walking.
 	[Fact]
 	public void J29_BuyEquipPetAndSeeItInBattle()
 	{
@@ -362,8 +398,9 @@ public class HouseJobsTests
 		Yes();
 		Assert.Equal("Y", Key("Pet_0_BuyState"));
 		Assert.Equal(gem - 700, Count("CurrentGem"));
-		Run("listen csPetBasePopupController ButtonActionListener RESULT=0", "call csShopController ButtonActionClose",
-			"call csMainGameController ButtonActionMainMove", "wait 3");
+		Run("listen csPetBasePopupController ButtonActionListener RESULT=0");
+		Assert.Equal("1", Find<csPetMoveController>().mPetIndex);
+		Run("call csShopController ButtonActionClose", "call csMainGameController ButtonActionMainMove", "wait 3");
 		Assert.Equal("Y", Key("Pet_0_EquipState"));
 		csPetMoveController _pet = Find<csPetMoveController>();
 		Assert.Equal("1", _pet.mPetIndex);

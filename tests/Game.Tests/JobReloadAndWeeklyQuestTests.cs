@@ -69,16 +69,7 @@ public class JobReloadAndWeeklyQuestTests
 			Set("WeekQuset_0" + i + "_State", "Y");
 			Set("WeekQuset_0" + i + "_MaxCount", csGameInfoController.GetInstance().GetItemXmlInfo("WeekQuest", i.ToString(), "MaxCount"));
 		}
-		// a server of its own, with one rival line-up of one hero
-		using var _server = TestEnv.StartServer(null);
-		using(var _client = new System.Net.Http.HttpClient())
-		{
-			var _rival = new Dictionary<string, string> { { "userId", "rival-id" }, { "userNick", "rival" }, { "itemInfo", "{}" },
-				{ "heroInfo", "{\"0\":{\"HeroObjName\":\"char/Character_Base\",\"Key\":\"Hero_01\",\"Level\":\"1\",\"Class\":\"C\",\"HeroUpGradeCount\":\"0\","
-					+ "\"StatusCount\":\"0\",\"StatusHp\":\"0\",\"StatusGold\":\"0\",\"StatusAtk\":\"0\",\"StatusCri\":\"0\",\"AttackTriger\":\"0\"}}" },
-				{ "etcInfo", "{\"Item_03_Level\":\"0\",\"Item_05_Level\":\"0\",\"Item_12_Level\":\"0\",\"Item_2_02_Level\":\"0\",\"Pet_2_EquipState\":\"N\",\"Emblem\":\"1\"}" } };
-			_client.PostAsync(_server.Urls.First() + "/pvp/setPvpInfo", new System.Net.Http.FormUrlEncodedContent(_rival)).Result.EnsureSuccessStatusCode();
-		}
+		using var _server = TestEnv.PvpRival();
 		csStringUtill.SetUniqueKeyCloud("week-user");
 		Set("Map_6_1_State", "Y");
 		Set("WantedKey", "Hero_77");

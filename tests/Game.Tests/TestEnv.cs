@@ -72,6 +72,21 @@ public static class TestEnv
 		return GameServer.Program.Start(url, _events);
 	}
 
+	// A server stand-in of its own (the shared one may hold other tests' line-ups) with one rival line-up: one Hero_01.
+	public static WebApplication PvpRival()
+	{
+		WebApplication _server = StartServer(null);
+		var _rival = new System.Collections.Generic.Dictionary<string, string> { { "userId", "rival-id" }, { "userNick", "rival" }, { "itemInfo", "{}" },
+			{ "heroInfo", "{\"0\":{\"HeroObjName\":\"char/Character_Base\",\"Key\":\"Hero_01\",\"Level\":\"1\",\"Class\":\"C\",\"HeroUpGradeCount\":\"0\","
+				+ "\"StatusCount\":\"0\",\"StatusHp\":\"0\",\"StatusGold\":\"0\",\"StatusAtk\":\"0\",\"StatusCri\":\"0\",\"AttackTriger\":\"0\"}}" },
+			{ "etcInfo", "{\"Item_03_Level\":\"0\",\"Item_05_Level\":\"0\",\"Item_12_Level\":\"0\",\"Item_2_02_Level\":\"0\",\"Pet_2_EquipState\":\"N\",\"Emblem\":\"1\"}" } };
+		using(var _client = new System.Net.Http.HttpClient())
+		{
+			_client.PostAsync(_server.Urls.First() + "/pvp/setPvpInfo", new System.Net.Http.FormUrlEncodedContent(_rival)).Result.EnsureSuccessStatusCode();
+		}
+		return _server;
+	}
+
 	// The first component of that type on an active object.
 	public static T Find<T>() where T : Component
 	{
@@ -133,14 +148,15 @@ public static class TestEnv
 		return Find<csMainGameController>();
 	}
 
-	// From the dungeon popup into a PvP match with the first hero: the line-up saved, the match started, and both
-	// fighters dropped in and set fighting (the end of their "Drop" animations). Returns the enemy fighter.
-	public static csHeroBase StartPvpMatch(csMainGameController _main)
+	// From the dungeon popup into a PvP match with the hero at _index (the first unless told): the line-up saved, the
+	// match started, and both fighters dropped in and set fighting (the end of their "Drop" animations). Returns the
+	// enemy fighter.
+	public static csHeroBase StartPvpMatch(csMainGameController _main, int _index = 0)
 	{
 		_main.ButtonActionDungeonPopup();
 		Find<csDungeonPopupController>().ButtonActionPvpEnter();
 		csPvpEnterController _enter = Find<csPvpEnterController>();
-		Assert.True(_enter.SetHeroInfo(csPlayerInfoManager.GetInstance().GetHeroInfo(0)));
+		Assert.True(_enter.SetHeroInfo(csPlayerInfoManager.GetInstance().GetHeroInfo(_index)));
 		_enter.ServerSaveData(false);
 		_enter.ButtonActionPvpStart();
 		EngineHost.Run(1f);
@@ -149,7 +165,7 @@ public static class TestEnv
 		EngineHost.Run(1f);
 		_pvp.Listener("GameStart");
 		EngineHost.Run(4f);
-		csHeroBase _hero = Find<csHeroPvpController>();
+		csHeroBase _hero = (csHeroBase)Find<csHeroPvpController>() ?? Find<csHeroPvpArrowController>();
 		csHeroBase _enemy = Find<csEnemyPvpController>();
 		Assert.True(_hero.mCurrHp > 0 && _enemy.mCurrHp > 0);
 		EngineHost.Run(3f);
